@@ -1,0 +1,11 @@
+namespace SelmeVel.Structure
+{
+    public class FetchGachaHistoriesRequest : ISerializable
+    {
+        public FetchGachaHistoriesRequest(int page)
+        {
+            Page = page;
+        }
+        public int Page { get; private set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SelmeVel.Structure
+{
+    public class GetVerifyCodeResponse : IDeserializable
+    {
+        public GetVerifyCodeResponse() { }
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace SelmeVel.Structure
+{
+    /// <summary>
+    ///  キープアライブAPIのリクエスト
+    /// </summary>
+    public class KeepAliveRequest : ISerializable
+    {
+        public KeepAliveRequest()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelmeVel.Structure
+{
+    /// <summary>
+    /// パスワードリセットAPIのレスポンス
+    /// </summary>
+    public class ResetPasswordResponse : IDeserializable
+    {
+        public ResetPasswordResponse() { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelmeVel.Structure
+{
+    /// <summary>
+    /// 本人確認APIのレスポンス
+    /// </summary>
+    public class VerifyUserIdentityResponse : IDeserializable
+    {
+        public VerifyUserIdentityResponse() { }
+    }
+}

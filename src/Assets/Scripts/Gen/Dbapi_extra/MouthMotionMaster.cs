@@ -1,0 +1,114 @@
+/*==========================================================================
+ * MouthMotionMaster.cs
+ *  口の動き(口パク) Database API
+ *=========================================================================*/
+using System;
+using System.Collections.Generic;
+using Forfeit;
+
+namespace Penguin.DM.Dbapi
+{
+    public static class MouthMotionMaster
+    {
+        public class Row
+        {
+            public readonly string MotionPatternId;
+            public readonly int OrderNo;
+            public readonly bool IgnoreLipSync;
+
+            public Row(string motion_pattern_id, int order_no, bool ignore_lip_sync)
+            {
+                MotionPatternId = motion_pattern_id;
+                OrderNo = order_no;
+                IgnoreLipSync = ignore_lip_sync;
+            }
+        }
+
+        public static Row Get(string motion_pattern_id, int order_no)
+        {
+            var _db = SelmeVel.Sqlite.DefaultDb;
+            if (_db == IntPtr.Zero)
+                return null;
+            var _pStmt = IntPtr.Zero;
+            var _zTail = IntPtr.Zero;
+
+            SelmeVel.Sqlite.Prepare(_db, "SELECT motion_pattern_id, order_no, ignore_lip_sync FROM m_mouth_motion WHERE motion_pattern_id = ? AND order_no = ?", out _pStmt, out _zTail);
+            try
+            {
+                SelmeVel.Sqlite.BindString(_pStmt, 1, motion_pattern_id);
+                SelmeVel.Sqlite.BindInt(_pStmt, 2, order_no);
+                int _step = Sqlite3.sqlite3_step(_pStmt);
+                if (_step == Sqlite3.SQLITE_DONE)
+                    return null;
+                if (_step != Sqlite3.SQLITE_ROW)
+                    throw new Exception(string.Format("sqlite3_step error : {0}", _step));
+
+                int _c0 = Sqlite3.sqlite3_column_type(_pStmt, 0);
+                if (_c0 != 3)
+                    throw new Exception(string.Format("sqlite3_column_type error: {0}", _c0));
+                string _v0 = SelmeVel.Sqlite.ColumnString(_pStmt, 0);
+                int _c1 = Sqlite3.sqlite3_column_type(_pStmt, 1);
+                if (_c1 != 1)
+                    throw new Exception(string.Format("sqlite3_column_type error: {0}", _c1));
+                int _v1 = Sqlite3.sqlite3_column_int(_pStmt, 1);
+                int _c2 = Sqlite3.sqlite3_column_type(_pStmt, 2);
+                if (_c2 != 1)
+                    throw new Exception(string.Format("sqlite3_column_type error: {0}", _c2));
+                bool _v2 = 0 != Sqlite3.sqlite3_column_int(_pStmt, 2);
+
+                _step = Sqlite3.sqlite3_step(_pStmt);
+                if (_step != Sqlite3.SQLITE_DONE)
+                    throw new Exception("multiple rows are selected");
+
+                return new Row(_v0, _v1, _v2);
+            }
+            finally
+            {
+                Sqlite3.sqlite3_finalize(_pStmt);
+            }
+        }
+
+        public static IEnumerable<Row> Select(string cond, params object[] param)
+        {
+            var _db = SelmeVel.Sqlite.DefaultDb;
+            if (_db == IntPtr.Zero)
+                yield break;
+            var _pStmt = IntPtr.Zero;
+            var _zTail = IntPtr.Zero;
+
+            SelmeVel.Sqlite.Prepare(_db, "SELECT motion_pattern_id, order_no, ignore_lip_sync FROM m_mouth_motion " + cond, out _pStmt, out _zTail);
+            try
+            {
+                SelmeVel.Sqlite.Bind(_pStmt, param);
+
+                for (;;)
+                {
+                    int _step = Sqlite3.sqlite3_step(_pStmt);
+                    if (_step == Sqlite3.SQLITE_DONE)
+                        break;
+                    if (_step != Sqlite3.SQLITE_ROW)
+                        throw new Exception(string.Format("sqlite3_step error : {0}", _step));
+
+                    int _c0 = Sqlite3.sqlite3_column_type(_pStmt, 0);
+                    if (_c0 != 3)
+                        throw new Exception(string.Format("sqlite3_column_type error: {0}", _c0));
+                    string _v0 = SelmeVel.Sqlite.ColumnString(_pStmt, 0);
+                    int _c1 = Sqlite3.sqlite3_column_type(_pStmt, 1);
+                    if (_c1 != 1)
+                        throw new Exception(string.Format("sqlite3_column_type error: {0}", _c1));
+                    int _v1 = Sqlite3.sqlite3_column_int(_pStmt, 1);
+                    int _c2 = Sqlite3.sqlite3_column_type(_pStmt, 2);
+                    if (_c2 != 1)
+                        throw new Exception(string.Format("sqlite3_column_type error: {0}", _c2));
+                    bool _v2 = 0 != Sqlite3.sqlite3_column_int(_pStmt, 2);
+
+                    yield return new Row(_v0, _v1, _v2);
+                }
+            }
+            finally
+            {
+                Sqlite3.sqlite3_finalize(_pStmt);
+            }
+        }
+    }
+}

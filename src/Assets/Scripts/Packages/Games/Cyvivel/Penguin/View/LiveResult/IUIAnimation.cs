@@ -1,0 +1,11 @@
+using Penguin.AsyncRunner;
+
+namespace Penguin.View.LiveResult
+{
+    public interface IUIAnimation
+    {
+        ICompleter PlayShowAnimation();
+
+        ICompleter PlayHideAnimation();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Penguin.View.Common.Scroll
+{
+    public interface IClickEvent
+    {
+        //クリック時のハンドラー
+        void OnClickCell();
+    }
+}

@@ -1,0 +1,15 @@
+using DisasterReport;
+using Penguin;
+using SelmeVel.Structure;
+
+namespace SelmeVel.SVAPI
+{
+    /// <summary>
+    /// ライブ挑戦開始
+    /// </summary>
+    public class StartLivePermanent : Rule<StartLivePermanentRequest, StartLiveResponse>
+    {
+        /// <summary>のAPIパス</summary>
+        public override string Path { get { return "/live/startPermanent"; } }
+    }
+}

@@ -1,0 +1,74 @@
+using Penguin.DM;
+using UnityEngine;
+
+namespace Penguin.View.LivePerformance
+{
+    /// <summary>
+    /// 往復の動きでスポットライトを再生するコマンドを表わすクラスです。
+    /// </summary>
+    public class SpotLightRoundTripEffectCommand : EffectCommand
+    {
+        /// <summary>
+        /// 本ライト効果のプレファブ名
+        /// </summary>
+        private const string PrefabId = "SpotLightManager";
+
+        private ISpotLightManager manager;
+
+        /// <inheritdoc />
+        public SpotLightRoundTripEffectCommand(string verboseName, int time, SpotLightCategory category,
+            SpotLightRoundTripParameter parameter)
+            : base(verboseName, time, EffectCommandType.SpotLightRandom, LiveLogicDM.GetEffectPrefabAssetPath(PrefabId))
+        {
+            this.Category = category;
+            this.Parameter = parameter;
+        }
+
+        /// <summary>
+        /// ライトの所属です
+        /// </summary>
+        public SpotLightCategory Category { get; private set; }
+
+        /// <summary>
+        /// ライトの動きの設定です
+        /// </summary>
+        public SpotLightRoundTripParameter Parameter { get; private set; }
+        
+        /// <inheritdoc />
+        public override bool SetUp(GameObject gameObject)
+        {
+            if (!SpotLightManager.ValidateParameterArrayLength(this.Category, this.Parameter.SeparateParameters.Length))
+            {
+                PeLogger.Fatal("スポットライトの個別パラメータ数が一致していません. 時間: {0} 名前: {1}", this.Time, VerboseName);
+                return false;
+            }
+
+            this.manager = gameObject.GetComponent<SpotLightManager>();
+            return this.manager != null;
+        }
+
+        /// <inheritdoc />
+        public override void Execute(Engine engine)
+        {
+            this.manager.PlayRoundTrip(this.Category, this.Parameter);
+        }
+
+        /// <inheritdoc />
+        public override void Pause(Engine engine)
+        {
+            this.manager.Pause(this.Category);
+        }
+
+        /// <inheritdoc />
+        public override void Resume(Engine engine)
+        {
+            this.manager.Resume(this.Category);
+        }
+
+        /// <inheritdoc />
+        public override void Stop(Engine engine)
+        {
+            this.manager.Stop(this.Category, 0);
+        }
+    }
+}

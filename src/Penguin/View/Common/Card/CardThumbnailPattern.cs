@@ -1,0 +1,13 @@
+namespace Penguin.View.Common.Card
+{
+    public enum CardThumbnailPattern
+    {
+        Default,
+        Basic,
+        Deck,
+        ContentBoardSelect,
+        SideStory,
+        DeckEdit,
+        Consume
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Penguin.View.Common
+{
+    public interface IObservable
+    {
+        Dictionary<ObserveType, Action<bool?>> OnNotified { get;}
+    }
+}

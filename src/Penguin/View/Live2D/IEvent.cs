@@ -1,0 +1,9 @@
+namespace Penguin.View.Live2D
+{
+    public interface IEvent
+    {
+        float Time { get; }
+
+        void Excute( EventManager manager, float excuteTime );
+    }
+}

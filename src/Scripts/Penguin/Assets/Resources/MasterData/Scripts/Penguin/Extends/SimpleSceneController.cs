@@ -1,0 +1,6 @@
+namespace Penguin.Extends
+{
+    public class SimpleSceneController : SceneController
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Penguin.DM.Dbapi;
+
+namespace SelmeVel.Structure
+{
+    public class PurchaseByMedalRequest : ISerializable
+    {
+        public PurchaseByMedalRequest(int id)
+        {
+            Id = id;
+        }
+
+        public int Id { get; private set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace SelmeVel.Structure
+{
+    public class PurchaseByMedalResponse : IDeserializable
+    {
+        public PurchaseByMedalResponse()
+        {
+        }
+
+        public UserModel UserModel { get; set; }
+    }
+}

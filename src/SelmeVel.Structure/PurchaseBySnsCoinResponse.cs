@@ -1,0 +1,11 @@
+namespace SelmeVel.Structure
+{
+    public class PurchaseBySnsCoinResponse : IDeserializable
+    {
+        public PurchaseBySnsCoinResponse()
+        {
+        }
+
+        public UserModel UserModel { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Penguin.DM.Dbapi;
+
+namespace SelmeVel.Structure
+{
+    public class UserBackgroundImage : BaseUserModelElement
+    {
+        public UserBackgroundImage()
+        {
+        }
+        public long AcquiredAt { get; set; }
+    }
+}
