@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Ionic.Zlib;
 using Penguin.DM.Dbapi;
 using UnityEngine;
 

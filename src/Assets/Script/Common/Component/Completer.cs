@@ -1,5 +1,4 @@
 using UnityEngine;
-using Penguin.ExternalPackage.AsyncOperation;
 
 namespace Penguin.AsyncRunner
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Penguin.ExternalPackage.AsyncOperation;
+using Penguin;
 
 public class MixedAsyncOperation : IAsyncOperation
 {

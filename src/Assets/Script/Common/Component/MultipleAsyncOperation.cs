@@ -1,5 +1,5 @@
 using System;
-using Penguin.ExternalPackage.AsyncOperation;
+using Penguin;
 
 /// <summary>
 ///     非同期処理を複数同時に実行し、

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Penguin.ExternalPackage.AsyncOperation;
 
 namespace Penguin.AsyncRunner
 {

@@ -1,5 +1,4 @@
 using Jigbox.Components;
-using Penguin.ExternalPackage.AsyncOperation;
 using UnityEngine;
 
 namespace Products.Scripts.Components.Carousel
