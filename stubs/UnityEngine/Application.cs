@@ -1,0 +1,86 @@
+// Stands in for Unity's UnityEngine.Application: the data folders (persistentDataPath from PENGUIN_DATA or
+// ~/.penguin), the platform (a Linux player), the log event, OpenURL (printed) and Quit (asks the host to stop).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        private static string persistentPath;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (persistentPath == null)
+                {
+                    string env = Environment.GetEnvironmentVariable("PENGUIN_DATA");
+                    persistentPath = string.IsNullOrEmpty(env)
+                        ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".penguin")
+                        : env;
+                    Directory.CreateDirectory(persistentPath);
+                }
+                return persistentPath;
+            }
+        }
+
+        public static string dataPath
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Data"); }
+        }
+
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.LinuxPlayer; }
+        }
+
+        public static string version
+        {
+            get { return "1.0.0"; }
+        }
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        internal static bool isQuitting { get; private set; }
+
+        public static void Quit()
+        {
+            isQuitting = true;
+            EngineHost.Emit("Application.Quit");
+        }
+
+        public static void OpenURL(string url)
+        {
+            EngineHost.Emit("Application.OpenURL " + url);
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            LogCallback handler = logMessageReceived;
+            if (handler == null)
+            {
+                return;
+            }
+            try
+            {
+                handler(condition, stackTrace, type);
+            }
+            catch (Exception e)
+            {
+                EngineHost.Emit("Exception: " + e.GetType().FullName + ": " + e.Message + " (in logMessageReceived)");
+            }
+        }
+
+        internal static void Reset()
+        {
+            persistentPath = null;
+            logMessageReceived = null;
+            isQuitting = false;
+        }
+    }
+}

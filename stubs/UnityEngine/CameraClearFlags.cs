@@ -1,0 +1,11 @@
+// Stands in for Unity's UnityEngine.CameraClearFlags.
+namespace UnityEngine
+{
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        SolidColor = 2,
+        Depth = 3,
+        Nothing = 4
+    }
+}

@@ -1,0 +1,50 @@
+// Stands in for Unity's UnityEngine.Canvas: the root of a UI hierarchy (nothing is drawn).
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour
+    {
+        private static Material defaultCanvasMaterial;
+
+        public RenderMode renderMode { get; set; }
+
+        public Camera worldCamera { get; set; }
+
+        public float planeDistance { get; set; } = 100f;
+
+        public int sortingOrder { get; set; }
+
+        public bool overrideSorting { get; set; }
+
+        public int sortingLayerID { get; set; }
+
+        public string sortingLayerName { get; set; } = "Default";
+
+        public bool pixelPerfect { get; set; }
+
+        public float scaleFactor { get; set; } = 1f;
+
+        public bool isRootCanvas
+        {
+            get
+            {
+                Transform p = this.transform.parent;
+                return p == null || p.GetComponentInParent<Canvas>() == null;
+            }
+        }
+
+        public static Material GetDefaultCanvasMaterial()
+        {
+            if (defaultCanvasMaterial == null)
+            {
+                defaultCanvasMaterial = new Material(Shader.Find("UI/Default"));
+                defaultCanvasMaterial.name = "Default UI Material";
+            }
+            return defaultCanvasMaterial;
+        }
+
+        public static void ForceUpdateCanvases()
+        {
+            UI.Graphic.UpdateCanvases();
+        }
+    }
+}

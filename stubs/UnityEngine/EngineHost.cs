@@ -1,0 +1,82 @@
+// The host's side of the engine (no Unity type): the Player and the tests drive the engine stand-in
+// through this class. It holds the scene list resolver, the log sink, and runs frames.
+using System;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        // Scene name -> root component type (null when the scene is unknown or its type is not built).
+        public static Func<string, Type> SceneResolver;
+
+        // Receives each console line of the engine (logs, warnings, errors, exceptions); default: stdout.
+        public static Action<string> LogSink = Console.WriteLine;
+
+        public static bool QuitRequested
+        {
+            get { return Application.isQuitting; }
+        }
+
+        // Loads the first scene at once; false (and an error line) when the resolver doesn't know it.
+        public static bool LoadFirstScene(string sceneName)
+        {
+            try
+            {
+                return SceneManagement.SceneManager.LoadNow(sceneName);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return true;
+            }
+        }
+
+        public static void RunFrame()
+        {
+            try
+            {
+                PlayerLoop.RunFrame();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                RunFrame();
+            }
+        }
+
+        // The device's back key: Input.GetKeyDown(KeyCode.Escape) is true during the next frame.
+        public static void PressEscape()
+        {
+            Input.PressEscape();
+        }
+
+        // For tests: destroys every object and clears the clock, scenes, settings cache and log listeners.
+        public static void Reset()
+        {
+            PlayerLoop.Reset();
+            SceneManagement.SceneManager.Reset();
+            SceneFiller.NewScene();
+            Time.Reset();
+            Random.Reset();
+            PlayerPrefs.Reset();
+            Application.Reset();
+            Debug.logger.logEnabled = true;
+        }
+
+        internal static void Emit(string line)
+        {
+            Action<string> sink = LogSink;
+            if (sink != null)
+            {
+                sink(line);
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stands in for Unity's UnityEngine.FontStyle.
+namespace UnityEngine
+{
+    public enum FontStyle
+    {
+        Normal = 0,
+        Bold = 1,
+        Italic = 2,
+        BoldAndItalic = 3
+    }
+}

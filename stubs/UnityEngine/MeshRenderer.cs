@@ -1,0 +1,7 @@
+// Stands in for Unity's UnityEngine.MeshRenderer.
+namespace UnityEngine
+{
+    public class MeshRenderer : Renderer
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stands in for Unity's UnityEngine.Rendering.LightProbeUsage.
+namespace UnityEngine.Rendering
+{
+    public enum LightProbeUsage
+    {
+        Off = 0,
+        BlendProbes = 1,
+        UseProxyVolume = 2
+    }
+}

@@ -1,0 +1,243 @@
+// Stands in for Unity's scene/prefab deserialisation: scenes and prefabs are not files here, so the serialized
+// references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
+// would fill them: a blank placeholder object under the holder, named after the field, holding a new component
+// of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
+// meet at the same object. Arrays and lists of components get the scene's components of that element type;
+// null strings become "" and serializable classes are made, as Unity's deserialiser does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class SceneFiller
+    {
+        private const int MaxDepth = 4;
+        private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
+        private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
+        private static readonly List<KeyValuePair<object, FieldInfo>> pendingLists = new List<KeyValuePair<object, FieldInfo>>();
+
+        internal static void NewScene()
+        {
+            sceneObjects = new Dictionary<string, Object>();
+            pendingLists.Clear();
+        }
+
+        internal static void FillScene(Component root)
+        {
+            Fill(root, root.gameObject, 0);
+            FillLists();
+        }
+
+        // A component asked of a placeholder (an asset's instance) that lacks it: a blank one, filled.
+        internal static Component AddBlank(GameObject go, Type type)
+        {
+            Type concrete = Concrete(type);
+            if (concrete == null)
+            {
+                return null;
+            }
+            PlayerLoop.BeginDeferred();
+            try
+            {
+                Component c = PlayerLoop.AddComponent(go, concrete, true);
+                Fill(c, go, 1);
+                FillLists();
+                return c;
+            }
+            finally
+            {
+                PlayerLoop.EndDeferred();
+            }
+        }
+
+        private static void Fill(object target, GameObject holder, int depth)
+        {
+            foreach (FieldInfo f in SerializedFields.Of(target.GetType()))
+            {
+                if (SerializedFields.IsEngineType(f.DeclaringType))
+                {
+                    continue;
+                }
+                Type ft = f.FieldType;
+                object current = f.GetValue(target);
+                if (typeof(Object).IsAssignableFrom(ft))
+                {
+                    Object o = current as Object;
+                    if (o == null)
+                    {
+                        f.SetValue(target, MakeReference(ft, f.Name, holder, depth));
+                    }
+                    continue;
+                }
+                Type element = SerializedFields.ListElementType(ft);
+                if (element != null)
+                {
+                    if (current == null)
+                    {
+                        current = ft.IsArray ? (object)Array.CreateInstance(element, 0) : Activator.CreateInstance(ft);
+                        f.SetValue(target, current);
+                    }
+                    if (typeof(Component).IsAssignableFrom(element) && ((ICollection)current).Count == 0)
+                    {
+                        pendingLists.Add(new KeyValuePair<object, FieldInfo>(target, f));
+                    }
+                    continue;
+                }
+                if (ft == typeof(string))
+                {
+                    if (current == null)
+                    {
+                        f.SetValue(target, string.Empty);
+                    }
+                    continue;
+                }
+                if (SerializedFields.IsSerializableClass(ft) && depth < MaxDepth)
+                {
+                    if (current == null)
+                    {
+                        current = ObjectCloner.NewInstance(ft);
+                        f.SetValue(target, current);
+                    }
+                    Fill(current, holder, depth + 1);
+                }
+            }
+        }
+
+        private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth)
+        {
+            if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            {
+                Type asset = Concrete(type);
+                if (asset == null)
+                {
+                    return null;
+                }
+                Object blank = (Object)ObjectCloner.NewInstance(asset);
+                blank.name = fieldName;
+                blank.placeholder = true;
+                return blank;
+            }
+            Type concrete = type == typeof(GameObject) ? type : Concrete(type);
+            if (concrete == null)
+            {
+                return null;
+            }
+            string key = concrete.FullName + "/" + fieldName;
+            Object existing;
+            if (sceneObjects.TryGetValue(key, out existing) && existing != null)
+            {
+                return existing;
+            }
+            GameObject child = new GameObject(fieldName);
+            child.placeholder = true;
+            child.transform.SetParent(holder.transform, false);
+            Object made;
+            if (concrete == typeof(GameObject))
+            {
+                made = child;
+            }
+            else if (typeof(Transform).IsAssignableFrom(concrete))
+            {
+                made = child.transform;
+            }
+            else
+            {
+                Component c = PlayerLoop.AddComponent(child, concrete, true);
+                if (depth + 1 < MaxDepth)
+                {
+                    Fill(c, child, depth + 1);
+                }
+                made = c;
+            }
+            sceneObjects[key] = made;
+            return made;
+        }
+
+        private static void FillLists()
+        {
+            List<KeyValuePair<object, FieldInfo>> lists = new List<KeyValuePair<object, FieldInfo>>(pendingLists);
+            pendingLists.Clear();
+            foreach (KeyValuePair<object, FieldInfo> p in lists)
+            {
+                FieldInfo f = p.Value;
+                Type element = SerializedFields.ListElementType(f.FieldType);
+                List<Component> found = new List<Component>();
+                foreach (GameObject go in PlayerLoop.AllGameObjects())
+                {
+                    foreach (Component c in go.components)
+                    {
+                        if (!c.destroyed && element.IsInstanceOfType(c) && !ReferenceEquals(c, p.Key))
+                        {
+                            found.Add(c);
+                        }
+                    }
+                }
+                if (f.FieldType.IsArray)
+                {
+                    Array array = Array.CreateInstance(element, found.Count);
+                    for (int i = 0; i < found.Count; i++)
+                    {
+                        array.SetValue(found[i], i);
+                    }
+                    f.SetValue(p.Key, array);
+                }
+                else
+                {
+                    IList list = (IList)f.GetValue(p.Key);
+                    foreach (Component c in found)
+                    {
+                        list.Add(c);
+                    }
+                }
+            }
+        }
+
+        // The type to make for a field: the type itself when it can be made, else a known engine stand-in
+        // (Texture -> Texture2D, Graphic -> Image, ...), else the first concrete subclass in its assembly.
+        internal static Type Concrete(Type type)
+        {
+            Type found;
+            if (concreteTypes.TryGetValue(type, out found))
+            {
+                return found;
+            }
+            if (!type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters)
+            {
+                found = type;
+            }
+            else if (type == typeof(Texture))
+            {
+                found = typeof(Texture2D);
+            }
+            else if (type == typeof(UI.Graphic) || type == typeof(UI.MaskableGraphic))
+            {
+                found = typeof(UI.Image);
+            }
+            else if (type == typeof(Renderer))
+            {
+                found = typeof(MeshRenderer);
+            }
+            else if (!type.IsInterface)
+            {
+                Type[] candidates;
+                try
+                {
+                    candidates = type.Assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    candidates = e.Types.Where(t => t != null).ToArray();
+                }
+                found = candidates
+                    .Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters)
+                    .OrderBy(t => t.FullName, StringComparer.Ordinal)
+                    .FirstOrDefault();
+            }
+            concreteTypes[type] = found;
+            return found;
+        }
+    }
+}

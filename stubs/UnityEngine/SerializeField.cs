@@ -1,0 +1,10 @@
+// Stands in for Unity's UnityEngine.SerializeField attribute.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.All)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+}

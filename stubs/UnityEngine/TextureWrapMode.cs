@@ -1,0 +1,9 @@
+// Stands in for Unity's UnityEngine.TextureWrapMode.
+namespace UnityEngine
+{
+    public enum TextureWrapMode
+    {
+        Repeat = 0,
+        Clamp = 1
+    }
+}
