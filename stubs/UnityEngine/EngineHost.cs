@@ -17,6 +17,12 @@ namespace UnityEngine
             get { return Application.isQuitting; }
         }
 
+        // The objects without a parent, in the order they were made.
+        public static GameObject[] RootObjects()
+        {
+            return PlayerLoop.AllGameObjects().FindAll(go => go.transform.parent == null).ToArray();
+        }
+
         // Loads the first scene at once; false (and an error line) when the resolver doesn't know it.
         public static bool LoadFirstScene(string sceneName)
         {

@@ -1,0 +1,263 @@
+// The host's part: plays the device. It points the client at the stand-in server, loads the first scene and
+// answers the commands of a person or a script, one a line (frames N, tree, tap PATH, type PATH TEXT, back, quit).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public class Device
+    {
+        private readonly Action<string> output;
+
+        public Device(Action<string> output)
+        {
+            this.output = output;
+            EngineHost.LogSink = output;
+            EngineHost.SceneResolver = SceneList.Resolve;
+        }
+
+        public bool Quit { get; private set; }
+
+        // The PlayerPrefs keys that point the client at the stand-in server (read by
+        // src/Assets/cef/Common/DM/AOS/DebugServerConfig.cs through LocalStorage).
+        public void Configure(string serverUrl)
+        {
+            // --- server settings: filled by the stand-in server's part ---
+            if (serverUrl != null)
+            {
+                PlayerPrefs.SetString("SERVER", serverUrl);
+            }
+            // PlayerPrefs.SetString("STARTUP", ...);   the startup signing key of the stand-in server
+            // --- end of server settings ---
+            PlayerPrefs.SetInt("ENABLE_ASSET_BUNDLE", 0);
+            PlayerPrefs.Save();
+        }
+
+        // Loads the first scene and runs one frame; false when its root type is not built.
+        public bool Start(string sceneName)
+        {
+            if (SceneList.Resolve(sceneName) == null)
+            {
+                string typeName;
+                this.output(SceneList.RootTypes.TryGetValue(sceneName, out typeName)
+                    ? "scene " + sceneName + " refused: its root type " + typeName + " is not built"
+                    : "scene " + sceneName + " refused: not in the scene list");
+                return false;
+            }
+            EngineHost.LoadFirstScene(sceneName);
+            EngineHost.RunFrame();
+            return true;
+        }
+
+        // Runs one command line; false once the device should stop.
+        public bool Execute(string line)
+        {
+            string trimmed = line.Trim();
+            if (trimmed.Length == 0)
+            {
+                return !this.Quit;
+            }
+            string[] parts = trimmed.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            try
+            {
+                switch (parts[0])
+                {
+                    case "frames":
+                        int n;
+                        if (parts.Length < 2 || !int.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out n))
+                        {
+                            this.output("usage: frames N");
+                            break;
+                        }
+                        for (int i = 0; i < n && !EngineHost.QuitRequested; i++)
+                        {
+                            EngineHost.RunFrame();
+                        }
+                        break;
+                    case "tree":
+                        this.output(this.Tree());
+                        break;
+                    case "tap":
+                        this.Tap(parts.Length > 1 ? trimmed.Substring(4).Trim() : string.Empty);
+                        break;
+                    case "type":
+                        this.Type(parts.Length > 1 ? parts[1] : string.Empty, parts.Length > 2 ? parts[2] : string.Empty);
+                        break;
+                    case "back":
+                        EngineHost.PressEscape();
+                        EngineHost.RunFrame();
+                        break;
+                    case "quit":
+                        this.Quit = true;
+                        break;
+                    default:
+                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, type PATH TEXT, back, quit)");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                this.output("Exception: " + e.GetType().FullName + ": " + e.Message);
+            }
+            if (EngineHost.QuitRequested)
+            {
+                this.Quit = true;
+            }
+            return !this.Quit;
+        }
+
+        // The active objects, indented, with their component types and the texts they show.
+        public string Tree()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (GameObject root in EngineHost.RootObjects())
+            {
+                this.Describe(root.transform, 0, sb);
+            }
+            return sb.ToString().TrimEnd('\n');
+        }
+
+        private void Describe(Transform t, int depth, StringBuilder sb)
+        {
+            GameObject go = t.gameObject;
+            if (!go.activeInHierarchy)
+            {
+                return;
+            }
+            List<string> names = new List<string>();
+            List<string> texts = new List<string>();
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c is Transform)
+                {
+                    continue;
+                }
+                names.Add(c.GetType().Name);
+                string text = TextOf(c);
+                if (text != null)
+                {
+                    texts.Add("\"" + text.Replace("\n", "\\n") + "\"");
+                }
+            }
+            sb.Append(' ', depth * 2).Append(go.name);
+            if (names.Count > 0)
+            {
+                sb.Append(" [").Append(string.Join(", ", names)).Append(']');
+            }
+            if (texts.Count > 0)
+            {
+                sb.Append(' ').Append(string.Join(" ", texts));
+            }
+            sb.Append('\n');
+            foreach (Transform child in t)
+            {
+                this.Describe(child, depth + 1, sb);
+            }
+        }
+
+        private static string TextOf(Component c)
+        {
+            Text text = c as Text;
+            if (text != null)
+            {
+                return text.text;
+            }
+            InputField field = c as InputField;
+            if (field != null)
+            {
+                return field.text;
+            }
+            for (Type type = c.GetType(); type != null; type = type.BaseType)
+            {
+                if (type.Name == "TextView")
+                {
+                    PropertyInfo p = type.GetProperty("Text", BindingFlags.Instance | BindingFlags.Public);
+                    return p == null ? null : p.GetValue(c) as string;
+                }
+            }
+            return null;
+        }
+
+        private GameObject FindObject(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+            {
+                this.output("no active object at " + path);
+            }
+            return go;
+        }
+
+        // A pointer click on the object: down, up and click to its handlers, then a frame.
+        public void Tap(string path)
+        {
+            GameObject go = this.FindObject(path);
+            if (go == null)
+            {
+                return;
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.pointerPress = go;
+            data.pointerEnter = go;
+            RectTransform rt = (RectTransform)go.transform;
+            Vector3 center = rt.position;
+            data.position = new Vector2(center.x, center.y);
+            data.pressPosition = data.position;
+            foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>())
+            {
+                Call(() => h.OnPointerDown(data));
+            }
+            foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>())
+            {
+                Call(() => h.OnPointerUp(data));
+            }
+            IPointerClickHandler[] clicks = go.GetComponents<IPointerClickHandler>();
+            if (clicks.Length == 0)
+            {
+                this.output("nothing at " + path + " takes a click");
+            }
+            foreach (IPointerClickHandler h in clicks)
+            {
+                Call(() => h.OnPointerClick(data));
+            }
+            EngineHost.RunFrame();
+        }
+
+        // Types into the InputField at the path: sets its text (onValueChanged), ends the edit (onEndEdit), then a frame.
+        public void Type(string path, string text)
+        {
+            GameObject go = this.FindObject(path);
+            if (go == null)
+            {
+                return;
+            }
+            InputField field = go.GetComponent<InputField>();
+            if (field == null)
+            {
+                this.output("no InputField at " + path);
+                return;
+            }
+            Call(() => field.text = text);
+            Call(() => field.onEndEdit.Invoke(field.text));
+            EngineHost.RunFrame();
+        }
+
+        private static void Call(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+            }
+        }
+    }
+}

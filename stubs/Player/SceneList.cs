@@ -1,0 +1,55 @@
+// The host's scene list: scene name -> root component type of the scene, found by name in the Penguin
+// assembly (so the Player builds while a scene's files are still pending).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Player
+{
+    public static class SceneList
+    {
+        public static readonly Dictionary<string, string> RootTypes = new Dictionary<string, string>
+        {
+            { "Intro", "Penguin.View.Intro.Intro" },
+            { "Title", "Penguin.View.Title.EntryPoint" },
+            { "Home", "Penguin.View.Home.EntryPoint" },
+            { "StorySelect", "Penguin.View.StorySelect.EntryPoint" },
+            { "Story", "Penguin.View.Story.EntryPoint" },
+            { "Card", "Penguin.View.Card.EntryPoint" },
+            { "Idol", "Penguin.View.Idol.EntryPoint" },
+            { "LivePrepare", "Penguin.View.LivePrepare.EntryPoint" },
+            { "LiveEvent", "Penguin.View.LiveEvent.EntryPoint" },
+            { "LivePerformance", "Penguin.View.LivePerformance.EntryPoint" },
+            { "LiveResult", "Penguin.View.LiveResult.EntryPoint" },
+            { "GachaTicket", "Penguin.View.Gacha.EntryPoint" },
+            { "Album", "Penguin.View.Album.EntryPoint" },
+            { "Settings", "Penguin.View.Settings.EntryPoint" },
+            { "SoundTestPlayer", "Penguin.SoundTestPlayer.EntryPoint" },
+            { "StoryViewer", "Penguin.StoryTool.View.StoryViewer.EntryPoint" },
+            { "SoundManPrepare", "Penguin.LiveTool.SoundManPrepare.EntryPoint" },
+            { "SoundMan", "Penguin.LiveTool.SoundMan.EntryPoint" },
+            { "MotionEventEditor", "Penguin.MotionEventEditor.EntryPoint" },
+            { "Sandbox", "EntryPoint" },
+            { "SandboxDialogTest", "Penguin.Sandbox.DialogTest.EntryPoint" },
+            { "SandboxIdolModel", "Penguin.Sandbox.IdolModel.EntryPoint" },
+            { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
+        };
+
+        private static Assembly penguin;
+
+        // The root type of the scene, or null when the scene is unknown or its type is not built.
+        public static Type Resolve(string sceneName)
+        {
+            string typeName;
+            if (sceneName == null || !RootTypes.TryGetValue(sceneName, out typeName))
+            {
+                return null;
+            }
+            if (penguin == null)
+            {
+                penguin = Assembly.Load("Penguin");
+            }
+            return penguin.GetType(typeName, false);
+        }
+    }
+}
