@@ -1,0 +1,109 @@
+// Stands in for Jigbox.Components.ToggleGroup: keeps one of its toggles on. Turning a toggle on turns the others
+// off, sets ActiveToggleIndex and raises OnActiveToggleChangedDelegates with the index.
+using System;
+using System.Collections.Generic;
+using Jigbox.Delegatable;
+using UnityEngine;
+
+namespace Jigbox.Components
+{
+    public class ToggleGroup : MonoBehaviour
+    {
+        [SerializeField]
+        protected List<BasicToggle> toggles = new List<BasicToggle>();
+
+        private readonly DelegatableList onActiveToggleChangedDelegates = new DelegatableList();
+        private int activeToggleIndex = -1;
+        private bool changing;
+
+        public int ActiveToggleIndex
+        {
+            get { return this.activeToggleIndex; }
+        }
+
+        public DelegatableList OnActiveToggleChangedDelegates
+        {
+            get { return this.onActiveToggleChangedDelegates; }
+        }
+
+        public void Add(BasicToggle toggle, DelegatableObject.Callback onValueChanged = null)
+        {
+            if (toggle == null || this.toggles.Contains(toggle))
+            {
+                return;
+            }
+            this.toggles.Add(toggle);
+            this.Watch(toggle);
+            if (onValueChanged != null)
+            {
+                toggle.OnValueChangedDelegates.Add(onValueChanged);
+            }
+            if (toggle.IsOn)
+            {
+                this.Activate(this.toggles.Count - 1);
+            }
+        }
+
+        public void AddEvent(Action<int> callback)
+        {
+            this.onActiveToggleChangedDelegates.Add(callback);
+        }
+
+        public void SetActive(int index)
+        {
+            this.Activate(index);
+        }
+
+        public bool CanChangeValue(bool nextValue)
+        {
+            return nextValue;
+        }
+
+        protected virtual void Awake()
+        {
+            this.toggles.RemoveAll(t => t == null);
+            for (int i = 0; i < this.toggles.Count; i++)
+            {
+                this.Watch(this.toggles[i]);
+                if (this.toggles[i].IsOn && this.activeToggleIndex < 0)
+                {
+                    this.activeToggleIndex = i;
+                }
+            }
+        }
+
+        private void Watch(BasicToggle toggle)
+        {
+            toggle.ValueChangeValidator = this.CanChangeValue;
+            toggle.OnValueChangedDelegates.Add(() =>
+            {
+                if (toggle.IsOn && !this.changing)
+                {
+                    this.Activate(this.toggles.IndexOf(toggle));
+                }
+            });
+        }
+
+        private void Activate(int index)
+        {
+            this.changing = true;
+            try
+            {
+                for (int i = 0; i < this.toggles.Count; i++)
+                {
+                    this.toggles[i].IsOn = i == index;
+                }
+            }
+            finally
+            {
+                this.changing = false;
+            }
+            if (this.activeToggleIndex == index)
+            {
+                return;
+            }
+            this.activeToggleIndex = index;
+            this.onActiveToggleChangedDelegates.Execute(index);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stands in for Jigbox.Tween.EasingType: which end of the motion curve is eased.
+namespace Jigbox.Tween
+{
+    public enum EasingType
+    {
+        EaseIn,
+        EaseOut,
+        EaseInOut,
+    }
+}
