@@ -54,6 +54,11 @@ namespace Jigbox.Components
             this.Activate(index);
         }
 
+        internal BasicToggle ToggleAt(int index)
+        {
+            return index >= 0 && index < this.toggles.Count ? this.toggles[index] : null;
+        }
+
         public bool CanChangeValue(bool nextValue)
         {
             return nextValue;
