@@ -11,6 +11,12 @@ namespace Jigbox.Components
 
         public void SetColorMultiply(Color color)
         {
+            this.SetColorMultiply(color, 1f);
+        }
+
+        public void SetColorMultiply(Color color, float alpha)
+        {
+            color.a *= alpha;
             this.Register();
             for (int i = 0; i < this.graphics.Length; i++)
             {

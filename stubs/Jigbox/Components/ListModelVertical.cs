@@ -35,6 +35,11 @@ namespace Jigbox.Components
             return Math.Max(0, Math.Min(index, this.VirtualCellCount - 1));
         }
 
+        public int CellIndex(Vector2 position)
+        {
+            return this.CellIndex(position.y);
+        }
+
         public override int VisibleCellCount(bool extendable)
         {
             return this.VisibleUnitCount(this.ViewportSize.y, this.Padding.Top, this.Padding.Bottom, this.CellSize, this.Spacing, extendable);
@@ -47,7 +52,7 @@ namespace Jigbox.Components
             {
                 return;
             }
-            int first = Math.Max(0, Math.Min(this.CellIndex(position.y), this.VirtualCellCount - count));
+            int first = Math.Max(0, Math.Min(this.CellIndex(position), this.VirtualCellCount - count));
             HashSet<int> shown = new HashSet<int>();
             Queue<IndexedRectTransform> free = new Queue<IndexedRectTransform>();
             foreach (IndexedRectTransform cell in this.ManagedCells)

@@ -62,6 +62,11 @@ namespace Jigbox.Components
         public float CellSize
         {
             get { return this.Model.CellSize; }
+            set
+            {
+                this.cellSize = value;
+                this.Model.CellSize = value;
+            }
         }
 
         public Vector2 CellPivot
