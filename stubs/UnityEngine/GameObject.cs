@@ -10,6 +10,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
         internal bool dontDestroyOnLoad;
+        internal bool asset;
         internal int sceneHandle;
         private RectTransform rectTransform;
 
@@ -36,6 +37,12 @@ namespace UnityEngine
                     this.AddComponent(t);
                 }
             }
+        }
+
+        // False for a prefab asset and its children: they are not in a scene (never woken, updated or found).
+        internal bool InScene
+        {
+            get { return !this.rectTransform.root.gameObject.asset; }
         }
 
         public Transform transform

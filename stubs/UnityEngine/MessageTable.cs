@@ -44,7 +44,7 @@ namespace UnityEngine
         }
 
         // Calls the message; a coroutine-shaped message (IEnumerator Start) is started as a coroutine.
-        internal static void Send(Component target, string name, object argument)
+        internal static void Send(Object target, string name, object argument)
         {
             MethodInfo m = Find(target.GetType(), name, argument == null ? 0 : 1);
             if (m == null)
@@ -66,6 +66,11 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException ?? e);
             }
+        }
+
+        internal static void SendToObject(Object target, string name)
+        {
+            Send(target, name, null);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace UnityEngine
             List<GameObject> live = new List<GameObject>(objects.Count);
             foreach (GameObject go in objects)
             {
-                if (!go.destroyed)
+                if (!go.destroyed && go.InScene)
                 {
                     live.Add(go);
                 }
@@ -57,7 +57,7 @@ namespace UnityEngine
             foreach (Component c in born)
             {
                 MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && !mb.destroyed && !mb.awoken && mb.owner.activeInHierarchy)
+                if (mb != null && !mb.destroyed && !mb.awoken && mb.owner.activeInHierarchy && mb.owner.InScene)
                 {
                     Awake(mb);
                 }
@@ -97,7 +97,7 @@ namespace UnityEngine
                 return c;
             }
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null && go.activeInHierarchy)
+            if (mb != null && go.activeInHierarchy && go.InScene)
             {
                 Awake(mb);
             }
@@ -151,6 +151,10 @@ namespace UnityEngine
 
         internal static void HierarchyActivationChanged(GameObject go, bool active)
         {
+            if (!go.InScene)
+            {
+                return;
+            }
             List<GameObject> subtree = new List<GameObject>();
             CollectSubtree(go, false, subtree);
             foreach (GameObject node in subtree)

@@ -31,6 +31,13 @@ namespace UnityEngine
             FillLists();
         }
 
+        // An asset's serialized fields, made as on load: references to prefabs are blank prefab assets.
+        internal static void FillAsset(Object asset)
+        {
+            Fill(asset, null, 1);
+            pendingLists.Clear();
+        }
+
         // A component asked of a placeholder (an asset's instance) that lacks it: a blank one, filled.
         internal static Component AddBlank(GameObject go, Type type)
         {
@@ -125,9 +132,16 @@ namespace UnityEngine
             {
                 return null;
             }
+            if (holder == null)
+            {
+                Object prefab = AssetFactory.Blank(typeof(Transform).IsAssignableFrom(concrete) ? typeof(GameObject) : concrete, fieldName);
+                GameObject prefabObject = prefab as GameObject;
+                return prefabObject != null && concrete != typeof(GameObject) ? prefabObject.transform : prefab;
+            }
             string key = concrete.FullName + "/" + fieldName;
             Object existing;
-            if (sceneObjects.TryGetValue(key, out existing) && existing != null)
+            bool shared = holder.InScene;
+            if (shared && sceneObjects.TryGetValue(key, out existing) && existing != null)
             {
                 return existing;
             }
@@ -152,7 +166,10 @@ namespace UnityEngine
                 }
                 made = c;
             }
-            sceneObjects[key] = made;
+            if (shared)
+            {
+                sceneObjects[key] = made;
+            }
             return made;
         }
 

@@ -1,0 +1,82 @@
+// Stands in for Unity's UnityEngine.Animator. There are no controllers or clips here: each state lasts
+// StateLength seconds of the engine clock (times speed). Play(name) and SetTrigger(name) enter the state of
+// that name, so code that waits for a state's normalizedTime to reach 1 goes on after that time.
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        internal const float StateLength = 1f;
+
+        private string stateName = string.Empty;
+        private float stateTime;
+        private int lastFrame = -1;
+
+        public float speed { get; set; } = 1f;
+
+        public Playables.PlayableGraph playableGraph
+        {
+            get
+            {
+                this.Advance();
+                return new Playables.PlayableGraph(this.stateTime);
+            }
+        }
+
+        public void SetTrigger(string name)
+        {
+            this.Enter(name, 0f);
+        }
+
+        public void Play(string stateName)
+        {
+            this.Enter(stateName, 0f);
+        }
+
+        public void Play(string stateName, int layer)
+        {
+            this.Enter(stateName, 0f);
+        }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            this.Enter(stateName, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
+        }
+
+        public void Rebind()
+        {
+            this.stateName = string.Empty;
+            this.stateTime = 0f;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            this.Advance();
+            return new AnimatorStateInfo(this.stateName, this.stateTime / StateLength, StateLength);
+        }
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.name = this.stateName;
+            return new[] { new AnimatorClipInfo(clip) };
+        }
+
+        private void Enter(string name, float normalizedTime)
+        {
+            this.Advance();
+            this.stateName = name ?? string.Empty;
+            this.stateTime = normalizedTime * StateLength;
+        }
+
+        // The state's clock runs while the animator is enabled and its object active.
+        private void Advance()
+        {
+            int frame = Time.frameCount;
+            if (this.lastFrame >= 0 && frame > this.lastFrame && this.isActiveAndEnabled)
+            {
+                this.stateTime += (frame - this.lastFrame) * Time.deltaTime * this.speed;
+            }
+            this.lastFrame = frame;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+// Stands in for Unity's UnityEngine.UI.Dropdown: a list of text options; choosing one (value) raises
+// onValueChanged and shows it in captionText.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Dropdown : Selectable
+    {
+        [SerializeField]
+        private Text m_CaptionText;
+        [SerializeField]
+        private int m_Value;
+        [SerializeField]
+        private DropdownEvent m_OnValueChanged = new DropdownEvent();
+        private readonly List<string> options = new List<string>();
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        public DropdownEvent onValueChanged
+        {
+            get { return this.m_OnValueChanged; }
+            set { this.m_OnValueChanged = value; }
+        }
+
+        public Text captionText
+        {
+            get { return this.m_CaptionText; }
+            set { this.m_CaptionText = value; }
+        }
+
+        public int value
+        {
+            get { return this.m_Value; }
+            set
+            {
+                int v = Mathf.Clamp(value, 0, Mathf.Max(0, this.options.Count - 1));
+                if (v == this.m_Value)
+                {
+                    return;
+                }
+                this.m_Value = v;
+                this.RefreshShownValue();
+                this.m_OnValueChanged.Invoke(v);
+            }
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            this.options.AddRange(options);
+            this.RefreshShownValue();
+        }
+
+        public void ClearOptions()
+        {
+            this.options.Clear();
+            this.m_Value = 0;
+            this.RefreshShownValue();
+        }
+
+        public void RefreshShownValue()
+        {
+            if (this.m_CaptionText != null)
+            {
+                this.m_CaptionText.text = this.m_Value < this.options.Count ? this.options[this.m_Value] : string.Empty;
+            }
+        }
+    }
+}
