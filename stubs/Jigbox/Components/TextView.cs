@@ -21,6 +21,8 @@ namespace Jigbox.Components
         [SerializeField]
         private TextAlign alignment = TextAlign.Left;
 
+        private int visibleLength = -1;
+
         public string Text
         {
             get { return this.text; }
@@ -39,6 +41,24 @@ namespace Jigbox.Components
                 this.fontSize = value;
                 this.SetLayoutDirty();
             }
+        }
+
+        // How many characters are shown (all when never set).
+        public int VisibleLength
+        {
+            get { return this.visibleLength < 0 ? this.TextLength : this.visibleLength; }
+            set { this.visibleLength = value; }
+        }
+
+        // The index of the last character shown.
+        public int VisibleMaxIndex
+        {
+            get { return Math.Min(this.VisibleLength, this.TextLength) - 1; }
+        }
+
+        internal int TextLength
+        {
+            get { return Tags.Replace(this.text, string.Empty).Length; }
         }
 
         public TextAlign Alignment

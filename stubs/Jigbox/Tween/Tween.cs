@@ -99,6 +99,12 @@ namespace Jigbox.Tween
             return this;
         }
 
+        public ITween<T> RemoveOnComplete(Action<ITween<T>> callback)
+        {
+            this.onComplete.Remove(callback);
+            return this;
+        }
+
         public ITween<T> RemoveAllOnComplete()
         {
             this.onComplete.Clear();
