@@ -30,6 +30,7 @@ namespace Jigbox.Components
         private ScrollRect scrollRect;
 
         private IInstanceDisposer<GameObject> cellDisposer;
+        private bool contentPlaced;
         private readonly DelegatableList onUpdateCellDelegates = new DelegatableList();
 
         public IInstanceProvider<GameObject> CellProvider
@@ -118,7 +119,19 @@ namespace Jigbox.Components
                     content.transform.SetParent(this.Viewport, false);
                     this.ScrollRect.content = content.transform as RectTransform;
                 }
-                return this.ScrollRect.content;
+                RectTransform rect = this.ScrollRect.content;
+                if (!this.contentPlaced)
+                {
+                    // The content stretches over the viewport (its size delta is what exceeds the viewport),
+                    // its top at the viewport's top.
+                    this.contentPlaced = true;
+                    rect.anchorMin = Vector2.zero;
+                    rect.anchorMax = Vector2.one;
+                    rect.pivot = new Vector2(0.5f, 1f);
+                    rect.sizeDelta = Vector2.zero;
+                    rect.localPosition = this.ScrollOriginPoint;
+                }
+                return rect;
             }
         }
 
