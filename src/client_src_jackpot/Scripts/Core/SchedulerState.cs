@@ -1,0 +1,12 @@
+namespace Jackpot
+{
+    /// <summary>
+    ///     <see cref="IScheduler"/> の状態
+    /// </summary>
+    public enum SchedulerState
+    {
+        Working,
+        Pause,
+        Done
+    }
+}

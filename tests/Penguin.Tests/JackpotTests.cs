@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using Jackpot;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    [Collection("Engine")]
+    public class JackpotTests
+    {
+        public JackpotTests()
+        {
+            EngineHost.Reset();
+        }
+
+        [Fact]
+        public void MemoryGivesDefaultsForMissingKeysAndTryGetChecksTheType()
+        {
+            IMemory memory = new Memory();
+            memory.Set("n", 3);
+            memory.Set<object>("nothing", null);
+            Assert.Equal(3, memory.Get<int>("n"));
+            Assert.Equal(-1, memory.Get("missing", -1));
+            Assert.True(memory.Contains("nothing"));
+            string text;
+            Assert.False(memory.TryGet("n", out text));
+            int number;
+            Assert.True(memory.TryGet("n", out number));
+            memory.RemoveAll();
+            Assert.False(memory.ContainsKey("n"));
+        }
+
+        [Fact]
+        public void SchedulerRunsOnTheFollowingFramesAndStopsWhenFinished()
+        {
+            var calls = new List<string>();
+            Scheduler.DelayFrame(() => calls.Add("frame"));
+            Scheduler.DelayFrame(2, () => calls.Add("frame2"));
+            var finished = Scheduler.DelaySeconds(0.01f, () => calls.Add("finished"));
+            var seconds = Scheduler.DelaySeconds(0.1f, () => calls.Add("seconds"));
+            finished.Finish();
+            Assert.Empty(calls);
+
+            EngineHost.RunFrame();
+            Assert.Equal(new[] { "frame" }, calls);
+            EngineHost.RunFrame();
+            Assert.Equal(new[] { "frame", "frame2" }, calls);
+
+            seconds.Pause();
+            EngineHost.RunFrames(10);
+            Assert.Equal(SchedulerState.Pause, seconds.State);
+            seconds.Resume();
+            EngineHost.RunFrames(4);
+            Assert.DoesNotContain("seconds", calls);
+            EngineHost.RunFrames(2);
+            Assert.Contains("seconds", calls);
+            Assert.Equal(SchedulerState.Done, seconds.State);
+            Assert.DoesNotContain("finished", calls);
+        }
+
+        [Fact]
+        public void ScheduleRepeatsUntilFinished()
+        {
+            var count = 0;
+            var repeating = Scheduler.Schedule(0.05f, () => count++);
+            EngineHost.RunFrames(31);
+            Assert.Equal(10, count);
+            repeating.Finish();
+            EngineHost.RunFrames(10);
+            Assert.Equal(10, count);
+        }
+    }
+}
