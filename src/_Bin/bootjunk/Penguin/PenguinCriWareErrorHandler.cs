@@ -1,0 +1,9 @@
+namespace Penguin
+{
+    /// <summary>
+    /// CRIWARE のエラーでアプリを落とさないためのエラーハンドラ
+    /// </summary>
+    public class PenguinCriWareErrorHandler : CriWareErrorHandler
+    {
+    }
+}

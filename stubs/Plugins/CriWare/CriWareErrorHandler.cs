@@ -1,0 +1,5 @@
+// Stands in for CRIWARE's CriWareErrorHandler component.
+public class CriWareErrorHandler : UnityEngine.MonoBehaviour
+{
+    public bool dontDestroyOnLoad;
+}
