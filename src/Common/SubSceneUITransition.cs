@@ -1,7 +1,6 @@
 using Jackpot;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.Input;
 using Penguin.Loader;
 using Penguin.View.Common.Dialog;
 using UnityEngine;
@@ -10,9 +9,7 @@ using Jigbox.Components;
 using Jigbox.Delegatable;
 using Jigbox.Tween;
 using Penguin.Extends;
-using Penguin.Module;
 using Penguin.View;
-using Penguin.View.ActionSet;
 using Penguin.View.Common;
 using Penguin.View.Common.Canvas;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using SelmeVel.Definition;
 using Penguin.Extends;
 using Penguin.View.Common.Item;
 using UnityEngine;

@@ -4,7 +4,7 @@ using Jackpot;
 using Jigbox.Components;
 using Penguin.Loader;
 using Penguin.DM;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Penguin.View.Common.Dialog;
 using Penguin.Extends;
 

@@ -1,4 +1,4 @@
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Jigbox.Components;
 using Penguin.Extends;
 using Penguin.View.Common.Dialog;

@@ -6,7 +6,6 @@ using System.Linq;
 
 using SelmeVel;
 using Penguin;
-using Penguin.UI;
 using Penguin.Loader;
 using Jackpot;
 using System.IO;

@@ -5,7 +5,7 @@ namespace Penguin.View
     using Loader;
     using Penguin.DM;
     using Penguin.DM.Dbapi;
-    using Penguin.Loader.PackageManager;
+    using static Penguin.Loader.PackageManager;
     using System;
     using System.Collections;
     using System.Collections.Generic;

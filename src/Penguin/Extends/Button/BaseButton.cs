@@ -1,6 +1,5 @@
 using System;
 using Jigbox.Components;
-using Penguin.ExternalPackage.Common;
 using Penguin.UserEvent;
 
 namespace Penguin.Extends

@@ -1,7 +1,6 @@
 using Jigbox.Components;
 using Jigbox.Tween;
 using UnityEngine;
-using Penguin.ExternalPackage.Common;
 
 namespace Penguin.Extends
 {

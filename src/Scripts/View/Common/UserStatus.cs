@@ -5,7 +5,6 @@ using Penguin.DM;
 using Penguin.Extends;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Shop;
-using Penguin.View.Sound;
 using Jackpot;
 using Jigbox.Components;
 using Penguin.DM.Dbapi;

@@ -1,4 +1,3 @@
-using Penguin.View.Common.Background;
 using Jigbox.Watch;
 using System.Collections.Generic;
 using Penguin.Extends;
@@ -9,9 +8,9 @@ namespace Penguin.View.Common
 {
     public static class ViewUtility
     {
-        public static Canvas GetParentCanvas(Transform transform)
+        public static UnityEngine.Canvas GetParentCanvas(Transform transform)
         {
-            var parents = transform.GetComponentsInParent<Canvas>();
+            var parents = transform.GetComponentsInParent<UnityEngine.Canvas>();
 
             if (parents != null && parents.Length > 0)
             {

@@ -1,6 +1,6 @@
 using System;
 using Penguin.DM;
-using Penguin.DM.AlbumDM;
+using static Penguin.DM.AlbumDM;
 using Penguin.DM.Dbapi;
 using Penguin.Loader;
 using Penguin.Extends;

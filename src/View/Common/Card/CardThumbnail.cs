@@ -1,4 +1,4 @@
-using Penguin.DM.DeckCardDM;
+using static Penguin.DM.DeckCardDM;
 using Penguin.Extends;
 using UnityEngine;
 using Jigbox.Tween;

@@ -1,6 +1,6 @@
 using System;
 using Penguin.DM.Dbapi;
-using Penguin.DM.InfoTriggerDM;
+using static Penguin.DM.InfoTriggerDM;
 using Penguin.View.Common.Dialog;
 using Penguin.View.InfoTrigger;
 

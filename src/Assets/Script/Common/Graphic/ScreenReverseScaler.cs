@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Penguin.ExternalPackage.Common;
 using Penguin.View;
 
 namespace Penguin.View.Graphic

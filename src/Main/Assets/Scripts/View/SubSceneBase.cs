@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Penguin.AsyncRunner;
 using Penguin.DM;
 using Penguin.Loader;
-using Penguin.Loader.PackageManager;
+using static Penguin.Loader.PackageManager;
 using Penguin.View.Common;
 using UnityEngine;
 using UnityEngine.SceneManagement;

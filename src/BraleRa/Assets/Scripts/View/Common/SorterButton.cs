@@ -3,7 +3,6 @@ using Penguin.DM.Dbapi;
 using Jackpot;
 using Jigbox.Components;
 using Penguin.Extends;
-using Penguin.Master.Config;
 using Penguin.View.Common.Dialog;
 using System;
 using System.Linq;

@@ -1,9 +1,8 @@
 using Jigbox.Components;
 using Jigbox.Delegatable;
 using Penguin.AsyncRunner;
-using Penguin.Characters;
 using Penguin.DM.Dbapi;
-using Penguin.DM.InfoTriggerDM;
+using static Penguin.DM.InfoTriggerDM;
 using Penguin.Extends;
 using Penguin.Loader;
 using Penguin.View.Common.Canvas;

@@ -2,7 +2,7 @@ namespace Penguin.View.Common.Dialog
 {
     using Jackpot;
     using Penguin.AsyncRunner;
-    using Penguin.Loader.PackageManager;
+    using static Penguin.Loader.PackageManager;
     using Penguin.View.Common.Canvas;
     using Penguin.View.Common.Effect;
     using System;

@@ -9,7 +9,7 @@ using Jigbox.Components;
 using Penguin.DM;
 using Penguin.Extends;
 using Penguin.Loader;
-using Penguin.Loader.PackageManager;
+using static Penguin.Loader.PackageManager;
 using Jigbox.Widgets;
 
 namespace Penguin.View.Common.Dialog
