@@ -16,6 +16,8 @@ namespace UnityEngine
 
         public Vector2 pivot { get; private set; }
 
+        public Vector4 border { get; private set; }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite s = new Sprite();
