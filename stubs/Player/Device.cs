@@ -24,6 +24,27 @@ namespace Player
 
         public bool Quit { get; private set; }
 
+        // Frames keep pace with the wall clock (60 a second), as on a device, so that the engine clock and the
+        // time the stand-in server takes to answer stay in step. Off: frames run as fast as they can.
+        public bool RealTime { get; set; } = true;
+
+        private readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        private double nextFrameAt;
+
+        private void RunFrame()
+        {
+            if (this.RealTime)
+            {
+                double now = this.clock.Elapsed.TotalSeconds;
+                if (now < this.nextFrameAt)
+                {
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(this.nextFrameAt - now));
+                }
+                this.nextFrameAt = Math.Max(now, this.nextFrameAt) + 1.0 / 60.0;
+            }
+            EngineHost.RunFrame();
+        }
+
         // The PlayerPrefs keys that point the client at the stand-in server (read by
         // src/Assets/cef/Common/DM/AOS/DebugServerConfig.cs through LocalStorage).
         public void Configure(string serverUrl)
@@ -42,7 +63,7 @@ namespace Player
         // Loads the first scene and runs one frame; false when its root type is not built.
         public bool Start(string sceneName)
         {
-            if (SceneList.Resolve(sceneName) == null)
+            if (EngineHost.SceneResolver(sceneName) == null)
             {
                 string typeName;
                 this.output(SceneList.RootTypes.TryGetValue(sceneName, out typeName)
@@ -51,7 +72,7 @@ namespace Player
                 return false;
             }
             EngineHost.LoadFirstScene(sceneName);
-            EngineHost.RunFrame();
+            this.RunFrame();
             return true;
         }
 
@@ -77,7 +98,7 @@ namespace Player
                         }
                         for (int i = 0; i < n && !EngineHost.QuitRequested; i++)
                         {
-                            EngineHost.RunFrame();
+                            this.RunFrame();
                         }
                         break;
                     case "tree":
@@ -91,7 +112,7 @@ namespace Player
                         break;
                     case "back":
                         EngineHost.PressEscape();
-                        EngineHost.RunFrame();
+                        this.RunFrame();
                         break;
                     case "quit":
                         this.Quit = true;
@@ -226,7 +247,7 @@ namespace Player
             {
                 Call(() => h.OnPointerClick(data));
             }
-            EngineHost.RunFrame();
+            this.RunFrame();
         }
 
         // Types into the InputField at the path: sets its text (onValueChanged), ends the edit (onEndEdit), then a frame.
@@ -245,7 +266,7 @@ namespace Player
             }
             Call(() => field.text = text);
             Call(() => field.onEndEdit.Invoke(field.text));
-            EngineHost.RunFrame();
+            this.RunFrame();
         }
 
         private static void Call(Action action)

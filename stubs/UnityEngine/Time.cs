@@ -1,10 +1,12 @@
-// Stands in for Unity's UnityEngine.Time: the engine clock, advancing a fixed 1/60 s each frame.
+// Stands in for Unity's UnityEngine.Time: the engine clock, advancing a fixed 1/60 s each frame;
+// realtimeSinceStartup is wall-clock time, as in Unity.
 namespace UnityEngine
 {
     public static class Time
     {
         internal const float FrameSeconds = 1f / 60f;
         private static float levelLoadTime;
+        private static System.Diagnostics.Stopwatch realtime = System.Diagnostics.Stopwatch.StartNew();
 
         public static float deltaTime { get; private set; }
 
@@ -19,7 +21,7 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup
         {
-            get { return time; }
+            get { return (float)realtime.Elapsed.TotalSeconds; }
         }
 
         public static int frameCount { get; private set; }
@@ -42,6 +44,7 @@ namespace UnityEngine
             deltaTime = 0f;
             time = 0f;
             levelLoadTime = 0f;
+            realtime = System.Diagnostics.Stopwatch.StartNew();
             fixedDeltaTime = FrameSeconds;
         }
     }
