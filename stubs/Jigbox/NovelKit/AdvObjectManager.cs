@@ -37,7 +37,7 @@ namespace Jigbox.NovelKit
                 return found;
             }
             string name = PrefabName(type);
-            System.Type componentType = AdvComponents.Named(name, typeof(AdvObjectBase));
+            System.Type componentType = PrefabScripts.Named(name, typeof(AdvObjectBase));
             if (componentType == null)
             {
                 Debug.LogError("NovelKit: no object type " + name);

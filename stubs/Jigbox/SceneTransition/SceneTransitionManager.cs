@@ -61,13 +61,19 @@ namespace Jigbox.SceneTransition
             }
         }
 
-        // Makes a transition from the prefab at the path (the default one when the path is empty).
+        // Makes a transition from the prefab at the path (the default one when the path is empty), with the
+        // transition script the prefab is named after when there is one.
         public BaseSceneTransitionController CreateTransition(string prefabPath)
         {
             string path = string.IsNullOrEmpty(prefabPath) ? this.DefaultTransitionPrefabPath : prefabPath;
-            string name = string.IsNullOrEmpty(path) ? "SceneTransition" : path.Substring(path.LastIndexOf('/') + 1);
-            GameObject go = new GameObject(name);
-            return go.AddComponent<BaseSceneTransitionController>();
+            if (string.IsNullOrEmpty(path))
+            {
+                return new GameObject("SceneTransition").AddComponent<BaseSceneTransitionController>();
+            }
+            GameObject go = Instantiate(Resources.Load<GameObject>(path));
+            go.name = path.Substring(path.LastIndexOf('/') + 1);
+            Type type = PrefabScripts.Named(go.name, typeof(BaseSceneTransitionController)) ?? typeof(BaseSceneTransitionController);
+            return (BaseSceneTransitionController)go.GetComponent(type);
         }
 
         public bool Begin(BaseSceneTransitionController transition)

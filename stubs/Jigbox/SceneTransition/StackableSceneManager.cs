@@ -96,6 +96,10 @@ namespace Jigbox.SceneTransition
         // Goes back to the scene below the current one.
         public void BackScene()
         {
+            if (this.IsBusy(this.stack.Count < 2 ? null : this.stack[this.stack.Count - 2].SceneName))
+            {
+                return;
+            }
             if (this.stack.Count < 2)
             {
                 Debug.LogWarning("StackableSceneManager: no scene to go back to");
@@ -112,6 +116,10 @@ namespace Jigbox.SceneTransition
             if (index < 0)
             {
                 Debug.LogWarning("StackableSceneManager: " + sceneName + " is not on the stack");
+                return;
+            }
+            if (this.IsBusy(sceneName))
+            {
                 return;
             }
             this.stack.RemoveRange(index + 1, this.stack.Count - index - 1);
@@ -134,12 +142,21 @@ namespace Jigbox.SceneTransition
             }
         }
 
+        private bool IsBusy(string sceneName)
+        {
+            if (!SceneTransitionManager.Instance.IsTransition)
+            {
+                return false;
+            }
+            Debug.LogWarning("StackableSceneManager: a transition is running; " + sceneName + " is not loaded");
+            return true;
+        }
+
         private void Transit(string sceneName)
         {
             SceneTransitionManager manager = SceneTransitionManager.Instance;
-            if (manager.IsTransition)
+            if (this.IsBusy(sceneName))
             {
-                Debug.LogWarning("StackableSceneManager: a transition is running; " + sceneName + " is not loaded");
                 return;
             }
             BaseSceneTransitionController transition = manager.CreateTransition(manager.DefaultTransitionPrefabPath);
