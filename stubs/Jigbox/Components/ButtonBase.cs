@@ -36,9 +36,6 @@ namespace Jigbox.Components
         private float pressTime;
         private float repeatTime;
 
-        [SerializeField]
-        private RaycastArea raycastArea;
-
         public List<EventEntry> Entries
         {
             get { return this.entries; }
@@ -59,7 +56,7 @@ namespace Jigbox.Components
 
         public RaycastArea RaycastArea
         {
-            get { return this.raycastArea; }
+            get { return this.GetComponent<RaycastArea>(); }
         }
 
         public virtual Type DefaultTransitionClass
@@ -188,7 +185,8 @@ namespace Jigbox.Components
 
         private T GetOrAdd<T>(Type defaultType) where T : Component
         {
-            T component = this.GetComponent<T>();
+            T[] found = this.GetComponents<T>();
+            T component = found.Length > 0 ? found[0] : null;
             if (component == null && defaultType != null && typeof(T).IsAssignableFrom(defaultType))
             {
                 component = (T)this.gameObject.AddComponent(defaultType);

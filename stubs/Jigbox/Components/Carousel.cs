@@ -29,7 +29,8 @@ namespace Jigbox.Components
             {
                 if (this.cellLayoutGroup == null)
                 {
-                    this.cellLayoutGroup = this.GetComponentInChildren<GridLayoutGroup>(true);
+                    GridLayoutGroup[] groups = this.GetComponentsInChildren<GridLayoutGroup>(true);
+                    this.cellLayoutGroup = groups.Length > 0 ? groups[0] : null;
                     if (this.cellLayoutGroup == null)
                     {
                         GameObject content = new GameObject("Content", typeof(RectTransform));
@@ -47,7 +48,10 @@ namespace Jigbox.Components
             {
                 if (this.transitionBase == null)
                 {
-                    this.transitionBase = this.GetComponent<CarouselTransitionBase>() ?? this.gameObject.AddComponent<BasicCarouselTransition>();
+                    CarouselTransitionBase[] transitions = this.GetComponents<CarouselTransitionBase>();
+                    this.transitionBase = transitions.Length > 0
+                        ? transitions[0]
+                        : (CarouselTransitionBase)this.gameObject.AddComponent(PrefabScripts.Concrete(typeof(BasicCarouselTransition)));
                 }
                 this.transitionBase.Content = this.CellLayoutGroup.transform as RectTransform;
                 return this.transitionBase;

@@ -9,7 +9,7 @@ namespace Jigbox.Components
 {
     public class ToggleGroup : MonoBehaviour
     {
-        [SerializeField]
+        // Not filled from the scene: the toggles of a group are the ones added to it.
         protected List<BasicToggle> toggles = new List<BasicToggle>();
 
         private readonly DelegatableList onActiveToggleChangedDelegates = new DelegatableList();
