@@ -13,15 +13,17 @@ namespace Jigbox.Tween
 
         internal static void Add(Func<float, bool> step)
         {
-            if (!steps.Contains(step))
-            {
-                steps.Add(step);
-            }
             if (instance == null)
             {
+                // A new world (the last worker went with it): its tweens are gone too.
+                steps.Clear();
                 GameObject go = new GameObject("TweenWorker");
                 DontDestroyOnLoad(go);
                 instance = go.AddComponent<TweenWorker>();
+            }
+            if (!steps.Contains(step))
+            {
+                steps.Add(step);
             }
         }
 
