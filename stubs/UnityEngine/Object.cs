@@ -14,6 +14,8 @@ namespace UnityEngine
         [NonSerialized]
         internal bool destroyed;
         [NonSerialized]
+        internal bool destroying;
+        [NonSerialized]
         internal bool placeholder;
         [NonSerialized]
         private string objectName;

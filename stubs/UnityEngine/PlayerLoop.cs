@@ -343,10 +343,11 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed)
+            if (obj.destroyed || obj.destroying)
             {
                 return;
             }
+            obj.destroying = true;
             GameObject go = obj as GameObject;
             Component component = obj as Component;
             if (component is Transform)
@@ -384,8 +385,13 @@ namespace UnityEngine
 
         private static void DestroyGameObject(GameObject go)
         {
+            go.destroying = true;
             List<GameObject> subtree = new List<GameObject>();
             CollectSubtree(go, true, subtree);
+            foreach (GameObject node in subtree)
+            {
+                node.destroying = true;
+            }
             foreach (GameObject node in subtree)
             {
                 if (!node.activeInHierarchy)
