@@ -1,5 +1,6 @@
 // Stands in for Unity's UnityEngine.Application: the data folders (persistentDataPath from PENGUIN_DATA or
-// ~/.penguin), the platform (a Linux player), the log event, OpenURL (printed) and Quit (asks the host to stop).
+// ~/.penguin), the platform (a Linux player), the log event, OpenURL (printed) and Quit (at the end of the frame
+// scripts get OnApplicationQuit and the host stops).
 using System;
 using System.IO;
 

@@ -15,6 +15,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly List<Component> unborn = new List<Component>();
         private static int deferDepth;
+        private static bool quitSent;
 
         internal static void Register(GameObject go)
         {
@@ -324,6 +325,20 @@ namespace UnityEngine
             RunCoroutines(true);
             ProcessDestroyQueue();
             SceneManagement.SceneManager.ProcessPendingLoad();
+            if (Application.isQuitting && !quitSent)
+            {
+                quitSent = true;
+                foreach (GameObject go in AllGameObjects())
+                {
+                    foreach (MonoBehaviour mb in Behaviours(go))
+                    {
+                        if (mb.awoken)
+                        {
+                            MessageTable.Send(mb, "OnApplicationQuit", null);
+                        }
+                    }
+                }
+            }
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)
@@ -453,6 +468,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             unborn.Clear();
             deferDepth = 0;
+            quitSent = false;
             UI.Graphic.Reset();
         }
     }
