@@ -35,29 +35,14 @@ namespace UnityEngine
             get { return (float)this.pixelWidth / this.pixelHeight; }
         }
 
-        public int pixelWidth
+        internal int pixelWidth
         {
             get { return this.targetTexture != null ? this.targetTexture.width : Screen.width; }
         }
 
-        public int pixelHeight
+        internal int pixelHeight
         {
             get { return this.targetTexture != null ? this.targetTexture.height : Screen.height; }
-        }
-
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in allCameras)
-                {
-                    if (c.CompareTag("MainCamera"))
-                    {
-                        return c;
-                    }
-                }
-                return null;
-            }
         }
 
         public static Camera[] allCameras

@@ -15,22 +15,7 @@ namespace UnityEngine
 
         public bool overrideSorting { get; set; }
 
-        public int sortingLayerID { get; set; }
-
         public string sortingLayerName { get; set; } = "Default";
-
-        public bool pixelPerfect { get; set; }
-
-        public float scaleFactor { get; set; } = 1f;
-
-        public bool isRootCanvas
-        {
-            get
-            {
-                Transform p = this.transform.parent;
-                return p == null || p.GetComponentInParent<Canvas>() == null;
-            }
-        }
 
         public static Material GetDefaultCanvasMaterial()
         {
@@ -40,11 +25,6 @@ namespace UnityEngine
                 defaultCanvasMaterial.name = "Default UI Material";
             }
             return defaultCanvasMaterial;
-        }
-
-        public static void ForceUpdateCanvases()
-        {
-            UI.Graphic.UpdateCanvases();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.CanvasGroup: alpha and input switches for a UI subtree.
+// Stands in for Unity's UnityEngine.CanvasGroup: the alpha of a UI subtree.
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
@@ -10,11 +10,5 @@ namespace UnityEngine
             get { return this.alphaValue; }
             set { this.alphaValue = Mathf.Clamp01(value); }
         }
-
-        public bool interactable { get; set; } = true;
-
-        public bool blocksRaycasts { get; set; } = true;
-
-        public bool ignoreParentGroups { get; set; }
     }
 }

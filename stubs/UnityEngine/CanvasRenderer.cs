@@ -6,11 +6,6 @@ namespace UnityEngine
         private float alpha = 1f;
         private Color color = Color.white;
 
-        public float GetAlpha()
-        {
-            return this.alpha;
-        }
-
         public void SetAlpha(float alpha)
         {
             this.alpha = alpha;
@@ -25,7 +20,5 @@ namespace UnityEngine
         {
             this.color = color;
         }
-
-        public bool cull { get; set; }
     }
 }

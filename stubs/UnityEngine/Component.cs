@@ -39,11 +39,6 @@ namespace UnityEngine
             set { this.owner.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.owner.CompareTag(tag);
-        }
-
         public Component GetComponent(Type type)
         {
             return this.owner.GetComponent(type);

@@ -15,9 +15,5 @@ namespace UnityEngine
         public void RequestCharactersInTexture(string characters, int size)
         {
         }
-
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style)
-        {
-        }
     }
 }

@@ -326,11 +326,6 @@ namespace UnityEngine
             return Cast<T>(this.GetComponentsInParent(typeof(T), includeInactive));
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public static GameObject Find(string name)
         {
             if (string.IsNullOrEmpty(name))

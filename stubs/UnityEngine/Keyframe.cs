@@ -26,8 +26,8 @@ namespace UnityEngine
 
         public float value { get; set; }
 
-        public float inTangent { get; set; }
+        internal float inTangent { get; set; }
 
-        public float outTangent { get; set; }
+        internal float outTangent { get; set; }
     }
 }

@@ -16,11 +16,6 @@ namespace UnityEngine
             this.positions[index] = position;
         }
 
-        public Vector3 GetPosition(int index)
-        {
-            return this.positions[index];
-        }
-
         public AnimationCurve widthCurve { get; set; } = AnimationCurve.Linear(0f, 1f, 1f, 1f);
 
         public float widthMultiplier { get; set; } = 1f;
@@ -28,7 +23,5 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
 
         public Color endColor { get; set; } = Color.white;
-
-        public bool useWorldSpace { get; set; } = true;
     }
 }

@@ -22,7 +22,7 @@ namespace UnityEngine
             this.properties = new Dictionary<string, object>(source.properties);
         }
 
-        public Shader shader { get; set; }
+        internal Shader shader { get; set; }
 
         public Color color
         {
@@ -58,7 +58,7 @@ namespace UnityEngine
             return this.properties.TryGetValue(name, out v) && v is Color ? (Color)v : Color.white;
         }
 
-        public Texture GetTexture(string name)
+        internal Texture GetTexture(string name)
         {
             object v;
             return this.properties.TryGetValue(name, out v) ? v as Texture : null;

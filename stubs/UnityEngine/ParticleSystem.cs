@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public int maxParticles { get; set; } = 1000;
 
-        public float startLifetime { get; set; } = 5f;
+        internal float startLifetime { get; set; } = 5f;
 
         public bool isPlaying
         {

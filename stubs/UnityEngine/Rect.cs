@@ -53,22 +53,22 @@ namespace UnityEngine
             get { return new Vector2(this.m_XMin + this.m_Width / 2f, this.m_YMin + this.m_Height / 2f); }
         }
 
-        public float xMin
+        internal float xMin
         {
             get { return this.m_XMin; }
         }
 
-        public float yMin
+        internal float yMin
         {
             get { return this.m_YMin; }
         }
 
-        public float xMax
+        internal float xMax
         {
             get { return this.m_XMin + this.m_Width; }
         }
 
-        public float yMax
+        internal float yMax
         {
             get { return this.m_YMin + this.m_Height; }
         }

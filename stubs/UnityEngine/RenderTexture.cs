@@ -21,11 +21,6 @@ namespace UnityEngine
 
         public RenderTextureFormat format { get; set; }
 
-        public bool IsCreated()
-        {
-            return this.created;
-        }
-
         private bool created;
 
         public bool Create()

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public int sortingOrder { get; set; }
 
-        public int sortingLayerID { get; set; }
-
         public string sortingLayerName { get; set; } = "Default";
 
         public bool receiveShadows { get; set; } = true;
@@ -45,12 +43,6 @@ namespace UnityEngine
                 return this.materials[0];
             }
             set { this.materials = new[] { value }; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])this.materials.Clone(); }
-            set { this.materials = (Material[])value.Clone(); }
         }
 
         public void GetPropertyBlock(MaterialPropertyBlock dest)

@@ -30,11 +30,6 @@ namespace UnityEngine
             Array.Copy(colors, this.pixels, Math.Min(colors.Length, this.pixels.Length));
         }
 
-        public Color[] GetPixels()
-        {
-            return (Color[])this.pixels.Clone();
-        }
-
         public void Apply()
         {
         }

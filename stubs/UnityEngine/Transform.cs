@@ -55,13 +55,7 @@ namespace UnityEngine
             set { this.localRotationValue = this.parentTransform == null ? value : Quaternion.Inverse(this.parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return this.rotation.eulerAngles; }
-            set { this.rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return this.parentTransform == null ? this.localScaleValue : Vector3.Scale(this.parentTransform.lossyScale, this.localScaleValue); }
         }
@@ -210,18 +204,6 @@ namespace UnityEngine
                 current = next;
             }
             return current;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public int GetSiblingIndex()

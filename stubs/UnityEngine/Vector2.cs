@@ -37,7 +37,7 @@ namespace UnityEngine
             get { return (float)Math.Sqrt(this.x * this.x + this.y * this.y); }
         }
 
-        public float sqrMagnitude
+        internal float sqrMagnitude
         {
             get { return this.x * this.x + this.y * this.y; }
         }

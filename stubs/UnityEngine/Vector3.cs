@@ -49,7 +49,7 @@ namespace UnityEngine
             get { return (float)Math.Sqrt(this.x * this.x + this.y * this.y + this.z * this.z); }
         }
 
-        public float sqrMagnitude
+        internal float sqrMagnitude
         {
             get { return this.x * this.x + this.y * this.y + this.z * this.z; }
         }
@@ -90,11 +90,6 @@ namespace UnityEngine
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 

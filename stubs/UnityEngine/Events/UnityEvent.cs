@@ -11,11 +11,6 @@ namespace UnityEngine.Events
             this.Listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            this.Listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             this.InvokeAll(null);

@@ -11,11 +11,6 @@ namespace UnityEngine.Events
             this.Listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            this.Listeners.Remove(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             this.InvokeAll(new object[] { arg0 });

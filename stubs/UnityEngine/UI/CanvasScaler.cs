@@ -28,7 +28,7 @@ namespace UnityEngine.UI
 
         public float matchWidthOrHeight { get; set; }
 
-        public float scaleFactor
+        internal float scaleFactor
         {
             get
             {

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.UI.Dropdown: a list of text options; choosing one (value) raises
-// onValueChanged and shows it in captionText.
+// onValueChanged.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -8,8 +8,6 @@ namespace UnityEngine.UI
 {
     public class Dropdown : Selectable
     {
-        [SerializeField]
-        private Text m_CaptionText;
         [SerializeField]
         private int m_Value;
         [SerializeField]
@@ -27,12 +25,6 @@ namespace UnityEngine.UI
             set { this.m_OnValueChanged = value; }
         }
 
-        public Text captionText
-        {
-            get { return this.m_CaptionText; }
-            set { this.m_CaptionText = value; }
-        }
-
         public int value
         {
             get { return this.m_Value; }
@@ -44,7 +36,6 @@ namespace UnityEngine.UI
                     return;
                 }
                 this.m_Value = v;
-                this.RefreshShownValue();
                 this.m_OnValueChanged.Invoke(v);
             }
         }
@@ -52,22 +43,12 @@ namespace UnityEngine.UI
         public void AddOptions(List<string> options)
         {
             this.options.AddRange(options);
-            this.RefreshShownValue();
         }
 
         public void ClearOptions()
         {
             this.options.Clear();
             this.m_Value = 0;
-            this.RefreshShownValue();
-        }
-
-        public void RefreshShownValue()
-        {
-            if (this.m_CaptionText != null)
-            {
-                this.m_CaptionText.text = this.m_Value < this.options.Count ? this.options[this.m_Value] : string.Empty;
-            }
         }
     }
 }

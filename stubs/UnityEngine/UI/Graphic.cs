@@ -28,7 +28,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public static Material defaultGraphicMaterial
+        private static Material DefaultGraphicMaterial
         {
             get
             {
@@ -40,24 +40,14 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Material defaultMaterial
-        {
-            get { return defaultGraphicMaterial; }
-        }
-
         public virtual Material material
         {
-            get { return this.m_Material != null ? this.m_Material : this.defaultMaterial; }
+            get { return this.m_Material != null ? this.m_Material : DefaultGraphicMaterial; }
             set
             {
                 this.m_Material = value;
                 this.SetMaterialDirty();
             }
-        }
-
-        public virtual Material materialForRendering
-        {
-            get { return this.material; }
         }
 
         public virtual Texture mainTexture
@@ -81,22 +71,13 @@ namespace UnityEngine.UI
             get { return this.GetComponentInParent<Canvas>(); }
         }
 
-        public CanvasRenderer canvasRenderer
-        {
-            get
-            {
-                CanvasRenderer r = this.GetComponent<CanvasRenderer>();
-                return r != null ? r : this.gameObject.AddComponent<CanvasRenderer>();
-            }
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
             this.SetAllDirty();
         }
 
-        public virtual void SetAllDirty()
+        internal void SetAllDirty()
         {
             this.SetLayoutDirty();
             this.SetVerticesDirty();
@@ -107,7 +88,7 @@ namespace UnityEngine.UI
         {
         }
 
-        public virtual void SetMaterialDirty()
+        internal void SetMaterialDirty()
         {
         }
 
@@ -117,17 +98,6 @@ namespace UnityEngine.UI
             {
                 dirty.Add(this);
             }
-        }
-
-        public virtual void SetNativeSize()
-        {
-        }
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color c = this.color;
-            c.a = alpha;
-            this.color = c;
         }
 
         protected virtual void OnPopulateMesh(VertexHelper vh)

@@ -6,10 +6,6 @@ namespace UnityEngine.UI
     {
         public float spacing { get; set; }
 
-        public bool childForceExpandWidth { get; set; } = true;
-
-        public bool childForceExpandHeight { get; set; } = true;
-
         internal void ArrangeAlong(int axis)
         {
             float position = axis == 0 ? this.padding.left : this.padding.top;

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.UI.InputField: an editable text; setting text (the host's `type`)
-// validates it by contentType and onValidateInput, raises onValueChanged, and shows it in textComponent.
+// validates it by contentType and onValidateInput, and raises onValueChanged.
 using System;
 using System.Text;
 using UnityEngine.Events;
@@ -10,12 +10,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private string m_Text = string.Empty;
-        [SerializeField]
-        private Text m_TextComponent;
-        [SerializeField]
-        private Graphic m_Placeholder;
-        [SerializeField]
-        private int m_CharacterLimit;
         [SerializeField]
         private ContentType m_ContentType;
         [SerializeField]
@@ -63,33 +57,10 @@ namespace UnityEngine.UI
             set { this.m_OnEndEdit = value; }
         }
 
-        public Text textComponent
-        {
-            get { return this.m_TextComponent; }
-            set { this.m_TextComponent = value; }
-        }
-
-        public Graphic placeholder
-        {
-            get { return this.m_Placeholder; }
-            set { this.m_Placeholder = value; }
-        }
-
-        public int characterLimit
-        {
-            get { return this.m_CharacterLimit; }
-            set { this.m_CharacterLimit = value; }
-        }
-
         public ContentType contentType
         {
             get { return this.m_ContentType; }
             set { this.m_ContentType = value; }
-        }
-
-        public bool isFocused
-        {
-            get { return false; }
         }
 
         public string text
@@ -103,16 +74,6 @@ namespace UnityEngine.UI
                     return;
                 }
                 this.m_Text = validated;
-                if (this.m_TextComponent != null)
-                {
-                    this.m_TextComponent.text = this.m_ContentType == ContentType.Password || this.m_ContentType == ContentType.Pin
-                        ? new string('*', validated.Length)
-                        : validated;
-                }
-                if (this.m_Placeholder != null)
-                {
-                    this.m_Placeholder.enabled = validated.Length == 0;
-                }
                 this.m_OnValueChanged.Invoke(validated);
             }
         }
@@ -122,10 +83,6 @@ namespace UnityEngine.UI
             StringBuilder result = new StringBuilder();
             foreach (char c in input)
             {
-                if (this.m_CharacterLimit > 0 && result.Length >= this.m_CharacterLimit)
-                {
-                    break;
-                }
                 char accepted = c;
                 if (this.onValidateInput != null)
                 {
@@ -149,14 +106,6 @@ namespace UnityEngine.UI
                 }
             }
             return result.ToString();
-        }
-
-        public void ActivateInputField()
-        {
-        }
-
-        public void DeactivateInputField()
-        {
         }
     }
 }

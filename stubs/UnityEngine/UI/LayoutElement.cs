@@ -5,8 +5,6 @@ namespace UnityEngine.UI
 {
     public class LayoutElement : UIBehaviour, ILayoutElement
     {
-        public bool ignoreLayout { get; set; }
-
         public float minWidth { get; set; } = -1f;
 
         public float minHeight { get; set; } = -1f;

@@ -1,5 +1,5 @@
-// Stands in for Unity's UnityEngine.UI.LayoutGroup: arranges the active children of its rect (those without
-// an ignoring LayoutElement) when the layout is rebuilt (LayoutRebuilder).
+// Stands in for Unity's UnityEngine.UI.LayoutGroup: arranges the active children of its rect when the layout
+// is rebuilt (LayoutRebuilder).
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -31,11 +31,6 @@ namespace UnityEngine.UI
                 foreach (Transform child in this.transform)
                 {
                     if (!child.gameObject.activeInHierarchy)
-                    {
-                        continue;
-                    }
-                    LayoutElement e = child.GetComponent<LayoutElement>();
-                    if (e != null && e.ignoreLayout)
                     {
                         continue;
                     }

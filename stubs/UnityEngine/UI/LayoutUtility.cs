@@ -2,9 +2,9 @@
 // components (the highest priority that sets it), else its current size.
 namespace UnityEngine.UI
 {
-    public static class LayoutUtility
+    internal static class LayoutUtility
     {
-        public static float GetPreferredSize(RectTransform rect, int axis)
+        internal static float GetPreferredSize(RectTransform rect, int axis)
         {
             float best = -1f;
             int priority = int.MinValue;

@@ -24,13 +24,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public enum MovementType
-        {
-            Unrestricted = 0,
-            Elastic = 1,
-            Clamped = 2
-        }
-
         public RectTransform content
         {
             get { return this.m_Content; }
@@ -54,12 +47,6 @@ namespace UnityEngine.UI
             get { return this.m_Vertical; }
             set { this.m_Vertical = value; }
         }
-
-        public MovementType movementType { get; set; } = MovementType.Elastic;
-
-        public bool inertia { get; set; } = true;
-
-        public float scrollSensitivity { get; set; } = 1f;
 
         public Vector2 velocity { get; set; }
 

@@ -1,5 +1,4 @@
-// Stands in for Unity's UnityEngine.UI.Selectable: the base of interactive controls (interactable switch,
-// target graphic).
+// Stands in for Unity's UnityEngine.UI.Selectable: the base of interactive controls (interactable switch).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,8 +7,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private bool m_Interactable = true;
-        [SerializeField]
-        private Graphic m_TargetGraphic;
 
         public bool interactable
         {
@@ -17,30 +14,9 @@ namespace UnityEngine.UI
             set { this.m_Interactable = value; }
         }
 
-        public Graphic targetGraphic
-        {
-            get { return this.m_TargetGraphic; }
-            set { this.m_TargetGraphic = value; }
-        }
-
         public virtual bool IsInteractable()
         {
-            if (!this.m_Interactable)
-            {
-                return false;
-            }
-            foreach (CanvasGroup g in this.GetComponentsInParent<CanvasGroup>())
-            {
-                if (!g.interactable)
-                {
-                    return false;
-                }
-                if (g.ignoreParentGroups)
-                {
-                    break;
-                }
-            }
-            return true;
+            return this.m_Interactable;
         }
 
         public virtual void Select()

@@ -28,12 +28,6 @@ namespace UnityEngine.UI
             set { this.m_EffectDistance = value; }
         }
 
-        public bool useGraphicAlpha
-        {
-            get { return this.m_UseGraphicAlpha; }
-            set { this.m_UseGraphicAlpha = value; }
-        }
-
         // Copies verts[start..end) to the end of the list, shifted by (x, y) and tinted.
         protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
         {

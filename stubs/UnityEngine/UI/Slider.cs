@@ -49,12 +49,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get { return this.m_WholeNumbers; }
-            set { this.m_WholeNumbers = value; }
-        }
-
         public virtual float value
         {
             get { return this.m_Value; }
@@ -72,12 +66,6 @@ namespace UnityEngine.UI
                 this.m_Value = v;
                 this.m_OnValueChanged.Invoke(v);
             }
-        }
-
-        public float normalizedValue
-        {
-            get { return this.m_MaxValue == this.m_MinValue ? 0f : Mathf.InverseLerp(this.m_MinValue, this.m_MaxValue, this.m_Value); }
-            set { this.value = Mathf.Lerp(this.m_MinValue, this.m_MaxValue, value); }
         }
     }
 }

@@ -40,19 +40,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public FontStyle fontStyle { get; set; }
-
         public TextAnchor alignment { get; set; }
 
         public float lineSpacing { get; set; } = 1f;
-
-        public bool supportRichText { get; set; } = true;
-
-        public bool resizeTextForBestFit { get; set; }
-
-        public HorizontalWrapMode horizontalOverflow { get; set; }
-
-        public VerticalWrapMode verticalOverflow { get; set; }
 
         // Width of the text at about half an em per character, height of its lines.
         public virtual float preferredWidth

@@ -45,7 +45,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !this.IsActive() || !this.IsInteractable())
+            if (!this.IsActive() || !this.IsInteractable())
             {
                 return;
             }

@@ -8,28 +8,13 @@ namespace UnityEngine.UI
         private readonly List<UIVertex> vertices = new List<UIVertex>();
         private readonly List<int> indices = new List<int>();
 
-        public int currentVertCount
-        {
-            get { return this.vertices.Count; }
-        }
-
-        public int currentIndexCount
-        {
-            get { return this.indices.Count; }
-        }
-
         public void Clear()
         {
             this.vertices.Clear();
             this.indices.Clear();
         }
 
-        public void AddVert(UIVertex v)
-        {
-            this.vertices.Add(v);
-        }
-
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
+        internal void AddVert(Vector3 position, Color32 color, Vector2 uv0)
         {
             UIVertex v = UIVertex.simpleVert;
             v.position = position;
@@ -38,21 +23,11 @@ namespace UnityEngine.UI
             this.vertices.Add(v);
         }
 
-        public void AddTriangle(int idx0, int idx1, int idx2)
+        internal void AddTriangle(int idx0, int idx1, int idx2)
         {
             this.indices.Add(idx0);
             this.indices.Add(idx1);
             this.indices.Add(idx2);
-        }
-
-        public void PopulateUIVertex(ref UIVertex vertex, int i)
-        {
-            vertex = this.vertices[i];
-        }
-
-        public void SetUIVertex(UIVertex vertex, int i)
-        {
-            this.vertices[i] = vertex;
         }
 
         public void GetUIVertexStream(List<UIVertex> stream)

@@ -1,9 +1,0 @@
-// Stands in for Unity's UnityEngine.HorizontalWrapMode.
-namespace UnityEngine
-{
-    public enum HorizontalWrapMode
-    {
-        Wrap = 0,
-        Overflow = 1
-    }
-}
