@@ -1,8 +1,9 @@
-// Stands in for Jigbox.Components.BasicToggle: a button that flips IsOn when clicked (if its validator allows)
+// Stands in for Jigbox.Components.BasicToggle: a button that flips IsOn when tapped (if its validator allows)
 // and raises OnValueChangedDelegates with the new value.
 using System;
 using Jigbox.Delegatable;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Jigbox.Components
 {
@@ -39,10 +40,13 @@ namespace Jigbox.Components
             this.onValueChangedDelegates.Add(callback);
         }
 
-        protected override void Init()
+        public override void OnPointerClick(PointerEventData eventData)
         {
-            base.Init();
-            this.AddEvent(InputEventType.OnClick, this.Flip);
+            if (this.Clickable && this.isActiveAndEnabled)
+            {
+                this.Flip();
+            }
+            base.OnPointerClick(eventData);
         }
 
         private void Flip()
