@@ -22,24 +22,24 @@ public static class IdolFriendshipLevelMaster {
     try {
       SelmeVel.Sqlite.BindInt(_stmt, 1, friendship_level);
       var _step = Forfeit.Sqlite3.sqlite3_step(_stmt);
-      if (_step == Forfeit.Sqlite.SQLITE_DONE) {
+      if (_step == Forfeit.Sqlite3.SQLITE_DONE) {
         return null;
       }
-      if (_step != Forfeit.Sqlite.SQLITE_ROW) {
+      if (_step != Forfeit.Sqlite3.SQLITE_ROW) {
         throw new System.Exception(string.Format("sqlite3_step error : {0}", _step));
       }
       var _c0 = Forfeit.Sqlite3.sqlite3_column_type(_stmt, 0);
-      if (_c0 != Forfeit.Sqlite.SQLITE_INTEGER) {
+      if (_c0 != Forfeit.Sqlite3.SQLITE_INTEGER) {
         throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c0));
       }
       var _v0 = Forfeit.Sqlite3.sqlite3_column_int(_stmt, 0);
       var _c1 = Forfeit.Sqlite3.sqlite3_column_type(_stmt, 1);
-      if (_c1 != Forfeit.Sqlite.SQLITE_INTEGER) {
+      if (_c1 != Forfeit.Sqlite3.SQLITE_INTEGER) {
         throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c1));
       }
       var _v1 = Forfeit.Sqlite3.sqlite3_column_int(_stmt, 1);
       _step = Forfeit.Sqlite3.sqlite3_step(_stmt);
-      if(_step != Forfeit.Sqlite.SQLITE_DONE) {
+      if(_step != Forfeit.Sqlite3.SQLITE_DONE) {
         throw new System.Exception("multiple rows are selected");
       }
       return new Row(_v0, _v1);
@@ -60,19 +60,19 @@ public static class IdolFriendshipLevelMaster {
       SelmeVel.Sqlite.Bind(_pStmt, param);
       for (;;) {
         var _step = Forfeit.Sqlite3.sqlite3_step(_pStmt);
-        if (_step == Forfeit.Sqlite.SQLITE_DONE) {
+        if (_step == Forfeit.Sqlite3.SQLITE_DONE) {
           yield break;
         }
-        if (_step != Forfeit.Sqlite.SQLITE_ROW) {
+        if (_step != Forfeit.Sqlite3.SQLITE_ROW) {
           throw new System.Exception(string.Format("sqlite3_step error : {0}", _step));
         }
             var _c0 = Forfeit.Sqlite3.sqlite3_column_type(_pStmt, 0);
-            if (_c0 != Forfeit.Sqlite.SQLITE_INTEGER) {
+            if (_c0 != Forfeit.Sqlite3.SQLITE_INTEGER) {
               throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c0));
             }
             var _v0 = Forfeit.Sqlite3.sqlite3_column_int(_pStmt, 0);
             var _c1 = Forfeit.Sqlite3.sqlite3_column_type(_pStmt, 1);
-            if (_c1 != Forfeit.Sqlite.SQLITE_INTEGER) {
+            if (_c1 != Forfeit.Sqlite3.SQLITE_INTEGER) {
               throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c1));
             }
             var _v1 = Forfeit.Sqlite3.sqlite3_column_int(_pStmt, 1);
