@@ -1,13 +1,12 @@
-// Stand-in server: the master data. At start it builds one SQLite file from each masterdata/*.sql
+// Stand-in server: the master data. It builds one SQLite file from each masterdata/*.sql
 // (master.sql -> master.db, dictionary_ja_master.sql -> dictionary_ja_master.db, ...) and answers
 // GET /static/{version}/{name} as SelmeVel.MasterData downloads it: the metadata file masterdata_a_{lang}
 // (a SHA-1 of the rest, then varint-prefixed strings: version, language, count, count x (key, value),
-// then count x (SHA-1, varint size)), and each database file named in it.
+// then count x (SHA-1, varint size)), and each database file named in it (GameServer.ServeStatic).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -73,24 +72,6 @@ namespace Server
             }
             byte[] bytes;
             return files.TryGetValue(name, out bytes) ? bytes : null;
-        }
-
-        // Answers a GET of /static/{version}/{name}.
-        public void Answer(HttpListenerContext context)
-        {
-            var parts = context.Request.Url.AbsolutePath.Split('/');
-            var body = parts.Length == 4 ? Get(parts[2], parts[3]) : null;
-            if (body == null)
-            {
-                context.Response.StatusCode = 404;
-            }
-            else
-            {
-                context.Response.ContentType = "application/octet-stream";
-                context.Response.ContentLength64 = body.Length;
-                context.Response.OutputStream.Write(body, 0, body.Length);
-            }
-            context.Response.Close();
         }
 
         // The metadata of one language: the master tables and that language's dictionaries.
