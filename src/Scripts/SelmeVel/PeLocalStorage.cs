@@ -1,4 +1,3 @@
-using CommonLocalStorage;
 
 namespace SelmeVel
 {

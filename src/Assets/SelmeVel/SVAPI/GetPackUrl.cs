@@ -1,4 +1,3 @@
-using DisasterReport;
 using SelmeVel.Structure;
 using Penguin;
 

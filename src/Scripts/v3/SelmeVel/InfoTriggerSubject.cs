@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Penguin.DM.Dbapi;
 using Penguin.View.Common;
-using Jackpot.Apiman;
 
 using InfoTrigger = Penguin.DM.Dbapi.InfoTrigger;
 

@@ -6,7 +6,6 @@ using Penguin;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Jackpot;
-using Jackpot.Apiman;
 using SelmeVel;
 using SelmeVel.Structure;
 

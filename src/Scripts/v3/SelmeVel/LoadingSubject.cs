@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Penguin.DM.Dbapi;
 using Penguin.View.Common;
-using Jackpot.Apiman;
 
 namespace SelmeVel
 {

@@ -1,4 +1,3 @@
-using DisasterReport;
 using Penguin;
 using SelmeVel.Structure;
 

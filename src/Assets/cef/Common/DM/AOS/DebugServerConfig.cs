@@ -9,6 +9,7 @@ namespace SelmeVel
         const string StartupKeyKey = "STARTUP";
         const string ProxyHostKey = "PROXY_HOST";
         const string ProxyPortKey = "PROXY_PORT";
+        const string RsaPublicKeyKey = "RSA_PUBLIC_KEY";
 
         const string DefaultGodServerKey = "DEFAULT_GOD_SERVER";
 
@@ -36,6 +37,21 @@ namespace SelmeVel
                 if (LocalStorage.HasKey(StartupKeyKey))
                 {
                     return Encoding.UTF8.GetBytes(LocalStorage.GetString(StartupKeyKey));
+                }
+                else
+                {
+                    return null;
+                }
+            }
+        }
+
+        public static string RsaPublicKey
+        {
+            get
+            {
+                if (LocalStorage.HasKey(RsaPublicKeyKey))
+                {
+                    return LocalStorage.GetString(RsaPublicKeyKey);
                 }
                 else
                 {

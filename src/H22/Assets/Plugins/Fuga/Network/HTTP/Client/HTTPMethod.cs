@@ -1,0 +1,11 @@
+namespace Jackpot.Network
+{
+	/// <summary>
+	/// HTTPメソッド
+	/// </summary>
+	public enum HTTPMethod
+	{
+		Get,
+		Post,
+	}
+}

@@ -1,0 +1,187 @@
+// Stand-in for the game server's API (not the real server): one handler a path, answering from the one
+// user's state in memory. Here: what the boot needs (startup and login key exchange, CollectUserSetup,
+// the kcaccount paths, fetchHomeInfo, keepalive, noop). Later parts add the paths of their jobs to Handlers.
+using System;
+using System.Collections.Generic;
+
+namespace Server
+{
+    public class ApiHandlers
+    {
+        /// <summary>CommonErrorResponse error_code of a KC account that does not exist.</summary>
+        public const long ErrorAccountNotFound = 1001;
+
+        /// <summary>CommonErrorResponse error_code of a wrong KC account password.</summary>
+        public const long ErrorWrongPassword = 1002;
+
+        /// <summary>CommonErrorResponse error_code of a KC account name already taken.</summary>
+        public const long ErrorNameTaken = 1003;
+
+        /// <summary>The terms of use version that Login offers.</summary>
+        public const long TermsOfUseVersion = 1;
+
+        /// <summary>Paths that the client signs with the startup key (inside DMHttpApi.SetTemporarySessionKey, or before a user exists).</summary>
+        private static readonly HashSet<string> StartupKeyPaths = new HashSet<string> {
+            "/login/startup", "/login/loginThirdPlatform", "/system/collectUserSetup", "/user/updateCaution",
+            "/kcaccount/login", "/kcaccount/register", "/kcaccount/getVerifyCode", "/kcaccount/resetPassword",
+            "/kcaccount/verifyMobile", "/kcaccount/checkUserIsExist",
+            "/account/getGameServiceData", "/account/getTwitterData", "/account/getRennotoIdDataBeforeLogin",
+        };
+
+        private readonly ServerKeys keys;
+        private int nextUserId = 1;
+
+        public ApiHandlers(ServerKeys keys)
+        {
+            this.keys = keys;
+            this.Handlers = new Dictionary<string, Func<Dictionary<string, object>, Answer>> {
+                { "/login/startup", this.Startup },
+                { "/login/login", this.Login },
+                { "/login/loginThirdPlatform", this.LoginThirdPlatform },
+                { "/system/collectUserSetup", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/system/noop", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/kcaccount/register", this.RegisterKcAccount },
+                { "/kcaccount/login", this.LoginKcAccount },
+                { "/kcaccount/checkUserIsExist", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/kcaccount/verifyUserIsActive", req => Answer.Ok(new Dictionary<string, object> { { "is_active", true } }) },
+                { "/kcaccount/activeGame", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/home/fetchHomeInfo", this.FetchHomeInfo },
+                { "/keepalive/send", this.KeepAlive },
+            };
+        }
+
+        /// <summary>The handlers by path; a part adds the paths of its job here.</summary>
+        public Dictionary<string, Func<Dictionary<string, object>, Answer>> Handlers { get; private set; }
+
+        /// <summary>The one user, once Startup (or a third-party login) made it.</summary>
+        public UserState User { get; private set; }
+
+        /// <summary>The key that signs a call on <paramref name="path"/> from user u=<paramref name="userId"/>; null if there is none.</summary>
+        public byte[] KeyFor(string path, string userId)
+        {
+            if (StartupKeyPaths.Contains(path))
+            {
+                return this.keys.StartupKey;
+            }
+            if (this.User == null || userId != this.User.UserId.ToString())
+            {
+                return null;
+            }
+            return path == "/login/login" ? this.User.CommonKey : this.User.SessionKey;
+        }
+
+        public Answer Handle(string path, Dictionary<string, object> request)
+        {
+            Func<Dictionary<string, object>, Answer> handler;
+            return this.Handlers.TryGetValue(path, out handler) ? handler(request) : null;
+        }
+
+        private Answer Startup(Dictionary<string, object> req)
+        {
+            string authorizationKey;
+            this.User = new UserState(this.nextUserId++);
+            this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
+            return Answer.Ok(new Dictionary<string, object> {
+                { "user_id", (long)this.User.UserId },
+                { "authorization_key", authorizationKey },
+            });
+        }
+
+        private Answer Login(Dictionary<string, object> req)
+        {
+            var authCount = (long)req["auth_count"];
+            if (authCount != this.User.AuthCount + 1)
+            {
+                return Answer.Other(new Dictionary<string, object> { { "authorization_count", (long)this.User.AuthCount } });
+            }
+            this.User.AuthCount = (int)authCount;
+            string sessionKey;
+            this.User.SessionKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out sessionKey);
+            return Answer.Ok(new Dictionary<string, object> {
+                { "session_key", sessionKey },
+                { "user_model", this.User.UserModel() },
+                { "linked_info", new Dictionary<string, object> { { "is_platform_linked", false }, { "is_rennoto_id_linked", false }, { "is_twitter_linked", false } } },
+                { "terms_of_use_version", TermsOfUseVersion },
+                { "terms_of_use_text", "Terms of use" },
+                { "privacy_policy_text", "Privacy policy" },
+                { "verify_flag", new Dictionary<string, object> { { "is_close_flag", false }, { "is_verifyed", true }, { "is_verify_opened", false }, { "is_linked", this.User.KcUserName != null } } },
+                { "time_offline", 0L },
+                { "total_time_online", (long)this.User.TotalTimeOnline },
+            });
+        }
+
+        /// <summary>Third-party login with the user_token of /kcaccount/login: the account's user, or a new one.</summary>
+        private Answer LoginThirdPlatform(Dictionary<string, object> req)
+        {
+            var token = req.ContainsKey("third_platform_token") ? req["third_platform_token"] as string : null;
+            var isNew = this.User == null || token == null || token != UserToken(this.User);
+            if (isNew)
+            {
+                this.User = new UserState(this.nextUserId++);
+            }
+            string authorizationKey;
+            this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
+            return Answer.Ok(new Dictionary<string, object> {
+                { "user_id", (long)this.User.UserId },
+                { "is_new", isNew },
+                { "authorization_key", authorizationKey },
+                { "authorization_count", (long)this.User.AuthCount },
+            });
+        }
+
+        /// <summary>Registers a KC account on the current user (one is made when there is none).</summary>
+        private Answer RegisterKcAccount(Dictionary<string, object> req)
+        {
+            var name = (string)req["user_name"];
+            if (this.User != null && this.User.KcUserName == name)
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorNameTaken } });
+            }
+            if (this.User == null)
+            {
+                this.User = new UserState(this.nextUserId++);
+            }
+            this.User.KcUserName = name;
+            this.User.KcPassword = (string)req["password"];
+            return Answer.Ok(new Dictionary<string, object> { { "user_token", UserToken(this.User) } });
+        }
+
+        private Answer LoginKcAccount(Dictionary<string, object> req)
+        {
+            if (this.User == null || this.User.KcUserName != (string)req["user_name"])
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorAccountNotFound } });
+            }
+            if (this.User.KcPassword != (string)req["password"])
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorWrongPassword } });
+            }
+            return Answer.Ok(new Dictionary<string, object> { { "user_token", UserToken(this.User) } });
+        }
+
+        private Answer FetchHomeInfo(Dictionary<string, object> req)
+        {
+            return Answer.Ok(new Dictionary<string, object> {
+                { "user_model", this.User.UserModel() },
+                { "present_count", 0L },
+                { "notice_info_unread_count", 0L },
+                { "notice_update_unread_count", 0L },
+                { "notice_bug_unread_count", 0L },
+                { "friend_approval_pendding_count", 0L },
+                { "is_new_gacha", false },
+                { "is_level_up_campaign", false },
+            });
+        }
+
+        private Answer KeepAlive(Dictionary<string, object> req)
+        {
+            this.User.TotalTimeOnline += 60;
+            return Answer.Ok(new Dictionary<string, object> { { "total_time_online", (long)this.User.TotalTimeOnline } });
+        }
+
+        private static string UserToken(UserState user)
+        {
+            return "kc-" + user.UserId + "-" + user.KcUserName;
+        }
+    }
+}

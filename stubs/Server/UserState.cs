@@ -1,0 +1,66 @@
+// Stand-in for the game server's user store (not the real server): one user, kept in memory, with the keys
+// of the login exchange, the KC account that points at it, and the user_model the client reads.
+using System.Collections.Generic;
+
+namespace Server
+{
+    public class UserState
+    {
+        public UserState(int userId)
+        {
+            this.UserId = userId;
+            this.Status = NewUserStatus();
+        }
+
+        public int UserId { get; private set; }
+
+        /// <summary>The key the user logs in with (Startup's authorization_key).</summary>
+        public byte[] CommonKey { get; set; }
+
+        /// <summary>The key of the session that the last Login opened.</summary>
+        public byte[] SessionKey { get; set; }
+
+        /// <summary>The auth_count of the last Login; the next must be one more.</summary>
+        public int AuthCount { get; set; }
+
+        public string KcUserName { get; set; }
+
+        public string KcPassword { get; set; }
+
+        public int TotalTimeOnline { get; set; }
+
+        /// <summary>user_model.user_status: every key DeserializeUserStatus reads as mandatory.</summary>
+        public Dictionary<string, object> Status { get; private set; }
+
+        public Dictionary<string, object> UserModel()
+        {
+            return new Dictionary<string, object> { { "user_status", this.Status } };
+        }
+
+        /// <summary>A new user stands at the start of the tutorial, with no name and no favourite idol.</summary>
+        private static Dictionary<string, object> NewUserStatus()
+        {
+            var status = new Dictionary<string, object>();
+            foreach (var key in new[] {
+                "free_sns_coin", "apple_sns_coin", "google_sns_coin", "exp", "live_point_full_at", "live_point_broken",
+                "lastlogin_days_count_at", "tutorial_end_at", "last_love_sent_at", "sent_love_count", "story_main_point",
+                "story_event_point", "terms_of_use_version", "last_gacha_fetched_at", "game_center_link_count",
+                "google_play_link_count", "twitter_link_count", "rennoto_id_link_count" })
+            {
+                status[key] = 0L;
+            }
+            foreach (var key in new[] {
+                "tutorial_main_play_gacha", "tutorial_main_play_card_level_up", "can_read_guide_scene_first_e_score",
+                "beginner_mission_idol_touch_zoom_is_clear", "beginner_mission_is_clear" })
+            {
+                status[key] = false;
+            }
+            status["level"] = 1L;
+            status["card_case"] = 100L;
+            status["main_deck_id"] = 1L;
+            status["login_days"] = 1L;
+            status["tutorial_step"] = 1L;
+            return status;
+        }
+    }
+}
