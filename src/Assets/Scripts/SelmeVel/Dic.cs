@@ -7,7 +7,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Linq;
 using Jackpot;
-using Penguin.UI;
 using Penguin.View;
 using System.Collections;
 using Penguin;
