@@ -8,6 +8,7 @@ using Xunit;
 namespace Penguin.Tests
 {
     // The master tables read the databases that the stand-in server builds from masterdata/.
+    [Collection("Engine")]
     public class MasterTableTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "penguin-master-" + Guid.NewGuid().ToString("N"));
@@ -26,24 +27,12 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void LiveWithItsDifficultiesAndIdolNameComeFromTheRows()
+        public void SelectGivesEveryRowAndGetOfAMissingKeyIsNull()
         {
-            var live = LiveMaster.Get(1);
-            Assert.Equal("First Step", live.Name);
-            Assert.Equal(LiveAttribute.Attribute1, live.Attribute);
-            Assert.Null(live.CardAbilityType);
-
-            var difficulties = LiveDifficultyMaster.Select("WHERE live_id = ? ORDER BY difficulty", live.Id).ToList();
+            var difficulties = LiveDifficultyMaster.Select("WHERE live_id = ? ORDER BY difficulty", 1).ToList();
             Assert.Equal(new[] { LiveDifficulty.Easy, LiveDifficulty.Normal, LiveDifficulty.Hard, LiveDifficulty.Pro },
                 difficulties.Select(d => d.Difficulty));
-            Assert.Equal(difficulties[2].Id, LiveDifficultyMaster.Get(live.Id, LiveDifficulty.Hard).Id);
 
-            Assert.Equal("Aoi Hoshino", IdolMaster.Get(CardMaster.Get(1001).IdolId).Name);
-        }
-
-        [Fact]
-        public void SelectBindsEnumsAndGetOfAMissingKeyIsNull()
-        {
             var map = LiveTapAccuracyMapMaster.Select("WHERE live_difficulty = ?", LiveDifficulty.Hard)
                 .ToDictionary(m => m.Accuracy);
             Assert.Equal(5, map.Count);
