@@ -29,7 +29,7 @@ namespace Penguin.Tests
             foreach (var path in Directory.GetFiles(PathResolver.ResolveFullPath(string.Empty)))
             {
                 var name = Path.GetFileName(path);
-                if (name.StartsWith("masterdata_a_") || name.StartsWith("master.db") || name.StartsWith("dictionary_"))
+                if (name.StartsWith("masterdata_a_") || name.StartsWith("master.db") || name.StartsWith("dictionary_") || name.StartsWith("asset_"))
                 {
                     File.Delete(path);
                 }
@@ -64,6 +64,8 @@ namespace Penguin.Tests
             Assert.Equal("ja", MasterData.LanguageCode);
             Assert.Equal("First Step", LiveMaster.Get(1).Name);
             Assert.Equal("Rin Akane", IdolMaster.Get(2).Name);
+            Assert.Equal(new[] { "main" }, AssetMasterData.GetAllPackKeys());
+            Assert.Equal("1", AssetMasterData.GetPackageVersion("main"));
         }
 
         [Fact]
