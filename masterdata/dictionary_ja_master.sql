@@ -6,6 +6,8 @@ INSERT INTO m_dictionary VALUES ('ability_name_3', 'Visual');
 INSERT INTO m_dictionary VALUES ('attribute_name_1', 'Cute');
 INSERT INTO m_dictionary VALUES ('attribute_name_2', 'Cool');
 INSERT INTO m_dictionary VALUES ('attribute_name_3', 'Passion');
+INSERT INTO m_dictionary VALUES ('background_hint_1', 'From the start');
+INSERT INTO m_dictionary VALUES ('background_name_1', 'Lesson room');
 INSERT INTO m_dictionary VALUES ('card_name_1001', 'Starlight Aoi');
 INSERT INTO m_dictionary VALUES ('card_name_1002', 'Morning Aoi');
 INSERT INTO m_dictionary VALUES ('card_name_2001', 'Crimson Rin');
