@@ -33,7 +33,8 @@ namespace Player
             {
                 PlayerPrefs.SetString("SERVER", serverUrl);
             }
-            // PlayerPrefs.SetString("STARTUP", ...);   the startup signing key of the stand-in server
+            PlayerPrefs.SetString("STARTUP", Server.ServerKeys.DefaultStartupKey);
+            PlayerPrefs.SetString("RSA_PUBLIC_KEY", Server.ServerKeys.PublicKey);
             // --- end of server settings ---
             PlayerPrefs.SetInt("ENABLE_ASSET_BUNDLE", 0);
             PlayerPrefs.Save();

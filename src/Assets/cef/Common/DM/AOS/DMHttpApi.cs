@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Penguin.DM.Dbapi;
+using UnityEngine;
 
 namespace SelmeVel
 {

@@ -1,0 +1,27 @@
+// Stands in for the AppsFlyer attribution SDK wrapper: nothing is sent; the customer user id and the
+// tracked events are kept.
+using System.Collections.Generic;
+
+namespace AppsFlyerUtil
+{
+    public static class AppsFlyerService
+    {
+        private static readonly List<string> events = new List<string>();
+        private static int? customerUserId;
+
+        public static void SetCustomerUserID(int userId)
+        {
+            customerUserId = userId;
+        }
+
+        public static void TrackEvtRegist(int userId)
+        {
+            events.Add("regist " + userId);
+        }
+
+        public static void TrackEvtlogin(int userId)
+        {
+            events.Add("login " + userId);
+        }
+    }
+}
