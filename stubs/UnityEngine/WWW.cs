@@ -1,93 +1,134 @@
-// Stands in for Unity's UnityEngine.WWW: an HTTP GET (no post data) or POST started at construction on a
-// background task; isDone turns true when the answer (or the failure, in error) is in.
+// Stands in for Unity's UnityEngine.WWW: an HTTP request made at once on a background task (GET, or POST when
+// there is a body); coroutines wait for it while keepWaiting. Asset bundle downloads answer a blank bundle.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW : CustomYieldInstruction, IDisposable
     {
-        private static readonly HttpClient Client = new HttpClient();
-
+        private static readonly HttpClient client = new HttpClient();
         private readonly Task task;
-        private volatile bool done;
+        private byte[] responseBytes = new byte[0];
+        private string failure;
+        private Dictionary<string, string> headersReceived = new Dictionary<string, string>();
+        private AssetBundle bundle;
+
+        public WWW(string url) : this(url, null, null)
+        {
+        }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-            if (postData != null)
-            {
-                message.Content = new ByteArrayContent(postData);
-            }
-            if (headers != null)
-            {
-                foreach (var kv in headers)
-                {
-                    if (!message.Headers.TryAddWithoutValidation(kv.Key, kv.Value) && message.Content != null)
-                    {
-                        message.Content.Headers.Remove(kv.Key);
-                        message.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
-                    }
-                }
-            }
-            this.task = Task.Run(() => this.Run(message));
+            this.url = url;
+            this.task = Task.Run(() => this.Send(postData, headers));
         }
+
+        private WWW(string url, AssetBundle bundle)
+        {
+            this.url = url;
+            this.bundle = bundle;
+            this.task = Task.CompletedTask;
+        }
+
+        public string url { get; private set; }
 
         public bool isDone
         {
-            get { return this.done; }
+            get { return this.task.IsCompleted; }
         }
 
-        /// <summary>null, or the failure ("404 Not Found" for an HTTP error status).</summary>
-        public string error { get; private set; }
+        public override bool keepWaiting
+        {
+            get { return !this.isDone; }
+        }
 
-        public byte[] bytes { get; private set; }
+        public float progress
+        {
+            get { return this.isDone ? 1f : 0f; }
+        }
+
+        public string error
+        {
+            get { return this.isDone ? this.failure : null; }
+        }
+
+        public byte[] bytes
+        {
+            get { return this.isDone ? this.responseBytes : new byte[0]; }
+        }
 
         public string text
         {
-            get { return this.bytes == null ? string.Empty : System.Text.Encoding.UTF8.GetString(this.bytes); }
+            get { return Encoding.UTF8.GetString(this.bytes); }
         }
 
-        /// <summary>Header names upper-cased, with "STATUS" holding the status line.</summary>
-        public Dictionary<string, string> responseHeaders { get; private set; }
+        public Dictionary<string, string> responseHeaders
+        {
+            get { return this.isDone ? this.headersReceived : new Dictionary<string, string>(); }
+        }
+
+        public AssetBundle assetBundle
+        {
+            get { return this.bundle; }
+        }
 
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
         {
-            return new WWW(url, null, null);
+            return new WWW(url, new AssetBundle());
         }
 
-        public void Dispose()
-        {
-        }
-
-        private void Run(HttpRequestMessage message)
+        private async Task Send(byte[] postData, Dictionary<string, string> headers)
         {
             try
             {
-                using (var response = Client.SendAsync(message).Result)
+                HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, this.url);
+                if (postData != null)
                 {
-                    var headers = new Dictionary<string, string>();
-                    foreach (var header in response.Headers.Concat(response.Content.Headers))
+                    request.Content = new ByteArrayContent(postData);
+                }
+                if (headers != null)
+                {
+                    foreach (KeyValuePair<string, string> h in headers)
                     {
-                        headers[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
+                        if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
+                        {
+                            request.Content.Headers.Remove(h.Key);
+                            request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                        }
                     }
-                    headers["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
-                    this.responseHeaders = headers;
-                    this.bytes = response.Content.ReadAsByteArrayAsync().Result;
+                }
+                using (HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false))
+                {
+                    this.responseBytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    Dictionary<string, string> received = new Dictionary<string, string>();
+                    received["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                    foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
+                    {
+                        received[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                    }
+                    foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
+                    {
+                        received[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                    }
+                    this.headersReceived = received;
                     if (!response.IsSuccessStatusCode)
                     {
-                        this.error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                        this.failure = (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
             }
             catch (Exception e)
             {
-                this.error = e.GetBaseException().Message;
+                this.failure = e.Message;
             }
-            this.done = true;
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

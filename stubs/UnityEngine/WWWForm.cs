@@ -1,5 +1,4 @@
-// Stands in for Unity's UnityEngine.WWWForm: form fields sent as application/x-www-form-urlencoded.
-using System;
+// Stands in for Unity's UnityEngine.WWWForm: a url-encoded form body with its headers.
 using System.Collections.Generic;
 using System.Text;
 
@@ -7,27 +6,25 @@ namespace UnityEngine
 {
     public class WWWForm
     {
-        private readonly StringBuilder fields = new StringBuilder();
+        private readonly StringBuilder body = new StringBuilder();
 
-        public WWWForm()
+        public Dictionary<string, string> headers
         {
-            this.headers = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
+            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
         }
-
-        public Dictionary<string, string> headers { get; private set; }
 
         public byte[] data
         {
-            get { return Encoding.UTF8.GetBytes(this.fields.ToString()); }
+            get { return Encoding.UTF8.GetBytes(this.body.ToString()); }
         }
 
         public void AddField(string fieldName, string value)
         {
-            if (this.fields.Length > 0)
+            if (this.body.Length > 0)
             {
-                this.fields.Append('&');
+                this.body.Append('&');
             }
-            this.fields.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value));
+            this.body.Append(System.Uri.EscapeDataString(fieldName)).Append('=').Append(System.Uri.EscapeDataString(value ?? string.Empty));
         }
     }
 }
