@@ -14,7 +14,7 @@ namespace SelmeVel
     /// </summary>
     public static class Pay
     {
-        public static void GetOrder(string productId, Dbapi.PayWay type, Action<GetPayOrderResponse> onSuceed, Action<CommonErrorResponse> onFailed)
+        public static void GetOrder(string productId, Penguin.DM.Dbapi.PayWay type, Action<GetPayOrderResponse> onSuceed, Action<CommonErrorResponse> onFailed)
         {
             var api = new GetPayOrder();
             var req = new GetPayOrderRequest(productId, type);

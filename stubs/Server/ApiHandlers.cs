@@ -17,6 +17,9 @@ namespace Server
         /// <summary>CommonErrorResponse error_code of a KC account name already taken.</summary>
         public const long ErrorNameTaken = 1003;
 
+        /// <summary>CommonErrorResponse error_code of a wrong SMS verify code.</summary>
+        public const long ErrorWrongVerifyCode = 1004;
+
         /// <summary>The terms of use version that Login offers.</summary>
         public const long TermsOfUseVersion = 1;
 
@@ -29,6 +32,7 @@ namespace Server
         };
 
         private readonly ServerKeys keys;
+        private readonly Random random = new Random();
         private int nextUserId = 1;
 
         public ApiHandlers(ServerKeys keys)
@@ -42,9 +46,14 @@ namespace Server
                 { "/system/noop", req => Answer.Ok(new Dictionary<string, object>()) },
                 { "/kcaccount/register", this.RegisterKcAccount },
                 { "/kcaccount/login", this.LoginKcAccount },
-                { "/kcaccount/checkUserIsExist", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/kcaccount/getVerifyCode", this.GetVerifyCode },
+                { "/kcaccount/resetPassword", this.ResetPassword },
+                { "/kcaccount/verifyMobile", req => this.CheckCode((string)req["account_name"], (string)req["message_code"]) },
+                { "/kcaccount/verifyUserIdentity", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/kcaccount/checkUserIsExist", this.CheckUserIsExist },
                 { "/kcaccount/verifyUserIsActive", req => Answer.Ok(new Dictionary<string, object> { { "is_active", true } }) },
                 { "/kcaccount/activeGame", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/user/updateCaution", this.UpdateCaution },
                 { "/home/fetchHomeInfo", this.FetchHomeInfo },
                 { "/keepalive/send", this.KeepAlive },
             };
@@ -52,6 +61,9 @@ namespace Server
 
         /// <summary>The handlers by path; a part adds the paths of its job here.</summary>
         public Dictionary<string, Func<Dictionary<string, object>, Answer>> Handlers { get; private set; }
+
+        /// <summary>The SMS verify codes "sent" (printed) by mobile number.</summary>
+        public Dictionary<string, string> VerifyCodes { get; private set; } = new Dictionary<string, string>();
 
         /// <summary>The one user, once Startup (or a third-party login) made it.</summary>
         public UserState User { get; private set; }
@@ -137,6 +149,14 @@ namespace Server
             {
                 return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorNameTaken } });
             }
+            if ((long)req["register_type"] == 2)
+            {
+                var check = this.CheckCode(name, req["verify_code"] as string);
+                if (check.ResultType != 0)
+                {
+                    return check;
+                }
+            }
             if (this.User == null)
             {
                 this.User = new UserState(this.nextUserId++);
@@ -157,6 +177,63 @@ namespace Server
                 return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorWrongPassword } });
             }
             return Answer.Ok(new Dictionary<string, object> { { "user_token", UserToken(this.User) } });
+        }
+
+        /// <summary>The user agreed to a warning: the caution is lifted (a ban stays).</summary>
+        private Answer UpdateCaution(Dictionary<string, object> req)
+        {
+            if (this.User != null && this.User.CautionType == 1)
+            {
+                this.User.CautionType = null;
+            }
+            return Answer.Ok(new Dictionary<string, object>());
+        }
+
+        /// <summary>"Sends" a 6-digit code to the mobile number: the stand-in prints it.</summary>
+        private Answer GetVerifyCode(Dictionary<string, object> req)
+        {
+            object mobile;
+            if (!req.TryGetValue("mobile_number", out mobile) || mobile == null)
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorAccountNotFound } });
+            }
+            this.VerifyCodes[(string)mobile] = this.random.Next(1000000).ToString("000000");
+            Console.WriteLine("[server] verify code for " + mobile + ": " + this.VerifyCodes[(string)mobile]);
+            return Answer.Ok(new Dictionary<string, object>());
+        }
+
+        private Answer CheckCode(string mobile, string code)
+        {
+            string sent;
+            if (code == null || !this.VerifyCodes.TryGetValue(mobile, out sent) || sent != code)
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorWrongVerifyCode } });
+            }
+            return Answer.Ok(new Dictionary<string, object>());
+        }
+
+        private Answer ResetPassword(Dictionary<string, object> req)
+        {
+            var name = (string)req["account_name"];
+            if (this.User == null || this.User.KcUserName != name)
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorAccountNotFound } });
+            }
+            var check = this.CheckCode(name, req["verify_code"] as string);
+            if (check.ResultType == 0)
+            {
+                this.User.KcPassword = (string)req["password"];
+            }
+            return check;
+        }
+
+        private Answer CheckUserIsExist(Dictionary<string, object> req)
+        {
+            if (this.User == null || this.User.KcUserName != (string)req["account_name"])
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorAccountNotFound } });
+            }
+            return Answer.Ok(new Dictionary<string, object>());
         }
 
         private Answer FetchHomeInfo(Dictionary<string, object> req)

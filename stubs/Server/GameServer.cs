@@ -1,7 +1,9 @@
 // Stand-in for the game server (not the real one): an HTTP listener on 127.0.0.1 that speaks the client's
 // protocol (notes/net.md §2). A call is POST {path}?p=a[&mv=][&id=][&u=][&t=] with the body [json,"hmac"];
 // the answer is [server_time,"master_version",0|1,json,"hmac"] with no trailing newline. The HMAC key is the
-// startup key, the user's common key (Login) or the session key, as ApiHandlers.KeyFor says.
+// startup key, the user's common key (Login) or the session key, as ApiHandlers.KeyFor says. A call it cannot
+// verify is answered 401; an unknown path 404; the other statuses of net.md come from the settings below
+// (503 maintenance, 410 forced update, 403 the user's caution until /user/updateCaution, NextStatus once).
 // Master data: a GET of /static/{mv}/{name} is answered by the partial method ServeStatic, which the master
 // part writes in its own file; the master version every answer carries is GameServer.MasterVersion.
 using System;
@@ -41,6 +43,12 @@ namespace Server
 
         /// <summary>When set, every call is answered 503 with this maintenance text.</summary>
         public string MaintenanceText { get; set; }
+
+        /// <summary>When set, every call is answered 410 (forced app update) pointing at this store page.</summary>
+        public string StoreHomeUrl { get; set; }
+
+        /// <summary>When set, the next call is answered once with this status and no body (470 resend, 475 clear cache, 5xx retry).</summary>
+        public int? NextStatus { get; set; }
 
         /// <summary>A port that nothing listens on now.</summary>
         public static int FreePort()
@@ -135,9 +143,27 @@ namespace Server
                 return;
             }
 
+            if (this.NextStatus != null)
+            {
+                var status = this.NextStatus.Value;
+                this.NextStatus = null;
+                Write(context.Response, status, null);
+                return;
+            }
             if (this.MaintenanceText != null)
             {
                 Write(context.Response, 503, Encoding.UTF8.GetBytes(JsonText.Write(new Dictionary<string, object> { { "url", string.Empty }, { "ja", this.MaintenanceText } })));
+                return;
+            }
+            if (this.StoreHomeUrl != null)
+            {
+                context.Response.Headers["X-PGAPP-STORE-HOME-URL"] = this.StoreHomeUrl;
+                Write(context.Response, 410, null);
+                return;
+            }
+            if (this.Api.User != null && this.Api.User.CautionType != null && path != "/user/updateCaution")
+            {
+                Write(context.Response, 403, Encoding.UTF8.GetBytes(JsonText.Write(new Dictionary<string, object> { { "caution_type", this.Api.User.CautionType.Value } })));
                 return;
             }
 

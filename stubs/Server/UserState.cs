@@ -29,6 +29,9 @@ namespace Server
 
         public int TotalTimeOnline { get; set; }
 
+        /// <summary>A caution on the user (1 warning, 2 ban, as CautionType): calls are answered 403 until /user/updateCaution.</summary>
+        public long? CautionType { get; set; }
+
         /// <summary>user_model.user_status: every key DeserializeUserStatus reads as mandatory.</summary>
         public Dictionary<string, object> Status { get; private set; }
 
