@@ -24,9 +24,10 @@ namespace SelmeVel
             }
         }
 
+        /// <summary>一度合わせた時刻が SyncInterval 秒より古い</summary>
         public static bool NeedSyncTime
         {
-            get { return serverTime == null || UnityEngine.Time.realtimeSinceStartup - syncedAt > SyncInterval; }
+            get { return serverTime != null && UnityEngine.Time.realtimeSinceStartup - syncedAt > SyncInterval; }
         }
 
         /// <summary>送信時刻 sentTime にサーバが返した時刻 time で合わせる</summary>
