@@ -239,7 +239,7 @@ namespace Server
         private Answer FetchHomeInfo(Dictionary<string, object> req)
         {
             return Answer.Ok(new Dictionary<string, object> {
-                { "user_model", this.User.UserModel() },
+                { "user_model", new Dictionary<string, object> { { "user_status", this.User.Status } } },
                 { "present_count", 0L },
                 { "notice_info_unread_count", 0L },
                 { "notice_update_unread_count", 0L },

@@ -35,9 +35,34 @@ namespace Server
         /// <summary>user_model.user_status: every key DeserializeUserStatus reads as mandatory.</summary>
         public Dictionary<string, object> Status { get; private set; }
 
+        /// <summary>The user's maps (flat [key, value, ...] arrays, as the client reads them), by user_model key.</summary>
+        public Dictionary<string, List<object>> Maps { get; private set; } = NewMaps();
+
+        /// <summary>The whole user_model (Login): the status and every map.</summary>
         public Dictionary<string, object> UserModel()
         {
-            return new Dictionary<string, object> { { "user_status", this.Status } };
+            var model = new Dictionary<string, object> { { "user_status", this.Status } };
+            foreach (var map in this.Maps)
+            {
+                model[map.Key] = map.Value;
+            }
+            return model;
+        }
+
+        private static Dictionary<string, List<object>> NewMaps()
+        {
+            var maps = new Dictionary<string, List<object>>();
+            foreach (var key in new[] {
+                "user_card_by_id", "user_card_unique_by_card_id", "user_content_unlock_item_by_id", "user_card_exp_item_by_id",
+                "user_deck_by_id", "user_idol_by_idol_id", "user_idol_friendship_by_id", "user_story_main_part_by_id",
+                "user_story_side_by_id", "user_story_event_marathon_by_id", "user_live_difficulty_permanent_by_id",
+                "user_live_difficulty_campaign_by_id", "user_live_difficulty_event_marathon_by_id",
+                "user_background_image_by_id", "user_gacha_point_by_id", "user_medal_by_type", "user_event_marathon_by_id",
+                "user_mission_by_mission" })
+            {
+                maps[key] = new List<object>();
+            }
+            return maps;
         }
 
         /// <summary>A new user stands at the start of the tutorial, with no name and no favourite idol.</summary>
