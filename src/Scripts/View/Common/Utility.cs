@@ -1,4 +1,3 @@
-using Jigbox.Watch;
 using System.Collections.Generic;
 using Penguin.Extends;
 using UnityEngine;

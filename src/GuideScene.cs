@@ -1,0 +1,51 @@
+namespace Penguin.DM.Dbapi
+{
+    /// <summary>
+    /// <para>Master data enum: a guide (tutorial dialog group) of m_guide_scene.guide; None/NONE: every guide of the sub-scene.</para>
+    /// </summary>
+    public enum GuideScene
+    {
+        None = 0,
+        NONE = 0,
+        Undefined = -1,
+        BeginnerMissionAllClear = 1,
+        BeginnerMissionEasyLiveCClear = 2,
+        BeginnerMissionIdolTouchZoom = 3,
+        BeginnerMissionLiveUnlock = 4,
+        BeginnerMissionLoveLevel = 5,
+        BeginnerMissionSideStoryUnlock = 6,
+        BeginnerMissionStoryUnlock = 7,
+        CardGradeupFirstVisit = 8,
+        ContentUnlockFirstVisit = 9,
+        ContentUnlockNotEnoughResource = 10,
+        CoreLive = 11,
+        Current = 12,
+        EventTopFistVisit = 13,
+        FrendshopFirstVisit = 14,
+        HomeCardDuplicated = 15,
+        HomeFirstVisit = 16,
+        HomeFriendship = 17,
+        HomeLoveLevel = 18,
+        IdolSelectCardFirstVisit = 19,
+        IdolTopFistVisit = 20,
+        LiveDeckSelectAutoPlay = 21,
+        LiveDeckSelectConsumeLivePoint = 22,
+        LiveMusicSelectCampaignFirstVisit = 23,
+        LiveMusicSelectFirstEScore = 24,
+        MainPlayCardLevelUp = 25,
+        MainPlayCardLevelUpResult = 26,
+        MainPlayGachaResult = 27,
+        MainPlayGachaTop = 28,
+        MainPlayHomeTutorialStart = 29,
+        MainPlayLiveDeckSelect = 30,
+        MainPlayLiveMusicSelect = 31,
+        MainPlayLiveResultCardExperience = 32,
+        MainPlayLiveResultLoveLevelUp = 33,
+        MainPlayLiveResultUserReward = 34,
+        MainPlayLiveSupporterSelect = 35,
+        MainPlayStoryMainPoint = 36,
+        MainPlaySummary = 37,
+        MedalExchangeFirstVisit = 38,
+        UserReward = 39,
+    }
+}
