@@ -18,6 +18,10 @@ namespace UnityEngine
 
         public float depth { get; set; }
 
+        public bool allowHDR { get; set; } = true;
+
+        public bool allowMSAA { get; set; } = true;
+
         public int cullingMask { get; set; } = -1;
 
         public RenderTexture targetTexture { get; set; }

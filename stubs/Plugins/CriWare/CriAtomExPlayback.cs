@@ -25,6 +25,20 @@ public struct CriAtomExPlayback
         }
     }
 
+    public Status GetStatus()
+    {
+        return this.status;
+    }
+
+    public void SetNextBlockIndex(int index)
+    {
+        CriPlaybackState state = CriPlaybackState.Find(this.id);
+        if (state != null)
+        {
+            state.blockIndex = index;
+        }
+    }
+
     public void Stop(bool ignoresReleaseTime)
     {
         CriPlaybackState state = CriPlaybackState.Find(this.id);

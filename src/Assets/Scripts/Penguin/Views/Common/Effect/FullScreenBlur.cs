@@ -57,7 +57,7 @@ namespace Penguin.View.Common.Effect
 			}
 			this.blurEnabled          = true;
 
-			this.canvasInfos = FindObjectsOfType<Canvas>().Where(x => this.cameras.Contains(x.worldCamera)).Select(x => new CanvasInfo(x, scale)).ToArray();
+			this.canvasInfos = FindObjectsOfType<UnityEngine.Canvas>().Where(x => this.cameras.Contains(x.worldCamera)).Select(x => new CanvasInfo(x, scale)).ToArray();
 			
 			if (cameras != null) {
 				this.rawImage.texture = this.destTexture;
@@ -166,7 +166,7 @@ namespace Penguin.View.Common.Effect
 
 		private class CanvasInfo
 		{
-			public CanvasInfo(Canvas canvas, Single scale)
+			public CanvasInfo(UnityEngine.Canvas canvas, Single scale)
 			{
 				this.Scaler = canvas.GetComponent<CanvasScaler>();
 				if (this.Scaler != null) {

@@ -158,7 +158,7 @@ namespace Penguin.View.Common.Menu
             Transform transform = button.transform.Find("Badge");
             if (transform != null && !isSelect && !TutorialMainPlayDM.IsTutorial() && badgeTexts != null)
             {
-                transform.GetChild(0).GetComponent<TextSwapper>().AnimationInterval=Dbapi.Constant.GlobalMenuBadgeRotationInterval;
+                transform.GetChild(0).GetComponent<TextSwapper>().AnimationInterval=DM.Dbapi.Constant.GlobalMenuBadgeRotationInterval;
                 transform.GetChild(0).GetComponent<TextSwapper>().SetText(badgeTexts);
             }
             if (isSelect || TutorialMainPlayDM.IsTutorial())
