@@ -1,0 +1,3 @@
+namespace Jackpot.Social.GameService {
+	public delegate void FailureReportAchievementDelegate(GameServiceError error);
+}
