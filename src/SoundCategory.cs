@@ -1,7 +1,7 @@
 namespace Penguin.DM.Dbapi
 {
     /// <summary>
-    /// <para>Master data enum: the category of a sound (one player each).</para>
+    /// <para>Master data enum: the categories of sound, each with its volume.</para>
     /// </summary>
     public enum SoundCategory
     {

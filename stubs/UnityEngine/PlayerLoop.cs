@@ -15,6 +15,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly List<Component> unborn = new List<Component>();
         private static int deferDepth;
+        private static bool quitSent;
 
         internal static void Register(GameObject go)
         {
@@ -324,6 +325,20 @@ namespace UnityEngine
             RunCoroutines(true);
             ProcessDestroyQueue();
             SceneManagement.SceneManager.ProcessPendingLoad();
+            if (Application.isQuitting && !quitSent)
+            {
+                quitSent = true;
+                foreach (GameObject go in AllGameObjects())
+                {
+                    foreach (MonoBehaviour mb in Behaviours(go))
+                    {
+                        if (mb.awoken)
+                        {
+                            MessageTable.Send(mb, "OnApplicationQuit", null);
+                        }
+                    }
+                }
+            }
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)
@@ -343,10 +358,11 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed)
+            if (obj.destroyed || obj.destroying)
             {
                 return;
             }
+            obj.destroying = true;
             GameObject go = obj as GameObject;
             Component component = obj as Component;
             if (component is Transform)
@@ -384,8 +400,13 @@ namespace UnityEngine
 
         private static void DestroyGameObject(GameObject go)
         {
+            go.destroying = true;
             List<GameObject> subtree = new List<GameObject>();
             CollectSubtree(go, true, subtree);
+            foreach (GameObject node in subtree)
+            {
+                node.destroying = true;
+            }
             foreach (GameObject node in subtree)
             {
                 if (!node.activeInHierarchy)
@@ -447,6 +468,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             unborn.Clear();
             deferDepth = 0;
+            quitSent = false;
             UI.Graphic.Reset();
         }
     }

@@ -1,124 +1,169 @@
 using System;
 using System.Collections.Generic;
+using Forfeit;
+using SelmeVel.Structure;
+using SelmeVel.SVAPI;
 
 namespace SelmeVel
 {
     /// <summary>
-    /// アセットDB: アセットのパスからパック (ファイル名、位置、サイズ、鍵)、依存、パッケージのバージョンを引く。
-    /// アセットはパックに入らずプレースホルダーのみのため、登録されたパックはない (アセットバンドル無効で動く)。
+    /// <para>The asset database (MasterData.AssetDbName): where each asset lies in which pack, the packs of each
+    /// package with their sizes and versions, and the packs of the sound sheets and movies.</para>
     /// </summary>
     public static class AssetMasterData
     {
         public class Data
         {
-            public string PackName;
-            public int Head;
-            public int Size;
-            public uint Key1;
-            public uint Key2;
+            public readonly string PackName;
+            public readonly int Head;
+            public readonly int Size;
+            public readonly uint Key1;
+            public readonly uint Key2;
+
+            public Data(string packName, int head, int size, uint key1, uint key2)
+            {
+                this.PackName = packName;
+                this.Head = head;
+                this.Size = size;
+                this.Key1 = key1;
+                this.Key2 = key2;
+            }
         }
 
         public class SoundPackName
         {
-            public string AcbPackName;
-            public string AwbPackName;
+            public readonly string AcbPackName;
+            public readonly string AwbPackName;
+
+            public SoundPackName(string acbPackName, string awbPackName)
+            {
+                this.AcbPackName = acbPackName;
+                this.AwbPackName = awbPackName;
+            }
         }
 
         public class PackNameFileSize
         {
-            public string PackName;
-            public int FileSize;
-        }
+            public readonly string PackName;
+            public readonly int FileSize;
 
-        private static readonly Dictionary<string, Data> assets = new Dictionary<string, Data>();
-        private static readonly Dictionary<string, List<string>> dependencies = new Dictionary<string, List<string>>();
-        private static readonly Dictionary<string, SoundPackName> soundPacks = new Dictionary<string, SoundPackName>();
-        private static readonly Dictionary<string, string> moviePacks = new Dictionary<string, string>();
-        private static readonly Dictionary<string, List<PackNameFileSize>> packFiles = new Dictionary<string, List<PackNameFileSize>>();
-        private static readonly Dictionary<string, string> packageVersions = new Dictionary<string, string>();
-        private static readonly Dictionary<string, string> packUrls = new Dictionary<string, string>();
+            public PackNameFileSize(string packName, int fileSize)
+            {
+                this.PackName = packName;
+                this.FileSize = fileSize;
+            }
+        }
 
         public static Data Get(string path)
         {
-            Data data;
-            return assets.TryGetValue(path, out data) ? data : null;
+            foreach (var data in Query(MasterData.AssetDbName, "SELECT pack_name, head, size, key1, key2 FROM m_asset WHERE path = ?", path,
+                stmt => new Data(Sqlite.ColumnString(stmt, 0), Sqlite3.sqlite3_column_int(stmt, 1), Sqlite3.sqlite3_column_int(stmt, 2),
+                    (uint)Sqlite3.sqlite3_column_int(stmt, 3), (uint)Sqlite3.sqlite3_column_int(stmt, 4))))
+            {
+                return data;
+            }
+            return null;
         }
 
         public static IEnumerable<string> GetDependencies(string path)
         {
-            List<string> list;
-            return dependencies.TryGetValue(path, out list) ? list : new List<string>();
+            return Query(MasterData.AssetDbName, "SELECT dependency FROM m_asset_dependency WHERE path = ?", path,
+                stmt => Sqlite.ColumnString(stmt, 0));
         }
 
         public static SoundPackName GetSoundPackName(string sheetName)
         {
-            SoundPackName name;
-            return soundPacks.TryGetValue(sheetName, out name) ? name : null;
+            foreach (var data in Query(MasterData.AssetDbName, "SELECT acb_pack_name, awb_pack_name FROM m_sound_pack WHERE sheet_name = ?", sheetName,
+                stmt => new SoundPackName(Sqlite.ColumnString(stmt, 0), Sqlite.ColumnString(stmt, 1))))
+            {
+                return data;
+            }
+            return null;
         }
 
         public static string GetMoviePackName(string movieId)
         {
-            string name;
-            return moviePacks.TryGetValue(movieId, out name) ? name : null;
-        }
-
-        public static IEnumerable<PackNameFileSize> GetPackNameFileSizes(string originalPackName)
-        {
-            List<PackNameFileSize> list;
-            return packFiles.TryGetValue(originalPackName, out list) ? list : new List<PackNameFileSize>();
+            foreach (var packName in Query(MasterData.AssetDbName, "SELECT pack_name FROM m_movie_pack WHERE movie_id = ?", movieId,
+                stmt => Sqlite.ColumnString(stmt, 0)))
+            {
+                return packName;
+            }
+            return null;
         }
 
         public static string GetPackageVersion(string packageKey)
         {
-            string version;
-            return packageVersions.TryGetValue(packageKey, out version) ? version : null;
+            foreach (var version in Query(MasterData.AssetDbName, "SELECT version FROM m_package WHERE package_key = ?", packageKey,
+                stmt => Sqlite.ColumnString(stmt, 0)))
+            {
+                return version;
+            }
+            return null;
         }
 
         public static IEnumerable<string> GetAllPackKeys()
         {
-            return packageVersions.Keys;
+            return Query(MasterData.AssetDbName, "SELECT package_key FROM m_package", null, stmt => Sqlite.ColumnString(stmt, 0));
         }
 
-        /// <summary>
-        /// パックのダウンロードURLを引く
-        /// </summary>
-        public static void GetPackUrl(List<string> packNames, Action<List<string>> callback)
+        public static IEnumerable<PackNameFileSize> GetPackNameFileSizes(string packageKey)
         {
-            var urls = new List<string>();
-            foreach (var packName in packNames)
-            {
-                string url;
-                if (!packUrls.TryGetValue(packName, out url))
-                {
-                    throw new Exception("unknown pack : " + packName);
-                }
-                urls.Add(url);
-            }
-            callback(urls);
+            return Query(MasterData.AssetDbName, "SELECT pack_name, file_size FROM m_pack WHERE package_key = ?", packageKey,
+                stmt => new PackNameFileSize(Sqlite.ColumnString(stmt, 0), Sqlite3.sqlite3_column_int(stmt, 1)));
         }
 
-        /// <summary>
-        /// どのパッケージにも属さないパック
-        /// </summary>
+        // The packs of the asset database being replaced that the new one no longer names.
         public static IEnumerable<string> GetUnusedPackNames()
         {
-            var used = new HashSet<string>();
-            foreach (var list in packFiles.Values)
+            var used = new HashSet<string>(Query(MasterData.AssetDbName, "SELECT pack_name FROM m_pack", null, stmt => Sqlite.ColumnString(stmt, 0)));
+            foreach (var packName in Query(MasterData.OldAssetDbName, "SELECT pack_name FROM m_pack", null, stmt => Sqlite.ColumnString(stmt, 0)))
             {
-                foreach (var file in list)
+                if (!used.Contains(packName))
                 {
-                    used.Add(file.PackName);
+                    yield return packName;
                 }
             }
-            var unused = new List<string>();
-            foreach (var data in assets.Values)
+        }
+
+        public static void GetPackUrl(List<string> packNames, Action<List<string>> callback)
+        {
+            new GetPackUrl().Send(new GetPackUrlRequest(packNames), res => callback(res.UrlList));
+        }
+
+        private static IEnumerable<T> Query<T>(string dbName, string sql, string arg, Func<IntPtr, T> read)
+        {
+            var db = Sqlite.GetDb(dbName);
+            if (db == IntPtr.Zero)
             {
-                if (!used.Contains(data.PackName))
+                yield break;
+            }
+            IntPtr stmt;
+            IntPtr tail;
+            Sqlite.Prepare(db, sql, out stmt, out tail);
+            try
+            {
+                if (arg != null)
                 {
-                    unused.Add(data.PackName);
+                    Sqlite.BindString(stmt, 1, arg);
+                }
+                for (;;)
+                {
+                    var step = Sqlite3.sqlite3_step(stmt);
+                    if (step == Sqlite3.SQLITE_DONE)
+                    {
+                        yield break;
+                    }
+                    if (step != Sqlite3.SQLITE_ROW)
+                    {
+                        throw new Exception(string.Format("sqlite3_step error : {0}", step));
+                    }
+                    yield return read(stmt);
                 }
             }
-            return unused;
+            finally
+            {
+                Sqlite3.sqlite3_finalize(stmt);
+            }
         }
     }
 }
