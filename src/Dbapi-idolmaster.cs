@@ -272,7 +272,7 @@ public static class IdolMaster {
       Forfeit.Sqlite3.sqlite3_finalize(_stmt);
     }
   }
-  public static System.Collections.Generic.IEnumerable<Row> Select(string cond, params object[] param) {
+  public static System.Collections.Generic.IEnumerable<Row> Select(string cond = "", params object[] param) {
     var _db = SelmeVel.Sqlite.DefaultDb;
     if (_db == System.IntPtr.Zero) {
       yield break;

@@ -114,7 +114,7 @@ namespace Penguin.DM.Dbapi
                 Sqlite3.sqlite3_finalize(_pStmt);
             }
         }
-        public static IEnumerable<Row> Select(string cond, params object[] param)
+        public static IEnumerable<Row> Select(string cond = "", params object[] param)
         {
             IntPtr _db = Sqlite.DefaultDb;
             if (_db == IntPtr.Zero) { yield break; }

@@ -46,7 +46,7 @@ namespace Penguin.DM.Dbapi {
 				Sqlite3.sqlite3_finalize(_pStmt);
 			}
 		}
-		public static IEnumerable<SorterMaster.Row> Select(string cond, params object[] param) {
+		public static IEnumerable<SorterMaster.Row> Select(string cond = "", params object[] param) {
 			var _db = Sqlite.DefaultDb;
 			if (_db == IntPtr.Zero)
 				yield break;
@@ -137,7 +137,7 @@ namespace Penguin.DM.Dbapi {
 				Sqlite3.sqlite3_finalize(_pStmt);
 			}
 		}
-		public static IEnumerable<SoundBeatSyncMaster.Row> Select(string cond, params object[] param) {
+		public static IEnumerable<SoundBeatSyncMaster.Row> Select(string cond = "", params object[] param) {
 			var _db = Sqlite.DefaultDb;
 			if (_db == IntPtr.Zero)
 				yield break;
@@ -217,7 +217,7 @@ namespace Penguin.DM.Dbapi {
 				Sqlite3.sqlite3_finalize(_pStmt);
 			}
 		}
-		public static IEnumerable<SoundEventCueMappingMaster.Row> Select(string cond, params object[] param) {
+		public static IEnumerable<SoundEventCueMappingMaster.Row> Select(string cond = "", params object[] param) {
 			var _db = Sqlite.DefaultDb;
 			if (_db == IntPtr.Zero)
 				yield break;
@@ -307,7 +307,7 @@ namespace Penguin.DM.Dbapi {
 				Sqlite3.sqlite3_finalize(_pStmt);
 			}
 		}
-		public static IEnumerable<StillImageMaster.Row> Select(string cond, params object[] param) {
+		public static IEnumerable<StillImageMaster.Row> Select(string cond = "", params object[] param) {
 			var _db = Sqlite.DefaultDb;
 			if (_db == IntPtr.Zero)
 				yield break;
@@ -433,7 +433,7 @@ namespace Penguin.DM.Dbapi {
 				Sqlite3.sqlite3_finalize(_pStmt);
 			}
 		}
-		public static IEnumerable<StillImageAcquisitionRewardMaster.Row> Select(string cond, params object[] param) {
+		public static IEnumerable<StillImageAcquisitionRewardMaster.Row> Select(string cond = "", params object[] param) {
 			var _db = Sqlite.DefaultDb;
 			if (_db == IntPtr.Zero)
 				yield break;

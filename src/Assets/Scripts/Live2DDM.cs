@@ -7,7 +7,7 @@ namespace Penguin.DM
     /**
      * アイドルのLive2Dに関するロジック
      */
-    public class Live2DDM
+    public static partial class Live2DDM
     {
         /**
          * Live2D のオフセットを取得する
@@ -113,7 +113,7 @@ namespace Penguin.DM
             {
                 return null;
             }
-            return SelmeVelDM.Live2DDM.GetSuit(favoriteSuitIdolCardId);
+            return GetSuit(favoriteSuitIdolCardId);
         }
     }
 }

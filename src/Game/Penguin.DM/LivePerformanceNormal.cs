@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Penguin.DM.Dbapi;
-using LiveLogicDM;
-using LiveSupporterSelectDM;
+using static Penguin.DM.LiveLogicDM;
+using static Penguin.DM.LiveSupporterSelectDM;
 
 namespace Penguin.DM
 {

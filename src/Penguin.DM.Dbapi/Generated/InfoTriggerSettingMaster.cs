@@ -65,7 +65,7 @@ namespace Penguin.DM.Dbapi
 			}
 		}
 		
-		public static IEnumerable<Row> Select(string cond, params object[] param)
+		public static IEnumerable<Row> Select(string cond = "", params object[] param)
 		{
 			var _db = SelmeVel.Sqlite.DefaultDb;
 			if (_db == IntPtr.Zero)

@@ -2,6 +2,7 @@ using Penguin.DM.Dbapi;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static Penguin.DM.LiveLogicDM;
 
 namespace Penguin.DM
 {

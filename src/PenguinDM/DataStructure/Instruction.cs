@@ -1,4 +1,3 @@
-using PenguinStory;
 using System.Linq;
 using SelmeVel;
 using Penguin.DM.Dbapi;

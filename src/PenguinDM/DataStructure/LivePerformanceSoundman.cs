@@ -4,8 +4,8 @@ using System.Linq;
 using SelmeVel;
 using Penguin.DM.Dbapi;
 using Penguin.DM.SelmeVelDM;
-using Penguin.DM.LiveLogicDM;
-using Penguin.DM.LiveSupporterSelectDM;
+using static Penguin.DM.LiveLogicDM;
+using static Penguin.DM.LiveSupporterSelectDM;
 
 namespace Penguin.DM {
 	/// <summary>

@@ -1,4 +1,3 @@
-using PenguinStory;
 using Penguin.DM.Dbapi;
 
 namespace Penguin.DM {

@@ -2,7 +2,7 @@ using SelmeVel.Structure;
 using System.Collections.Generic;
 using System.Linq;
 using Penguin.DM;
-using Penguin.DM.HomeDM;
+using static Penguin.DM.HomeDM;
 
 namespace SelmeVel {
 	public class HomeState {

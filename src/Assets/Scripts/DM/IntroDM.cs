@@ -1,6 +1,5 @@
 using System;
 using SelmeVel;
-using SelmeVel.Components;
 using SelmeVel.SVAPI;
 using Penguin.DM.SelmeVelDM;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelmeVel;
-using SelmeVel.NetAPI;
 using SelmeVel.SVAPI;
 using SelmeVel.Structure;
 using Penguin.DM;

@@ -1,7 +1,5 @@
 using SelmeVel;
-using SelmeVel.BIAPI;
 using SelmeVel.Structure;
-using SelmeVel.Util;
 using Penguin.DM.Dbapi;
 using Penguin.DM.SelmeVelDM;
 

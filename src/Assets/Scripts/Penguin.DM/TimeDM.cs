@@ -1,9 +1,9 @@
 using System;
 using SelmeVel;
 
-namespace Penguin.DM
+namespace Penguin.DM.SelmeVelDM
 {
-    public static class TimeDM
+    public static partial class TimeDM
 	{
         public static bool NeedSyncTime
         {
@@ -13,7 +13,7 @@ namespace Penguin.DM
             }
         }
 
-        public static void SyncTime(Action callback)
+        public static void SyncTime(Action callback = null)
         {
             new SelmeVel.SVAPI.Noop().Send(res =>
             {

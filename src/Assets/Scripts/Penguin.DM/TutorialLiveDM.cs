@@ -1,7 +1,6 @@
 using System;
 using SelmeVel;
 using SelmeVel.Structure;
-using SelmeVel.Utility;
 using Penguin.DM.SelmeVelDM;
 using Dbapi = Penguin.DM.Dbapi;
 

@@ -130,7 +130,7 @@ public static class StoryMainPartMaster {
     }
 
     public static System.Collections.Generic.IEnumerable<Row>
-    Select(string cond, params object[] param) {
+    Select(string cond = "", params object[] param) {
         var _db = SelmeVel.Sqlite.DefaultDb;
         if (_db == System.IntPtr.Zero) {
             yield break;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SelmeVel.Structure;
 using Penguin.DM.Dbapi;
-using Penguin.UM.View;
 
 namespace Penguin.DM.SelmeVelDM
 {

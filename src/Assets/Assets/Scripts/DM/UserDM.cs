@@ -4,7 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Penguin.DM.Dbapi;
 using System.Text.RegularExpressions;
-using SelmeVel.Clock;
+using static SelmeVel.Clock;
 using UnityEngine;
 using SelmeVel.Structure;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using SelmeVel.Clock;
+using static SelmeVel.Clock;
 using SelmeVel.SVAPI;
 using SelmeVel.Structure;
 using Penguin.DM.Dbapi;

@@ -68,7 +68,7 @@ namespace Penguin.DM.Dbapi {
 			}
 		}
 
-		public static System.Collections.Generic.IEnumerable<Row> Select(string cond, params object[] param) {
+		public static System.Collections.Generic.IEnumerable<Row> Select(string cond = "", params object[] param) {
 			var _db = SelmeVel.Sqlite.DefaultDb;
 			if (_db == System.IntPtr.Zero) { yield break; }
 			System.IntPtr _pStmt = System.IntPtr.Zero;
@@ -209,7 +209,7 @@ namespace Penguin.DM.Dbapi {
 			}
 		}
 
-		public static System.Collections.Generic.IEnumerable<Row> Select(string cond, params object[] param) {
+		public static System.Collections.Generic.IEnumerable<Row> Select(string cond = "", params object[] param) {
 			var _db = SelmeVel.Sqlite.DefaultDb;
 			if (_db == System.IntPtr.Zero) { yield break; }
 			System.IntPtr _pStmt = System.IntPtr.Zero;
@@ -304,7 +304,7 @@ namespace Penguin.DM.Dbapi {
 			}
 		}
 
-		public static System.Collections.Generic.IEnumerable<Row> Select(string cond, params object[] param) {
+		public static System.Collections.Generic.IEnumerable<Row> Select(string cond = "", params object[] param) {
 			var _db = SelmeVel.Sqlite.DefaultDb;
 			if (_db == System.IntPtr.Zero) { yield break; }
 			System.IntPtr _pStmt = System.IntPtr.Zero;
@@ -361,7 +361,7 @@ namespace Penguin.DM.Dbapi {
 			}
 		}
 
-		public static System.Collections.Generic.IEnumerable<Row> Select(string cond, params object[] param) {
+		public static System.Collections.Generic.IEnumerable<Row> Select(string cond = "", params object[] param) {
 			var _db = SelmeVel.Sqlite.DefaultDb;
 			if (_db == System.IntPtr.Zero) { yield break; }
 			System.IntPtr _pStmt = System.IntPtr.Zero;

@@ -55,7 +55,7 @@ public static class FilterSorterDM {
 		}
 
 		// ソート条件
-		Tuple<SorterInfo, SortOrder> sorterQuery = GetSorterQuery (scene, filterSorterDict);
+		Jackpot.Tuple<SorterInfo, SortOrder> sorterQuery = GetSorterQuery (scene, filterSorterDict);
 
 		return new FilterSorterQuery (filters, sorterQuery.Item1, sorterQuery.Item2);
 	}
@@ -176,10 +176,10 @@ public static class FilterSorterDM {
 
 	// 保存したソーター情報を読み取る。
 	// 無ければデフォルト設定を読み込む
-	private static Tuple <SorterInfo, SortOrder> GetSorterQuery(FilterSorterScene filterSorterScene, Dictionary<string, string> filterSorterDict) {
+	private static Jackpot.Tuple<SorterInfo, SortOrder> GetSorterQuery(FilterSorterScene filterSorterScene, Dictionary<string, string> filterSorterDict) {
 		IEnumerable<SorterMaster.Row> sorterRows = SorterMaster.Select("WHERE filter_sorter_scene = ? order by display_priority", filterSorterScene);
 		if (sorterRows.Count () == 0) {
-			return new Tuple<SorterInfo, SortOrder>(null, SortOrder.Desc);
+			return new Jackpot.Tuple<SorterInfo, SortOrder>(null, SortOrder.Desc);
 		}
 
 		SortCond sortCond;
@@ -203,7 +203,7 @@ public static class FilterSorterDM {
 			}
 		}
 
-		return new Tuple<SorterInfo, SortOrder>(new SorterInfo(GetSortCondName(sortCond), sortCond, true), sortOrder); 
+		return new Jackpot.Tuple<SorterInfo, SortOrder>(new SorterInfo(GetSortCondName(sortCond), sortCond, true), sortOrder); 
 	}
 
 	// 現在の状態のフィルタ設定情報を返す

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.DM.LiveLogicDM;
-using Penguin.DM.LiveSupporterSelectDM;
+using static Penguin.DM.LiveLogicDM;
+using static Penguin.DM.LiveSupporterSelectDM;
 
 namespace SelmeVel
 {

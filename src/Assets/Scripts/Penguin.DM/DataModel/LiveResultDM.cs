@@ -1,6 +1,5 @@
 using SelmeVel;
 using SelmeVel.Structure;
-using Ionic.Zlib;
 using Penguin.DM.Dbapi;
 using Penguin.DM.SelmeVelDM;
 using System;

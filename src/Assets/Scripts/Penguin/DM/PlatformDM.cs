@@ -1,7 +1,5 @@
 using SelmeVel;
 using SelmeVel.Structure;
-using SelmeVel.Modules;
-using SelmeVel.Modules.Menu;
 using Penguin.DM.Dbapi;
 
 namespace Penguin.DM.SelmeVelDM

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Penguin.DM.Dbapi;
 using SelmeVel;
-using SelmeVel.Modules.Dialog;
-using SelmeVel.Behaviour.Scene.Main;
 
 namespace Penguin.DM.SelmeVelDM
 {

@@ -1,6 +1,5 @@
 using System;
 using SelmeVel;
-using SelmeVel.Modules;
 using SelmeVel.Structure;
 using Penguin.DM.Dbapi;
 using UnityEngine;
@@ -10,7 +9,7 @@ namespace Penguin.DM.SelmeVelDM
     /// <summary>
     /// 時間関連の static クラス
     /// </summary>
-    public static class TimeDM
+    public static partial class TimeDM
     {
         /// <summary>
         /// UNIX エポック

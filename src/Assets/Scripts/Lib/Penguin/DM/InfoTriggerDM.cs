@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using SelmeVel;
-using SelmeVel.State.Model;
 using SelmeVel.Structure;
 using Penguin.DM.Dbapi;
 using Penguin.DM.SelmeVelDM;

@@ -1,12 +1,9 @@
 using SelmeVel;
 using SelmeVel.SVAPI;
 using SelmeVel.Structure;
-using Jigbox.Utility;
-using Penguin.Audio;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Extends;
-using Penguin.FileSystem;
 using Penguin.Loader;
 using Penguin.View;
 using Penguin.View.Common;

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cytara.DM.Dbapi;
-using Cytara.DM.SelmeVelDM;
+using Penguin.DM.Dbapi;
+using Penguin.DM.SelmeVelDM;
 using SelmeVel;
 using SelmeVel.SVAPI;
 using SelmeVel.Structure;
 
-namespace Cytara.DM
+namespace Penguin.DM
 {
     public static class IdolFriendshipDM
     {

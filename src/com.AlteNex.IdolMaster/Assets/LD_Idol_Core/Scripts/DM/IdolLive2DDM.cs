@@ -1,10 +1,10 @@
 using System.Linq;
 using SelmeVel;
-using Cytara.DM.Dbapi;
-using Cytara.DM.SelmeVelDM;
+using Penguin.DM.Dbapi;
+using Penguin.DM.SelmeVelDM;
 
 
-namespace Cytara.DM
+namespace Penguin.DM
 {
     public static class IdolLive2DDM
     {

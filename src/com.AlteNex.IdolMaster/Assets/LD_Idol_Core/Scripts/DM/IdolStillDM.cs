@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cytara.DM.Dbapi;
+using Penguin.DM.Dbapi;
 using SelmeVel;
-using Cytara.DM.SelmeVelDM;
+using Penguin.DM.SelmeVelDM;
 
-namespace Cytara.DM
+namespace Penguin.DM
 {
     public class IdolStillDM
     {

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cytara.DM.Dbapi;
+using Penguin.DM.Dbapi;
 using SelmeVel;
 using SelmeVel.SVAPI;
-using Cytara.DM.SelmeVelDM;
+using Penguin.DM.SelmeVelDM;
 using SelmeVel.Structure;
 
-namespace Cytara.DM
+namespace Penguin.DM
 {
     public static class IdolSuitDM
     {

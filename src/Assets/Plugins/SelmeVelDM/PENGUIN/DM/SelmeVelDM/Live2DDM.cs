@@ -1,13 +1,14 @@
 using SelmeVel.Structure;
 using Penguin.DM.Dbapi;
+using Penguin.DM.SelmeVelDM;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelmeVel;
 
-namespace Penguin.DM.SelmeVelDM
+namespace Penguin.DM
 {
-    public static class Live2DDM
+    public static partial class Live2DDM
     {
         public enum Mode
         {

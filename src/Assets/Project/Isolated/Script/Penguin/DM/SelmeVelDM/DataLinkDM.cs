@@ -1,5 +1,5 @@
 using SelmeVel;
-using SelmeVel.Clock;
+using static SelmeVel.Clock;
 using SelmeVel.Structure;
 
 namespace Penguin.DM.SelmeVelDM

@@ -1,0 +1,6 @@
+namespace Penguin.DM
+{
+    public interface IBillingBreakdown
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Penguin.DM
+{
+    public interface ICardExpItem
+    {
+        int CardExpItemMasterId { get; }
+        string ThumbnailAssetPath { get; }
+        string Name { get; }
+        int CardExp { get; }
+        int FollowerSkillExp { get; }
+        int? Amount { get; }
+    }
+}

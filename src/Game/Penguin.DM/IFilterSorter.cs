@@ -1,0 +1,8 @@
+namespace Penguin.DM
+{
+    public interface IFilterSorter : IFilterSorterCondition
+    {
+        string Name { get; }
+        bool IsSelected { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Penguin.DM
+{
+    public interface IHeartLink
+    {
+        string IdolThumbnailPath { get; }
+        string TotalPoint { get; }
+        string NextPoint { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Penguin.DM
+{
+    public interface IInlineImage
+    {
+        string InlineImageTag { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Penguin.DM
+{
+    public interface IStoryParam
+    {
+        string ScenarioPath { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Penguin.DM
+{
+    public interface IUserItem
+    {
+        string Name { get; }
+        string Detail { get; }
+        string Date { get; }
+    }
+}
