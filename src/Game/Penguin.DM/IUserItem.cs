@@ -5,5 +5,6 @@ namespace Penguin.DM
         string Name { get; }
         string Detail { get; }
         string Date { get; }
+        int? Amount { get; }
     }
 }

@@ -8,7 +8,7 @@ namespace Penguin.DM
     /// </summary>
     public class UserRanking
     {
-        public UserRanking(int userId, Ranking ranking, string name, int level, long score, CardThumbnailLite leaderCardThumbnail, int loveLevel)
+        public UserRanking(int userId, Ranking ranking, string name, int level, int? score, CardThumbnailLite leaderCardThumbnail, int loveLevel)
         {
             UserId = userId;
             Ranking = ranking;
@@ -25,7 +25,7 @@ namespace Penguin.DM
         public Ranking Ranking { get; private set; }
         public string Name { get; private set; }
         public int Level { get; private set; }
-        public long Score { get; private set; }
+        public int? Score { get; private set; }
         public CardThumbnailLite LeaderCardThumbnail { get; private set; }
         public int LoveLevel { get; private set; }
         public RGBA LoveColor { get; private set; }

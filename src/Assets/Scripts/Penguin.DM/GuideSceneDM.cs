@@ -122,27 +122,27 @@ namespace Penguin.DM {
                 case GuideScene.BeginnerMissionLiveUnlock: {
                     if (GetValues().Contains(GuideScene.HomeFirstVisit)) { return false; } // ホーム初回ガイドが未読の間は出さない
                     var missionMasterRow = MissionDM.GetFocusBeginnerMissionMaster();
-                    return ( missionMasterRow != null && missionMasterRow.Mission == Mission.LiveUnlock && missionMasterRow.Stage == 1 );
+                    return ( missionMasterRow != null && missionMasterRow.Mission == Dbapi.Mission.LiveUnlock && missionMasterRow.Stage == 1 );
                 }
                 case GuideScene.BeginnerMissionStoryUnlock2: {
                     var missionMasterRow = MissionDM.GetFocusBeginnerMissionMaster();
-                    return ( missionMasterRow != null && missionMasterRow.Mission == Mission.StoryUnlock && missionMasterRow.Stage == 1 );
+                    return ( missionMasterRow != null && missionMasterRow.Mission == Dbapi.Mission.StoryUnlock && missionMasterRow.Stage == 1 );
                 }
                 case GuideScene.BeginnerMissionSideStoryUnlock: {
                     var missionMasterRow = MissionDM.GetFocusBeginnerMissionMaster();
-                    return ( missionMasterRow != null && missionMasterRow.Mission == Mission.SideStoryUnlock && missionMasterRow.Stage == 1 );
+                    return ( missionMasterRow != null && missionMasterRow.Mission == Dbapi.Mission.SideStoryUnlock && missionMasterRow.Stage == 1 );
                 }
                 case GuideScene.BeginnerMissionLoveLevel3: {
                     var missionMasterRow = MissionDM.GetFocusBeginnerMissionMaster();
-                    return ( missionMasterRow != null && missionMasterRow.Mission == Mission.LoveLevel && missionMasterRow.Stage == 1 );
+                    return ( missionMasterRow != null && missionMasterRow.Mission == Dbapi.Mission.LoveLevel && missionMasterRow.Stage == 1 );
                 }
                 case GuideScene.BeginnerMissionEasyLiveCClear: {
                     var missionMasterRow = MissionDM.GetFocusBeginnerMissionMaster();
-                    return ( missionMasterRow != null && missionMasterRow.Mission == Mission.EasyLiveCClear && missionMasterRow.Stage == 1 );
+                    return ( missionMasterRow != null && missionMasterRow.Mission == Dbapi.Mission.EasyLiveCClear && missionMasterRow.Stage == 1 );
                 }
                 case GuideScene.BeginnerMissionIdolTouchZoom: {
                     var missionMasterRow = MissionDM.GetFocusBeginnerMissionMaster();
-                    return ( missionMasterRow != null && missionMasterRow.Mission == Mission.IdolTouchZoom && missionMasterRow.Stage == 1);
+                    return ( missionMasterRow != null && missionMasterRow.Mission == Dbapi.Mission.IdolTouchZoom && missionMasterRow.Stage == 1);
                 }
                 case GuideScene.BeginnerMissionAllClear:
                     return State.Inst.UserModel.UserStatus.BeginnerMissionIsClear;

@@ -146,7 +146,7 @@ public static class LiveDifficultyMaster {
 			Forfeit.Sqlite3.sqlite3_finalize (_pStmt);
 		}
 	}
-	public static IEnumerable<Row> Select (string cond, params object[] param)
+	public static IEnumerable<Row> Select (string cond = "", params object[] param)
 	{
 		IntPtr _db = Sqlite.DefaultDb;
 		if (_db == IntPtr.Zero) {

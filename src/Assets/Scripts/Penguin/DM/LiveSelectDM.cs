@@ -103,7 +103,7 @@ namespace Penguin.DM
 
                     State.Inst.LiveCampaignList = res.LiveCampaignList;
 
-                    State.Inst.UserLiveInfo = new Dictionary<Tuple<LiveCategory, LiveDifficulty>, IList<UserLive>>();
+                    State.Inst.UserLiveInfo = new Dictionary<Jackpot.Tuple<LiveCategory, LiveDifficulty>, IList<UserLive>>();
 
                     {
                         var liveIdDict = new Dictionary<int, int>();
@@ -310,7 +310,7 @@ namespace Penguin.DM
         {
             var liveClearRewardMasters = LiveClearRewardMaster.Select("WHERE clear_reward_id = ?", liveDifficultyInfo.ClearRewardId);
 
-            var itemSet = new HashSet<Tuple<ItemType, int?>>();
+            var itemSet = new HashSet<Jackpot.Tuple<ItemType, int?>>();
 
             foreach (var liveClearRewardMaster in liveClearRewardMasters)
             {
