@@ -100,8 +100,8 @@ namespace SelmeVel
                 if(platformToken == null){
                     callback(PlatformGameServiceDM.State.NotConnected);
                 } else {
-                    var serviceUserCommonKeyRequest = Penguin.DMCryptography.RandomBytes(32);
-                    var mask = Convert.ToBase64String(Penguin.DMCryptography.PublicEncrypt(serviceUserCommonKeyRequest));
+                    var serviceUserCommonKeyRequest = DMCryptography.RandomBytes(32);
+                    var mask = Convert.ToBase64String(DMCryptography.PublicEncrypt(serviceUserCommonKeyRequest));
                     DMHttpApi.SetTemporarySessionKey(Config.StartupKey, (undo) => {
                         new SelmeVel.SVAPI.GetGameServiceData().Send(new SelmeVel.Structure.GetGameServiceDataRequest(mask, EncryptedPlatformToken), (res) => {
                             undo();
@@ -144,7 +144,7 @@ namespace SelmeVel
         static void EncryptReceiveToken(Action<string> callback)
         {
             var platformToken = Jackpot.Social.GameService.PlatformGameService.Instance.PlayerIdentifier();
-            if(platformToken != null) EncryptedPlatformToken = Convert.ToBase64String(Penguin.DMCryptography.PublicEncrypt(Encoding.UTF8.GetBytes(platformToken)));
+            if(platformToken != null) EncryptedPlatformToken = Convert.ToBase64String(DMCryptography.PublicEncrypt(Encoding.UTF8.GetBytes(platformToken)));
             callback(platformToken);
         }
 
