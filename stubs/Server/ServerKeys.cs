@@ -69,6 +69,20 @@ namespace Server
             }
         }
 
+        /// <summary>Opens a value the client sealed with DMCryptography.SessionEncrypt (AES-256-CBC, IV first).</summary>
+        public static byte[] SessionDecrypt(byte[] sessionKey, string base64)
+        {
+            var sealedBytes = Convert.FromBase64String(base64);
+            using (var aes = Aes.Create())
+            {
+                aes.Key = sessionKey;
+                var iv = new byte[16];
+                Array.Copy(sealedBytes, iv, 16);
+                aes.IV = iv;
+                return aes.CreateDecryptor().TransformFinalBlock(sealedBytes, 16, sealedBytes.Length - 16);
+            }
+        }
+
         private static byte[] Xor(byte[] l, byte[] r)
         {
             var ret = new byte[l.Length];
