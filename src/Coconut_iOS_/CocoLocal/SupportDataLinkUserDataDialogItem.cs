@@ -1,8 +1,6 @@
 using SelmeVel;
-using SelmeVel.Utils;
 using Penguin.DM;
 using Penguin.Loader;
-using Penguin.Util;
 using Penguin.View.Common.Dialog;
 using Jackpot;
 using Penguin.Extends;

@@ -4,7 +4,6 @@ using Jigbox.Delegatable;
 using Penguin.DM;
 using Penguin.Extends;
 using Penguin.Loader;
-using Penguin.Util;
 using Penguin.View.Common.Dialog;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using SelmeVel;
-using SelmeVel.Utils;
 using Jackpot;
 using Penguin.DM;
-using Penguin.Util;
 using Penguin.View.Common;
 using Penguin.View.Common.Dialog;
 using Jigbox.Components;

@@ -4,7 +4,6 @@ using Penguin.DM;
 using Penguin.Extends;
 using UnityEngine;
 using UnityEngine.UI;
-using Participant;
 using System;
 
 namespace Penguin.View.Home

@@ -6,7 +6,6 @@ using Penguin.View.Common.Dialog;
 using Penguin.View.Common.Menu;
 using Penguin.View.Home;
 using Penguin.View.Notice;
-using Participant;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

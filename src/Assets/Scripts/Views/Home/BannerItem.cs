@@ -5,11 +5,9 @@ using Jigbox.Components;
 using Penguin.View.Common;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Gacha;
-using Penguin.View.Live;
 using Penguin.View.Notice;
 using Penguin.View.StorySelect;
 using UnityEngine;
-using MenuScene = Penguin.View.Menu;
 using Penguin.DM.Dbapi;
 using Object = UnityEngine.Object;
 using Structure = SelmeVel.Structure;
@@ -20,7 +18,6 @@ using Penguin.AsyncRunner;
 using Penguin.View;
 using Penguin.View.Common.Button;
 using Penguin.View.Common.Bullets;
-using Penguin.Util;
 using Jigbox.Delegatable;
 
 namespace Penguin.View.Home

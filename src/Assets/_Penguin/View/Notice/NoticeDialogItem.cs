@@ -1,5 +1,5 @@
 using Jigbox.Delegatable;
-using Penguin.WebAPI.Common;
+using Penguin.View.Common;
 using Penguin.AsyncRunner;
 using Penguin.DM;
 using Penguin.DM.Dbapi;

@@ -1,5 +1,5 @@
 using Penguin.DM;
-using Penguin.DM.InfoTriggerDM;
+using static Penguin.DM.InfoTriggerDM;
 using Penguin.Loader;
 using Penguin.View.Common.Dialog;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.DM.InfoTriggerDM;
+using static Penguin.DM.InfoTriggerDM;
 using Penguin.Loader;
 using Penguin.View.Common.Dialog;
 using Penguin.View.StorySelect;

@@ -1,4 +1,4 @@
-using Penguin.DM.InfoTriggerDM;
+using static Penguin.DM.InfoTriggerDM;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Live2D;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Penguin.DM;
-using Penguin.DM.InfoTriggerDM;
+using static Penguin.DM.InfoTriggerDM;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Live2D;
 using UnityEngine;

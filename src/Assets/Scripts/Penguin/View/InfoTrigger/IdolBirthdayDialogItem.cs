@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.DM.InfoTriggerDM;
+using static Penguin.DM.InfoTriggerDM;
 using Penguin.Loader;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Live2D;

@@ -4,7 +4,7 @@ namespace Penguin.View.InfoTrigger
     using Penguin;
     using Penguin.DM;
     using Penguin.DM.Dbapi;
-    using Penguin.DM.InfoTriggerDM;
+    using static Penguin.DM.InfoTriggerDM;
     using Penguin.Loader;
     using Penguin.View.Common.Dialog;
     using System.Runtime.CompilerServices;

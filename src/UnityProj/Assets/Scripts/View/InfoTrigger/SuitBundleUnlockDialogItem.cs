@@ -3,7 +3,7 @@ namespace Penguin.View.InfoTrigger
     using Jackpot;
     using Penguin;
     using Penguin.DM;
-    using Penguin.DM.InfoTriggerDM;
+    using static Penguin.DM.InfoTriggerDM;
     using Penguin.Loader;
     using Penguin.View.Common.Dialog;
     using System.Runtime.CompilerServices;

@@ -6,7 +6,7 @@ namespace Penguin.View.InfoTrigger
     using Penguin;
     using Penguin.DM;
     using Penguin.DM.Dbapi;
-    using Penguin.DM.InfoTriggerDM;
+    using static Penguin.DM.InfoTriggerDM;
     using Penguin.Extends;
     using Penguin.View.Common.Dialog;
     using System;

@@ -1,8 +1,8 @@
 using Jigbox.Components;
 using Jigbox.Delegatable;
 using Penguin.DM;
+using SelmeVel.Structure;
 using Penguin.DM.Dbapi;
-using Penguin.DM.Mutable;
 using Penguin.View.Common;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Common.Scroll;

@@ -1,6 +1,6 @@
 using Jigbox.Delegatable;
 using Penguin.DM;
-using Penguin.DM.Mutable;
+using SelmeVel.Structure;
 using Penguin.View.Common;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Common.Scroll;

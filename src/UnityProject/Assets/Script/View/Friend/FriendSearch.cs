@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Penguin.Extends;
 using Penguin.DM;
+using SelmeVel.Structure;
 using Jigbox.Components;
 using System.Collections.Generic;
 using Penguin.View.Common.Dialog;

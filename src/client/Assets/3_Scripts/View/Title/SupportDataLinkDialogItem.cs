@@ -3,10 +3,8 @@ using System.Collections;
 using Jackpot;
 using Jigbox.Components;
 using Penguin.DM;
-using Penguin.Environment;
 using Penguin.Extends;
 using Penguin.View.Common.Dialog;
-using Penguin.View.Timing;
 using UnityEngine;
 
 namespace Penguin.View.Title
