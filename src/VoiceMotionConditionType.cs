@@ -65,5 +65,6 @@ namespace Penguin.DM.Dbapi
         VerticalSidebody3 = 58,
         VerticalUpperbody = 59,
         WearAfterLongTime = 60,
+        IdolTop = 61,
     }
 }

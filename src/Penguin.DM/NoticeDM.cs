@@ -149,7 +149,7 @@ namespace Penguin.DM {
         }
 
         public static void FetchNoticeListInfo(NoticeCategory category, Action<NoticeListInfo> onSuccess, Action onUpdateAsset) {
-            var request = new FetchNoticeListInfoRequest(PlatformDM.GetPlatform(), category, 1);
+            var request = new FetchNoticeListInfoRequest(PlatformDM.GetPlatform(), category, 1, null, null);
             FetchNoticeListInfo(request, null, onSuccess, onUpdateAsset);
         }
 

@@ -109,7 +109,7 @@ namespace Penguin.DM
                                 .Select((f, i) => new GachaResultDM.GachaResultCard(
                                     resultCard: f.resultCard,
                                     isNew: newCardIds.Any(c => c == f.cardId),
-                                    isToggle: gacha.IsSuperRareConfirm && i == res.CardList.Count - 1))
+                                    isSpecial: gacha.IsSuperRareConfirm && i == res.CardList.Count - 1))
                                 .ToList());
                     }
                 },

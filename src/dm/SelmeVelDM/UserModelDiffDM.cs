@@ -51,7 +51,7 @@ namespace Penguin.DM.SelmeVelDM
                 {
                     if (!originUserGachaPoints.ContainsKey(e.Key))
                     {
-                        ViewUpdateSubject.OnUpdateGachaTicket(isAdd: true);
+                        ViewUpdateSubject.OnUpdateGachaTicket(true);
                         continue;
                     }
 

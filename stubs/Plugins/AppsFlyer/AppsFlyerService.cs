@@ -23,5 +23,10 @@ namespace AppsFlyerUtil
         {
             events.Add("login " + userId);
         }
+
+        public static void TrackTutorialEvent(int userId)
+        {
+            events.Add("tutorial " + userId);
+        }
     }
 }

@@ -95,7 +95,7 @@ namespace Penguin.DM {
     /// 待受Motion
     /// </summary>
     /// <returns></returns>
-    public static Motion GetWaitingVoiceMotion() {
+    public static VoiceMotion GetWaitingVoiceMotion() {
       return Live2DDM.GetWaitingVoiceMotion(Live2DDM.Mode.Home, State.Inst.FavoriteIdolCardId);
     }
 

@@ -1,6 +1,7 @@
 using System;
 using SelmeVel;
 using SelmeVel.Structure;
+using SelmeVel.SVAPI;
 using Penguin.DM.SelmeVelDM;
 using Dbapi = Penguin.DM.Dbapi;
 

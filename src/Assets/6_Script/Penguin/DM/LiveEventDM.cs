@@ -132,12 +132,12 @@ namespace Penguin.DM {
 
 			new SelmeVel.SVAPI.EntryLiveEventMarathon()
 				.Send(
-					request: request,
-					onSuccess: (SelmeVel.Structure.UserModelResponse res) => {
+					req: request,
+					onSuccess1: (SelmeVel.Structure.UserModelResponse res) => {
 						SelmeVelDM.UserModelDiffDM.UpdateUserModel(res.UserModel);
 						onSuceess();
 					},
-					onRecoverableException: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
+					onSuccess2: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
 						onFailure(res.ErrorKey);
 					}
 				);
@@ -200,12 +200,12 @@ namespace Penguin.DM {
 
 			new SelmeVel.SVAPI.RetireLiveEventMarathon()
 				.Send(
-					request: request,
-					onSuccess: (SelmeVel.Structure.UserModelResponse res) => {
+					req: request,
+					onSuccess1: (SelmeVel.Structure.UserModelResponse res) => {
 						SelmeVelDM.UserModelDiffDM.UpdateUserModel(res.UserModel);
 						onSuccess();
 					},
-					onRecoverableException: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
+					onSuccess2: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
 						onFailure();
 					}
 				);
@@ -290,7 +290,7 @@ namespace Penguin.DM {
 				return new LiveEventRewardInfo(point: m.PointCount, name: itemName, reward: iitem);
 			}).Concat(liveEventMarathon.PointRewardStoryList.Select(m => {
 				var storyEventItemName = LocaleDM.GetText("event_marathon", "ui_event_marathon_point_reward_story_name", new object[] { m.EpisodeNo });
-				return new LiveEventRewardInfo(point: m.PointCount, name: storyEventItemName, reward: new RewardItem(name: storyEventItemName, thumbnailAssetPath: Constant.StoryEventItemThumbnailAssetPath, unit: "", amount: 0, flavor: ""));
+				return new LiveEventRewardInfo(point: m.PointCount, name: storyEventItemName, reward: new RewardItem(name: storyEventItemName, thumbnailAssetPath: Constant.StoryEventItemThumbnailAssetPath, unit: "", amount: 0, inlineImageTag: ""));
 			})).OrderBy(m => m.EventPointInt).ToList();
 
 			var nextPointReward = rewardList.FirstOrDefault(m => m.EventPointInt > myRanking.Point);
@@ -403,7 +403,7 @@ namespace Penguin.DM {
 				return new LiveEventRewardInfo(point: m.PointCount, name: itemName, reward: iitem);
 			}).Concat(liveEventMarathon.PointRewardStoryList.Select(m => {
 				var storyEventItemName =LocaleDM.GetText("event_marathon", "ui_event_marathon_point_reward_story_name", new object[] { m.EpisodeNo });
-				return new LiveEventRewardInfo(point: m.PointCount, name: storyEventItemName, reward: new RewardItem(name: storyEventItemName, thumbnailAssetPath: Constant.StoryEventItemThumbnailAssetPath, unit: "", amount: 0, flavor: ""));
+				return new LiveEventRewardInfo(point: m.PointCount, name: storyEventItemName, reward: new RewardItem(name: storyEventItemName, thumbnailAssetPath: Constant.StoryEventItemThumbnailAssetPath, unit: "", amount: 0, inlineImageTag: ""));
 			})).OrderBy(m => m.EventPointInt).ToList();
 
 			var nextPointReward = rewardList.FirstOrDefault(m => m.EventPointInt > myRanking.Point);
@@ -698,10 +698,10 @@ namespace Penguin.DM {
 			var liveEventMarathonLive = SelmeVel.State.Inst.LiveEventMarathon.LiveList.FirstOrDefault(x => x.LiveNo == SelmeVelDM.UserDM.UserEventMarathonById[SelmeVel.State.Inst.LiveEventMarathon.Id].CurrentLiveClearNo + 1);
 
 			if (liveEventMarathonLive != null) {
-				return new LiveSelectDM.UserLive(live: LiveMaster.Get(liveEventMarathonLive.LiveId), category: LiveCategory.EventMarathon);
+				return new LiveSelectDM.UserLive(master: LiveMaster.Get(liveEventMarathonLive.LiveId), category: LiveCategory.EventMarathon);
 			}
 			else {
-				return new LiveSelectDM.UserLive(live: LiveMaster.Get(SelmeVel.State.Inst.LiveEventMarathon.LiveList.Last().LiveId), category: LiveCategory.EventMarathon);
+				return new LiveSelectDM.UserLive(master: LiveMaster.Get(SelmeVel.State.Inst.LiveEventMarathon.LiveList.Last().LiveId), category: LiveCategory.EventMarathon);
 			}
 		}
 
@@ -762,8 +762,8 @@ namespace Penguin.DM {
 
 			new SelmeVel.SVAPI.FetchLiveEventMarathon()
 				.Send(
-					request: request,
-					onSuccess: (SelmeVel.Structure.FetchLiveEventMarathonResponse res) => {
+					req: request,
+					onSuccess1: (SelmeVel.Structure.FetchLiveEventMarathonResponse res) => {
 						if (SelmeVel.MasterData.IsLatestAssetDb == false) {
 							onFailure();
 							return;
@@ -773,7 +773,7 @@ namespace Penguin.DM {
 						SelmeVel.State.Inst.LiveEventMarathonRankingUpdatedAt = SelmeVel.Clock.Timestamp.Value;
 						onSuccess();
 
-					}, onRecoverableException: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
+					}, onSuccess2: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
 						SelmeVel.State.Inst.LiveEventMarathon = null;
 						onFailure();
 					}
@@ -795,15 +795,15 @@ namespace Penguin.DM {
 
 			new SelmeVel.SVAPI.FetchLiveEventMarathonRanking()
 				.Send(
-					request: request,
-					onSuccess: (SelmeVel.Structure.FetchLiveEventMarathonRankingResponse res) => {
+					req: request,
+					onSuccess1: (SelmeVel.Structure.FetchLiveEventMarathonRankingResponse res) => {
 						SelmeVel.State.Inst.LiveEventMarathonRankingUpdatedAt = SelmeVel.Clock.Timestamp.Value;
 						SelmeVel.State.Inst.LiveEventMarathon.RankingRewardList = res.RankingRewardList;
 						SelmeVel.State.Inst.LiveEventMarathon.RankingUserList = res.RankingUserList.OrderByDescending(m => m.Point > 0).ThenBy(m => m.Ranking).ThenByDescending(m => m.UserId == SelmeVelDM.UserDM.UserId).ThenByDescending(m => m.IsFriend).ToList();
 						onSuccess();
 
 					},
-					onRecoverableException: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
+					onSuccess2: (SelmeVel.Structure.LiveEventMarathonRecoverableExceptionResponse res) => {
 						SelmeVel.State.Inst.LiveEventMarathon = null;
 						onFailure();
 					}

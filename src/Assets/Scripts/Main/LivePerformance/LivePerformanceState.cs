@@ -88,7 +88,7 @@ namespace SelmeVel
             // ノートエフェクト設定
             NoteEffectMap = new Dictionary<LiveNoteEffect, NoteEffect>();
             IList<LiveNoteEffectMappingMaster.Row> noteEffectMappings =
-                LiveNoteEffectMappingMaster.Select("WHERE live_id = ?", LiveId);
+                LiveNoteEffectMappingMaster.Select("WHERE live_id = ?", LiveId).ToList();
             foreach (LiveNoteEffectMappingMaster.Row row in noteEffectMappings)
             {
                 if (NoteEffectMap.ContainsKey(row.NoteEffectType))

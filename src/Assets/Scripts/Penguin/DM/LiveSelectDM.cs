@@ -126,7 +126,7 @@ namespace Penguin.DM
                         foreach (LiveDifficulty liveDifficulty in Enum.GetValues(typeof(LiveDifficulty)))
                         {
                             State.Inst.UserLiveInfo.Add(
-                                Tuple.Create(LiveCategory.Permanent, liveDifficulty),
+                                new Jackpot.Tuple<LiveCategory, LiveDifficulty>(LiveCategory.Permanent, liveDifficulty),
                                 userLives.Where(U => U.Difficulties.ContainsKey(liveDifficulty)).ToList());
                         }
                     }
@@ -143,7 +143,7 @@ namespace Penguin.DM
                         foreach (LiveDifficulty liveDifficulty in Enum.GetValues(typeof(LiveDifficulty)))
                         {
                             State.Inst.UserLiveInfo.Add(
-                                Tuple.Create(LiveCategory.Campaign, liveDifficulty),
+                                new Jackpot.Tuple<LiveCategory, LiveDifficulty>(LiveCategory.Campaign, liveDifficulty),
                                 userLives.Where(U => U.Difficulties.ContainsKey(liveDifficulty)).ToList());
                         }
                     }
@@ -221,7 +221,7 @@ namespace Penguin.DM
 
         public static IList<UserLive> GetUserLiveList(LiveCategory category, LiveDifficulty difficulty)
         {
-            var key = Tuple.Create(category, difficulty);
+            var key = new Jackpot.Tuple<LiveCategory, LiveDifficulty>(category, difficulty);
 
             if (State.Inst.UserLiveInfo.ContainsKey(key))
             {
@@ -310,7 +310,7 @@ namespace Penguin.DM
         {
             var liveClearRewardMasters = LiveClearRewardMaster.Select("WHERE clear_reward_id = ?", liveDifficultyInfo.ClearRewardId);
 
-            var itemSet = new HashSet<Jackpot.Tuple<ItemType, int?>>();
+            var itemSet = new HashSet<System.Tuple<ItemType, int?>>();
 
             foreach (var liveClearRewardMaster in liveClearRewardMasters)
             {
@@ -324,7 +324,7 @@ namespace Penguin.DM
                 var rarity = SelmeVelDM.ItemDM.GetItemRarity(item.Item1, item.Item2);
 
                 ret.Add(new LiveReward(
-                    SelmeVelDM.ItemDM.ToIItem(item.Item1, item.Item2, 1),
+                    SelmeVelDM.ItemDM.ToIItem(item.Item1, item.Item2, null, 1),
                     rarity == ItemRarity.Premier ? LocaleDM.GetText("item", "item_rarity_premier") :
                     rarity == ItemRarity.Rare ? LocaleDM.GetText("item", "item_rarity_rare") : string.Empty));
             }

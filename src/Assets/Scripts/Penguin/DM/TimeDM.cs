@@ -31,7 +31,7 @@ namespace Penguin.DM.SelmeVelDM
         /// </summary>
         /// <returns>残り時間の TimeSpan</returns>
         /// <param name="unixTime">UNIX 時間</param>
-        public static TimeSpan GetRemainingTime(long unixTime)
+        public static TimeSpan GetRemainingTime(this long unixTime)
         {
             return ToTimeSpan(unixTime - Clock.Timestamp.Value);
         }

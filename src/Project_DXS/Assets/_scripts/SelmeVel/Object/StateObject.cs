@@ -76,7 +76,7 @@ namespace SelmeVel
         public long LiveEventMarathonRankingUpdatedAt { get; set; }
 
         // ガチャリスト
-        public List<GachaGroup> GachaGroupList { get; set; }
+        public List<SelmeVel.Structure.GachaGroup> GachaGroupList { get; set; }
 
         public int SelectedIdolId { get; set; }
 
@@ -133,7 +133,7 @@ namespace SelmeVel
             this.TermsOfUseText = res.TermsOfUseText;
             this.PrivacyPolicyText = res.PrivacyPolicyText;
             this.LiveCampaignList = new List<LiveCampaign>();
-            this.GachaGroupList = new List<GachaGroup>();
+            this.GachaGroupList = new List<SelmeVel.Structure.GachaGroup>();
             LivePerformanceState = null;
             LiveResultState = null;
             LiveSelectState = null;
