@@ -4,7 +4,6 @@ using Jigbox;
 using Jigbox.Components;
 using Jigbox.Delegatable;
 using Jigbox.Tween;
-using Jigbox.Backport;
 
 namespace Penguin.Extends
 {

@@ -1,7 +1,6 @@
 using Jigbox;
 using Jigbox.Components;
 using Jigbox.Tween;
-using Jigbox.UI;
 using Penguin.AsyncRunner;
 using Penguin.DM;
 using Penguin.DM.Dbapi;

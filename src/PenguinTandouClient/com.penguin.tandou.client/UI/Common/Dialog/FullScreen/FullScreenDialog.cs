@@ -10,7 +10,6 @@ using Penguin.DM;
 using Penguin.Extends;
 using Penguin.Loader;
 using static Penguin.Loader.PackageManager;
-using Jigbox.Widgets;
 
 namespace Penguin.View.Common.Dialog
 {
