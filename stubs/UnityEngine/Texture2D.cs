@@ -30,6 +30,23 @@ namespace UnityEngine
             Array.Copy(colors, this.pixels, Math.Min(colors.Length, this.pixels.Length));
         }
 
+        // Copies a block of blockWidth x blockHeight colours (row by row) to the pixels at (x, y).
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        {
+            for (int row = 0; row < blockHeight; row++)
+            {
+                for (int col = 0; col < blockWidth; col++)
+                {
+                    int px = x + col;
+                    int py = y + row;
+                    if (px < this.widthValue && py < this.heightValue)
+                    {
+                        this.pixels[py * this.widthValue + px] = colors[row * blockWidth + col];
+                    }
+                }
+            }
+        }
+
         public void Apply()
         {
         }

@@ -236,6 +236,27 @@ namespace Jigbox.Components
             }
         }
 
+        public virtual void FillCells(Func<GameObject> generator)
+        {
+            this.BatchSerializeField();
+            int visible = this.Model.VisibleCellCount(true);
+            for (int i = this.Model.ManagedCells.Count; i < visible; i++)
+            {
+                GameObject cell = generator == null ? null : generator();
+                if (cell == null)
+                {
+                    Debug.LogError(this.name + ": the cell generator made no cell");
+                    return;
+                }
+                this.AddCellItem(cell);
+            }
+        }
+
+        public virtual void FillCells(GameObject original)
+        {
+            this.FillCells(() => Instantiate(original));
+        }
+
         public virtual void RelayoutAllCells()
         {
             foreach (IndexedRectTransform cell in this.Model.ManagedCells)

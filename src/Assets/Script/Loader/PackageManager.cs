@@ -341,7 +341,7 @@ namespace Penguin.Loader
                 }
 
                 this.State = Status.UpdateAssetDb;
-                var commit = MasterData.UpdateAssetDb(shouldConsumeToken: true);
+                var commit = MasterData.UpdateAssetDb(commit: true);
 
                 this.State = Status.GetPackageVersion;
                 var newVersion = PackageInfo.GetPackageVersion(packageKey);
@@ -400,7 +400,7 @@ namespace Penguin.Loader
             private void Run(List<string> packageKeys, Action onSuccess, Action<Action> onRetry)
             {
                 this.State = Status.UpdateAssetDb;
-                var commit = MasterData.UpdateAssetDb(shouldConsumeToken: true);
+                var commit = MasterData.UpdateAssetDb(commit: true);
 
                 this.State = Status.GetPackageVersion;
                 var newVersion = PackageInfo.GetPackageVersion(packageKeys);

@@ -280,9 +280,9 @@ namespace Penguin.View
             }
 
             // 開いているダイアログを閉じる
-            if (Dialog.Base.ExistAnyDialog())
+            if (Common.Dialog.Base.ExistAnyDialog())
             {
-                Dialog.Base.CloseTopDialogByBackKey();
+                Common.Dialog.Base.CloseTopDialogByBackKey();
                 return;
             }
 
@@ -521,7 +521,7 @@ namespace Penguin.View
                 this.checkTime = false;
                 if (TimeDM.NeedSyncTime)
                 {
-                    TimeDM.SyncTime();
+                    TimeDM.SyncTime(null);
                 }
             }
         }

@@ -7,7 +7,7 @@ namespace Penguin.View.Common
 {
     public static class ViewUtility
     {
-        public static UnityEngine.Canvas GetParentCanvas(Transform transform)
+        public static UnityEngine.Canvas GetParentCanvas(this Transform transform)
         {
             var parents = transform.GetComponentsInParent<UnityEngine.Canvas>();
 
@@ -19,7 +19,7 @@ namespace Penguin.View.Common
             return null;
         }
 
-        public static void OverlayRectTransform(Camera camera, RectTransform to, RectTransform from)
+        public static void OverlayRectTransform(this Camera camera, RectTransform to, RectTransform from)
         {
             var screenPoint = RectTransformUtility.WorldToScreenPoint(camera, to.position);
             var parent = from.parent.GetComponent<RectTransform>();
@@ -32,7 +32,7 @@ namespace Penguin.View.Common
             @from.sizeDelta = new Vector2(to.rect.width, to.rect.height);
         }
 
-        public static void SetLayerRecursively(GameObject go, int layerNumber)
+        public static void SetLayerRecursively(this GameObject go, int layerNumber)
         {
             var transforms = go.GetComponentsInChildren<Transform>(true);
             foreach (var trans in transforms)

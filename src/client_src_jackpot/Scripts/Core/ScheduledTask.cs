@@ -11,12 +11,14 @@ namespace Jackpot
         private readonly bool byFrame;
         private readonly bool repeat;
         private readonly float interval;
+        private readonly bool ignoreTimeScale;
         private float remaining;
 
-        internal ScheduledTask(Action action, bool byFrame, float interval, bool repeat)
+        internal ScheduledTask(Action action, bool byFrame, float interval, bool repeat, bool ignoreTimeScale = false)
         {
             this.action = action;
             this.byFrame = byFrame;
+            this.ignoreTimeScale = ignoreTimeScale;
             this.interval = interval;
             this.repeat = repeat;
             this.remaining = interval;
@@ -62,8 +64,9 @@ namespace Jackpot
         /// <summary>
         ///     1フレーム進めます。終了したら true を返します。
         /// </summary>
-        internal bool Tick(float deltaTime)
+        internal bool Tick(float scaledDeltaTime, float unscaledDeltaTime)
         {
+            var deltaTime = this.ignoreTimeScale ? unscaledDeltaTime : scaledDeltaTime;
             if (this.State == SchedulerState.Done)
             {
                 return true;

@@ -10,6 +10,7 @@ namespace Jackpot
     {
         private static readonly List<ScheduledTask> tasks = new List<ScheduledTask>();
         private static readonly List<ScheduledTask> added = new List<ScheduledTask>();
+        private static float lastRealtime = -1f;
 
         /// <summary>次のフレームで実行します。</summary>
         public static IScheduler DelayFrame(Action action)
@@ -41,6 +42,12 @@ namespace Jackpot
             return Add(new ScheduledTask(action, false, interval, true));
         }
 
+        /// <summary>指定秒数ごとに繰り返し実行します。ignoreTimeScale なら実時間で数えます。</summary>
+        public static IScheduler Schedule(float interval, Action action, bool ignoreTimeScale)
+        {
+            return Add(new ScheduledTask(action, false, interval, true, ignoreTimeScale));
+        }
+
         private static IScheduler Add(ScheduledTask task)
         {
             JackpotBehaviour.Ensure();
@@ -55,6 +62,9 @@ namespace Jackpot
         /// </summary>
         internal static void Update(float deltaTime)
         {
+            var realtime = UnityEngine.Time.realtimeSinceStartup;
+            var unscaledDeltaTime = lastRealtime < 0f ? deltaTime : realtime - lastRealtime;
+            lastRealtime = realtime;
             if (tasks.Count == 0 && added.Count == 0)
             {
                 return;
@@ -69,7 +79,7 @@ namespace Jackpot
                 bool done;
                 try
                 {
-                    done = task.Tick(deltaTime);
+                    done = task.Tick(deltaTime, unscaledDeltaTime);
                 }
                 catch (Exception e)
                 {
@@ -90,6 +100,7 @@ namespace Jackpot
         {
             tasks.Clear();
             added.Clear();
+            lastRealtime = -1f;
         }
     }
 }

@@ -215,7 +215,7 @@ public abstract class InfoTriggerCommonLive2DDialogItemBase : InfoTriggerDialogI
         {
             Sound.Instance.Play(SoundDM.GetCueInfo(SoundEvent.CommonGetContentShowMessage));
             RectTransform tra = messageFrame.transform as RectTransform;
-            tra.anchoredPosition = new Vector2(0f, tra.sizeDelta.y / 2f + InfoTriggerCommonLive2DDialogItemBase.MessageFramePosYBase);
+            tra.anchoredPosition = new Vector2(0f, tra.sizeDelta.y / 2f + this.MessageFramePosYBase);
         });
         messageTween.OnUpdate(t =>
         {

@@ -137,7 +137,7 @@ namespace Penguin.View
 						var homeSubscene = ViewUtility.GetCurrentEntryPoint().SubSceneController.GetActiveSubScene() as Home.Home;
 						if (homeSubscene != null)
 						{
-							CommonDialog.SuspendOrOpen(AssetPath.PresentBoxDialogItemPath, (b, p) => { homeSubscene.RefreshNotifications(); });
+							CommonDialog.SuspendOrOpen(AssetPath.PresentBoxDialogItemPath, (b, p) => { homeSubscene.RefreshNotifications(null); });
 							DialogBase.Close();
 						}
 						else
@@ -150,7 +150,7 @@ namespace Penguin.View
 					{
 						Penguin.View.Common.Dialog.Base.CloseAll();
 						var subSceneInfo = SubSceneInfo.GetSubSceneInfo(req.ToSubSceneName);
-						if (subSceneInfo.SceneName == SceneManager.Instance.CurrentSceneName)
+						if (subSceneInfo.SceneName == StackableSceneManager.Instance.CurrentSceneName)
 						{
 							ViewUtility.GetCurrentEntryPoint().LoadSubScene(subSceneInfo, req.ToSubSceneParam);
 						}

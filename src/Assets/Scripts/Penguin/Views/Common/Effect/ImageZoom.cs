@@ -1,6 +1,7 @@
 using System;
 using Jigbox.Tween;
 using Penguin.DM;
+using Dbapi = Penguin.DM.Dbapi;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,6 +3,7 @@ namespace Penguin.View.Common
     using Jackpot;
     using Jigbox.Tween;
     using Penguin.DM;
+    using Dbapi = Penguin.DM.Dbapi;
     using Penguin.Extends;
     using Penguin.Loader;
     using System;
