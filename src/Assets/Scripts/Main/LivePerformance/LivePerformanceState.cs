@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.DM.LiveLogicDM;
-using Penguin.DM.LiveSupporterSelectDM;
+using static Penguin.DM.LiveLogicDM;
+using static Penguin.DM.LiveSupporterSelectDM;
 
 namespace SelmeVel
 {
@@ -88,7 +88,7 @@ namespace SelmeVel
             // ノートエフェクト設定
             NoteEffectMap = new Dictionary<LiveNoteEffect, NoteEffect>();
             IList<LiveNoteEffectMappingMaster.Row> noteEffectMappings =
-                LiveNoteEffectMappingMaster.Select("WHERE live_id = ?", LiveId);
+                LiveNoteEffectMappingMaster.Select("WHERE live_id = ?", LiveId).ToList();
             foreach (LiveNoteEffectMappingMaster.Row row in noteEffectMappings)
             {
                 if (NoteEffectMap.ContainsKey(row.NoteEffectType))
