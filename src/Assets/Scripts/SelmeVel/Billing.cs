@@ -8,7 +8,7 @@ using Penguin.DM;
 using Jackpot;
 using Penguin.DM.Dbapi;
 using Penguin.DM.SelmeVelDM;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Penguin.View.Common.Dialog;
 using CommonDialog = Penguin.View.Common.Dialog.CommonDialog;
 

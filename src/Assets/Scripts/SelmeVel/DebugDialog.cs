@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Penguin.View.DebugUI;
 using Penguin.View.Common.Dialog;
 using Penguin;
 

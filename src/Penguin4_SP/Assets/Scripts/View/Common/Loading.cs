@@ -16,6 +16,8 @@ namespace Penguin.View.Common
 			GuardedText,
 			Guarded,
 			Text,
+			NET,
+			NONE,
 		}
 
 
