@@ -1,7 +1,5 @@
 using SelmeVel;
-using SelmeVel.BIAPI;
 using SelmeVel.Structure;
-using SelmeVel.Util;
 using Penguin.DM.Dbapi;
 using Penguin.DM.SelmeVelDM;
 
@@ -97,7 +95,7 @@ namespace Penguin.DM {
     /// 待受Motion
     /// </summary>
     /// <returns></returns>
-    public static Motion GetWaitingVoiceMotion() {
+    public static VoiceMotion GetWaitingVoiceMotion() {
       return Live2DDM.GetWaitingVoiceMotion(Live2DDM.Mode.Home, State.Inst.FavoriteIdolCardId);
     }
 

@@ -1,6 +1,5 @@
 using System;
 using SelmeVel;
-using SelmeVel.Modules;
 using SelmeVel.Structure;
 using Penguin.DM.Dbapi;
 using UnityEngine;
@@ -10,7 +9,7 @@ namespace Penguin.DM.SelmeVelDM
     /// <summary>
     /// 時間関連の static クラス
     /// </summary>
-    public static class TimeDM
+    public static partial class TimeDM
     {
         /// <summary>
         /// UNIX エポック
@@ -32,7 +31,7 @@ namespace Penguin.DM.SelmeVelDM
         /// </summary>
         /// <returns>残り時間の TimeSpan</returns>
         /// <param name="unixTime">UNIX 時間</param>
-        public static TimeSpan GetRemainingTime(long unixTime)
+        public static TimeSpan GetRemainingTime(this long unixTime)
         {
             return ToTimeSpan(unixTime - Clock.Timestamp.Value);
         }
