@@ -1,10 +1,10 @@
-// Stands in for TwitterKit's TwitterSession (a signed-in Twitter user). Sign-in never succeeds here, so none is made.
+// Stands in for Twitter Kit for Unity's session: the user id and the OAuth token of a signed-in user.
 namespace TwitterKit.Unity
 {
     public class TwitterSession
     {
-        private TwitterSession()
-        {
-        }
+        public long id;
+
+        public TwitterAuthToken authToken;
     }
 }
