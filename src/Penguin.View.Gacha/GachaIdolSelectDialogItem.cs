@@ -6,7 +6,7 @@ using Jigbox.Components;
 using Penguin.DM;
 using Penguin.Extends;
 using Penguin.Loader;
-using Penguin.DM.GachaTopDM;
+using static Penguin.DM.GachaTopDM;
 using Penguin.View.Common.Dialog;
 
 namespace Penguin.View.Gacha

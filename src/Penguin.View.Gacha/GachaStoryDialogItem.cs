@@ -3,7 +3,7 @@ using Jigbox;
 using Jigbox.Components;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.DM.GachaTopDM;
+using static Penguin.DM.GachaTopDM;
 using Penguin.Extends;
 using Penguin.Loader;
 using Penguin.View.Common.Dialog;

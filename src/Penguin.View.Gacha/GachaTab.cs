@@ -1,6 +1,6 @@
 using System;
 using Jigbox.Components;
-using Penguin.DM.GachaTopDM;
+using static Penguin.DM.GachaTopDM;
 using Penguin.Extends;
 using Penguin.Loader;
 using UnityEngine;

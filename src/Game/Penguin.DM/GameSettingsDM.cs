@@ -19,20 +19,23 @@ namespace Penguin.DM
             int BgmVolume { get; }
             int SEVolume { get; }
             int VoxVolume { get; }
+            bool EnableStoryAutoPlay { get; }
         }
 
         private class GameSettings : IGameSettings
         {
-            public GameSettings(int bgmVolume, int seVolume, int voxVolume)
+            public GameSettings(int bgmVolume, int seVolume, int voxVolume, bool enableStoryAutoPlay)
             {
                 BgmVolume = bgmVolume;
                 SEVolume = seVolume;
                 VoxVolume = voxVolume;
+                EnableStoryAutoPlay = enableStoryAutoPlay;
             }
 
             public int BgmVolume { get; private set; }
             public int SEVolume { get; private set; }
             public int VoxVolume { get; private set; }
+            public bool EnableStoryAutoPlay { get; private set; }
         }
 
         public static IGameSettings GetGameSettings()
@@ -40,12 +43,13 @@ namespace Penguin.DM
             return new GameSettings(
                 PeLocalStorage.SoundVolumeMusic ?? Constant.VolumeDefault,
                 PeLocalStorage.SoundVolumeSe ?? Constant.VolumeDefault,
-                PeLocalStorage.SoundVolumeVox ?? Constant.VolumeDefault);
+                PeLocalStorage.SoundVolumeVox ?? Constant.VolumeDefault,
+                StoryDM.IsEnableStoryAutoPlay());
         }
 
         public static IGameSettings GetDefaultGameSettings()
         {
-            return new GameSettings(Constant.VolumeDefault, Constant.VolumeDefault, Constant.VolumeDefault);
+            return new GameSettings(Constant.VolumeDefault, Constant.VolumeDefault, Constant.VolumeDefault, Constant.EnableStoryAutoPlayDefault);
         }
 
         public static void UpdateGameSettings(IGameSettings settings)
@@ -53,6 +57,7 @@ namespace Penguin.DM
             PeLocalStorage.SoundVolumeMusic = settings.BgmVolume;
             PeLocalStorage.SoundVolumeSe = settings.SEVolume;
             PeLocalStorage.SoundVolumeVox = settings.VoxVolume;
+            PeLocalStorage.GameSettingEnableStoryAutoPlay = settings.EnableStoryAutoPlay ? 1 : 0;
         }
 
         /// <summary>

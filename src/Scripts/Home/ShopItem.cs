@@ -5,7 +5,7 @@ using UnityEngine;
 using Jackpot;
 using Jigbox.Components;
 using Jigbox.Delegatable;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.View.Common.Scroll;

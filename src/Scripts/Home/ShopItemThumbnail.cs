@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Jackpot;
+using Penguin.View.Common;
 
 namespace Penguin.View.Shop {
 

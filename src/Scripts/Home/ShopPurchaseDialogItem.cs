@@ -3,7 +3,7 @@ using UnityEngine;
 using Jigbox.Components;
 using Jackpot;
 using Penguin.DM;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using UnityEngine.UI;
 using Penguin.View.Common.Dialog;
 using Penguin.Loader;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Jackpot;
 using Jigbox.Components;
 using Penguin.DM;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Common.Item;
 using Penguin.Loader;

@@ -12,6 +12,7 @@ using Penguin.View.Common.Effect;
 using Penguin.View.Common.Item;
 using Penguin.View.Common.Scroll;
 using UnityEngine;
+using CardThumbnail = Penguin.View.Common.Card.CardThumbnail;
 
 namespace Penguin.View.Card
 {

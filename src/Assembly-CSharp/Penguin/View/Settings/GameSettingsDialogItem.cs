@@ -11,6 +11,7 @@ using Penguin.View.Title;
 using System;
 using System.Collections;
 using UnityEngine;
+using SelmeVelDM = Penguin.DM.SelmeVelDM;
 
 namespace Penguin.View.Settings
 {

@@ -8,6 +8,7 @@ using Penguin.View.Title.Utils;
 using Jigbox.Components;
 using UnityEngine;
 using UnityEngine.UI;
+using SelmeVelDM = Penguin.DM.SelmeVelDM;
 
 namespace Penguin.View.Settings
 {

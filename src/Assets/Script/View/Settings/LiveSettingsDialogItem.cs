@@ -120,11 +120,11 @@ namespace Penguin.View.Settings
             liveSettings = new LiveSettings(Penguin.DM.LiveSettingsDM.GetLiveSettings());
             onOpenTimingDialog = parameter.Get<Action>(OnOpenTimingDialogCallbackKey);
             onCloseTimingDialog = parameter.Get<Action>(OnCloseTimingDialogCallbackKey);
-            defaultMusicVolume = SingletonMonoBehaviour<global::Sound>.Instance.GetVolume(SoundCategory.Music);
-            defaultSeVolume = SingletonMonoBehaviour<global::Sound>.Instance.GetVolume(SoundCategory.Se);
-            defaultVoxVolume = SingletonMonoBehaviour<global::Sound>.Instance.GetVolume(SoundCategory.Vox);
+            defaultMusicVolume = SingletonMonoBehaviour<global::Penguin.Sound>.Instance.GetVolume(SoundCategory.Music);
+            defaultSeVolume = SingletonMonoBehaviour<global::Penguin.Sound>.Instance.GetVolume(SoundCategory.Se);
+            defaultVoxVolume = SingletonMonoBehaviour<global::Penguin.Sound>.Instance.GetVolume(SoundCategory.Vox);
             float v = (float)liveSettings.MusicVolume / (float)Penguin.DM.LiveSettingsDM.VolumeRange;
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.Music, v);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.Music, v);
             liveVolumeController.Setup(Penguin.DM.LiveSettingsDM.VolumeRange, 0, liveSettings.MusicVolume, OnLiveValueChanged, null);
             effectVolumeController.Setup(Penguin.DM.LiveSettingsDM.VolumeRange, 0, liveSettings.SeVolume, OnEffectValueChanged, OnEffectValueReleased);
             tapVolumeController.Setup(Penguin.DM.LiveSettingsDM.VolumeRange, 0, liveSettings.TapSeVolume, OnTapValueChanged, OnTapValueReleased);
@@ -133,9 +133,9 @@ namespace Penguin.View.Settings
 
         public override void OnClose()
         {
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.Music, defaultMusicVolume);
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.Se, defaultSeVolume);
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.Vox, defaultVoxVolume);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.Music, defaultMusicVolume);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.Se, defaultSeVolume);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.Vox, defaultVoxVolume);
         }
 
         public override void OnYes()
@@ -252,7 +252,7 @@ namespace Penguin.View.Settings
         private void OnClickTapSeButton(int diff)
         {
             liveSettings.TapSeType = (liveSettings.TapSeType + Penguin.DM.LiveSettingsDM.TapSeTypeList.Count + diff) % Penguin.DM.LiveSettingsDM.TapSeTypeList.Count;
-            SingletonMonoBehaviour<global::Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.TapSeTypeList[liveSettings.TapSeType].CueInfo);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.TapSeTypeList[liveSettings.TapSeType].CueInfo);
             UpdateTapSe();
         }
 
@@ -299,40 +299,40 @@ namespace Penguin.View.Settings
         private void OnLiveValueChanged(int v)
         {
             liveSettings.MusicVolume = v;
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.Music, v);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.Music, v);
         }
 
         private void OnEffectValueChanged(int v)
         {
             liveSettings.SeVolume = v;
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.Se, v);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.Se, v);
         }
 
         private void OnEffectValueReleased()
         {
-            SingletonMonoBehaviour<global::Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetSampleSoundEffect());
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetSampleSoundEffect());
         }
 
         private void OnTapValueChanged(int v)
         {
             liveSettings.TapSeVolume = v;
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.LiveTapSe, v);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.LiveTapSe, v);
         }
 
         private void OnTapValueReleased()
         {
-            SingletonMonoBehaviour<global::Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetSampleTapEffect());
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetSampleTapEffect());
         }
 
         private void OnVoiceValueChanged(int v)
         {
             liveSettings.VoxVolume = v;
-            SingletonMonoBehaviour<global::Sound>.Instance.SetVolume(SoundCategory.LiveVox, v);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.SetVolume(SoundCategory.LiveVox, v);
         }
 
         private void OnVoiceValueReleased()
         {
-            SingletonMonoBehaviour<global::Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetFavoriteIdolComboVoice());
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetFavoriteIdolComboVoice());
         }
 
         private void OnNoteTimingValueChanged(float v)
@@ -373,13 +373,13 @@ namespace Penguin.View.Settings
         private void OnValueChangedCutinToggle()
         {
             liveSettings.ShowCutin = cutinToggle.IsOn;
-            SingletonMonoBehaviour<global::Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.SettingLiveSettingOnoff));
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.SettingLiveSettingOnoff));
         }
 
         private void OnValueChangedEffectToggle()
         {
             liveSettings.ShowEffect = effectToggle.IsOn;
-            SingletonMonoBehaviour<global::Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.SettingLiveSettingOnoff));
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.SettingLiveSettingOnoff));
         }
     }
 }

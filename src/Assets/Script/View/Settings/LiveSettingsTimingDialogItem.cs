@@ -101,7 +101,7 @@ namespace Penguin.View.Settings
 
         public override void OnWhiteCustom()
         {
-            SingletonMonoBehaviour<global::Sound>.Instance.Play(YesButtonSE);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(YesButtonSE);
             resultTiming = Penguin.DM.LiveSettingsDM.GetDeviceTapTiming();
             UpdateTiming();
         }
@@ -112,10 +112,10 @@ namespace Penguin.View.Settings
             {
                 timingScheduler.FinishWithAction();
             }
-            SingletonMonoBehaviour<global::Sound>.Instance.Stop(musicPlaybackId, false);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Stop(musicPlaybackId, false);
             if (musicStash != null)
             {
-                SingletonMonoBehaviour<global::Sound>.Instance.Play(musicStash);
+                SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(musicStash);
             }
             onClose.NullSafeInvoke();
         }
@@ -123,7 +123,7 @@ namespace Penguin.View.Settings
         public override void OnOpen()
         {
             base.OnOpen();
-            musicStash = SingletonMonoBehaviour<global::Sound>.Instance.FindCurrentMusic();
+            musicStash = SingletonMonoBehaviour<global::Penguin.Sound>.Instance.FindCurrentMusic();
             UpdateTiming();
         }
 
@@ -164,7 +164,7 @@ namespace Penguin.View.Settings
 
         private void UpdateTiming()
         {
-            SingletonMonoBehaviour<global::Sound>.Instance.Stop(musicPlaybackId, false);
+            SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Stop(musicPlaybackId, false);
             timingAnimator.SetActive(false);
             if (timingScheduler != null && timingScheduler.State != SchedulerState.Done)
             {
@@ -173,11 +173,11 @@ namespace Penguin.View.Settings
             if (resultTiming == 0)
             {
                 timingAnimator.SetActive(true);
-                musicPlaybackId = SingletonMonoBehaviour<global::Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetMusicForTimingAdjustment());
+                musicPlaybackId = SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetMusicForTimingAdjustment());
             }
             else if (resultTiming > 0)
             {
-                musicPlaybackId = SingletonMonoBehaviour<global::Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetMusicForTimingAdjustment());
+                musicPlaybackId = SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetMusicForTimingAdjustment());
                 timingScheduler = Scheduler.DelayMilliSeconds(global::Penguin.DM.Dbapi.Constant.NoteTimingScale * resultTiming, delegate
                 {
                     timingAnimator.SetActive(true);
@@ -188,7 +188,7 @@ namespace Penguin.View.Settings
                 timingAnimator.SetActive(true);
                 timingScheduler = Scheduler.DelayMilliSeconds(global::Penguin.DM.Dbapi.Constant.NoteTimingScale * Mathf.Abs(resultTiming), delegate
                 {
-                    musicPlaybackId = SingletonMonoBehaviour<global::Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetMusicForTimingAdjustment());
+                    musicPlaybackId = SingletonMonoBehaviour<global::Penguin.Sound>.Instance.Play(Penguin.DM.LiveSettingsDM.GetMusicForTimingAdjustment());
                 });
             }
             plusButton.Clickable = resultTiming < global::Penguin.DM.Dbapi.Constant.NoteTimingMaxRange;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Penguin.Constant;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Extends;

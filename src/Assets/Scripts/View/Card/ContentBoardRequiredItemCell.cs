@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Penguin.Constant;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Extends;

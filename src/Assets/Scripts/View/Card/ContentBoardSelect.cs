@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Jackpot;
 using Jigbox.Components;
 using Jigbox.Gesture;
-using Penguin.Constant;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Extends;

@@ -9,12 +9,12 @@ using Penguin.View.Common.Card;
 using Penguin.View.Common.Effect;
 using Penguin.View.Common.CardList;
 using Penguin.View.Common.Scroll;
-using Penguin.View.Common.Transition;
 using Penguin.Extends;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using CardThumbnail = Penguin.DM.CardThumbnail;
 
 namespace Penguin.View.Card
 {

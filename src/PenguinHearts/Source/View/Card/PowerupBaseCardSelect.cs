@@ -6,14 +6,13 @@ using Penguin.DM.Dbapi;
 using Penguin.View.Common.Card;
 using Penguin.View.Common.Effect;
 using Penguin.View.Common.CardList;
-using Penguin.View.Common.FullscreenSkip;
 using Penguin.View.Common.Scroll;
-using Penguin.View.Common.Transition;
 using Penguin.View.Title;
 using Penguin.Extends;
 using System.Linq;
 using UnityEngine;
 using Penguin.AsyncRunner;
+using CardThumbnail = Penguin.DM.CardThumbnail;
 
 namespace Penguin.View.Card
 {

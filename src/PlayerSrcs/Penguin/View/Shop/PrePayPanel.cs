@@ -4,9 +4,10 @@ using Penguin.View.Common;
 using Penguin.View.Common.Dialog;
 using UnityEngine.UI;
 using Penguin.DM;
-using Penguin.DM.PayDM;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.PayDM;
+using static Penguin.DM.ShopDM;
 using Penguin.Extends;
+using Dbapi = Penguin.DM.Dbapi;
 
 namespace Penguin.View.Shop
 {

@@ -1,5 +1,5 @@
 using Penguin.DM.Dbapi;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using System;
 using Jigbox.Components;
 using Jackpot;

@@ -13,10 +13,13 @@ using UnityEngine;
 
 using System;
 using SelmeVel;
-using Penguin.View.Common.Loading;
-using Penguin.DM.SettingsDM;
+using static Penguin.View.Common.Loading;
+using static Penguin.DM.SettingsDM;
 using Penguin.View.LivePerformance;
 using Penguin.View.Common.Scroll;
+using static Penguin.DM.ShopDM;
+using Dbapi = Penguin.DM.Dbapi;
+using HelpCategory = Penguin.DM.SettingsDM.HelpCategory;
 using Penguin.View.Settings;
 
 namespace Penguin.View.Shop

@@ -15,6 +15,8 @@ using UnityEngine;
 
 namespace Penguin.View.Album
 {
+    using Card = Penguin.View.Common.Card.Card;
+
     public class AlbumDetailDialogItem
         : FullScreenDialogItemBase
     {

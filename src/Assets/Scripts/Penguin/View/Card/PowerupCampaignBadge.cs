@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Jigbox.Components;
 using Jigbox.Tween;
-using Penguin.DM.CardLevelupDM;
+using static Penguin.DM.CardLevelupDM;
 using UnityEngine;
 using UnityEngine.UI;
 

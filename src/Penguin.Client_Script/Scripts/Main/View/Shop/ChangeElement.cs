@@ -1,6 +1,6 @@
 using Jigbox.Components;
 using Penguin.DM.Dbapi;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using UnityEngine;
 
 namespace Penguin.View.Shop

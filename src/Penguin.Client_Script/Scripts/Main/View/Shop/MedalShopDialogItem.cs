@@ -2,7 +2,7 @@ using Jackpot;
 using Jigbox.Components;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Penguin.Extends;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Common.Scroll;

@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Jackpot;
-using Penguin.Constant;
 using Penguin.DM;
 using Penguin.Extends;
-using Penguin.ListItem;
 using Penguin.Loader;
 using Penguin.View.Common.Dialog;
-using Penguin.Constant.Voice;
 using Penguin.View.Common.Card;
 
 namespace Penguin.View.Card

@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Jackpot;
-using Penguin.Constant;
 using Penguin.DM;
 using Penguin.Extends;
-using Penguin.ListItem;
 using Penguin.Loader;
 using Penguin.View.Common.Dialog;
-using Penguin.Constant.Voice;
 using Penguin.View.Common;
 using Penguin.View.Story;
 
@@ -154,7 +151,7 @@ namespace Penguin.View.Card
 				Base.CloseAll();
 				var memory = new Memory();
 				memory.Set(Penguin.View.Story.EntryPoint.StoryKey, ContentBoardDM.GetStorySideParam(this.content as ContentBoardDM.SideStoryContent));
-				Transition.LoadScene(Constant.SceneInfo.Story, memory);
+				Transition.LoadScene(SceneInfo.Story, memory);
 			}
 			else
 			{

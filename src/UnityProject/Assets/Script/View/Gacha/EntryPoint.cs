@@ -1,5 +1,4 @@
 using Penguin.DM;
-using Penguin.Drawer;
 using Penguin.Loader;
 using UnityEngine;
 

@@ -14,6 +14,8 @@ using Penguin.View.Shop;
 using Penguin.Loader;
 using GachaDraw = Penguin.DM.GachaTopDM.GachaDraw;
 using GachaResultCard = Penguin.DM.GachaResultDM.GachaResultCard;
+using GachaGroup = Penguin.DM.GachaGroup;
+using GachaSelectIdol = Penguin.DM.GachaSelectIdol;
 
 namespace Penguin.View.Gacha {
 	public class GachaDrawButton : ViewBase {

@@ -15,6 +15,9 @@ using Penguin.Loader;
 using GachaDraw = Penguin.DM.GachaTopDM.GachaDraw;
 using GachaPayAmountShortage = Penguin.DM.GachaTopDM.GachaPayAmountShortage;
 using GachaResultCard = Penguin.DM.GachaResultDM.GachaResultCard;
+using SelmeVelDM = Penguin.DM.SelmeVelDM;
+using GachaGroup = Penguin.DM.GachaGroup;
+using GachaSelectIdol = Penguin.DM.GachaSelectIdol;
 
 namespace Penguin.View.Gacha {
 	public class GachaDrawButtonExtend : GachaDrawButton {

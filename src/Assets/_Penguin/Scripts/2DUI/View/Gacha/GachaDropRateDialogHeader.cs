@@ -1,7 +1,6 @@
 using UnityEngine;
 using Jigbox.Components;
 using Jackpot;
-using Jigbox.Extends;
 using Penguin.Extends;
 using GachaDrop = Penguin.DM.GachaTopDM.GachaDrop;
 

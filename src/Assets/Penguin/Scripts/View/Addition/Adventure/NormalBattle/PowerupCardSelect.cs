@@ -16,6 +16,7 @@ namespace Penguin.View.Card
 	using Penguin.View.Common.Scroll;
 	using Penguin.View.Common.CardList;
 	using Penguin.View.Tutorial;
+	using CardThumbnail = Penguin.DM.CardThumbnail;
 
 	public class PowerupCardSelect: SubSceneBase
 	{

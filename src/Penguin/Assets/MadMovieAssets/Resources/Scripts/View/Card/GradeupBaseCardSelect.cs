@@ -11,6 +11,7 @@ using Penguin.View.Common.CardList;
 using Penguin.View.Common.Dialog;
 using Penguin.View.Common.Scroll;
 using UnityEngine;
+using CardThumbnail = Penguin.DM.CardThumbnail;
 
 namespace Penguin.View.Card
 {

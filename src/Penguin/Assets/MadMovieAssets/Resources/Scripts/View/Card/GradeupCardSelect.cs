@@ -5,7 +5,7 @@ using Jackpot;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Extends;
-using Penguin.Extends.UIColor;
+using static Penguin.Extends.UIColor;
 using Penguin.Loader;
 using Penguin.View.Common.Card;
 using Penguin.View.Common.CardList;
@@ -15,6 +15,7 @@ using Penguin.View.Common.Item;
 using Penguin.View.Common.Scroll;
 using UnityEngine;
 using UnityEngine.UI;
+using CardThumbnail = Penguin.DM.CardThumbnail;
 
 namespace Penguin.View.Card
 {
