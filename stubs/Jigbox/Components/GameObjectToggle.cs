@@ -1,5 +1,4 @@
-// Stands in for Jigbox.Components.GameObjectToggle: a toggle (its on/off looks are child objects) that flips IsOn
-// when tapped, as BasicToggle does; src/ uses only IsOn, OnValueChangedDelegates and ValueChangeValidator.
+// Stands in for Jigbox.Components.GameObjectToggle: a toggle (BasicToggle) used as an on/off switch of objects.
 namespace Jigbox.Components
 {
     public class GameObjectToggle : BasicToggle
