@@ -19,7 +19,7 @@ namespace Penguin.DM
             UserCardId = userCardId;
             Level = userCard.Level;
             SkillLevel = userCard.SkillLevel;
-            IsLock = userCard.IsLock;
+            IsLocked = userCard.IsLock;
             InDeck = userDeckId.HasValue ? DeckDM.DeckContains(userCardId, userDeckId.Value) : DeckDM.DeckContains(userCardId);
             Setup(CardMaster.Get(userCard.CardMasterId), userCard.Grade, userCard.CurrentCardImageStep);
         }
@@ -59,7 +59,7 @@ namespace Penguin.DM
         public int SkillLevel { get; private set; }
         public int Grade { get; private set; }
         public bool IsMaxGrade { get; private set; }
-        public bool IsLock { get; private set; }
+        public bool IsLocked { get; private set; }
         public bool InDeck { get; private set; }
         public CardImage Image { get; private set; }
     }

@@ -9,11 +9,11 @@ namespace Penguin.DM
         {
             MoviePath = gachaMovie.MovieAssetPath;
             Loop = gachaMovie.IsLoop;
-            Sound = gachaMovie.SoundCue;
+            Sound = SoundCueInfo.SelmeVelCreate(gachaMovie.SoundCue);
         }
 
         public string MoviePath { get; private set; }
         public bool Loop { get; private set; }
-        public string Sound { get; private set; }
+        public SoundCueInfo Sound { get; private set; }
     }
 }

@@ -1,6 +1,6 @@
 namespace Penguin.DM
 {
-    public interface ICardExpItem
+    public interface ICardExpItem : IItem
     {
         int CardExpItemMasterId { get; }
         string ThumbnailAssetPath { get; }

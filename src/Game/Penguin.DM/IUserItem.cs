@@ -1,6 +1,6 @@
 namespace Penguin.DM
 {
-    public interface IUserItem
+    public interface IUserItem : IItem
     {
         string Name { get; }
         string Detail { get; }

@@ -98,7 +98,7 @@ namespace Penguin.View
         /// <summary>
         /// 背景テクスチャ読み込み.
         /// </summary>
-        public IAsyncOperation LoadBackground(BackgroundTheme bgTheme, Action<Texture2D> callback)
+        public IAsyncOperation LoadBackground(BackgroundTheme bgTheme, Action<Texture2D> callback = null)
         {
             if (bgTheme.IsSystemBackground)
             {

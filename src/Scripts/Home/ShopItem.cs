@@ -12,6 +12,7 @@ using Penguin.View.Common.Scroll;
 using Penguin.View.Common;
 using Penguin.View.Common.Dialog;
 using Penguin.Extends;
+using Avalon;
 
 namespace Penguin.View.Shop {
 	public class ShopItem : ViewBase, ICell {

@@ -236,6 +236,16 @@ namespace Jigbox.Components
             }
         }
 
+        public void FillCells(Func<GameObject> generator)
+        {
+            this.BatchSerializeField();
+            int visible = this.Model.VisibleCellCount(true);
+            for (int i = this.Model.ManagedCells.Count; i < visible; i++)
+            {
+                this.AddCellItem(generator());
+            }
+        }
+
         public virtual void RelayoutAllCells()
         {
             foreach (IndexedRectTransform cell in this.Model.ManagedCells)

@@ -25,5 +25,16 @@ namespace Avalon
         {
             return string.Empty;
         }
+
+        public void CallPay(string payWay, string orderId, string extension, System.Action<bool, string> callback)
+        {
+            // No channel SDK is here to pay through: the purchase never succeeds.
+            callback(false, "unsupported");
+        }
+
+        public void PayPlatform(string orderId, string extension, System.Action<bool, string> callback)
+        {
+            callback(false, "unsupported");
+        }
     }
 }

@@ -24,8 +24,18 @@ public class CriManaMovieMaterial : UnityEngine.MonoBehaviour
         }
     }
 
+    public void Play()
+    {
+        this.player.Start();
+    }
+
     public void Stop()
     {
         this.player.Stop();
+    }
+
+    public void Pause(bool sw)
+    {
+        this.player.Pause(sw);
     }
 }

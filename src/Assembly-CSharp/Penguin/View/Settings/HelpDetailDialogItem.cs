@@ -72,7 +72,7 @@ namespace Penguin.View.Settings {
                         this.category,
                         (SettingsDM.HelpDetail res) => {
                             this.helpDetail = res;
-                            BuildCommonParts();
+                            DialogBase.BuildCommonParts();
                             complete();
                         });
                 });

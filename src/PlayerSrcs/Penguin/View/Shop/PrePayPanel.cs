@@ -8,6 +8,7 @@ using static Penguin.DM.PayDM;
 using static Penguin.DM.ShopDM;
 using Penguin.Extends;
 using Dbapi = Penguin.DM.Dbapi;
+using Avalon;
 
 namespace Penguin.View.Shop
 {

@@ -226,7 +226,7 @@ namespace Penguin.View.Shop
             Action callback = SystemMessageDialog.NeedUpdateAssetError;
 
             // ライブ画面からの時はモーダル以外でエラーダイアログを表示（ライブ継続可能とするため）
-            if (ViewUtility.GetCurrentEntryPoint() as EntryPoint != null)
+            if (ViewUtility.GetCurrentEntryPoint() as Penguin.View.LivePerformance.EntryPoint != null)
             {
                 callback = null;
             }

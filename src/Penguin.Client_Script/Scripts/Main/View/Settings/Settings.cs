@@ -10,6 +10,7 @@ using Penguin.View.Common;
 using Penguin.View.Shop;
 using Penguin.View.Title;
 using UnityEngine;
+using Avalon;
 
 namespace Penguin.View.Settings
 {

@@ -113,14 +113,14 @@ namespace Penguin.View.Shop
         /// <inherit-doc/>
         public override void OnYes()
         {
-            Close();
+            DialogBase.Close();
             Parameter.Get<Action>(OnYesKey).NullSafeInvoke();
         }
 
         /// <inherit-doc/>
         public override void OnNo()
         {
-            Close();
+            DialogBase.Close();
 
             // いいえ押下時は案内メッセージを表示する
             MessageDialog.Open(

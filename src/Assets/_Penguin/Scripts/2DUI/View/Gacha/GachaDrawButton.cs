@@ -152,7 +152,7 @@ namespace Penguin.View.Gacha {
 
 					Transition.SetSceneParam(SceneInfo.Gacha, null);
 					// Memo: doesn't have the gacha result when it's a gacha draw in order to show the gacha animation
-					entryPoint.LoadSubScene(SubSceneInfo.GachaAnimation, gachaResultMemory, isCutOff: false);
+					entryPoint.LoadSubScene(SubSceneInfo.GachaAnimation, gachaResultMemory);
 			    }),
 			    new System.Action<string, string>((string errorTitle, string errorMessage) => {
 					MessageDialog.Open(errorTitle, errorMessage);
