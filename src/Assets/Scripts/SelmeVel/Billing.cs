@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SelmeVel.Structure;
 using SelmeVel.SVAPI;
 using Penguin;
-using Penguin.Billing;
 using Penguin.DM;
 using Jackpot;
 using Penguin.DM.Dbapi;
