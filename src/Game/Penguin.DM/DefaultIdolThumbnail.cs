@@ -7,8 +7,11 @@ namespace Penguin.DM
         public DefaultIdolThumbnail(int idolId)
         {
             ThumbnailSmallAssetPath = IdolMaster.Get(idolId).ThumbnailSmallAssetPath;
+            ThumbnailMediumAssetPath = IdolMaster.Get(idolId).ThumbnailMediumAssetPath;
         }
 
         public string ThumbnailSmallAssetPath { get; private set; }
+
+        public string ThumbnailMediumAssetPath { get; private set; }
     }
 }

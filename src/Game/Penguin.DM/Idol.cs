@@ -7,7 +7,7 @@ namespace Penguin.DM
     /// <summary>
     /// アイドル (マスターとユーザーの状態)
     /// </summary>
-    public class Idol
+    public class Idol : IIdol
     {
         public Idol(int idolId)
             : this(IdolMaster.Get(idolId))
@@ -19,6 +19,8 @@ namespace Penguin.DM
             IdolId = idolMaster.Id;
             Name = idolMaster.Name;
             IsFavorite = UserDM.FavoriteIdolId == idolMaster.Id;
+            ThemeColor = new RGBA(idolMaster.ThemeColor);
+            DefaultIdolThumbnail = new DefaultIdolThumbnail(idolMaster.Id);
             UserIdol userIdol;
             if (UserDM.UserIdolByIdolId != null && UserDM.UserIdolByIdolId.TryGetValue(idolMaster.Id, out userIdol))
             {
@@ -41,5 +43,7 @@ namespace Penguin.DM
         public string SelectedCardName { get; private set; }
         public int SelectedBackgroundImageId { get; private set; }
         public int LoveLevel { get; private set; }
+        public RGBA ThemeColor { get; private set; }
+        public DefaultIdolThumbnail DefaultIdolThumbnail { get; private set; }
     }
 }

@@ -5,6 +5,7 @@ namespace Penguin.View
     using Loader;
     using Penguin.DM;
     using Penguin.DM.Dbapi;
+    using Penguin.DM.SelmeVelDM;
     using static Penguin.Loader.PackageManager;
     using System;
     using System.Collections;
@@ -521,7 +522,7 @@ namespace Penguin.View
                 this.checkTime = false;
                 if (TimeDM.NeedSyncTime)
                 {
-                    TimeDM.SyncTime(null);
+                    TimeDM.SyncTime();
                 }
             }
         }

@@ -3,6 +3,7 @@ using Penguin.DM;
 using Penguin.Extends;
 using Penguin.Loader;
 using Penguin.View.Common.Card;
+using CardThumbnail = Penguin.View.Common.Card.CardThumbnail;
 using Penguin.View.Common.Dialog;
 using Jigbox.Components;
 using Jackpot;

@@ -3,6 +3,7 @@ using Jigbox.Delegatable;
 using Penguin.DM;
 using Penguin.Extends;
 using Penguin.View.Common.Card;
+using CardThumbnail = Penguin.View.Common.Card.CardThumbnail;
 using Penguin.View.Common.Item;
 using Penguin.View.Common.Scroll;
 using UnityEngine;
