@@ -36,7 +36,7 @@ namespace Penguin.View.LiveEvent
 		private UserLive nextMusic = null;
 
 		#region InspectorField
-		[SerializeField] private LiveInfo liveInfo = null;
+		[SerializeField] private Penguin.View.LivePrepare.LiveInfo liveInfo = null;
 		[SerializeField] private MusicInfo musicInfo = null;
 		[SerializeField] private LocalizedText eventPoint = null;
 		[SerializeField] private LocalizedText nextPoint = null;

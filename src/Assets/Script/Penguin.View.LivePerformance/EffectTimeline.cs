@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Penguin.DM;
-using Penguin.DM.Live;
 using System.Collections.Generic;
 
 namespace Penguin.View.LivePerformance {

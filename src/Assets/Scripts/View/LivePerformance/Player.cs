@@ -5,7 +5,6 @@ using Jackpot;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Loader;
-using Penguin.Loader.Api;
 using Penguin.View.Common.Effect;
 using Penguin.View.Common.Dialog;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Jigbox.Geometry;
 using Jigbox.Tween;
 using Penguin.AsyncRunner;
 using Penguin.DM.Dbapi;

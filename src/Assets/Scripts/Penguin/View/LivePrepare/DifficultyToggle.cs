@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 using Penguin.DM.Dbapi;
 using Penguin.DM;
-using Penguin.DM.LiveSelectDM;
+using static Penguin.DM.LiveSelectDM;
 
 namespace Penguin.View.LivePrepare
 {

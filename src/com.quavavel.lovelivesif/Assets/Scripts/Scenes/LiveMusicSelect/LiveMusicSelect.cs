@@ -1,7 +1,6 @@
 using System;
 using Penguin.Extends;
 using Penguin.Loader;
-using Penguin.Task;
 using Jigbox;
 using Jigbox.Components;
 using Jigbox.Delegatable;

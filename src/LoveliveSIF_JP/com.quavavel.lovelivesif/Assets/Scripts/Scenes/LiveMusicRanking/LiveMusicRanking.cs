@@ -3,7 +3,6 @@ using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Extends;
 using Penguin.Loader;
-using Penguin.Task;
 using Penguin.View.Common;
 using Penguin.View.Common.UserRanking;
 using UnityEngine;

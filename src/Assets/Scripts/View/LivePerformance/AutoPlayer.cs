@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+using Penguin.DM;
+
+namespace Penguin.View.LivePerformance
+{
+    /// <summary>
+    /// オートモードのライブ。ノーツが判定ラインに来た時間に、そのレーンを自動で押して離します
+    /// (判定は<see cref="LiveLogicDM.AutoModeAccuracy"/>になります)
+    /// </summary>
+    public class AutoPlayer : Player
+    {
+        private NoteCommand[] orderedCommands;
+        private int nextIndex;
+
+        protected override void BindEngine()
+        {
+            base.BindEngine();
+            NoteCapturerManager.EnableUserInput = false;
+            orderedCommands = NoteCommands.OrderBy(c => c.TapTime).ToArray();
+            nextIndex = 0;
+        }
+
+        public override void Seek(int time)
+        {
+            base.Seek(time);
+            nextIndex = 0;
+            while (nextIndex < orderedCommands.Length && orderedCommands[nextIndex].TapTime < time)
+                nextIndex++;
+        }
+
+        protected override void OnUpdate()
+        {
+            base.OnUpdate();
+            if (orderedCommands == null || !enabled)
+                return;
+
+            var time = SoundManager.CurrentMusicTime;
+            while (nextIndex < orderedCommands.Length && orderedCommands[nextIndex].TapTime <= time) {
+                var command = orderedCommands[nextIndex++];
+                if (command.IsLongTail) {
+                    NoteCapturerManager.Release(command.TrackIndex);
+                } else {
+                    NoteCapturerManager.Press(command.TrackIndex);
+                    if (!command.IsLongHead)
+                        NoteCapturerManager.Release(command.TrackIndex);
+                }
+            }
+        }
+    }
+}
