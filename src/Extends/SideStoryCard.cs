@@ -21,7 +21,7 @@ namespace Penguin.View.StorySelect
 
         private GameObject cellPrefab;
 
-        private Idol idol;
+        private Penguin.DM.Idol idol;
 
         private List<StorySelectSideDM.SideStoryCard> storyCardList;
 
@@ -47,7 +47,7 @@ namespace Penguin.View.StorySelect
         public override void Setup(object param)
         {
             base.Setup(param);
-            idol = (Idol)param;
+            idol = (Penguin.DM.Idol)param;
 
             entryPoint.SetTitle(
                 string.Format(LocaleDM.GetText("story", "ui_View_StorySelect_SideStory_SideStoryEpisode_1")),

@@ -1,5 +1,4 @@
 using Jigbox;
-using Jigbox.Extensions;
 using Jigbox.Components;
 using Jigbox.Delegatable;
 using System;

@@ -1,4 +1,3 @@
-using Jigbox.Extensions;
 using Jigbox.Components;
 using Jigbox.Delegatable;
 using UnityEngine;

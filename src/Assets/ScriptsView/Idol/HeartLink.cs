@@ -7,7 +7,6 @@ using Penguin.AsyncRunner;
 using Penguin.View.Common.Dialog;
 using Jackpot;
 using UnityEngine;
-using Penguin.View.SoundView;
 
 namespace Penguin.View.Idol
 {

@@ -237,5 +237,8 @@ namespace Penguin {
 
     //サウンドテスト再生画面
     public static readonly SubSceneInfo SoundPlayer = new SubSceneInfo(SceneInfo.SoundTestPlayer, "SoundPlayer", isDefault: true);
+
+    //ストーリービューア(ツール)
+    public static readonly SubSceneInfo StoryViewer = new SubSceneInfo(SceneInfo.StoryViewer, "StoryViewerSubScene", isDefault: true);
   }
 }

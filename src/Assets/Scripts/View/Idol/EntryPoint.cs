@@ -8,18 +8,13 @@ using Penguin.View.Common.Effect;
 using Penguin.View.Common.Card;
 using Penguin.View.Common;
 using Penguin.View.Common.Menu;
-using Penguin.View.SoundView;
-using Penguin.View.Menu;
 using UnityEngine;
 using Jackpot;
 using Penguin.View;
 using Penguin.Extends;
 using Penguin.Event;
-using SelmeVel.Parameter;
 using Penguin.Loader;
 using Penguin.DM.Dbapi;
-using Penguin.API;
-using Penguin.Detail;
 using UnityEngine.UI;
 
 namespace Penguin.View.Idol

@@ -8,7 +8,6 @@ using UnityEngine;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Cubism.Extends;
-using Penguin.Cubism.Serialized;
 
 namespace Penguin.View.Live2D
 {

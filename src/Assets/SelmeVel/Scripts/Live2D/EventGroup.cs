@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Penguin.DM;
-using Penguin.Cubism.Serialized;
 using Penguin.Loader;
 
 namespace Penguin.View.Live2D

@@ -1,6 +1,5 @@
 using Penguin.DM.Dbapi;
 using Penguin.DM;
-using Penguin.Cubism.Serialized;
 
 namespace Penguin.View.Live2D
 {

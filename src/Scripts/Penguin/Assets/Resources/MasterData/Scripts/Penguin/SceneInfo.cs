@@ -19,6 +19,7 @@ namespace Penguin
         public static readonly SceneInfo Album = new SceneInfo("Album");
         public static readonly SceneInfo Settings = new SceneInfo("Settings");
         public static readonly SceneInfo SoundTestPlayer = new SceneInfo("SoundTestPlayer");
+        public static readonly SceneInfo StoryViewer = new SceneInfo("StoryViewer");
         private static Dictionary<string, SceneInfo> scenes;
 
         private SceneInfo(string name)

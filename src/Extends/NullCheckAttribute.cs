@@ -1,0 +1,9 @@
+using System;
+
+namespace Penguin.View.StorySelect
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public class NullCheckAttribute : Attribute
+	{
+	}
+}
