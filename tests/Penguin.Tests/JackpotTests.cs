@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Jackpot;
+using Jackpot.Social.GameService;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +69,22 @@ namespace Penguin.Tests
             repeating.Finish();
             EngineHost.RunFrames(10);
             Assert.Equal(10, count);
+        }
+
+        [Fact]
+        public void GameServiceSignInNeverSucceedsAndAchievementReportsFailWithoutIt()
+        {
+            PlatformGameService.Instance.Initialize(null, null, true, false);
+            GameServiceError error = null;
+            var signedIn = false;
+            PlatformGameService.Instance.Authenticate(() => signedIn = true, e => error = e);
+            Assert.False(signedIn);
+            Assert.True(error.IsFailedAuthentication);
+            Assert.False(PlatformGameService.Instance.IsSignedIn());
+
+            GameServiceError reportError = null;
+            ReportAchievementContext.CreateUnlockContext("a1").OnFailureReport(e => reportError = e).Execute();
+            Assert.True(reportError.IsFailedReportAchievement);
         }
     }
 }
