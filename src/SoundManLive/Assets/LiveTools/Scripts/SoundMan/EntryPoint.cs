@@ -1,4 +1,3 @@
-using Jigbox.EntryPoint;
 using Penguin.Audio;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
@@ -26,7 +25,7 @@ namespace Penguin.LiveTool.SoundMan
 			SingletonMonoBehaviour<Sound>.Instance.IsAutoApplicationPauseEnabled = false;
 		}
 
-		protected override global::Jigbox.EntryPoint.IAsyncOperation LoadAssets()
+		protected override global::Penguin.IAsyncOperation LoadAssets()
 		{
 			return global::Penguin.Loader.AssetLoader.LoadAsync<SoundManPlayer>(playerPrefabPath, prefab =>
 			{
