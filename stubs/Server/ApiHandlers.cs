@@ -57,6 +57,7 @@ namespace Server
                 { "/home/fetchHomeInfo", this.FetchHomeInfo },
                 { "/keepalive/send", this.KeepAlive },
             };
+            JobHandlers.Register(this);
         }
 
         /// <summary>The handlers by path; a part adds the paths of its job here.</summary>

@@ -1,0 +1,113 @@
+// Stand-in server: /card/fetchLevelUpCampaignList (no campaign runs) and /card/levelUpCard. A level-up adds
+// to the base card the exp of each consumed card (m_card_rarity_setting.use_card_exp of its rarity) and of
+// each consumed exp item (m_card_exp_item.card_exp x amount), takes the level of m_card_level that the exp
+// reaches (capped by m_card_rarity_grade_setting.max_level of the card's grade), removes the consumed cards
+// and items, and answers the user_model diff.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Server
+{
+    public static class CardHandlers
+    {
+        public static void Register(ApiHandlers api)
+        {
+            api.Handlers["/card/fetchLevelUpCampaignList"] = req => Answer.Ok(new Dictionary<string, object> { { "campaigns", new List<object>() } });
+            api.Handlers["/card/levelUpCard"] = req => LevelUp(api, req);
+        }
+
+        /// <summary>A new user card of the master card, and its unique entry (made, or counted once more).</summary>
+        public static long GiveCard(UserModelDiff diff, long cardMasterId)
+        {
+            var id = diff.Entries(UserModelDiff.Cards).Select(e => e.Key).DefaultIfEmpty(0L).Max() + 1;
+            var now = JobHandlers.Now();
+            diff.Set(UserModelDiff.Cards, id, new Dictionary<string, object> {
+                { "id", id }, { "card_master_id", cardMasterId }, { "is_lock", false }, { "level", 1L }, { "exp", 0L },
+                { "skill_level", 1L }, { "skill_exp", 0L }, { "grade", 1L }, { "acquired_at", now }, { "current_card_image_step", 1L },
+            });
+            var unique = diff.Get(UserModelDiff.CardUniques, cardMasterId);
+            if (unique == null)
+            {
+                unique = new Dictionary<string, object> {
+                    { "card_master_id", cardMasterId }, { "unlocked_card_image_step", 1L }, { "live_participation_count", 0L },
+                    { "has_suit", false }, { "acquired_count", 0L }, { "add_ability_stage", 0L }, { "content_flow_stage", 0L },
+                    { "voice_condition_stage", 0L }, { "story_side_no", 0L }, { "last_took_off_suit_at", null },
+                    { "first_acquired_at", now }, { "gradeup_count", 0L }, { "exchange_to_medal_count", 0L }, { "max_level_count", 0L },
+                };
+            }
+            else
+            {
+                unique = new Dictionary<string, object>(unique);
+            }
+            unique["acquired_count"] = (long)unique["acquired_count"] + 1;
+            diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
+            return id;
+        }
+
+        private static Answer LevelUp(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var diff = new UserModelDiff(api.User);
+            var baseId = JobHandlers.Long(req, "base_user_card_id");
+            var baseCard = diff.Get(UserModelDiff.Cards, baseId);
+            var consumedIds = req.ContainsKey("consumed_user_card_ids") && req["consumed_user_card_ids"] != null
+                ? ((List<object>)req["consumed_user_card_ids"]).Select(Convert.ToInt64).ToList() : new List<long>();
+            var items = req.ContainsKey("consumed_card_exp_items") && req["consumed_card_exp_items"] != null
+                ? ((List<object>)req["consumed_card_exp_items"]).Cast<Dictionary<string, object>>().ToList() : new List<Dictionary<string, object>>();
+            // a call naming what the user does not have changes nothing (the rule has no error answer)
+            if (baseCard == null || consumedIds.Contains(baseId) || consumedIds.Any(id => diff.Get(UserModelDiff.Cards, id) == null)
+                || items.Any(item => diff.Get(UserModelDiff.CardExpItems, JobHandlers.Long(item, "id")) == null
+                    || (long)diff.Get(UserModelDiff.CardExpItems, JobHandlers.Long(item, "id"))["amount"] < JobHandlers.Long(item, "amount")))
+            {
+                return JobHandlers.Unchanged(api);
+            }
+
+            var exp = (long)baseCard["exp"];
+            foreach (var id in consumedIds)
+            {
+                var consumed = diff.Get(UserModelDiff.Cards, id);
+                exp += (long)MasterTables.Select(
+                    "SELECT s.use_card_exp FROM m_card c JOIN m_card_rarity_setting s ON s.rarity = c.rarity WHERE c.id = ?",
+                    (long)consumed["card_master_id"])[0]["use_card_exp"];
+                diff.Delete(UserModelDiff.Cards, id);
+            }
+            foreach (var item in items)
+            {
+                var itemId = JobHandlers.Long(item, "id");
+                var amount = JobHandlers.Long(item, "amount");
+                var owned = diff.Get(UserModelDiff.CardExpItems, itemId);
+                var rows = MasterTables.Select("SELECT card_exp FROM m_card_exp_item WHERE id = ?", itemId);
+                exp += rows.Count == 0 ? 0L : (long)rows[0]["card_exp"] * amount;
+                var left = (long)owned["amount"] - amount;
+                if (left > 0)
+                {
+                    diff.Set(UserModelDiff.CardExpItems, itemId, new Dictionary<string, object> { { "card_exp_item_id", itemId }, { "amount", left } });
+                }
+                else
+                {
+                    diff.Delete(UserModelDiff.CardExpItems, itemId);
+                }
+            }
+
+            var cardMasterId = (long)baseCard["card_master_id"];
+            var maxLevelRows = MasterTables.Select(
+                "SELECT g.max_level FROM m_card c JOIN m_card_rarity_grade_setting g ON g.rarity = c.rarity WHERE c.id = ? AND g.grade = ?",
+                cardMasterId, (long)baseCard["grade"]);
+            var maxLevel = maxLevelRows.Count == 0 ? long.MaxValue : (long)maxLevelRows[0]["max_level"];
+            var levels = MasterTables.Select("SELECT level, exp FROM m_card_level WHERE card_id = ? AND level <= ? ORDER BY level", cardMasterId, maxLevel);
+            var reached = levels.Where(l => (long)l["exp"] <= exp).Select(l => (long)l["level"]).DefaultIfEmpty((long)baseCard["level"]).Max();
+            var topLevel = levels.Count == 0 ? reached : (long)levels.Last()["level"];
+            var levelled = new Dictionary<string, object>(baseCard);
+            levelled["exp"] = reached == topLevel && levels.Count > 0 ? Math.Min(exp, (long)levels.Last()["exp"]) : exp;
+            levelled["level"] = reached;
+            diff.Set(UserModelDiff.Cards, baseId, levelled);
+            if (reached == topLevel && (long)baseCard["level"] < topLevel)
+            {
+                var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, cardMasterId));
+                unique["max_level_count"] = (long)unique["max_level_count"] + 1;
+                diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
+            }
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
+        }
+    }
+}

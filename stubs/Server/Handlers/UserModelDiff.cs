@@ -1,0 +1,124 @@
+// Stand-in server: one call's change to the user's maps (UserState.Maps, flat [key, value, ...] arrays as the
+// client reads them). It changes the maps and keeps what changed; the answer's user_model carries the status
+// and only the changed entries, a null value deleting the entry on the client (UserModelDiffDM).
+using System.Collections.Generic;
+
+namespace Server
+{
+    public class UserModelDiff
+    {
+        public const string Cards = "user_card_by_id";
+        public const string CardUniques = "user_card_unique_by_card_id";
+        public const string CardExpItems = "user_card_exp_item_by_id";
+        public const string Decks = "user_deck_by_id";
+        public const string Idols = "user_idol_by_idol_id";
+        public const string StoryMainParts = "user_story_main_part_by_id";
+        public const string LiveDifficultyPermanents = "user_live_difficulty_permanent_by_id";
+
+        private readonly UserState user;
+        private readonly Dictionary<string, List<object>> changed = new Dictionary<string, List<object>>();
+
+        public UserModelDiff(UserState user)
+        {
+            this.user = user;
+        }
+
+        /// <summary>The entries of a map: key, value.</summary>
+        public IEnumerable<KeyValuePair<long, Dictionary<string, object>>> Entries(string name)
+        {
+            var map = this.Map(name);
+            for (var i = 0; i + 1 < map.Count; i += 2)
+            {
+                yield return new KeyValuePair<long, Dictionary<string, object>>((long)map[i], (Dictionary<string, object>)map[i + 1]);
+            }
+        }
+
+        public Dictionary<string, object> Get(string name, long key)
+        {
+            var map = this.Map(name);
+            var i = IndexOf(map, key);
+            return i < 0 ? null : (Dictionary<string, object>)map[i + 1];
+        }
+
+        public void Set(string name, long key, Dictionary<string, object> value)
+        {
+            var map = this.Map(name);
+            var i = IndexOf(map, key);
+            if (i < 0)
+            {
+                map.Add(key);
+                map.Add(value);
+            }
+            else
+            {
+                map[i + 1] = value;
+            }
+            this.Record(name, key, value);
+        }
+
+        public void Delete(string name, long key)
+        {
+            var map = this.Map(name);
+            var i = IndexOf(map, key);
+            if (i >= 0)
+            {
+                map.RemoveRange(i, 2);
+            }
+            this.Record(name, key, null);
+        }
+
+        /// <summary>The user_model of the answer: the status and the changed entries.</summary>
+        public Dictionary<string, object> UserModel()
+        {
+            var model = new Dictionary<string, object> { { "user_status", this.user.Status } };
+            foreach (var pair in this.changed)
+            {
+                model[pair.Key] = pair.Value;
+            }
+            return model;
+        }
+
+        private List<object> Map(string name)
+        {
+            List<object> map;
+            if (!this.user.Maps.TryGetValue(name, out map))
+            {
+                map = new List<object>();
+                this.user.Maps[name] = map;
+            }
+            return map;
+        }
+
+        private void Record(string name, long key, Dictionary<string, object> value)
+        {
+            List<object> list;
+            if (!this.changed.TryGetValue(name, out list))
+            {
+                list = new List<object>();
+                this.changed[name] = list;
+            }
+            var i = IndexOf(list, key);
+            if (i < 0)
+            {
+                list.Add(key);
+                list.Add(value);
+            }
+            else
+            {
+                list[i + 1] = value;
+            }
+        }
+
+        private static int IndexOf(List<object> map, long key)
+        {
+            for (var i = 0; i + 1 < map.Count; i += 2)
+            {
+                if ((long)map[i] == key)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+    }
+}
