@@ -240,7 +240,7 @@ namespace Server
         private Answer FetchHomeInfo(Dictionary<string, object> req)
         {
             return Answer.Ok(new Dictionary<string, object> {
-                { "user_model", new Dictionary<string, object> { { "user_status", this.User.Status } } },
+                { "user_model", new UserModelDiff(this.User).UserModel() },
                 { "present_count", 0L },
                 { "notice_info_unread_count", 0L },
                 { "notice_update_unread_count", 0L },

@@ -1,6 +1,6 @@
 // Stand-in server: one call's change to the user's maps (UserState.Maps, flat [key, value, ...] arrays as the
 // client reads them). It changes the maps and keeps what changed; the answer's user_model carries the status
-// and only the changed entries, a null value deleting the entry on the client (UserModelDiffDM).
+// and, in every map, only the changed entries, a null value deleting the entry on the client (UserModelDiffDM).
 using System.Collections.Generic;
 
 namespace Server
@@ -67,13 +67,17 @@ namespace Server
             this.Record(name, key, null);
         }
 
-        /// <summary>The user_model of the answer: the status and the changed entries.</summary>
+        /// <summary>
+        /// The user_model of the answer: the status, and every map with its changed entries (an empty list when none
+        /// changed: UserModelDiffDM walks each map of the diff).
+        /// </summary>
         public Dictionary<string, object> UserModel()
         {
             var model = new Dictionary<string, object> { { "user_status", this.user.Status } };
-            foreach (var pair in this.changed)
+            foreach (var name in this.user.Maps.Keys)
             {
-                model[pair.Key] = pair.Value;
+                List<object> list;
+                model[name] = this.changed.TryGetValue(name, out list) ? list : new List<object>();
             }
             return model;
         }

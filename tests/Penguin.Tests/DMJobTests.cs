@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Jackpot;
+using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
+using Penguin.View.Common;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// The DM side of the jobs: a logged-in user (master data downloaded, State set from Login) calls the DMs,
+    /// which send their rules over HTTP to the stand-in server started in this process and merge the answers
+    /// into State.Inst.UserModel through UserModelDiffDM.
+    /// </summary>
+    [Collection("Engine")]
+    public class DMJobTests : IDisposable, IObservable
+    {
+        private readonly GameServer server;
+        private readonly List<ObserveType> notified = new List<ObserveType>();
+
+        public DMJobTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-dm-test"));
+            EngineHost.Reset();
+            MainThreadDispatcher.Initialize();
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.SetString("SERVER", this.server.Url);
+            PlayerPrefs.SetString("STARTUP", ServerKeys.DefaultStartupKey);
+            PlayerPrefs.SetString("RSA_PUBLIC_KEY", ServerKeys.PublicKey);
+            SelmeVel.Config.Initialize();
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            DMHttpApi.Logout();
+
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+            ViewObserver.Instance.Register(this);
+        }
+
+        public Dictionary<ObserveType, Action<bool?>> OnNotified
+        {
+            get
+            {
+                return new Dictionary<ObserveType, Action<bool?>> {
+                    { ObserveType.SnsCoin, b => this.notified.Add(ObserveType.SnsCoin) },
+                    { ObserveType.UserLevel, b => this.notified.Add(ObserveType.UserLevel) },
+                };
+            }
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void TheDiffAddsChangesAndDeletesEntriesAndNotifiesTheChangedStatus()
+        {
+            var model = State.Inst.UserModel;
+            model.UserCardById[1] = new UserCard { Id = 1, CardMasterId = 1001, Level = 1 };
+            model.UserCardById[2] = new UserCard { Id = 2, CardMasterId = 1002, Level = 1 };
+            var diff = new UserModel(model);
+            foreach (var map in new System.Collections.IDictionary[] { diff.UserCardById, diff.UserCardUniqueByCardId, diff.UserContentUnlockItemById,
+                diff.UserCardExpItemById, diff.UserDeckById, diff.UserIdolByIdolId, diff.UserIdolFriendshipById, diff.UserStoryMainPartById,
+                diff.UserStorySideById, diff.UserStoryEventMarathonById, diff.UserLiveDifficultyPermanentById, diff.UserLiveDifficultyCampaignById,
+                diff.UserLiveDifficultyEventMarathonById, diff.UserBackgroundImageById, diff.UserGachaPointById, diff.UserMedalByType,
+                diff.UserEventMarathonById, diff.UserMissionByMission })
+            {
+                map.Clear();
+            }
+            diff.UserCardById[1] = new UserCard { Id = 1, CardMasterId = 1001, Level = 3 };
+            diff.UserCardById[2] = null;
+            diff.UserCardById[3] = new UserCard { Id = 3, CardMasterId = 2001, Level = 1 };
+            diff.UserStatus.FreeSnsCoin += 100;
+
+            UserModelDiffDM.UpdateUserModel(diff);
+
+            Assert.Equal(new[] { 1, 3 }, UserDM.UserCardById.Keys.OrderBy(k => k).ToArray());
+            Assert.Equal(3, UserDM.UserCardById[1].Level);
+            Assert.Equal(100, UserDM.FreeSnsCoin);
+            Assert.Equal(new[] { ObserveType.SnsCoin }, this.notified.ToArray());
+        }
+
+        [Fact]
+        public void HomeInfoSetsTheHomeState()
+        {
+            State.Inst.HomeState = null;
+            var done = false;
+            HomeDM.FetchHomeInfo(() => done = true);
+            RunUntil(() => done);
+            Assert.Equal(0, State.Inst.HomeState.PresentCount);
+        }
+
+        [Fact]
+        public void ATenDrawTakesItsCostAndGivesTenCards()
+        {
+            this.server.Api.User.Status["free_sns_coin"] = 600L;
+            var group = FetchGachaGroup();
+            List<GachaResultDM.GachaResultCard> cards = null;
+            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 10), null, (g, gacha, result) => cards = result, (title, message) => { });
+            RunUntil(() => cards != null);
+
+            Assert.Equal(10, cards.Count);
+            Assert.Equal(10, UserDM.UserCardById.Count);
+            Assert.Equal(100, UserDM.FreeSnsCoin);
+        }
+
+        [Fact]
+        public void ADrawWithoutTheCoinFailsAndChangesNothing()
+        {
+            var group = FetchGachaGroup();
+            string failure = null;
+            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 1), null, (g, gacha, result) => { }, (title, message) => failure = message);
+            RunUntil(() => failure != null);
+
+            Assert.Equal(LocaleDM.GetText(GachaHandlers.NotEnoughCoinErrorKey), failure);
+            Assert.Empty(UserDM.UserCardById);
+        }
+
+        [Fact]
+        public void ALevelUpConsumesTheCardsAndRaisesTheBaseCard()
+        {
+            this.server.Api.User.Status["free_sns_coin"] = 100L;
+            var group = FetchGachaGroup();
+            var drawn = 0;
+            for (var i = 0; i < 2; i++)
+            {
+                GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 1), null, (g, gacha, result) => drawn++, (title, message) => { });
+                RunUntil(() => drawn == i + 1);
+            }
+            var done = false;
+            CardLevelupDM.LevelUp(1, new List<int> { 2 }, new List<ICardExpItem>(), (se, isLevelUp, isSkillLevelUp, reward) => done = true);
+            RunUntil(() => done);
+
+            Assert.Equal(new[] { 1 }, UserDM.UserCardById.Keys.ToArray());
+            Assert.True(UserDM.UserCardById[1].Level > 1);
+        }
+
+        private static GachaGroup FetchGachaGroup()
+        {
+            var fetched = false;
+            GachaTopDM.FetchGachaList(() => fetched = true, () => { });
+            RunUntil(() => fetched);
+            return GachaTopDM.GetGachaList().Single();
+        }
+
+        private static void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 2000 && !done(); i++)
+            {
+                EngineHost.RunFrame();
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(done(), "no answer within 2000 frames");
+        }
+    }
+}
