@@ -20,6 +20,7 @@ using PenguinLoader = Penguin.Loader.AssetLoader;
 
 namespace Penguin.View.LiveEvent
 {
+	using UserLive = DM.LiveSelectDM.UserLive;
 	public class LiveEventMusicSelect : SubSceneBase
 	{
 		#region OverrideProperty
@@ -157,8 +158,8 @@ namespace Penguin.View.LiveEvent
 			var _message = message;
 
 			var customDialogParameter = new CommonDialogItemBase.CustomDialogParameter();
-			customDialogParameter.YesButtonText = GetLPShortageYesButtonText();
-			customDialogParameter.NoButtonText = GetLPShortageNoButtonText();
+			customDialogParameter.YesButtonText = LiveEventDM.GetLPShortageYesButtonText();
+			customDialogParameter.NoButtonText = LiveEventDM.GetLPShortageNoButtonText();
 
 			MessageDialog.Open(_title, _message, customDialogParameter, CommonDialog.YesNoDialogAttribute, (t, p) => {
 				if (t == CommonDialog.ButtonType.Yes)

@@ -32,7 +32,7 @@ namespace Penguin.View.Tutorial
 		/// 次のチュートリアル
 		/// </summary>
 		/// <param name="finishedCallback">Finished callback.</param>
-		public static void StepNextTutorialAction(Action finishedCallback)
+		public static void StepNextTutorialAction(Action finishedCallback = null)
 		{
 			TutorialManagerDM.NextStep(() => NextTutorialAction(finishedCallback));
 		}

@@ -1109,6 +1109,11 @@ namespace Penguin.DM
       LongNoteBand = 2,
       CutInBonus = 4,
       FullComboBonus = 8,
+      // 演出側の呼び名(ボーナスでスコアが増えたとき)
+      AfterFullCombo = FullComboBonus,
+      EveryCardGet = CutInBonus,
+      Live = CutInBonus,
+      SkillNote = FullComboBonus,
     }
 
     public class ScoreDelta

@@ -16,6 +16,26 @@ namespace UnityEngine
             this.positions[index] = position;
         }
 
+        public void SetVertexCount(int count)
+        {
+            this.positionCount = count;
+        }
+
+        public void SetPositions(Vector3[] positions)
+        {
+            if (positions.Length > this.positions.Length)
+            {
+                System.Array.Resize(ref this.positions, positions.Length);
+            }
+            System.Array.Copy(positions, this.positions, positions.Length);
+        }
+
+        public void SetColors(Color start, Color end)
+        {
+            this.startColor = start;
+            this.endColor = end;
+        }
+
         public AnimationCurve widthCurve { get; set; } = AnimationCurve.Linear(0f, 1f, 1f, 1f);
 
         public float widthMultiplier { get; set; } = 1f;

@@ -236,6 +236,16 @@ namespace Jigbox.Components
             }
         }
 
+        public virtual void FillCells(GameObject cellPrefab)
+        {
+            this.BatchSerializeField();
+            int visible = this.Model.VisibleCellCount(true);
+            for (int i = this.Model.ManagedCells.Count; i < visible; i++)
+            {
+                this.AddCellItem(UnityEngine.Object.Instantiate(cellPrefab));
+            }
+        }
+
         public virtual void RelayoutAllCells()
         {
             foreach (IndexedRectTransform cell in this.Model.ManagedCells)

@@ -4,7 +4,7 @@ namespace Penguin
 {
     public static class HSV
     {
-        public static Color RGB2HSV(Color color)
+        public static Color RGB2HSV(this Color color)
         {
             Color hsv;
             hsv = new Color();
@@ -55,7 +55,7 @@ namespace Penguin
             return r;
         }
 
-        public static bool CompareHueOfHSVColor(Color a, Color b)
+        public static bool CompareHueOfHSVColor(this Color a, Color b)
         {
             return Mathf.Abs(Mathf.DeltaAngle(a.r, b.r)) < 0.01f;
         }
@@ -67,12 +67,12 @@ namespace Penguin
             return CompareHueOfHSVColor(hsvA, hsvB); // compare
         }
 
-        public static bool IsVisibleColor(Color hsvColor)
+        public static bool IsVisibleColor(this Color hsvColor)
         {
             return (hsvColor.b > 0.01f) && (hsvColor.a > 0.05f);
         }
 
-        public static Color InterpolateHSVThroughWhite(Color begin, Color end, float t, float whiteBrightness = 1f)
+        public static Color InterpolateHSVThroughWhite(this Color begin, Color end, float t, float whiteBrightness = 1f)
         {
             // White darkness reduction
             float whiteDarknessFactor = 1f - Mathf.Abs(1f - t * 2f);

@@ -91,7 +91,7 @@ namespace Penguin.View.LivePerformance
 			spawners.Clear();
 			spawners.AddRange(tempSpawners);
 
-			Scheduler.DelayFrame(1, DrawLine);
+			Jackpot.Scheduler.DelayFrame(1, DrawLine);
 
 			if (capturers.Count <= player.NumCapturersPerButton)
 			{

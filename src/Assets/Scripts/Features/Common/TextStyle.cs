@@ -45,6 +45,8 @@ namespace Penguin.Extends {
             RGB7CA3B7,
             RGBD7D7D7,
             RGB000000,
+            BoostGainExp,
+            Player,
         }
 
         public enum FontSizeType {

@@ -366,7 +366,7 @@ namespace Penguin.View.LivePerformance
 			if (!musicFinished || !noteFinished || !effectFinished || !LiveLogicDM.CanContinueLive)
 				return;
 			CameraManager.EnableDialogCamera();
-			Scheduler.DelayMilliSeconds(Constant.LiveAfterLiveEffectOffset, () => { AfterLiveEffectManager.Play(); });
+			Jackpot.Scheduler.DelayMilliSeconds(Constant.LiveAfterLiveEffectOffset, () => { AfterLiveEffectManager.Play(); });
 			LiveLogicDM.FetchResult(() =>
 			{
 				OverlayEffectManager.PlayGameClear(VoiceEventManager.PlayClearVoice, () =>

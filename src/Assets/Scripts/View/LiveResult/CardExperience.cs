@@ -102,11 +102,11 @@ namespace Penguin.View.LiveResult
         {
             if (TutorialMainPlayDM.IsTutorial())
             {
-                Transition.LoadSceneRemoveStack(Penguin.View.SceneInfo.Gacha);
+                Transition.LoadSceneRemoveStack(Penguin.SceneInfo.Gacha);
             }
             else if (LiveResultDM.IsLiveEventResult())
             {
-                Transition.LoadSceneRemoveStack(Penguin.View.SubSceneInfo.LiveEventMusicSelect);
+                Transition.LoadSceneRemoveStack(Penguin.SubSceneInfo.LiveEventMusicSelect, null);
             }
             else
             {
@@ -114,7 +114,7 @@ namespace Penguin.View.LiveResult
                 Memory memory = new Memory();
                 memory.Set<int>(LiveMusicSelect.ResultLiveIdKey, liveInfo.LiveId);
                 memory.Set<LiveDifficulty>(LiveMusicSelect.ResultLiveDifficultyKey, liveInfo.Difficulty);
-                Transition.LoadSceneRemoveStack(Penguin.View.SceneInfo.LivePrepare, memory);
+                Transition.LoadSceneRemoveStack(Penguin.SceneInfo.LivePrepare, memory);
             }
         }
 
@@ -148,8 +148,8 @@ namespace Penguin.View.LiveResult
 
             yield return new Completer(complete =>
             {
-                InfoTriggerDM.PushInfoTrigger(Penguin.View.SubSceneInfo.CardExperience.SceneName,
-                    Penguin.View.SubSceneInfo.CardExperience.SubSceneName, complete);
+                InfoTriggerDM.PushInfoTrigger(Penguin.SubSceneInfo.CardExperience.SceneName,
+                    Penguin.SubSceneInfo.CardExperience.SubSceneName, complete);
             });
         }
 
@@ -157,8 +157,8 @@ namespace Penguin.View.LiveResult
         {
             yield return new Completer(complete =>
             {
-                InfoTriggerDM.PushInfoTrigger(Penguin.View.SubSceneInfo.CardExperience.SceneName,
-                    Penguin.View.SubSceneInfo.CardExperience.SubSceneName, complete);
+                InfoTriggerDM.PushInfoTrigger(Penguin.SubSceneInfo.CardExperience.SceneName,
+                    Penguin.SubSceneInfo.CardExperience.SubSceneName, complete);
             });
 
             yield return this.entryPoint.OpenTutorialDialogs(this.Info,

@@ -111,7 +111,7 @@ namespace Penguin.View.LivePerformance
 			scalerTween.Begin = Vector3.one * LogoScaleFromValue;
 			scalerTween.Final = Vector3.one * LogoScaleToValue;
 			scalerTween.EasingType = EasingType.EaseOut;
-			scalerTween.MotionType = MotionType.Circular;
+			scalerTween.MotionType = Jigbox.Tween.MotionType.Circular;
 			scalerTween.OnUpdate(t => logoImage.transform.localScale = t.Value);
 			scalerTween.Start();
 

@@ -310,7 +310,7 @@ namespace Penguin.View.LivePerformance
 				Sound.Instance.SetStartTime(
 				SoundCategory.LiveMusic,
 				MusicSeekTime);
-				Scheduler.DelayFrame(1, delegate 
+				Jackpot.Scheduler.DelayFrame(1, delegate 
 				{
 					Sound.Instance.SetVolume(
 					SoundCategory.LiveMusic,

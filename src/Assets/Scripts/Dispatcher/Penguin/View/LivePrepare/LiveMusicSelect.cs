@@ -20,6 +20,8 @@ using Jackpot;
 
 namespace Penguin.View.LivePrepare
 {
+    using UserLive = DM.LiveSelectDM.UserLive;
+    using LiveDifficultyInfo = DM.LiveSelectDM.LiveDifficultyInfo;
     /// <summary>
     /// リズムゲーム楽曲選択画面
     /// </summary>
@@ -252,14 +254,14 @@ namespace Penguin.View.LivePrepare
             {
                 LiveDifficultyInfo difficulty = live.Difficulties[difficultyToggle.Difficulty];
                 LiveSelectDM.IsPlayLiveMusic(
-                    userLiveDifficultyInfo: difficulty, 
+                    info: difficulty, 
                     userLive: live,
-                    useLivePointAction: LoadLiveSupporterSelect,
-                    warningLimitAction: (title, message) =>
+                    success: LoadLiveSupporterSelect,
+                    limitFailure: (title, message) =>
                     {
                         MessageDialog.Open(title, message);
                     },
-                    useLivePointWithoutEnoughAction: OpenLivePointFailureDialog);
+                    livePointFailure: OpenLivePointFailureDialog);
             }
             else
             {
@@ -309,7 +311,7 @@ namespace Penguin.View.LivePrepare
         {
             IMemory param = LiveAchievementDialogItem.CreateParameter(
                 liveId: musicList[currentLiveIndex].LiveId,
-                difficulty:difficultyToggle.Difficulty);
+                difficulty:difficultyToggle.Difficulty, useBackButton: true);
 
             FullScreenDialog.Open(AssetPath.LiveAchievementDialogItemPath, param);
         }

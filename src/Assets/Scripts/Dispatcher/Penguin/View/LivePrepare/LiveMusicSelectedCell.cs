@@ -1,4 +1,5 @@
 using Jigbox.Components;
+using Penguin.DM;
 using Penguin.DM.Dbapi;
 using static Penguin.DM.LiveSelectDM;
 using Penguin.Extends;
@@ -10,6 +11,7 @@ using Jackpot;
 
 namespace Penguin.View.LivePrepare
 {
+    using UserLive = DM.LiveSelectDM.UserLive;
     /// <summary>
     /// リズムゲーム楽曲選択画面のCellが選択時のアイテム
     /// </summary>

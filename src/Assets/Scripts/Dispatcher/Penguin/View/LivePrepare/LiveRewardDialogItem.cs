@@ -1,6 +1,7 @@
 using Jackpot;
 using Jigbox.Components;
 using static Penguin.DM.LiveSelectDM;
+using Penguin.DM;
 using Penguin.View.Common.Dialog;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,6 +11,7 @@ using Penguin.DM.Dbapi;
 namespace Penguin.View.LivePrepare
 {
     using LiveReward = DM.LiveSelectDM.LiveReward;
+    using UserLive = DM.LiveSelectDM.UserLive;
 
     /// <summary>
     /// ライブリワードダイアログ
@@ -81,7 +83,7 @@ namespace Penguin.View.LivePrepare
         {
             return AssetLoader.LoadAsync<GameObject>(AssetPath.LiveRewardThumbnailPath, (prefab) =>
             {
-                (listView.CellProvider as InstanceProvider<GameObject>).Prefab = prefab;
+                (listView.CellProvider as Jigbox.InstanceProvider<GameObject>).Prefab = prefab;
             });
         }
 

@@ -5,6 +5,7 @@ using Jigbox.Components;
 
 namespace Penguin.View.LivePrepare
 {
+    using UserLive = DM.LiveSelectDM.UserLive;
     /// <summary>
     /// ライブ開始ボタン
     /// </summary>
