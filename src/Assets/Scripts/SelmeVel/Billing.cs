@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using SelmeVel.Structure;
 using SelmeVel.SVAPI;
 using Penguin;
-using Penguin.Billing;
 using Penguin.DM;
 using Jackpot;
 using Penguin.DM.Dbapi;
 using Penguin.DM.SelmeVelDM;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Penguin.View.Common.Dialog;
 using CommonDialog = Penguin.View.Common.Dialog.CommonDialog;
 

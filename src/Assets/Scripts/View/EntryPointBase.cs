@@ -5,6 +5,7 @@ namespace Penguin.View
     using Loader;
     using Penguin.DM;
     using Penguin.DM.Dbapi;
+    using Penguin.DM.SelmeVelDM;
     using static Penguin.Loader.PackageManager;
     using System;
     using System.Collections;
@@ -280,9 +281,9 @@ namespace Penguin.View
             }
 
             // 開いているダイアログを閉じる
-            if (Dialog.Base.ExistAnyDialog())
+            if (Common.Dialog.Base.ExistAnyDialog())
             {
-                Dialog.Base.CloseTopDialogByBackKey();
+                Common.Dialog.Base.CloseTopDialogByBackKey();
                 return;
             }
 

@@ -14,6 +14,8 @@ using Penguin.View.Shop;
 using Penguin.Loader;
 using GachaDraw = Penguin.DM.GachaTopDM.GachaDraw;
 using GachaResultCard = Penguin.DM.GachaResultDM.GachaResultCard;
+using GachaGroup = Penguin.DM.GachaGroup;
+using GachaSelectIdol = Penguin.DM.GachaSelectIdol;
 
 namespace Penguin.View.Gacha {
 	public class GachaDrawButton : ViewBase {
@@ -150,7 +152,7 @@ namespace Penguin.View.Gacha {
 
 					Transition.SetSceneParam(SceneInfo.Gacha, null);
 					// Memo: doesn't have the gacha result when it's a gacha draw in order to show the gacha animation
-					entryPoint.LoadSubScene(SubSceneInfo.GachaAnimation, gachaResultMemory, isCutOff: false);
+					entryPoint.LoadSubScene(SubSceneInfo.GachaAnimation, gachaResultMemory);
 			    }),
 			    new System.Action<string, string>((string errorTitle, string errorMessage) => {
 					MessageDialog.Open(errorTitle, errorMessage);
