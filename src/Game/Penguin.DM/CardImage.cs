@@ -24,6 +24,8 @@ namespace Penguin.DM
                 ThumbnailSmallAssetPath = cardImageMaster.ThumbnailSmallAssetPath;
                 ThumbnailSmallBackgroundAssetPath = cardImageMaster.ThumbnailSmallBackgroundAssetPath;
             }
+            var thumbnailLarge = CardImageThumbnailLargeMaster.Get(cardId, cardImageStep);
+            ThumbnailLargeTrimInfo = thumbnailLarge == null ? null : new CardImageTrimInfo(thumbnailLarge);
         }
 
         public int CardId { get; private set; }
@@ -36,5 +38,6 @@ namespace Penguin.DM
         public string IdolAssetPath { get; private set; }
         public string ThumbnailSmallAssetPath { get; private set; }
         public string ThumbnailSmallBackgroundAssetPath { get; private set; }
+        public CardImageTrimInfo ThumbnailLargeTrimInfo { get; private set; }
     }
 }

@@ -47,6 +47,8 @@ namespace Penguin.Extends {
             RGB000000,
             BoostGainExp,
             Player,
+            ExpPlus,
+            White,
         }
 
         public enum FontSizeType {
@@ -118,6 +120,8 @@ namespace Penguin.Extends {
             RGBD6D6D6,
             RGB46BFC5,
             RGBF36A9D,
+            Cyan,
+            Pink,
         }
 
         [HideInInspector]

@@ -404,7 +404,7 @@ namespace Penguin.View.Card
 
 		private bool ButtonClickableCondition(ItemAmountController.ButtonType button)
 		{
-			if (button == ItemAmountController.ButtonType.Add) {
+			if (button == ItemAmountController.ButtonType.Plus) {
 				return this.CardExpItemAddableCondition(this.lastSelectedItem);
 			}
 
