@@ -45,6 +45,10 @@ namespace Penguin.Extends {
             RGB7CA3B7,
             RGBD7D7D7,
             RGB000000,
+            BoostGainExp,
+            Player,
+            ExpPlus,
+            White,
         }
 
         public enum FontSizeType {
@@ -116,6 +120,8 @@ namespace Penguin.Extends {
             RGBD6D6D6,
             RGB46BFC5,
             RGBF36A9D,
+            Cyan,
+            Pink,
         }
 
         [HideInInspector]

@@ -5,7 +5,6 @@ using Jackpot;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Loader;
-using Penguin.Loader.Api;
 using Penguin.View.Common.Effect;
 using Penguin.View.Common.Dialog;
 using UnityEngine;
@@ -367,7 +366,7 @@ namespace Penguin.View.LivePerformance
 			if (!musicFinished || !noteFinished || !effectFinished || !LiveLogicDM.CanContinueLive)
 				return;
 			CameraManager.EnableDialogCamera();
-			Scheduler.DelayMilliSeconds(Constant.LiveAfterLiveEffectOffset, () => { AfterLiveEffectManager.Play(); });
+			Jackpot.Scheduler.DelayMilliSeconds(Constant.LiveAfterLiveEffectOffset, () => { AfterLiveEffectManager.Play(); });
 			LiveLogicDM.FetchResult(() =>
 			{
 				OverlayEffectManager.PlayGameClear(VoiceEventManager.PlayClearVoice, () =>

@@ -15,6 +15,9 @@ using Penguin.Loader;
 using GachaDraw = Penguin.DM.GachaTopDM.GachaDraw;
 using GachaPayAmountShortage = Penguin.DM.GachaTopDM.GachaPayAmountShortage;
 using GachaResultCard = Penguin.DM.GachaResultDM.GachaResultCard;
+using SelmeVelDM = Penguin.DM.SelmeVelDM;
+using GachaGroup = Penguin.DM.GachaGroup;
+using GachaSelectIdol = Penguin.DM.GachaSelectIdol;
 
 namespace Penguin.View.Gacha {
 	public class GachaDrawButtonExtend : GachaDrawButton {
@@ -151,7 +154,7 @@ namespace Penguin.View.Gacha {
 					}
 
 					// Memo: doesn't have the gacha result when it's a gacha draw in order to show the gacha animation
-					entryPoint.LoadSubScene(SubSceneInfo.GachaAnimation, gachaResultMemory, isCutOff: false);
+					entryPoint.LoadSubScene(SubSceneInfo.GachaAnimation, gachaResultMemory);
 				}),
 				new System.Action<string, string>((string errorTitle, string errorMessage) => {
 					MessageDialog.Open(errorTitle, errorMessage);

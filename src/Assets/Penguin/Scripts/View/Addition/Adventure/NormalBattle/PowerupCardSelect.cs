@@ -16,6 +16,7 @@ namespace Penguin.View.Card
 	using Penguin.View.Common.Scroll;
 	using Penguin.View.Common.CardList;
 	using Penguin.View.Tutorial;
+	using CardThumbnail = Penguin.DM.CardThumbnail;
 
 	public class PowerupCardSelect: SubSceneBase
 	{
@@ -403,7 +404,7 @@ namespace Penguin.View.Card
 
 		private bool ButtonClickableCondition(ItemAmountController.ButtonType button)
 		{
-			if (button == ItemAmountController.ButtonType.Add) {
+			if (button == ItemAmountController.ButtonType.Plus) {
 				return this.CardExpItemAddableCondition(this.lastSelectedItem);
 			}
 
