@@ -10,6 +10,7 @@ namespace Penguin.DM
         public IdolProfile(int idolId)
         {
             var idol = IdolMaster.Get(idolId);
+            Name = idol.Name;
             CharactorVoiceActor = idol.CharactorVoiceActor;
             Description = idol.Description;
             Height = idol.Height;
@@ -22,6 +23,7 @@ namespace Penguin.DM
             Hometown = idol.Hometown;
         }
 
+        public string Name { get; private set; }
         public string CharactorVoiceActor { get; private set; }
         public string Description { get; private set; }
         public string Height { get; private set; }
