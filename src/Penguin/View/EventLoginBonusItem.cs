@@ -3,6 +3,7 @@ using Penguin.View.Common.Item;
 using UnityEngine;
 using UnityEngine.UI;
 using Penguin.DM;
+using Penguin.DM.Dbapi;
 
 namespace Penguin.View {
     public class EventLoginBonusItem : ViewBase {
