@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using Jackpot;
 using Jackpot.Social.GameService;
+using Penguin.Loader;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +88,33 @@ namespace Penguin.Tests
             GameServiceError reportError = null;
             ReportAchievementContext.CreateUnlockContext("a1").OnFailureReport(e => reportError = e).Execute();
             Assert.True(reportError.IsFailedReportAchievement);
+        }
+
+        [Fact]
+        public void SubthreadWorkComesBackToTheMainThreadOnALaterFrame()
+        {
+            Subthread.Clean();
+            var mainThread = Thread.CurrentThread.ManagedThreadId;
+            var workedOn = 0;
+            var doneOn = 0;
+            Exception error = null;
+            Subthread.Run(() =>
+            {
+                workedOn = Thread.CurrentThread.ManagedThreadId;
+                return () => doneOn = Thread.CurrentThread.ManagedThreadId;
+            }, e => error = e);
+            Subthread.Run(() => { throw new InvalidOperationException("broken"); }, e => error = e, "reading the pack");
+            Assert.Equal(0, workedOn);
+
+            for (var i = 0; i < 200 && (doneOn == 0 || error == null); i++)
+            {
+                EngineHost.RunFrame();
+                Thread.Sleep(2);
+            }
+            Assert.NotEqual(mainThread, workedOn);
+            Assert.Equal(mainThread, doneOn);
+            Assert.Equal("reading the pack", error.Message);
+            Assert.IsType<InvalidOperationException>(error.InnerException);
         }
     }
 }

@@ -13,11 +13,26 @@ namespace Jackpot
         private static readonly object sync = new object();
         private static readonly Queue<Action> actions = new Queue<Action>();
         private static int mainThreadId = -1;
+        private static Action<Exception> exceptionCallback;
 
         /// <summary>
-        ///     メインスレッドで実行した処理が例外を投げたときに呼ばれます。
+        ///     メインスレッドで実行した処理が例外を投げたときに呼ばれます。メインスレッドから設定すると配送の準備もします。
         /// </summary>
-        public static Action<Exception> ExceptionCallback { get; set; }
+        public static Action<Exception> ExceptionCallback
+        {
+            get
+            {
+                return exceptionCallback;
+            }
+            set
+            {
+                exceptionCallback = value;
+                if (mainThreadId < 0 || Thread.CurrentThread.ManagedThreadId == mainThreadId)
+                {
+                    JackpotBehaviour.Ensure();
+                }
+            }
+        }
 
         /// <summary>
         ///     メインスレッドから呼び、配送の準備をします。
