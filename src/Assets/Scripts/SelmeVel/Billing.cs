@@ -99,7 +99,7 @@ namespace SelmeVel
             return;
         }
 
-        public static void Purchase(ShopProduct billingProduct, System.Action onSuccess, System.Action<Penguin.DM.ShopDM.PurchaseError> onFailure)
+        public static void Purchase(Penguin.DM.ShopDM.ShopProduct billingProduct, System.Action onSuccess, System.Action<Penguin.DM.ShopDM.PurchaseError> onFailure)
         {
             if (State.Inst.IsBillingRequested)
             {
