@@ -1,3 +1,4 @@
+using Avalon;
 using System.Collections;
 using SelmeVel;
 using SelmeVel.Structure;

@@ -8,6 +8,12 @@ namespace AppsFlyerUtil
     {
         private static readonly List<string> events = new List<string>();
         private static int? customerUserId;
+        private static bool initialized;
+
+        public static void Initialize()
+        {
+            initialized = true;
+        }
 
         public static void SetCustomerUserID(int userId)
         {
@@ -27,6 +33,11 @@ namespace AppsFlyerUtil
         public static void TrackTutorialEvent(int userId)
         {
             events.Add("tutorial " + userId);
+        }
+
+        public static void TrackPurchaseEvent(string revenue, string contentType, string contentId, string currency, int userId)
+        {
+            events.Add("purchase " + revenue + " " + contentType + " " + contentId + " " + currency + " " + userId);
         }
     }
 }

@@ -11,6 +11,18 @@ namespace Avalon
             get { return false; }
         }
 
+        /// <summary>The channel login token: none without a channel SDK.</summary>
+        public static string TOKEN
+        {
+            get { return string.Empty; }
+        }
+
+        /// <summary>Nobody is logged in to a channel.</summary>
+        public bool IsLogined
+        {
+            get { return false; }
+        }
+
         public static AvalonSupport Instance
         {
             get { return instance; }
@@ -35,6 +47,40 @@ namespace Avalon
         public void PayPlatform(string orderId, string extension, System.Action<bool, string> callback)
         {
             callback(false, "unsupported");
+        }
+            /// <summary>Looks for the channel plugin: there is none.</summary>
+        public void CheckPlugin(System.Action<bool> callback)
+        {
+            callback(false);
+        }
+
+        public bool IsLoginYSDK()
+        {
+            return false;
+        }
+
+        /// <summary>The channel login never succeeds here.</summary>
+        public void Login(System.Action onSuccess, System.Action onFailure, System.Action onStart, System.Action onEnd)
+        {
+            onStart();
+            onEnd();
+            onFailure();
+        }
+
+        /// <summary>No channel SDK sends a logout to listen to.</summary>
+        public void SetSDKListener(System.Action onLogout)
+        {
+        }
+
+        /// <summary>The channel's exit: the application quits.</summary>
+        public void Exit()
+        {
+            UnityEngine.Application.Quit();
+        }
+
+        /// <summary>No channel SDK takes the user's data.</summary>
+        public void SubmitUserData(string userId, string userName, long time, string level, int type, string zone, long createdAt)
+        {
         }
     }
 }

@@ -9,6 +9,12 @@ namespace ReyunUtil
     {
         private const string IdKey = "REYUN_ID";
         private static readonly List<string> events = new List<string>();
+        private static bool initialized;
+
+        public static void Initialize()
+        {
+            initialized = true;
+        }
 
         public static string getReyunid()
         {

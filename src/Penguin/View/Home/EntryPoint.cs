@@ -1,3 +1,4 @@
+using Avalon;
 using Jackpot;
 using Penguin;
 using Penguin.AsyncRunner;

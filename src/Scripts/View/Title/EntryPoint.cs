@@ -1,5 +1,6 @@
 namespace Penguin.View.Title
 {
+    using Avalon;
     using SelmeVel.Structure;
     using Jigbox;
     using Jigbox.SceneTransition;

@@ -1,5 +1,6 @@
 namespace Penguin.View.Title
 {
+    using Avalon;
     using SelmeVel.Structure;
     using Jackpot;
     using Jigbox;
@@ -196,9 +197,9 @@ namespace Penguin.View.Title
         {
             var bgmCue = TitleDM.GetFirstTitleBgmCue();
 
-            if (!SingletonMonoBehaviour<Sound>.Instance.IsPlaying(bgmCue))
+            if (!SingletonMonoBehaviour<Penguin.Sound>.Instance.IsPlaying(bgmCue))
             {
-                SingletonMonoBehaviour<Sound>.Instance.Play(bgmCue);
+                SingletonMonoBehaviour<Penguin.Sound>.Instance.Play(bgmCue);
             }
             
             if (AvalonSupport.IsSupport)

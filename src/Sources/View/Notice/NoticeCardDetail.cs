@@ -63,7 +63,7 @@ namespace Penguin.View.Notice {
         }
 
         private void SetupCardImage(Transform cardContainer, CardImage cardImage, GameObject cardPrefab) {
-            Card card = Instantiate(cardPrefab).GetComponent<Card>();
+            Penguin.View.Common.Card.Card card = Instantiate(cardPrefab).GetComponent<Penguin.View.Common.Card.Card>();
             card.transform.SetParent(cardContainer, false);
             card.transform.SetAsLastSibling();
             card.SetCardImage(cardImage);

@@ -12,13 +12,13 @@ namespace Penguin.View.Title
 			headerText.text = data.Item1;
 			userIdText.text = TitleDM.GetUserIDString(data.Item2.UserId);
 			userNameText.text = data.Item2.Name;
-			userLvText.text = data.Item2.Rank.ToString();
-			lastLoginText.text = TitleDM.GetLastLoginAtString(data.Item2.LastLoginAt);
-			snsCoinText.text = data.Item2.TotalSnsCoin.ToString();
+			userLvText.text = data.Item2.Level.ToString();
+			lastLoginText.text = TitleDM.GetLastLoginAtString(System.DateTimeOffset.FromUnixTimeSeconds(data.Item2.LastPlayedAt));
+			snsCoinText.text = (data.Item2.FreeSnsCoin + data.Item2.BillingSnsCoin).ToString();
 			snsCoinDetailFreeText.text = TitleDM.GetSnsCoinFreeString();
 			snsCoinDetailPaymentText.text = TitleDM.GetSnsCoinPaymentString();
 			snsCoinDetailFreeCountText.text = data.Item2.FreeSnsCoin.ToString();
-			snsCoinDetailPaymentCountText.text = data.Item2.PaymentSnsCoin.ToString();
+			snsCoinDetailPaymentCountText.text = data.Item2.BillingSnsCoin.ToString();
 		}
 
 		[SerializeField]

@@ -1,3 +1,4 @@
+using Avalon;
 using System;
 using System.Collections.Generic;
 using Jackpot;

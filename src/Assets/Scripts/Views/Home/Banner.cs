@@ -136,7 +136,7 @@ namespace Penguin.View.Home
 			if (distance < half)
 			{
 				carousel.ChangeNextCell();
-				((BasicCarouselTransition)carousel.TransitionBase).MoveContentBlockOnce = true;
+				((Products.Scripts.Components.Carousel.BasicCarouselTransition)carousel.TransitionBase).MoveContentBlockOnce = true;
 			}
 		}
 
@@ -148,7 +148,7 @@ namespace Penguin.View.Home
 			if (distance < half)
 			{
 				carousel.ChangePrevCell();
-				((BasicCarouselTransition)carousel.TransitionBase).MoveContentBlockOnce = true;
+				((Products.Scripts.Components.Carousel.BasicCarouselTransition)carousel.TransitionBase).MoveContentBlockOnce = true;
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 namespace Penguin.View.Title.Login
 {
+    using Avalon;
     using System;
     using SelmeVel.Structure;
     using Jackpot;

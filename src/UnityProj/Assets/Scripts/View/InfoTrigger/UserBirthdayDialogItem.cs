@@ -45,14 +45,14 @@ namespace Penguin.View.InfoTrigger
             animator.SetTrigger(this.info.MainEffectTrigger);
             this.FadeAnimation(true, null);
             Scheduler.DelaySeconds(SeDelayTime, delegate {
-                SingletonMonoBehaviour<Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.CommonGetContent), null);
-                SingletonMonoBehaviour<Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.CommonContentIdolBackgroundEffect), null);
+                SingletonMonoBehaviour<Penguin.Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.CommonGetContent), null);
+                SingletonMonoBehaviour<Penguin.Sound>.Instance.Play(SoundDM.GetCueInfo(SoundEvent.CommonContentIdolBackgroundEffect), null);
             });
         }
 
         public override void OnClose()
         {
-            SingletonMonoBehaviour<Sound>.Instance.Stop(SoundDM.GetCueInfo(SoundEvent.CommonContentIdolBackgroundEffect), false);
+            SingletonMonoBehaviour<Penguin.Sound>.Instance.Stop(SoundDM.GetCueInfo(SoundEvent.CommonContentIdolBackgroundEffect), false);
             base.OnClose();
         }
 

@@ -1,5 +1,6 @@
 namespace Penguin.View.InfoTrigger
 {
+    using Avalon;
     using SelmeVel;
     using SelmeVel.Structure;
     using Jackpot;

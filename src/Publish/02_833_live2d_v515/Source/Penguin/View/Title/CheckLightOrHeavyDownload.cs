@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Jackpot;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
+using SelmeVelDM = Penguin.DM.SelmeVelDM;
 using Penguin.Extends;
 using Penguin.Loader;
 using Penguin.View.Common;

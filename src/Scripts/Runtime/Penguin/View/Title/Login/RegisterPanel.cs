@@ -45,8 +45,8 @@ namespace Penguin.View.Title.Login
         public override void Setup(Jackpot.IMemory parameter)
         {
             LastAction = parameter.Get<Action<string,string>>(SupportDataLinkUserDataDialogItem.YesCallbackKey);
-            BindAction = parameter.Get<Action<string,string>>(Title.Utils.LoginUtils.BIND_CALLBACK);
-            FormType = parameter.Get<Penguin.View.Title.Utils.LoginUtils.RegisterFormType>(Title.Utils.LoginUtils.REGISTER_FORM_TO);
+            BindAction = parameter.Get<Action<string,string>>(Penguin.View.Title.Utils.LoginUtils.BIND_CALLBACK);
+            FormType = parameter.Get<Penguin.View.Title.Utils.LoginUtils.RegisterFormType>(Penguin.View.Title.Utils.LoginUtils.REGISTER_FORM_TO);
 
             string registerMethod = parameter.Get<string>(RegisterType);
             if (registerMethod == "normal")
@@ -72,7 +72,7 @@ namespace Penguin.View.Title.Login
         {
             bool b = (userName != null && password != null);
 
-            if (FormType == Title.Utils.LoginUtils.RegisterFormType.Login)
+            if (FormType == Penguin.View.Title.Utils.LoginUtils.RegisterFormType.Login)
             {
                 if (b)
                 {

@@ -159,6 +159,11 @@ namespace Penguin.View.Common.Dialog
             DialogBase.BuildCommonParts();
         }
 
+        protected void Close()
+        {
+            DialogBase.Close();
+        }
+
         #endregion
     }
 }

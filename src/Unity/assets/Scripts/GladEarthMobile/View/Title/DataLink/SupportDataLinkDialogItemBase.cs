@@ -48,7 +48,7 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataDialogItem.TitleKey, TitleDM.GetDataUnlinkConfirmTitle(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.IsResultKey, false);
-            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataUnlinkConfirmUser(), serviceUser));
+            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataUnlinkConfirmUser(), serviceUser));
             memory.Set(SupportDataLinkUserDataDialogItem.MessageKey, TitleDM.GetDataUnlinkConfirmMessage(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.WarningMessageKey, TitleDM.GetDataUnlinkConfirmWarningMessage(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.YesCallbackKey, () =>
@@ -75,7 +75,7 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataDialogItem.TitleKey, TitleDM.GetDataUnlinkResultTitle(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.IsResultKey, true);
-            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataUnlinkResultUser(), serviceUser));
+            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataUnlinkResultUser(), serviceUser));
             memory.Set(SupportDataLinkUserDataDialogItem.MessageKey, TitleDM.GetDataUnlinkResultMessage(serviceName));
             CommonDialog.Open(AssetPath.SupportDataLinkUserDataDialogItemPath, memory);
         }
@@ -85,8 +85,8 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.TitleKey, TitleDM.GetDataLinkReplaceConfirmTitle(serviceName));
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.IsResultKey, false);
-            memory.Set(SupportDataLinkUserDataReConnectionDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkReplaceConfirmCurrentUser(), deviceUser));
-            memory.Set(SupportDataLinkUserDataReConnectionDialogItem.NextUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkReplaceConfirmLinkedUser(), serviceUser));
+            memory.Set(SupportDataLinkUserDataReConnectionDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkReplaceConfirmCurrentUser(), deviceUser));
+            memory.Set(SupportDataLinkUserDataReConnectionDialogItem.NextUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkReplaceConfirmLinkedUser(), serviceUser));
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.MessageKey, TitleDM.GetDataLinkReplaceConfirmMessage(serviceName));
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.WarningMessageKey, TitleDM.GetDataLinkReplaceConfirmWarningMessage(serviceName));
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.YesCallbackKey, () =>
@@ -114,7 +114,7 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.TitleKey, TitleDM.GetDataLinkReplaceResultTitle(serviceName));
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.IsResultKey, true);
-            memory.Set(SupportDataLinkUserDataReConnectionDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkReplaceResultCurrentUser(), serviceUser));
+            memory.Set(SupportDataLinkUserDataReConnectionDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkReplaceResultCurrentUser(), serviceUser));
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.MessageKey, TitleDM.GetDataLinkReplaceResultMessage(serviceName));
             memory.Set(SupportDataLinkUserDataReConnectionDialogItem.NoticeMessageKey, TitleDM.GetDataLinkReplaceResultNoticeMessage(serviceName));
             CommonDialog.Open(AssetPath.SupportDataLinkUserDataReConnectionDialogItemPath, memory);
@@ -125,8 +125,8 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataDialogItem.TitleKey, TitleDM.GetDataLinkRecoveryConfirmTitle());
             memory.Set(SupportDataLinkUserDataDialogItem.IsResultKey, false);
-            memory.Set(SupportDataLinkUserDataDialogItem.NextUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryUserConfirmCurrentUser(), deviceUser));
-            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryUserConfirmLinkedUser(), serviceUser));
+            memory.Set(SupportDataLinkUserDataDialogItem.NextUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryUserConfirmCurrentUser(), deviceUser));
+            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryUserConfirmLinkedUser(), serviceUser));
             memory.Set(SupportDataLinkUserDataDialogItem.MessageKey, TitleDM.GetDataLinkRecoveryUserConfirmMessage(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.WarningMessageKey, TitleDM.GetDataLinkRecoveryUserConfirmWarningMessage());
             memory.Set(SupportDataLinkUserDataDialogItem.YesCallbackKey, () =>
@@ -144,7 +144,7 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataDialogItem.TitleKey, TitleDM.GetDataLinkRecoveryConfirmTitle());
             memory.Set(SupportDataLinkUserDataDialogItem.IsResultKey, false);
-            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryConfirmLinkedUser(), serviceUser));
+            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryConfirmLinkedUser(), serviceUser));
             memory.Set(SupportDataLinkUserDataDialogItem.MessageKey, TitleDM.GetDataLinkRecoveryConfirmMessage());
             memory.Set(SupportDataLinkUserDataDialogItem.YesCallbackKey, () =>
             {
@@ -162,7 +162,7 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataDialogItem.TitleKey, TitleDM.GetDataLinkRecoveryResultTitle());
             memory.Set(SupportDataLinkUserDataDialogItem.IsResultKey, true);
-            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryResultUser(), serviceUser));
+            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkRecoveryResultUser(), serviceUser));
             memory.Set(SupportDataLinkUserDataDialogItem.MessageKey, TitleDM.GetDataLinkRecoveryResultMessage());
             memory.Set(SupportDataLinkUserDataDialogItem.YesCallbackKey, () =>
             {
@@ -176,7 +176,7 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataDialogItem.TitleKey, TitleDM.GetDataLinkStartConfirmTitle(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.IsResultKey, false);
-            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkStartConfirmUser(), deviceData));
+            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkStartConfirmUser(), deviceData));
             memory.Set(SupportDataLinkUserDataDialogItem.MessageKey, TitleDM.GetDataLinkStartConfirmMessage(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.YesCallbackKey, () =>
             {
@@ -204,7 +204,7 @@ namespace Penguin.View.Title
             Memory memory = new Memory();
             memory.Set(SupportDataLinkUserDataDialogItem.TitleKey, TitleDM.GetDataLinkStartResultTitle(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.IsResultKey, true);
-            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkStartResulttUser(), deviceData));
+            memory.Set(SupportDataLinkUserDataDialogItem.CurrentUserDataKey, new Jackpot.Tuple<string, DataLinkUserData>(TitleDM.GetDataLinkStartResulttUser(), deviceData));
             memory.Set(SupportDataLinkUserDataDialogItem.MessageKey, TitleDM.DataLinkStartResultMessage(serviceName));
             memory.Set(SupportDataLinkUserDataDialogItem.NoticeMessageKey, TitleDM.DataLinkStartResultNoticeMessage(serviceName));
             CommonDialog.Open(AssetPath.SupportDataLinkUserDataDialogItemPath, memory);
