@@ -19,6 +19,11 @@ namespace Jackpot
             this.values[key] = value;
         }
 
+        public void Set(string key, System.Action value)
+        {
+            this.values[key] = value;
+        }
+
         public object Get(string key)
         {
             object value;

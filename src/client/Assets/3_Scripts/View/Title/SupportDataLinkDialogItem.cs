@@ -225,7 +225,8 @@ namespace Penguin.View.Title
                 {
                     this.isWaitingPlatformService = false;
                     this.PlatformStateSelect(state);
-                });
+                },
+                null);
         }
 
         private void PlatformStateSelect(PlatformGameServiceDM.State state)
