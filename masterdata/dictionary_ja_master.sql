@@ -65,3 +65,8 @@ INSERT INTO m_dictionary VALUES ('tap_se_detail_0', 'The standard tap sound');
 INSERT INTO m_dictionary VALUES ('tap_se_name_0', 'Standard');
 INSERT INTO m_dictionary VALUES ('tip_1', 'Tap the notes in time.');
 INSERT INTO m_dictionary VALUES ('tip_2', 'Level up cards to raise their abilities.');
+INSERT INTO m_dictionary VALUES ('rarity_text_1', 'N');
+INSERT INTO m_dictionary VALUES ('rarity_text_2', 'R');
+INSERT INTO m_dictionary VALUES ('rarity_text_3', 'SR');
+INSERT INTO m_dictionary VALUES ('rarity_text_4', 'UR');
+INSERT INTO m_dictionary VALUES ('rarity_text_5', 'UR');

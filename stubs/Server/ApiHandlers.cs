@@ -248,6 +248,13 @@ namespace Server
                 { "friend_approval_pendding_count", 0L },
                 { "is_new_gacha", false },
                 { "is_level_up_campaign", false },
+                { "top_banner_list", new List<object>() },
+                { "live_campaign_list", new List<object>() },
+                { "live_event_list", new List<object>() },
+                { "special_login_bonus_list", new List<object>() },
+                { "idol_birthday_bonus", new List<object>() },
+                { "appeal_notices", new List<object>() },
+                { "mainte_idol_ids", new List<object>() },
             });
         }
 

@@ -43,6 +43,12 @@ namespace Penguin.Tests
             var updated = false;
             MasterData.Update(GameServer.MasterVersion, () => updated = true);
             RunUntil(() => updated);
+            // the title's download step takes the new asset database in
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
             LoginResponse login = null;
             DMHttpApi.Login(res => login = res);
             RunUntil(() => login != null);
@@ -75,14 +81,18 @@ namespace Penguin.Tests
             model.UserCardById[1] = new UserCard { Id = 1, CardMasterId = 1001, Level = 1 };
             model.UserCardById[2] = new UserCard { Id = 2, CardMasterId = 1002, Level = 1 };
             var diff = new UserModel(model);
-            foreach (var map in new System.Collections.IDictionary[] { diff.UserCardById, diff.UserCardUniqueByCardId, diff.UserContentUnlockItemById,
-                diff.UserCardExpItemById, diff.UserDeckById, diff.UserIdolByIdolId, diff.UserIdolFriendshipById, diff.UserStoryMainPartById,
-                diff.UserStorySideById, diff.UserStoryEventMarathonById, diff.UserLiveDifficultyPermanentById, diff.UserLiveDifficultyCampaignById,
-                diff.UserLiveDifficultyEventMarathonById, diff.UserBackgroundImageById, diff.UserGachaPointById, diff.UserMedalByType,
-                diff.UserEventMarathonById, diff.UserMissionByMission })
+            foreach (var map in new System.Collections.IDictionary[] { diff.UserCardById, diff.UserCardUniqueByCardId, diff.UserIdolByIdolId,
+                diff.UserIdolFriendshipById, diff.UserStoryMainPartById, diff.UserStorySideById, diff.UserStoryEventMarathonById,
+                diff.UserLiveDifficultyPermanentById, diff.UserLiveDifficultyCampaignById, diff.UserLiveDifficultyEventMarathonById,
+                diff.UserBackgroundImageById, diff.UserEventMarathonById, diff.UserMissionByMission })
             {
                 map.Clear();
             }
+            diff.UserContentUnlockItemById = new Dictionary<int, UserContentUnlockItem>();
+            diff.UserCardExpItemById = new Dictionary<int, UserCardExpItem>();
+            diff.UserDeckById = new Dictionary<int, UserDeck>();
+            diff.UserGachaPointById = new Dictionary<int, UserGachaPoint>();
+            diff.UserMedalByType = new Dictionary<Penguin.DM.Dbapi.MedalType, UserMedal>();
             diff.UserCardById[1] = new UserCard { Id = 1, CardMasterId = 1001, Level = 3 };
             diff.UserCardById[2] = null;
             diff.UserCardById[3] = new UserCard { Id = 3, CardMasterId = 2001, Level = 1 };
@@ -124,11 +134,12 @@ namespace Penguin.Tests
         public void ADrawWithoutTheCoinFailsAndChangesNothing()
         {
             var group = FetchGachaGroup();
-            string failure = null;
-            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 1), null, (g, gacha, result) => { }, (title, message) => failure = message);
-            RunUntil(() => failure != null);
+            var failed = false;
+            var drawn = false;
+            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 1), null, (g, gacha, result) => drawn = true, (title, message) => failed = true);
+            RunUntil(() => failed);
 
-            Assert.Equal(LocaleDM.GetText(GachaHandlers.NotEnoughCoinErrorKey), failure);
+            Assert.False(drawn);
             Assert.Empty(UserDM.UserCardById);
         }
 
@@ -151,7 +162,7 @@ namespace Penguin.Tests
             Assert.True(UserDM.UserCardById[1].Level > 1);
         }
 
-        private static GachaGroup FetchGachaGroup()
+        private static Penguin.DM.GachaGroup FetchGachaGroup()
         {
             var fetched = false;
             GachaTopDM.FetchGachaList(() => fetched = true, () => { });

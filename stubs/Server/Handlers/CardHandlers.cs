@@ -17,7 +17,7 @@ namespace Server
             api.Handlers["/card/levelUpCard"] = req => LevelUp(api, req);
         }
 
-        /// <summary>A new user card of the master card, and its unique entry (made, or counted once more).</summary>
+        /// <summary>A new user card of the master card, its unique entry (made, or counted once more) and its idol's entry.</summary>
         public static long GiveCard(UserModelDiff diff, long cardMasterId)
         {
             var id = diff.Entries(UserModelDiff.Cards).Select(e => e.Key).DefaultIfEmpty(0L).Max() + 1;
@@ -42,6 +42,16 @@ namespace Server
             }
             unique["acquired_count"] = (long)unique["acquired_count"] + 1;
             diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
+
+            // the first card of an idol brings the idol to the user (wearing that card, on her default background)
+            var idol = MasterTables.Select("SELECT i.id, i.default_background_id FROM m_card c JOIN m_idol i ON i.id = c.idol_id WHERE c.id = ?", cardMasterId)[0];
+            if (diff.Get(UserModelDiff.Idols, (long)idol["id"]) == null)
+            {
+                diff.Set(UserModelDiff.Idols, (long)idol["id"], new Dictionary<string, object> {
+                    { "idol_id", idol["id"] }, { "selected_card_id", cardMasterId }, { "selected_background_image_id", idol["default_background_id"] },
+                    { "love_level", 1L }, { "love", 0L },
+                });
+            }
             return id;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in server: /gacha/fetchGachaList and /gacha/gachaDraw. One gacha group paid with sns coin (single and
-// ten draws) over every card of the master data, each rarity weighted by the cards it holds; a draw takes
+// ten draws) over every card of the master data, each card equally likely (the rates are display strings); a draw takes
 // the cost (free coin first), gives the cards and their uniques, and answers the drawn cards.
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ namespace Server
         public const long SingleGachaId = 1;
         public const long TenGachaId = 2;
         public const long SingleCost = 50;
-        public const string NotEnoughCoinErrorKey = "m_gacha_not_enough_sns_coin";
+        public const string NotEnoughCoinErrorKey = "gacha.m_gacha_not_enough_sns_coin";
 
         private static readonly Random Random = new Random();
 
@@ -37,7 +37,7 @@ namespace Server
             var gacha = Gachas().FirstOrDefault(g => (long)g["id"] == JobHandlers.Long(req, "gacha_id"));
             if (gacha == null)
             {
-                return JobHandlers.Error("m_gacha_expired_message");
+                return JobHandlers.Error("gacha.m_gacha_expired_message");
             }
             var status = api.User.Status;
             var cost = (long)gacha["cost"];
@@ -94,11 +94,17 @@ namespace Server
                 } },
                 { "gacha_list", Gachas().Cast<object>().ToList() },
                 { "gacha_rarity_list", cards.GroupBy(c => (long)c["rarity"]).Select(g => (object)new Dictionary<string, object> {
-                    { "rarity", g.Key }, { "rate", 10000L * g.Count() / cards.Count } }).ToList() },
+                    { "rarity", g.Key }, { "rate", Rate(g.Count(), cards.Count) } }).ToList() },
                 { "gacha_card_list", cards.Select((c, i) => (object)new Dictionary<string, object> {
-                    { "card_id", c["id"] }, { "rate", 10000L / cards.Count }, { "display_priority", (long)(i + 1) } }).ToList() },
+                    { "card_id", c["id"] }, { "rate", Rate(1, cards.Count) }, { "display_priority", (long)(i + 1) } }).ToList() },
                 { "is_new_arrival", false },
             };
+        }
+
+        /// <summary>A rate as the drop-rate dialog shows it ("33.333%").</summary>
+        private static string Rate(int count, int total)
+        {
+            return (100.0 * count / total).ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) + "%";
         }
 
         private static List<Dictionary<string, object>> Gachas()
