@@ -49,6 +49,7 @@ INSERT INTO m_dictionary VALUES ('live_lyrics_2', 'Lyricist');
 INSERT INTO m_dictionary VALUES ('live_music_1', 'Composer');
 INSERT INTO m_dictionary VALUES ('live_music_2', 'Composer');
 INSERT INTO m_dictionary VALUES ('live_name_1', 'First Step');
+INSERT INTO m_dictionary VALUES ('live_name_1001', 'Prologue');
 INSERT INTO m_dictionary VALUES ('live_name_2', 'Crimson Beat');
 INSERT INTO m_dictionary VALUES ('live_singer_1', 'Aoi Hoshino');
 INSERT INTO m_dictionary VALUES ('live_singer_2', 'Rin Akane');

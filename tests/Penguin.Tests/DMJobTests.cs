@@ -162,6 +162,31 @@ namespace Penguin.Tests
             Assert.True(UserDM.UserCardById[1].Level > 1);
         }
 
+        [Fact]
+        public void UnlockingAnEpisodeSpendsItsKeysAndOpensIt()
+        {
+            this.server.Api.User.Status["story_main_point"] = 1L;
+            State.Inst.UserModel.UserStatus.StoryMainPoint = 1;
+            var part = StorySelectMainDM.GetMainStoryChapterList().SelectMany(c => c.MainStoryParts).First(p => p.ChapterNo == 1);
+            var episode = StorySelectMainDM.GetMainStoryEpisodeList(part).Single(e => e.UnlockKeyCount == 1);
+            var done = false;
+            StorySelectMainDM.UnlockMainStoryEpisode(episode, () => done = true, () => { });
+            RunUntil(() => done);
+
+            Assert.Equal(0, UserDM.StoryMainPoint);
+            Assert.Equal(episode.EpisodeNo, UserDM.UserStoryMainPartById.Values.Single().NewEpisodeNo);
+        }
+
+        [Fact]
+        public void TheShopListsTheProductsOfACategory()
+        {
+            List<ShopDM.ShopProduct> products = null;
+            ShopDM.GetProductList(Penguin.DM.Dbapi.ProductCategory.LivePoint, list => products = list, error => { }, () => { });
+            RunUntil(() => products != null);
+
+            Assert.Single(products);
+        }
+
         private static Penguin.DM.GachaGroup FetchGachaGroup()
         {
             var fetched = false;

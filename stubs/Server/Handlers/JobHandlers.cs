@@ -1,4 +1,4 @@
-// Stand-in server: the paths of the jobs' DMs (gacha, card, story), added to ApiHandlers.Handlers; each
+// Stand-in server: the paths of the jobs' DMs (gacha, card, story, shop), added to ApiHandlers.Handlers; each
 // answers from the user's state and the master data, and returns the user_model diff of the call.
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,7 @@ namespace Server
             GachaHandlers.Register(api);
             CardHandlers.Register(api);
             StoryHandlers.Register(api);
+            ShopHandlers.Register(api);
         }
 
         public static long Long(Dictionary<string, object> dict, string key)

@@ -1,0 +1,70 @@
+// Stand-in server: /shop/fetchShopProductList. The catalogue of each category: sns coin for money (the paid
+// purchase itself stays unpaid: no store answers here), live point recovery, gacha points and story keys for sns
+// coin; the user's billing info (no purchase limit, nothing bought this month) and no age given yet.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Server
+{
+    public static class ShopHandlers
+    {
+        private const long VirtualMoney = 1, GachaPoint = 2, LivePoint = 3, Item = 4;
+        private const long BuyMoney = 1, BuySnsCoin = 2;
+        private const long ItemSnsCoin = 2, ItemGachaPoint = 3, ItemLivePoint = 4, ItemStoryMainPoint = 9;
+
+        public static void Register(ApiHandlers api)
+        {
+            api.Handlers["/shop/fetchShopProductList"] = req => Answer.Ok(new Dictionary<string, object> {
+                { "product_list", Products(JobHandlers.Long(req, "category")) },
+                { "user_billing_info", new Dictionary<string, object> { { "purchase_limit", null }, { "purchased_sns_coin_in_this_month", 0L } } },
+                { "age", null },
+            });
+        }
+
+        private static List<object> Products(long category)
+        {
+            var products = new List<object>();
+            if (category == VirtualMoney)
+            {
+                products.Add(Product(101, "shop.sns_coin_60", BuyMoney, null, 120, Content("shop.sns_coin", ItemSnsCoin, null, 60, true)));
+                products.Add(Product(102, "shop.sns_coin_300", BuyMoney, null, 600, Content("shop.sns_coin", ItemSnsCoin, null, 300, true)));
+            }
+            else if (category == LivePoint)
+            {
+                products.Add(Product(301, "shop.live_point_recovery", BuySnsCoin, null, 10, Content("shop.live_point", ItemLivePoint, null, 10, false)));
+            }
+            else if (category == GachaPoint)
+            {
+                foreach (var point in MasterTables.Select("SELECT id FROM m_gacha_point ORDER BY id"))
+                {
+                    products.Add(Product(200 + (long)point["id"], "shop.gacha_point", BuySnsCoin, null, 50, Content("shop.gacha_point", ItemGachaPoint, (long)point["id"], 1, false)));
+                }
+            }
+            else if (category == Item)
+            {
+                products.Add(Product(401, "shop.story_key", BuySnsCoin, null, 30, Content("shop.story_key", ItemStoryMainPoint, null, 1, false)));
+            }
+            return products;
+        }
+
+        private static Dictionary<string, object> Product(long id, string name, long buyType, long? buyId, long price, Dictionary<string, object> content)
+        {
+            return new Dictionary<string, object> {
+                { "id", id }, { "platform_product_master_id", id }, { "platform_product_id", buyType == BuyMoney ? "penguin.product_" + id : null },
+                { "name", name }, { "shop_display_name", name }, { "thumbnail_asset_path", "shop/product/" + id },
+                { "buy_type", buyType }, { "buy_id", buyId }, { "price", price },
+                { "is_new_commer_sale", false }, { "is_day_limited_sale", false }, { "is_week_limited_sale", false },
+                { "is_month_limited_sale", false }, { "is_total_limited_sale", false }, { "is_exist_timelimit", false },
+                { "sale_end_time", null }, { "limit_amount", null }, { "limited_remaining_amount", null },
+                { "contents", new List<object> { content } },
+            };
+        }
+
+        private static Dictionary<string, object> Content(string name, long itemType, long? itemId, long amount, bool isPaid)
+        {
+            return new Dictionary<string, object> {
+                { "name", name }, { "item_type", itemType }, { "item_id", itemId }, { "item_grade", null }, { "amount", amount }, { "is_paid", isPaid },
+            };
+        }
+    }
+}
