@@ -5,6 +5,7 @@ using Penguin.View;
 using Penguin.View.LivePerformance;
 using UnityEngine;
 using UnityEngine.UI;
+using Slider = UnityEngine.UI.Slider;
 namespace Penguin.LiveTool.SoundMan
 {
 	public class LoopDialog : ViewBase

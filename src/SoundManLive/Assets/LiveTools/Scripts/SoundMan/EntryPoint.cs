@@ -1,8 +1,5 @@
-using Jigbox.EntryPoint;
-using Penguin.Audio;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
-using Penguin.FileSystem;
 using Penguin.View.Common.Canvas;
 using System.Collections;
 using UnityEngine;
@@ -19,14 +16,14 @@ namespace Penguin.LiveTool.SoundMan
 		protected override void OnAwake()
 		{
 			SystemUtility.UseFullRefreshRate();
-			SingletonMonoBehaviour<Audio.Sound>.Instance.Load(LiveLogicDM.LiveDifficultyCueInfoList);
+			SingletonMonoBehaviour<Sound>.Instance.Load(LiveLogicDM.LiveDifficultyCueInfoList);
 
 			SoundManDebugMenu soundManDebugMenu = new SoundManDebugMenu();
 
 			SingletonMonoBehaviour<Sound>.Instance.IsAutoApplicationPauseEnabled = false;
 		}
 
-		protected override global::Jigbox.EntryPoint.IAsyncOperation LoadAssets()
+		protected override IAsyncOperation LoadAssets()
 		{
 			return global::Penguin.Loader.AssetLoader.LoadAsync<SoundManPlayer>(playerPrefabPath, prefab =>
 			{
@@ -49,8 +46,8 @@ namespace Penguin.LiveTool.SoundMan
 		{
 			player.IsLooping = false;
 			SystemUtility.UseHalfRefreshRate();
-			SingletonMonoBehaviour<Audio.Sound>.Instance.SetStartTime(SoundCategory.LiveMusic, 0);
-			SingletonMonoBehaviour<Audio.Sound>.Instance.Unload(LiveLogicDM.LiveDifficultyCueInfoList);
+			SingletonMonoBehaviour<Sound>.Instance.SetStartTime(SoundCategory.LiveMusic, 0);
+			SingletonMonoBehaviour<Sound>.Instance.Unload(LiveLogicDM.LiveDifficultyCueInfoList);
 			SingletonMonoBehaviour<Sound>.Instance.UnloadAll();
 			SingletonMonoBehaviour<Sound>.Instance.IsAutoApplicationPauseEnabled = true;
 			SingletonMonoBehaviour<Sound>.Instance.BgmCueSheetAutoUnloadEnabled = true;

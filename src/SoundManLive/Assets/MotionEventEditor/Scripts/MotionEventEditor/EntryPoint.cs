@@ -1,8 +1,6 @@
 using Jigbox;
 using Jigbox.Components;
 using Jigbox.Delegatable;
-using Jigbox.EntryPoint;
-using Jigbox.Utility;
 using Penguin.AsyncRunner;
 using Penguin.DM;
 using Penguin.Extends;
