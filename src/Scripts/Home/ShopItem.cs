@@ -5,13 +5,14 @@ using UnityEngine;
 using Jackpot;
 using Jigbox.Components;
 using Jigbox.Delegatable;
-using Penguin.DM.ShopDM;
+using static Penguin.DM.ShopDM;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.View.Common.Scroll;
 using Penguin.View.Common;
 using Penguin.View.Common.Dialog;
 using Penguin.Extends;
+using Avalon;
 
 namespace Penguin.View.Shop {
 	public class ShopItem : ViewBase, ICell {
