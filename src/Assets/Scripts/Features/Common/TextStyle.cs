@@ -116,6 +116,9 @@ namespace Penguin.Extends {
             RGBD6D6D6,
             RGB46BFC5,
             RGBF36A9D,
+            // 名前で呼ばれる色 (アイテム数の文字): 上の同じ色の別名
+            Pink = RGBF36A9D,
+            Cyan = RGB5CD7D8,
         }
 
         [HideInInspector]
