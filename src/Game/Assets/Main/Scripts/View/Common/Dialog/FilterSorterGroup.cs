@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Jigbox.Components;
 using Penguin.DM;
+using Penguin.DM.Dbapi;
 using Penguin.Extends;
 using UnityEngine;
 
@@ -30,10 +31,10 @@ namespace Penguin.View.Common.Dialog
         {
             if (allToggle != null && allToggle.IsToggleOn)
             {
-                return elementList.Select(x => x.Data).ToList();
+                return elementList.Select(x => (IFilterSorterCondition)x.Data).ToList();
             }
 
-            return elementList.Where(x => x.IsToggleOn).Select(x => x.Data).ToList();
+            return elementList.Where(x => x.IsToggleOn).Select(x => (IFilterSorterCondition)x.Data).ToList();
         }
 
         public List<FilterSorterToggle> Setup(IFilterSorterGroup group, bool layoutIgnoreFirstToggle)
