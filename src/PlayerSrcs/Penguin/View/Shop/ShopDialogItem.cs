@@ -13,10 +13,13 @@ using UnityEngine;
 
 using System;
 using SelmeVel;
-using Penguin.View.Common.Loading;
-using Penguin.DM.SettingsDM;
+using static Penguin.View.Common.Loading;
+using static Penguin.DM.SettingsDM;
 using Penguin.View.LivePerformance;
 using Penguin.View.Common.Scroll;
+using static Penguin.DM.ShopDM;
+using Dbapi = Penguin.DM.Dbapi;
+using HelpCategory = Penguin.DM.SettingsDM.HelpCategory;
 using Penguin.View.Settings;
 
 namespace Penguin.View.Shop
@@ -223,7 +226,7 @@ namespace Penguin.View.Shop
             Action callback = SystemMessageDialog.NeedUpdateAssetError;
 
             // ライブ画面からの時はモーダル以外でエラーダイアログを表示（ライブ継続可能とするため）
-            if (ViewUtility.GetCurrentEntryPoint() as EntryPoint != null)
+            if (ViewUtility.GetCurrentEntryPoint() as Penguin.View.LivePerformance.EntryPoint != null)
             {
                 callback = null;
             }
