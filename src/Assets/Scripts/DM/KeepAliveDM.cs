@@ -9,7 +9,7 @@ using Penguin.DM.Dbapi;
 namespace Penguin.DM {
   public static class KeepAliveDM {
     public static void SendKeepAliveMsg(Action<KeepAliveResponse> onSuceed){
-      var keepAliveRequest = new SendKeepAlive();
+      var keepAliveRequest = new SelmeVel.SVAPI.SendKeepAlive();
       keepAliveRequest.Send(
         new KeepAliveRequest(), 
         res => { onSuceed(res); }
