@@ -1,5 +1,6 @@
 using Jigbox.Components;
 using Penguin.View.Common.Card;
+using Card = Penguin.View.Common.Card.Card;
 using Penguin.DM;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,6 +6,7 @@ using Penguin.DM.Dbapi;
 using Penguin.View.Common;
 using Penguin.View.Common.Bullets;
 using Products.Scripts.Components.Carousel;
+using BasicCarouselTransition = Products.Scripts.Components.Carousel.BasicCarouselTransition;
 using System.Collections.Generic;
 using UnityEngine;
 
