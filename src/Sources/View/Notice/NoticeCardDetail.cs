@@ -1,6 +1,5 @@
 using Jigbox.Components;
 using Penguin.View.Common.Card;
-using Card = Penguin.View.Common.Card.Card;
 using Penguin.DM;
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,7 +63,7 @@ namespace Penguin.View.Notice {
         }
 
         private void SetupCardImage(Transform cardContainer, CardImage cardImage, GameObject cardPrefab) {
-            Card card = Instantiate(cardPrefab).GetComponent<Card>();
+            Common.Card.Card card = Instantiate(cardPrefab).GetComponent<Common.Card.Card>();
             card.transform.SetParent(cardContainer, false);
             card.transform.SetAsLastSibling();
             card.SetCardImage(cardImage);
