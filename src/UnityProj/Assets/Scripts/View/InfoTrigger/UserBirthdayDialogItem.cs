@@ -4,6 +4,7 @@ namespace Penguin.View.InfoTrigger
     using SelmeVel.Structure;
     using Jackpot;
     using Penguin;
+    using Sound = Penguin.Sound;
     using Penguin.DM;
     using Penguin.DM.Dbapi;
     using static Penguin.DM.InfoTriggerDM;
