@@ -48,7 +48,7 @@ namespace Penguin.Extends {
             BoostGainExp,
             Player,
             ExpPlus,
-            White,
+            White = RGBFFFFFF,
         }
 
         public enum FontSizeType {
@@ -120,8 +120,9 @@ namespace Penguin.Extends {
             RGBD6D6D6,
             RGB46BFC5,
             RGBF36A9D,
-            Cyan,
-            Pink,
+            // 名前で呼ばれる色 (アイテム数の文字): 上の同じ色の別名
+            Pink = RGBF36A9D,
+            Cyan = RGB5CD7D8,
         }
 
         [HideInInspector]
