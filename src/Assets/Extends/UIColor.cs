@@ -116,6 +116,16 @@ namespace Penguin.Extends
             /// <summary>
             /// 白を透明
             /// </summary>
+            /// <summary>
+            /// 既定の文字色 (基本色)
+            /// </summary>
+            DEFAULT = 20001,
+
+            /// <summary>
+            /// 値が変わる所の文字色 (暗い赤)
+            /// </summary>
+            E_DARK_RED = 20002,
+
             Clear = 0x7fffffff,
         }
     }
@@ -129,6 +139,10 @@ namespace Penguin.Extends
         {
             switch (colorType)
             {
+                case UIColor.ColorType.DEFAULT:
+                    return ToColor("006699FF");
+                case UIColor.ColorType.E_DARK_RED:
+                    return ToColor("B22222FF");
                 case UIColor.ColorType.Clear:
                     return ToColor("FFFFFF00");
                 case UIColor.ColorType.BaseBlue:

@@ -77,17 +77,17 @@ namespace Penguin.View.Settings
                         }
 
                         presents.Add(new PresentBoxDM.Present(
-                           iD: id,
+                           id: id,
                            itemType: i.ItemType,
                            itemId: i.ItemId,
                            name: item.Name,
                            thumbnailAssetPath: item.ThumbnailAssetPath,
                            inlineImageTag: item.InlineImageTag,
                            amount: i.Amount,
-                           message: string.Empty,
-                           expireAt: 123455,
-                           receivedAt: 122434,
-                           type: 3
+                           detail: string.Empty,
+                           expiredAt: 123455,
+                           postedAt: 122434,
+                           grade: 3
                         ));
 
                         id++;
