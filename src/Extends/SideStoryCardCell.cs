@@ -6,6 +6,7 @@ using Penguin.View.Common.Card;
 using Penguin.View.Common.Scroll;
 using System;
 using UnityEngine;
+using CardThumbnail = Penguin.View.Common.Card.CardThumbnail;
 
 namespace Penguin.View.StorySelect
 {
