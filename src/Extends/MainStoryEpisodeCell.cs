@@ -36,7 +36,7 @@ namespace Penguin.View.StorySelect
         /// <summary>
         /// このセルが表示している内容
         /// </summary>
-        private MainStoryEpisode episode;
+        private StorySelectMainDM.MainStoryEpisode episode;
 
         /// <summary>
         /// Lockアイコンが親から離れる前のローカル座標
@@ -46,7 +46,7 @@ namespace Penguin.View.StorySelect
         /// <summary>
         /// 使われているアダプタ
         /// </summary>
-        private CellAdaptor<MainStoryEpisode> adaptor;
+        private CellAdaptor<StorySelectMainDM.MainStoryEpisode> adaptor;
 
         /// <summary>
         /// セルに伝える
@@ -58,7 +58,7 @@ namespace Penguin.View.StorySelect
             {
                 this.adaptor.SetCellEventEnabled(false);
             }
-            this.adaptor = adaptor as CellAdaptor<MainStoryEpisode>;
+            this.adaptor = adaptor as CellAdaptor<StorySelectMainDM.MainStoryEpisode>;
             this.adaptor.SetCellEventEnabled(true);
         }
         /// <summary>
@@ -71,7 +71,7 @@ namespace Penguin.View.StorySelect
 
         public void OnUpdateCell()
         {
-            MainStoryEpisode episode = adaptor.ValueObject;
+            StorySelectMainDM.MainStoryEpisode episode = adaptor.ValueObject;
 
             if (this.episode != null && EpisodeEqual(episode) && this.episode.IsUnlockable && !episode.IsUnlockable)
             {
@@ -135,7 +135,7 @@ namespace Penguin.View.StorySelect
         /// </summary>
         /// <param name="episode">比較する物</param>
         /// <returns>同じなら真</returns>
-        private bool EpisodeEqual(MainStoryEpisode episode)
+        private bool EpisodeEqual(StorySelectMainDM.MainStoryEpisode episode)
         {
             return this.episode.ChapterNo == episode.ChapterNo
                 && this.episode.PartNo == episode.PartNo

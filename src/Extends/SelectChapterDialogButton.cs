@@ -36,7 +36,7 @@ namespace Penguin.View.StorySelect
         /// <param name="showLockIcon">ロック状態を表示するか</param>
         /// <seealso cref="ToggleGroup"/>
         /// <seealso cref="MainStoryChapter"/>
-        public void Setup(ToggleGroup toggleGroup, MainStoryChapter chapter, bool isEnabled, bool showLockIcon)
+        public void Setup(ToggleGroup toggleGroup, StorySelectMainDM.MainStoryChapter chapter, bool isEnabled, bool showLockIcon)
         {
             foreach(LocalizedText label in labels)
             {

@@ -42,7 +42,7 @@ namespace Penguin.View.StorySelect
         /// <param name="chapterList">ストーリーブロックリスト</param>
         /// <param name="yesCallBack">ダイアログの決定ボタンが押された時のコールバック。引数には選択済みのストーリーブロックIDが入る</param>
         /// <seealso cref="MainStoryChapter"/>
-        public static IMemory CreateParameter(string title, int activingIndex, List<MainStoryChapter> chapterList, Action<int> yesCallBack)
+        public static IMemory CreateParameter(string title, int activingIndex, List<Penguin.DM.StorySelectMainDM.MainStoryChapter> chapterList, Action<int> yesCallBack)
         {
             var param = new Memory();
             param.Set(TitleKey, title);
@@ -62,7 +62,7 @@ namespace Penguin.View.StorySelect
             Parameter = parameter;
 
             bool isPrevChapterLocked = false;
-            List<MainStoryChapter> chapterList = parameter.Get<List<MainStoryChapter>>(ChapterListKey);
+            List<Penguin.DM.StorySelectMainDM.MainStoryChapter> chapterList = parameter.Get<List<Penguin.DM.StorySelectMainDM.MainStoryChapter>>(ChapterListKey);
             for (var i = 0; i < chapterList.Count; i++)
             {
                 //公開前のチャプターは表示しない

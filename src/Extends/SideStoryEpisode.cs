@@ -1,3 +1,4 @@
+using Jigbox.Components;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 using Penguin.Extends;

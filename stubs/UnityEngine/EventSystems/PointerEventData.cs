@@ -19,5 +19,7 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress { get; set; }
 
         public GameObject pointerEnter { get; set; }
+
+        public Camera enterEventCamera { get; set; }
     }
 }

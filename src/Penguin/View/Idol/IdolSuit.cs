@@ -92,7 +92,7 @@ namespace Penguin.View.Idol
             this.parameter = (Memory)param;
             if (this.parameter != null)
             {
-                var idol = this.parameter.Get<Idol>(EntryPoint.IdolKey);
+                var idol = this.parameter.Get<Penguin.DM.Idol>(EntryPoint.IdolKey);
                 this.entryPoint.UpdateCurrentIdol(idol);
                 this.entryPoint.SetLive2DActive(true);
             }
@@ -163,7 +163,7 @@ namespace Penguin.View.Idol
 
             this.adaptors = SelectableAdaptor<CardSuit>.CreateAdaptorList(filteredList, this.OnClickCard);
 
-            if (card.Condition == CardCondition.None)
+            if (card.Condition == CardFilterCond.All)
             {
                 // フィルター条件が全の場合だけ空セルを補充する
                 // ３列以下の場合は１行追加するように調整

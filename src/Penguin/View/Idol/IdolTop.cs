@@ -60,7 +60,7 @@ namespace Penguin.View.Idol
             this.parameter = (Memory)param;
             if (this.parameter != null)
             {
-                var idol = this.parameter.Get<Idol>(EntryPoint.IdolKey);
+                var idol = this.parameter.Get<Penguin.DM.Idol>(EntryPoint.IdolKey);
                 idol = IdolTopDM.GetIdol(idol.IdolId);
                 this.entryPoint.UpdateCurrentIdol(idol);
                 this.entryPoint.SetLive2DActive(true);

@@ -42,7 +42,7 @@ namespace Penguin.View.StorySelect
 
 		private void OnClickIdol(IIdol iidol)
 		{
-			var idol = iidol as Idol;
+			var idol = iidol as Penguin.DM.Idol;
 			SingletonMonoBehaviour<Sound>.Instance.Play(StorySelectSideDM.GetIdolSelectSystemVoiceCueInfo(idol));
 			entryPoint.LoadSubScene(SubSceneInfo.SideStoryCard, idol, true);
 		}

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Penguin.DM;
+using Penguin.DM.Dbapi;
 using Penguin.Loader;
 
 namespace Penguin.View.Live2D
