@@ -35,6 +35,7 @@ namespace Penguin.DM.Dbapi
         CardContentAbilityUp = 2007,
         StoryContentUnlockEffect = 2101,
         StoryClearEffect = 2102,
+        StoryNextWord = 2103,
         GachaCameraReady = 2201,
         GachaUrVoicePlay = 2206,
         GachaRResult = 2207,

@@ -48,7 +48,7 @@ namespace Penguin.DM
 
         public static VoiceMotion GetWaitingVoiceMotion()
         {
-            int waitingVoiceMotionId = IdolMaster.Get(State.Inst.DebugState.MoeSuit.IdolId).WaitingVoiceMotionId;
+            string waitingVoiceMotionId = IdolMaster.Get(State.Inst.DebugState.MoeSuit.IdolId).WaitingVoiceMotionId;
             return VoiceMotion.SelmeVelCreate(waitingVoiceMotionId);
         }
 
@@ -61,12 +61,12 @@ namespace Penguin.DM
             int idolId = State.Inst.DebugState.MoeSuit.IdolId;
             MoveBackMotionMaster.Row masterRow = MoveBackMotionMaster.Get(idolId);
             return new Motion(
-                    motionId: 1,
-                    loopCount: 0,　// ループなし
-                    loopTime: 0, // ループなし
+                    order: 1,
+                    timeMs: 0,　// ループなし
+                    fadetimeMs: 0, // ループなし
                     path: masterRow.MotionPath,
-                    isIdle: false,
-                    isPreload: false,
+                    isloop: false,
+                    isFitPrevious: false,
                     type: MotionType.Body
             );
         }

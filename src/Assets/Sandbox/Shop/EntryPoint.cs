@@ -71,7 +71,7 @@ namespace Penguin.Sandbox.Shop
                     (error) =>
                         {
                             this.logger.Debug("エラーです");
-                        });
+                        }, Penguin.View.Common.Dialog.SystemMessageDialog.NeedUpdateAssetError);
         }
 
         private void Purchase(ShopDM.ShopProduct product)

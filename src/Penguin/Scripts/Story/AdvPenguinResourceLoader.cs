@@ -85,7 +85,7 @@ namespace Penguin.View.Story
 			
 			AssetLoader.LoadAsync<UnityEngine.TextAsset>(scenarioPath, (asset) =>
 				{
-					operation.SetResult(0);
+					operation.SetResult(0, null);
 					loadedObjects.Add(scenarioPath, asset);
 
 					string[] script = asset.text.Split ('\n');
@@ -129,12 +129,12 @@ namespace Penguin.View.Story
 					//画像とフォント先読込
 					PreLoad(pathList,() => 
 						{
-							operation.SetResult(1);
+							operation.SetResult(1, null);
 						});
 
 					//Motion先読込
 					PreLoadMotion(motionList, () => {
-						operation.SetResult(2);
+						operation.SetResult(2, null);
 					});
 				});
 			

@@ -50,7 +50,7 @@ namespace Penguin.LiveTool.SoundMan
 		public override IEnumerator Play()
 		{
 			base.PlayBeforeLiveEffects(null);
-			SingletonMonoBehaviour<Sound>.Instance.Play(LiveLogicDM.CueInfoBeforeLiveSE, null, null, null);
+			SingletonMonoBehaviour<Sound>.Instance.Play(LiveLogicDM.CueInfoBeforeLiveSE, null);
 			base.StartCoroutine(this.ControllBeforeSeAisac());
 			while (!base.engine.AllLoadCallbacksExecuted)
 			{
