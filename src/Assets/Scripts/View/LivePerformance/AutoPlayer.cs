@@ -5,7 +5,7 @@ using Penguin.DM;
 namespace Penguin.View.LivePerformance
 {
     /// <summary>
-    /// オートモードのライブ。ノーツが判定ラインに来た時間に、そのレーンを自動で押して離します
+    /// オートモードのライブ。ノーツが判定ラインに来た時間に、そのレーンを自動で押して離します(画面のタッチは使いません)
     /// (判定は<see cref="LiveLogicDM.AutoModeAccuracy"/>になります)
     /// </summary>
     public class AutoPlayer : Player
@@ -34,6 +34,10 @@ namespace Penguin.View.LivePerformance
             base.OnUpdate();
             if (orderedCommands == null || !enabled)
                 return;
+
+            // 押したままのレーン(ロングノーツ)は、人が押しているときと同じく毎フレーム押下中を伝える
+            foreach (var capturer in NoteCapturers)
+                capturer.InvokeHoldNoteCaptureEvent();
 
             var time = SoundManager.CurrentMusicTime;
             while (nextIndex < orderedCommands.Length && orderedCommands[nextIndex].TapTime <= time) {
