@@ -47,6 +47,8 @@ namespace Penguin.Extends {
             RGB000000,
             BoostGainExp,
             Player,
+            ExpPlus,
+            White = RGBFFFFFF,
         }
 
         public enum FontSizeType {
