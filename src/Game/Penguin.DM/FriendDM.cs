@@ -99,12 +99,26 @@ namespace Penguin.DM
                 OnError(null, onError);
                 return;
             }
-            new SearchFriendUserId().Send(new UserSearchUserIdRequest(int.Parse(userId)), res => callback(res.UserSearchList), err => OnError(err, onError));
+            new SearchFriendUserId().Send(new UserSearchUserIdRequest(int.Parse(userId)), res => callback(ToSearchResult(res.UserSearchList)), err => OnError(err, onError));
         }
 
         public static void SearchOtherUserListByUserName(string userName, Action<IList<OtherUser>> callback, Action<string> onError)
         {
-            new SearchFriendName().Send(new UserSearchNameRequest(userName), res => callback(res.UserSearchList), err => OnError(err, onError));
+            new SearchFriendName().Send(new UserSearchNameRequest(userName), res => callback(ToSearchResult(res.UserSearchList)), err => OnError(err, onError));
+        }
+
+        private static IList<OtherUser> ToSearchResult(IList<OtherUser> users)
+        {
+            var result = new List<OtherUser>();
+            if (users != null)
+            {
+                foreach (var user in users)
+                {
+                    result.Add(new SearchResultUser(user));
+                }
+            }
+
+            return result;
         }
 
         private static void OnFriendList(FriendListResponse res, Action<IList<OtherUser>, IList<OtherUser>, IList<OtherUser>> callback)

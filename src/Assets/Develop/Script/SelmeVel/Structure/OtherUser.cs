@@ -5,7 +5,7 @@ namespace SelmeVel.Structure
     /// <summary>
     /// 他のユーザーの情報が入っているオブジェクト。
     /// </summary>
-    public class OtherUser : IDeserializable
+    public partial class OtherUser : IDeserializable, Penguin.DM.IUserBasic
     {
         public OtherUser() { }
 
