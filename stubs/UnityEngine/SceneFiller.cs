@@ -17,16 +17,19 @@ namespace UnityEngine
         private const int MaxDepth = 4;
         private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
         private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
+        private static Component sceneRoot;
         private static readonly List<KeyValuePair<object, FieldInfo>> pendingLists = new List<KeyValuePair<object, FieldInfo>>();
 
         internal static void NewScene()
         {
             sceneObjects = new Dictionary<string, Object>();
+            sceneRoot = null;
             pendingLists.Clear();
         }
 
         internal static void FillScene(Component root)
         {
+            sceneRoot = root;
             Fill(root, root.gameObject, 0);
             FillLists();
         }
@@ -141,11 +144,17 @@ namespace UnityEngine
             string key = concrete.FullName + "/" + fieldName;
             Object existing;
             bool shared = holder.InScene;
+            // A reference to the scene's own root script (e.g. a controller's entry point) is the root itself.
+            if (shared && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
+            {
+                return sceneRoot;
+            }
             if (shared && sceneObjects.TryGetValue(key, out existing) && existing != null)
             {
                 return existing;
             }
-            GameObject child = new GameObject(fieldName);
+            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash").
+            GameObject child = new GameObject(char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
             Object made;
