@@ -30,6 +30,7 @@ namespace UnityEngine
         internal static void FillScene(Component root)
         {
             sceneRoot = root;
+            root.gameObject.placeholder = true;
             Fill(root, root.gameObject, 0);
             FillLists();
         }

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Penguin.DM;
+using Player;
+using SelmeVel;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// The core of the client as the Player drives it: the boot from Intro to Title, the scene stack of
+    /// Transition and a common dialog.
+    /// </summary>
+    [Collection("Engine")]
+    public class CoreTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public CoreTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-core-test"));
+            EngineHost.Reset();
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void IntroBootsToTheTitleSceneShowingItsSplash()
+        {
+            var title = BootToTitle();
+            Assert.Equal("Title", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
+            Assert.Equal(Penguin.SubSceneInfo.Splash.SubSceneName, title.SubSceneController.GetActiveSubScene().name);
+        }
+
+        private Penguin.View.Title.EntryPoint BootToTitle()
+        {
+            Assert.True(this.device.Start("Intro"));
+            Penguin.View.Title.EntryPoint title = null;
+            RunUntil(() => (title = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.EntryPoint>()) != null
+                && title.SubSceneController != null && title.SubSceneController.GetActiveSubScene() != null);
+            return title;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+    }
+}
