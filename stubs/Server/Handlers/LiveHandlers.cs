@@ -1,0 +1,142 @@
+// Stand-in server: /live/startPermanent and /live/finishPermanent. Starting a permanent live spends the asked
+// live points (at least the m_live_difficulty.live_point) from user_status (live_point_full_at / live_point_broken,
+// as UserDM.GetLivePoint reads them) and answers a transaction id, the notes and the tap scores; finishing the
+// transaction records the play in user_live_difficulty_permanent_by_id (a clear when hp is left) and gives the
+// difficulty's reward_user_exp. A start without the points or an unknown transaction is answered with error_key.
+using System;
+using System.Collections.Generic;
+
+namespace Server
+{
+    public static class LiveHandlers
+    {
+        /// <summary>Seconds one live point takes to come back (Constant.LivePointRecoverlyAt).</summary>
+        private const long LivePointRecoverlyAt = 180L;
+
+        /// <summary>Milliseconds between two notes of the answered score.</summary>
+        private const long NoteInterval = 500L;
+
+        public static void Register(ApiHandlers api)
+        {
+            var transactions = new Dictionary<long, Dictionary<string, object>>();
+            api.Handlers["/live/startPermanent"] = req => Start(api, transactions, req);
+            api.Handlers["/live/finishPermanent"] = req => Finish(api, transactions, req);
+        }
+
+        private static Answer Start(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
+        {
+            var difficulties = MasterTables.Select(
+                "SELECT d.id, d.live_point, d.difficulty_num, s.button_num FROM m_live_difficulty d " +
+                "JOIN m_live_difficulty_setting s ON s.difficulty = d.difficulty WHERE d.live_id = ? AND d.difficulty = ?",
+                JobHandlers.Long(req, "live_id"), JobHandlers.Long(req, "live_difficulty"));
+            var consume = JobHandlers.Long(req, "consume_live_point");
+            if (difficulties.Count == 0 || consume < (long)difficulties[0]["live_point"] || !Spend(api.User.Status, consume))
+            {
+                return JobHandlers.Error("live_point_shortage");
+            }
+            var transactionId = (long)transactions.Count + 1;
+            transactions[transactionId] = difficulties[0];
+
+            var notes = new List<object>();
+            var count = (long)difficulties[0]["difficulty_num"];
+            var tracks = (long)difficulties[0]["button_num"];
+            for (var i = 0L; i < count; i++)
+            {
+                notes.Add(new Dictionary<string, object> {
+                    { "tap_time", (i + 1) * NoteInterval }, { "track_index", i % tracks }, { "long_duration", 0L },
+                    { "is_long_head", false }, { "is_long_tail", false }, { "is_synchro", false }, { "is_slide", false },
+                    { "slide_note_icon_type", 0L }, { "skill_note_type", 0L }, { "note_effect", 0L } });
+            }
+            var tapInfo = new Dictionary<string, object>();
+            foreach (var key in new[] { "maxperfect", "perfect", "great", "ok", "miss", "score_up_maxperfect", "score_up_perfect",
+                "score_up_great", "score_up_ok", "score_up_miss", "long_note_hold", "cutin", "full_combo", "poor_to_great_count", "poor_to_perfect_count" })
+            {
+                tapInfo[key] = 0L;
+            }
+            tapInfo["maxperfect"] = 100L;
+            tapInfo["perfect"] = 80L;
+            tapInfo["great"] = 50L;
+            tapInfo["ok"] = 20L;
+            return Answer.Ok(new Dictionary<string, object> {
+                { "transaction_id", transactionId }, { "note_info_list", notes }, { "live_tap_info", tapInfo } });
+        }
+
+        /// <summary>Takes the points from the status as UserDM.GetLivePoint counts them; false when too few.</summary>
+        private static bool Spend(Dictionary<string, object> status, long consume)
+        {
+            var levels = MasterTables.Select("SELECT live_point_limit FROM m_user_level WHERE level = ?", (long)status["level"]);
+            var limit = (long)levels[0]["live_point_limit"];
+            var broken = (long)status["live_point_broken"];
+            var now = JobHandlers.Now();
+            long point;
+            if (broken > limit)
+            {
+                point = broken;
+            }
+            else
+            {
+                var recovery = (long)status["live_point_full_at"] - now;
+                point = recovery > 0L ? limit - ((recovery - 1L) / LivePointRecoverlyAt + 1L) : limit;
+            }
+            if (point < consume)
+            {
+                return false;
+            }
+            var left = point - consume;
+            if (left > limit)
+            {
+                status["live_point_broken"] = left;
+            }
+            else
+            {
+                status["live_point_broken"] = 0L;
+                status["live_point_full_at"] = now + (limit - left) * LivePointRecoverlyAt;
+            }
+            return true;
+        }
+
+        private static Answer Finish(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
+        {
+            var transactionId = JobHandlers.Long(req, "transaction_id");
+            Dictionary<string, object> difficulty;
+            if (!transactions.TryGetValue(transactionId, out difficulty))
+            {
+                return JobHandlers.Error("live_transaction_not_found");
+            }
+            transactions.Remove(transactionId);
+            var result = (Dictionary<string, object>)req["live_result"];
+            var score = JobHandlers.Long(result, "score");
+            var combo = JobHandlers.Long(result, "combo");
+            var cleared = JobHandlers.Long(result, "hp") > 0L;
+            var rewards = MasterTables.Select("SELECT reward_user_exp FROM m_live_difficulty WHERE id = ?", (long)difficulty["id"]);
+            var exp = cleared ? (long)rewards[0]["reward_user_exp"] : 0L;
+            api.User.Status["exp"] = (long)api.User.Status["exp"] + exp;
+
+            var diff = new UserModelDiff(api.User);
+            var id = (long)difficulty["id"];
+            var entry = diff.Get(UserModelDiff.LiveDifficultyPermanents, id);
+            var played = entry == null
+                ? new Dictionary<string, object> {
+                    { "live_difficulty_id", id }, { "max_score", 0L }, { "max_combo", 0L }, { "play_count", 0L }, { "clear_count", 0L },
+                    { "cancel_count", 0L }, { "not_cleared_count", 0L }, { "score_achievement", 0L }, { "combo_achievement", 0L },
+                    { "clear_achievement", 0L }, { "is_full_combo", false }, { "is_perfect_combo", false } }
+                : new Dictionary<string, object>(entry);
+            played["max_score"] = Math.Max((long)played["max_score"], score);
+            played["max_combo"] = Math.Max((long)played["max_combo"], combo);
+            played["play_count"] = (long)played["play_count"] + 1L;
+            if (cleared)
+            {
+                played["clear_count"] = (long)played["clear_count"] + 1L;
+            }
+            else
+            {
+                played["not_cleared_count"] = (long)played["not_cleared_count"] + 1L;
+            }
+            diff.Set(UserModelDiff.LiveDifficultyPermanents, id, played);
+            return Answer.Ok(new Dictionary<string, object> {
+                { "user_model", diff.UserModel() },
+                { "reward", new Dictionary<string, object> { { "user_gain_exp", exp }, { "clear_reward_list", new List<object>() } } },
+                { "can_friend_request", false } });
+        }
+    }
+}
