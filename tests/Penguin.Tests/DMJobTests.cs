@@ -187,6 +187,32 @@ namespace Penguin.Tests
             Assert.Single(products);
         }
 
+        [Fact]
+        public void ALiveSpendsItsLivePointsAndItsFinishRecordsTheClear()
+        {
+            this.server.Api.User.Status["free_sns_coin"] = 500L;
+            this.server.Api.User.Status["tutorial_end_at"] = 1L;
+            State.Inst.UserModel.UserStatus.TutorialEndAt = 1L;
+            var group = FetchGachaGroup();
+            var drawn = false;
+            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 10), null, (g, gacha, result) => drawn = true, (title, message) => { });
+            RunUntil(() => drawn);
+            var live = new LiveSelectDM.UserLive(Penguin.DM.Dbapi.LiveMaster.Get(1), Penguin.DM.Dbapi.LiveCategory.Permanent);
+            var identifer = LiveSelectDM.ToLiveIdentifer(live, Penguin.DM.Dbapi.LiveCategory.Permanent, live.Difficulties.Keys.Min());
+            var consume = LiveDeckSelectDM.GetSelectLivePointList(identifer)[0];
+            var before = UserDM.GetLivePoint().LivePoint;
+            var started = false;
+            LiveDeckSelectDM.LiveStart(identifer, null, LiveDeckSelectDM.GetDeckMode(), LiveDeckSelectDM.GetRecommendDeck(identifer), consume, false,
+                () => started = true, message => { }, message => { });
+            RunUntil(() => started);
+            var finished = false;
+            LiveLogicDM.FetchResult(() => finished = true);
+            RunUntil(() => finished);
+
+            Assert.Equal(before - consume, UserDM.GetLivePoint().LivePoint);
+            Assert.Equal(1, UserDM.UserLiveDifficultyById[Penguin.DM.Dbapi.LiveDifficultyMaster.Get(1, identifer.Difficulty).Id].ClearCount);
+        }
+
         private static Penguin.DM.GachaGroup FetchGachaGroup()
         {
             var fetched = false;
