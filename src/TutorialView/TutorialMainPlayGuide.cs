@@ -25,7 +25,7 @@ namespace Penguin.View.Tutorial
 		/// </summary>
 		public IList<Guide> GetCurrentGuides(SubSceneInfo subScene)
 		{
-			if (subScene == null || !TutorialMainPlayDM.IsTutorial())
+			if (subScene == null || SelmeVel.State.Inst == null || !TutorialMainPlayDM.IsTutorial())
 			{
 				return null;
 			}

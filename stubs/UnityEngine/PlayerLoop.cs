@@ -325,7 +325,16 @@ namespace UnityEngine
             RunCoroutines(true);
             ProcessDestroyQueue();
             SceneManagement.SceneManager.ProcessPendingLoad();
-            if (Application.isQuitting && !quitSent)
+            if (Application.isQuitting)
+            {
+                SendQuit();
+            }
+        }
+
+        // OnApplicationQuit once to every awoken script (at quit, and when the host resets the engine).
+        private static void SendQuit()
+        {
+            if (!quitSent)
             {
                 quitSent = true;
                 foreach (GameObject go in AllGameObjects())
@@ -461,6 +470,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            SendQuit();
             DestroyScene(true);
             objects.Clear();
             pendingStart.Clear();

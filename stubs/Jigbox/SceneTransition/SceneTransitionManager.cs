@@ -15,6 +15,7 @@ namespace Jigbox.SceneTransition
         private BaseSceneTransitionController transition;
         private AsyncOperation loading;
         private bool readyLoadScene;
+        private bool sceneLoaded;
 
         public static SceneTransitionManager Instance
         {
@@ -105,7 +106,8 @@ namespace Jigbox.SceneTransition
             transition.RunLoadAction();
             if (string.IsNullOrEmpty(next))
             {
-                transition.NoticeFinishSceneLoad();
+                // no scene to load: the transition hears so in the next update, once it holds
+                this.sceneLoaded = true;
                 return;
             }
             this.loading = SceneManager.LoadSceneAsync(next);
@@ -117,14 +119,16 @@ namespace Jigbox.SceneTransition
             {
                 this.transition = null;
                 this.readyLoadScene = false;
+                this.sceneLoaded = false;
                 this.loading = null;
             }
         }
 
         private void Update()
         {
-            if (this.loading != null && this.loading.isDone)
+            if (this.sceneLoaded || (this.loading != null && this.loading.isDone))
             {
+                this.sceneLoaded = false;
                 this.loading = null;
                 if (this.transition != null)
                 {
