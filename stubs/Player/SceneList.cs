@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine;
 
 namespace Player
 {
@@ -49,6 +50,8 @@ namespace Player
             {
                 penguin = Assembly.Load("Penguin");
             }
+            // The sub-scenes of a scene are saved inactive: the scene's root activates the one it shows.
+            EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
             return penguin.GetType(typeName, false);
         }
     }

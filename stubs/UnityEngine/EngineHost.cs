@@ -9,6 +9,10 @@ namespace UnityEngine
         // Scene name -> root component type (null when the scene is unknown or its type is not built).
         public static Func<string, Type> SceneResolver;
 
+        // Scene objects holding a component of this type are saved inactive in the scenes (a scene's parts that
+        // its root shows when their turn comes): they wake when first activated.
+        public static Type InactiveInScene;
+
         // Receives each console line of the engine (logs, warnings, errors, exceptions); default: stdout.
         public static Action<string> LogSink = Console.WriteLine;
 

@@ -65,6 +65,16 @@ namespace UnityEngine
             }
         }
 
+        // A scene's root script is woken after the objects the scene holds for it, as Unity has them all awake
+        // before the entry point's Awake starts the scene with them.
+        internal static void WakeLast(Component c)
+        {
+            if (unborn.Remove(c))
+            {
+                unborn.Add(c);
+            }
+        }
+
         internal static Component AddComponent(GameObject go, Type type, bool withRequirements)
         {
             if (type == null || go.destroyed)

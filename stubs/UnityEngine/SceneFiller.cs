@@ -157,6 +157,10 @@ namespace UnityEngine
             GameObject child = new GameObject(char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
+            if (shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete))
+            {
+                child.SetActive(false);
+            }
             Object made;
             if (concrete == typeof(GameObject))
             {
