@@ -124,7 +124,12 @@ namespace UnityEngine
                     return c;
                 }
             }
-            if (this.placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+            if (this.placeholder && typeof(Component).IsAssignableFrom(type) && (type.IsAbstract || type.IsInterface))
+            {
+                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base).
+                type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty));
+            }
+            if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
             {
                 return SceneFiller.AddBlank(this, type);
             }

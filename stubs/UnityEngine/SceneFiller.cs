@@ -225,6 +225,21 @@ namespace UnityEngine
             }
         }
 
+        // The concrete subtype of an abstract script type bearing the given name, or null.
+        internal static Type NamedSubtype(Type type, string name)
+        {
+            Type[] candidates;
+            try
+            {
+                candidates = type.Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                candidates = e.Types.Where(t => t != null).ToArray();
+            }
+            return candidates.FirstOrDefault(t => t.Name == name && type.IsAssignableFrom(t) && !t.IsAbstract);
+        }
+
         // The type to make for a field: the type itself when it can be made, else a known engine stand-in
         // (Texture -> Texture2D, Graphic -> Image, ...), else the first concrete subclass in its assembly.
         internal static Type Concrete(Type type)
