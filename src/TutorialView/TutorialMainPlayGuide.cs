@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Penguin.DM;
 using Penguin.DM.Dbapi;
 
@@ -25,7 +26,7 @@ namespace Penguin.View.Tutorial
 		/// </summary>
 		public IList<Guide> GetCurrentGuides(SubSceneInfo subScene)
 		{
-			if (subScene == null || !TutorialMainPlayDM.IsTutorial())
+			if (subScene == null || !guides.Values.Any(g => g.ContainsKey(subScene.SubSceneName)) || !TutorialMainPlayDM.IsTutorial())
 			{
 				return null;
 			}
