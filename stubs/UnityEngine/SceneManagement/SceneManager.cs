@@ -81,7 +81,6 @@ namespace UnityEngine.SceneManagement
             try
             {
                 GameObject root = new GameObject(rootName);
-                root.placeholder = true;
                 Component component = root.AddComponent(rootType);
                 SceneFiller.FillScene(component);
                 PlayerLoop.WakeLast(component);
