@@ -48,7 +48,7 @@ namespace Penguin.Tests
             var select = RunUntilFound<UserDataRecoverySelectDialog>();
             Assert.Null(this.server.Api.User);
 
-            this.device.Tap(PathOf(select.transform.Find("SimpleButton")));
+            this.device.Tap(PathOf(select.transform.Find("NewUserButton")));
             RunUntilFound<TermsOfUseDialogItem>();
             Assert.NotNull(this.server.Api.User);
             Assert.Equal(1, this.server.Api.User.AuthCount);
