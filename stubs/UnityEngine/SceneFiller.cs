@@ -158,6 +158,10 @@ namespace UnityEngine
             GameObject child = new GameObject(char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
+            if (shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete))
+            {
+                child.SetActive(false);
+            }
             Object made;
             if (concrete == typeof(GameObject))
             {
@@ -220,6 +224,21 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // The concrete subtype of an abstract script type bearing the given name, or null.
+        internal static Type NamedSubtype(Type type, string name)
+        {
+            Type[] candidates;
+            try
+            {
+                candidates = type.Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                candidates = e.Types.Where(t => t != null).ToArray();
+            }
+            return candidates.FirstOrDefault(t => t.Name == name && type.IsAssignableFrom(t) && !t.IsAbstract);
         }
 
         // The type to make for a field: the type itself when it can be made, else a known engine stand-in

@@ -83,6 +83,7 @@ namespace UnityEngine.SceneManagement
                 GameObject root = new GameObject(rootName);
                 Component component = root.AddComponent(rootType);
                 SceneFiller.FillScene(component);
+                PlayerLoop.WakeLast(component);
             }
             finally
             {
