@@ -25,6 +25,7 @@ namespace Penguin.Tests
         {
             Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-core-test"));
             EngineHost.Reset();
+            State.Set((StateObject)null);
             this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
             this.server.Start();
             PlayerPrefs.DeleteAll();
@@ -45,6 +46,28 @@ namespace Penguin.Tests
             var title = BootToTitle();
             Assert.Equal("Title", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
             Assert.Equal(Penguin.SubSceneInfo.Splash.SubSceneName, title.SubSceneController.GetActiveSubScene().name);
+        }
+
+        [Fact]
+        public void TransitionPushesTheLoadedSceneOnTheStackAndBackSceneReturns()
+        {
+            BootToTitle();
+            var scenes = Jigbox.SceneTransition.StackableSceneManager.Instance;
+            LoadAndReach(Penguin.SceneInfo.StoryViewer, () => UnityEngine.Object.FindObjectOfType<Penguin.StoryTool.View.StoryViewer.EntryPoint>());
+            LoadAndReach(Penguin.SceneInfo.SoundTestPlayer, () => UnityEngine.Object.FindObjectOfType<Penguin.SoundTestPlayer.EntryPoint>());
+            Assert.Equal(new[] { "StoryViewer", "SoundTestPlayer" }, scenes.GetStackList().ConvertAll(s => s.SceneName));
+
+            Penguin.View.Transition.BackScene();
+            RunUntil(() => scenes.CurrentSceneName == "StoryViewer" && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Assert.Equal(new[] { "StoryViewer" }, scenes.GetStackList().ConvertAll(s => s.SceneName));
+        }
+
+        private void LoadAndReach(Penguin.SceneInfo scene, Func<UnityEngine.Object> entryPoint)
+        {
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Penguin.View.Transition.LoadScene(scene);
+            RunUntil(() => entryPoint() != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Assert.Equal(scene.Name, Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
         }
 
         private Penguin.View.Title.EntryPoint BootToTitle()
