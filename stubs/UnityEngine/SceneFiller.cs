@@ -2,7 +2,9 @@
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
 // would fill them: a blank placeholder object under the holder, named after the field, holding a new component
 // of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
-// meet at the same object. Arrays and lists of components get the scene's components of that element type;
+// meet at the same object. Arrays and lists of components get the scene's components of that element type,
+// and those the scene leaves short (a designer's GameObject[] of frames, a prefab's own texts) are filled up
+// with blank placeholders to DesignerLength elements;
 // null strings become "" and serializable classes are made, as Unity's deserialiser does.
 using System;
 using System.Collections;
@@ -15,10 +17,12 @@ namespace UnityEngine
     internal static class SceneFiller
     {
         private const int MaxDepth = 4;
+        // The length of a designer-filled array: the indices the code reads from it (idolDetailText[9]) are within it.
+        private const int DesignerLength = 10;
         private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
         private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
         private static Component sceneRoot;
-        private static readonly List<KeyValuePair<object, FieldInfo>> pendingLists = new List<KeyValuePair<object, FieldInfo>>();
+        private static readonly List<(object target, FieldInfo field, GameObject holder, int depth)> pendingLists = new List<(object, FieldInfo, GameObject, int)>();
 
         internal static void NewScene()
         {
@@ -91,9 +95,9 @@ namespace UnityEngine
                         current = ft.IsArray ? (object)Array.CreateInstance(element, 0) : Activator.CreateInstance(ft);
                         f.SetValue(target, current);
                     }
-                    if (typeof(Component).IsAssignableFrom(element) && ((ICollection)current).Count == 0)
+                    if ((typeof(Component).IsAssignableFrom(element) || element == typeof(GameObject)) && ((ICollection)current).Count == 0)
                     {
-                        pendingLists.Add(new KeyValuePair<object, FieldInfo>(target, f));
+                        pendingLists.Add((target, f, holder, depth));
                     }
                     continue;
                 }
@@ -189,22 +193,30 @@ namespace UnityEngine
 
         private static void FillLists()
         {
-            List<KeyValuePair<object, FieldInfo>> lists = new List<KeyValuePair<object, FieldInfo>>(pendingLists);
-            pendingLists.Clear();
-            foreach (KeyValuePair<object, FieldInfo> p in lists)
+            while (pendingLists.Count > 0)
             {
-                FieldInfo f = p.Value;
+                (object target, FieldInfo f, GameObject holder, int depth) = pendingLists[0];
+                pendingLists.RemoveAt(0);
                 Type element = SerializedFields.ListElementType(f.FieldType);
-                List<Component> found = new List<Component>();
-                foreach (GameObject go in PlayerLoop.AllGameObjects())
+                List<Object> found = new List<Object>();
+                foreach (GameObject go in element == typeof(GameObject) ? Enumerable.Empty<GameObject>() : PlayerLoop.AllGameObjects())
                 {
                     foreach (Component c in go.components)
                     {
-                        if (!c.destroyed && element.IsInstanceOfType(c) && !ReferenceEquals(c, p.Key))
+                        if (!c.destroyed && element.IsInstanceOfType(c) && !ReferenceEquals(c, target))
                         {
                             found.Add(c);
                         }
                     }
+                }
+                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth; i++)
+                {
+                    Object blank = MakeReference(element, f.Name + i, holder, depth);
+                    if (blank == null)
+                    {
+                        break;
+                    }
+                    found.Add(blank);
                 }
                 if (f.FieldType.IsArray)
                 {
@@ -213,14 +225,14 @@ namespace UnityEngine
                     {
                         array.SetValue(found[i], i);
                     }
-                    f.SetValue(p.Key, array);
+                    f.SetValue(target, array);
                 }
                 else
                 {
-                    IList list = (IList)f.GetValue(p.Key);
-                    foreach (Component c in found)
+                    IList list = (IList)f.GetValue(target);
+                    foreach (Object o in found)
                     {
-                        list.Add(c);
+                        list.Add(o);
                     }
                 }
             }
