@@ -11,6 +11,8 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool dontDestroyOnLoad;
         internal bool asset;
+        // The copy of a blank prefab asset: what it is asked for is its own, not met with the scene's.
+        internal bool prefabCopy;
         internal int sceneHandle;
         private RectTransform rectTransform;
 

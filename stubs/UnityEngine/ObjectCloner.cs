@@ -46,6 +46,7 @@ namespace UnityEngine
             {
                 copyRoot = CopyTree(sourceRoot, null, map, pairs);
                 copyRoot.name = sourceRoot.name + "(Clone)";
+                copyRoot.prefabCopy = sourceRoot.asset || sourceRoot.prefabCopy;
                 foreach (KeyValuePair<Component, Component> pair in pairs)
                 {
                     CopyFields(pair.Key, pair.Value, map, 0);

@@ -329,6 +329,7 @@ namespace UnityEngine
             SendToAll("FixedUpdate");
             SendToAll("Update");
             RunCoroutines(false);
+            Animator.SendEndEvents();
             RunStarts();
             SendToAll("LateUpdate");
             UI.Graphic.UpdateCanvases();

@@ -2,9 +2,9 @@
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
 // would fill them: a blank placeholder object under the holder, named after the field, holding a new component
 // of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
-// meet at the same object. Arrays and lists of components get the scene's components of that element type,
-// and those the scene leaves short (a designer's GameObject[] of frames, a prefab's own texts) are filled up
-// with blank placeholders to DesignerLength elements;
+// meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
+// components of that element type, and those the scene leaves short (a designer's GameObject[] of frames, a
+// prefab's own texts) are filled up with blank placeholders to DesignerLength elements;
 // null strings become "" and serializable classes are made, as Unity's deserialiser does.
 using System;
 using System.Collections;
@@ -148,7 +148,7 @@ namespace UnityEngine
             }
             string key = concrete.FullName + "/" + fieldName;
             Object existing;
-            bool shared = holder.InScene;
+            bool shared = InSceneProper(holder);
             // A reference to the scene's own root script (e.g. a controller's entry point) is the root itself.
             if (shared && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
             {
@@ -199,7 +199,8 @@ namespace UnityEngine
                 pendingLists.RemoveAt(0);
                 Type element = SerializedFields.ListElementType(f.FieldType);
                 List<Object> found = new List<Object>();
-                foreach (GameObject go in element == typeof(GameObject) ? Enumerable.Empty<GameObject>() : PlayerLoop.AllGameObjects())
+                bool scene = element != typeof(GameObject) && (holder == null || InSceneProper(holder));
+                foreach (GameObject go in scene ? PlayerLoop.AllGameObjects() : Enumerable.Empty<GameObject>())
                 {
                     foreach (Component c in go.components)
                     {
@@ -236,6 +237,17 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // In a scene and not within a copy of a blank prefab, whose references are its own.
+        private static bool InSceneProper(GameObject holder)
+        {
+            bool shared = holder.InScene;
+            for (Transform t = holder.transform; t != null && shared; t = t.parent)
+            {
+                shared = !t.gameObject.prefabCopy;
+            }
+            return shared;
         }
 
         // The concrete subtype of an abstract script type bearing the given name, or null.

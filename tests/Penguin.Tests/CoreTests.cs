@@ -62,6 +62,26 @@ namespace Penguin.Tests
             Assert.Equal(new[] { "StoryViewer" }, scenes.GetStackList().ConvertAll(s => s.SceneName));
         }
 
+        [Fact]
+        public void AMessageDialogOpensAndItsNoButtonClosesItWithNo()
+        {
+            BootToTitle();
+            var results = new List<Penguin.View.Common.Dialog.CommonDialog.ButtonType>();
+            Penguin.View.Common.Dialog.MessageDialog.Open("Title", "Message", Penguin.View.Common.Dialog.CommonDialog.YesNoDialogAttribute, (button, parameter) => results.Add(button));
+            Penguin.View.Common.Dialog.CommonDialog dialog = null;
+            RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && dialog.transform.localScale == Vector3.one);
+            Assert.Equal("Message", dialog.GetComponentInChildren<Penguin.View.Common.MessageDialogItem>().GetComponentInChildren<Jigbox.Components.TextView>().Text);
+
+            this.device.Tap(PathOf(dialog.transform.Find("NoButton")));
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>() == null && !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            Assert.Equal(new[] { Penguin.View.Common.Dialog.CommonDialog.ButtonType.No }, results);
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
         private void LoadAndReach(Penguin.SceneInfo scene, Func<UnityEngine.Object> entryPoint)
         {
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
