@@ -17,8 +17,9 @@ namespace UnityEngine
     internal static class SceneFiller
     {
         private const int MaxDepth = 4;
-        // The length of a designer-filled array: the indices the code reads from it (idolDetailText[9]) are within it.
-        private const int DesignerLength = 10;
+        // The length of a designer-filled array: the game's eleven idols (SoundDM.GetIdolNameList), which per-idol
+        // arrays hold (FavoriteIdolSelect.cells), and beyond every index the code reads (idolDetailText[9]).
+        private const int DesignerLength = 11;
         private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
         private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
         private static Component sceneRoot;

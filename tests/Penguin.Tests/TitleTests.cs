@@ -14,7 +14,7 @@ namespace Penguin.Tests
     /// <summary>
     /// Start and log in: the device starts at Intro against the stand-in server started in this process; a new
     /// user is asked to start new or recover, starts new, logs in, and the TutorialChecker asks for the terms of
-    /// use; reading them and choosing the favourite idol go to the server.
+    /// use; agreeing to them and choosing the first of the favourite idols go to the server.
     /// </summary>
     [Collection("Engine")]
     public class TitleTests : IDisposable
@@ -49,19 +49,20 @@ namespace Penguin.Tests
             Assert.Null(this.server.Api.User);
 
             this.device.Tap(PathOf(select.transform.Find("NewUserButton")));
-            RunUntilFound<TermsOfUseDialogItem>();
+            var terms = RunUntilFound<TermsOfUseDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             Assert.NotNull(this.server.Api.User);
             Assert.Equal(1, this.server.Api.User.AuthCount);
 
-            var read = false;
-            TitleDM.ReadLatestTermsOfUse(() => read = true);
-            RunUntil(() => read);
+            RunUntil(() => terms.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(terms.transform.Find("YesButton")));
+            var idols = RunUntilFound<FavoriteIdolSelect>();
             Assert.True(TitleDM.IsReadLatestTermsOfUse());
 
-            var chosen = false;
-            TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
-            RunUntil(() => chosen);
-            Assert.True(TitleDM.IsSetFavoriteIdol());
+            this.device.Tap(PathOf(idols.transform.Find("Cells0")));
+            this.device.Tap(PathOf(idols.transform.Find("YesButton")));
+            RunUntil(() => TitleDM.IsSetFavoriteIdol());
+            RunUntilFound<NotifyRecommendDialogItem>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
             Assert.Equal(1001, State.Inst.FavoriteIdolCardId);
         }
 
