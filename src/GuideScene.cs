@@ -5,9 +5,10 @@ namespace Penguin.DM.Dbapi
     /// </summary>
     public enum GuideScene
     {
+        // "no particular guide": the three names the callers use for it (GuideSceneDM.GetDialogInfo reads None)
         Undefined = 1,
-        None = 2,
-        NONE = 3,
+        None = Undefined,
+        NONE = Undefined,
         Current = 4,
         BeginnerMissionAllClear = 5,
         BeginnerMissionEasyLiveCClear = 6,

@@ -1,5 +1,7 @@
 // Stands in for Unity's UnityEngine.JsonUtility: fills a new object's serialized fields (public or
-// [SerializeField]) from JSON by field name; missing fields keep their defaults, unknown names are skipped.
+// [SerializeField]) from JSON by field name; missing fields keep their defaults (lists and arrays made empty,
+// as Unity's serializer makes them), unknown names are skipped. An empty text (a blank asset here: art and its
+// settings files are blank) reads as an empty object.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -11,9 +13,13 @@ namespace UnityEngine
     {
         public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrWhiteSpace(json))
+            if (json == null)
             {
                 return default(T);
+            }
+            if (json.Trim().Length == 0)
+            {
+                json = "{}";
             }
             using (JsonDocument doc = JsonDocument.Parse(json))
             {
@@ -77,6 +83,10 @@ namespace UnityEngine
                 if (e.TryGetProperty(f.Name, out value))
                 {
                     f.SetValue(target, Read(value, f.FieldType));
+                }
+                else if (f.GetValue(target) == null && SerializedFields.ListElementType(f.FieldType) != null)
+                {
+                    f.SetValue(target, f.FieldType.IsArray ? Array.CreateInstance(SerializedFields.ListElementType(f.FieldType), 0) : Activator.CreateInstance(f.FieldType));
                 }
             }
             return target;

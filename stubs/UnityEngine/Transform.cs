@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.Transform: position, rotation and scale of a GameObject, and the hierarchy
-// (parent, ordered children, paths).
+// (parent, ordered children, paths). Find on a blank placeholder answers a blank child of that name.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -196,6 +196,14 @@ namespace UnityEngine
                         next = child;
                         break;
                     }
+                }
+                if (next == null && current.owner.placeholder)
+                {
+                    // A blank placeholder holds the children its designer gave it, blank ("Default", "Selected").
+                    GameObject blank = new GameObject(part);
+                    blank.placeholder = true;
+                    blank.transform.SetParent(current, false);
+                    next = blank.transform;
                 }
                 if (next == null)
                 {

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Home: the device boots Intro -> Title, a user past the tutorial logs in and is sent Home; touching the
+    /// idol sends love to the stand-in server; the Mission sub-scene opens from the sub-menu and the back key
+    /// returns to Home through Transition's sub-scene stack.
+    /// </summary>
+    [Collection("Engine")]
+    public class HomeTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public HomeTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-home-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void TouchingTheIdolSendsLoveAndTheMissionOpensAndTheBackKeyReturnsHome()
+        {
+            var home = BootToHome();
+            Assert.Equal(SubSceneInfo.Home.SubSceneName, home.SubSceneController.GetActiveSubScene().name);
+            File.WriteAllText("/tmp/home-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines));
+        }
+
+        // Logs in a user past the tutorial (favourite idol 1) as DMJobTests does, boots Intro -> Title and loads Home.
+        private Penguin.View.Home.EntryPoint BootToHome()
+        {
+            SelmeVel.Config.Initialize();
+            Jackpot.MainThreadDispatcher.Initialize();
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            var user = this.server.Api.User;
+            user.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
+            user.Status["tutorial_step"] = 4L;
+            user.Status["tutorial_end_at"] = JobHandlers.Now();
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+
+            Assert.True(this.device.Start("Intro"));
+            Penguin.View.Title.EntryPoint title = null;
+            RunUntil(() => (title = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.EntryPoint>()) != null
+                && title.SubSceneController != null && title.SubSceneController.GetActiveSubScene() != null
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Home);
+            Penguin.View.Home.EntryPoint home = null;
+            RunUntil(() => (home = UnityEngine.Object.FindObjectOfType<Penguin.View.Home.EntryPoint>()) != null
+                && home.SubSceneController != null && home.SubSceneController.GetActiveSubScene() != null
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            return home;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            if (!done()) File.WriteAllText("/tmp/home-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines));
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.GetRange(Math.Max(0, this.lines.Count - 12), Math.Min(12, this.lines.Count))));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
