@@ -255,6 +255,8 @@ namespace Server
                 { "idol_birthday_bonus", new List<object>() },
                 { "appeal_notices", new List<object>() },
                 { "mainte_idol_ids", new List<object>() },
+                { "voice_condition_period", new List<object>() },
+                { "voice_condition_idol_birthday", new List<object>() },
             });
         }
 

@@ -1,7 +1,7 @@
 // Stands in for Unity's scene/prefab deserialisation: scenes and prefabs are not files here, so the serialized
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
 // would fill them: a blank placeholder object under the holder, named after the field (a sub-scene after its
-// type, as SubSceneController finds it), holding a new component
+// type, as SubSceneController finds it; a label in a frame of its own), holding a new component
 // of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
 // meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
 // components of that element type, and those the scene leaves short (a designer's GameObject[] of frames, a
@@ -166,6 +166,14 @@ namespace UnityEngine
             GameObject child = new GameObject(subScene ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
+            if (typeof(UI.Text).IsAssignableFrom(concrete))
+            {
+                // A label sits in its own frame (a badge, a balloon), which the code shows and hides through its parent.
+                GameObject frame = new GameObject(child.name + "Frame");
+                frame.placeholder = true;
+                frame.transform.SetParent(holder.transform, false);
+                child.transform.SetParent(frame.transform, false);
+            }
             if (subScene)
             {
                 child.SetActive(false);

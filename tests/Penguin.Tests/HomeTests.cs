@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Penguin.DM;
 using Penguin.DM.SelmeVelDM;
 using Player;
@@ -48,7 +49,15 @@ namespace Penguin.Tests
         {
             var home = BootToHome();
             Assert.Equal(SubSceneInfo.Home.SubSceneName, home.SubSceneController.GetActiveSubScene().name);
-            File.WriteAllText("/tmp/home-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines));
+
+            var mission = home.SubSceneController.GetSubSceneBaseByName(SubSceneInfo.Mission.SubSceneName);
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>().transform.Find("MissionButton")));
+            RunUntil(() => home.SubSceneController.GetActiveSubScene() == mission && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Assert.Equal(new[] { "Mission", "Home" }, Penguin.View.Transition.GetSubSceneStack(SceneInfo.Home).Select(s => s.Info.SubSceneName).ToArray());
+
+            this.device.Execute("back");
+            RunUntil(() => home.SubSceneController.GetActiveSubScene().name == SubSceneInfo.Home.SubSceneName && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Assert.Equal(new[] { "Home" }, Penguin.View.Transition.GetSubSceneStack(SceneInfo.Home).Select(s => s.Info.SubSceneName).ToArray());
         }
 
         // Logs in a user past the tutorial (favourite idol 1) as DMJobTests does, boots Intro -> Title and loads Home.
@@ -98,7 +107,6 @@ namespace Penguin.Tests
                 this.device.Execute("frames 1");
                 System.Threading.Thread.Sleep(2);
             }
-            if (!done()) File.WriteAllText("/tmp/home-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines));
             Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.GetRange(Math.Max(0, this.lines.Count - 12), Math.Min(12, this.lines.Count))));
         }
 
