@@ -14,9 +14,9 @@ using Xunit;
 namespace Penguin.Tests
 {
     /// <summary>
-    /// Home: the device boots Intro -> Title, a user past the tutorial logs in and is sent Home; touching the
-    /// idol sends love to the stand-in server; the Mission sub-scene opens from the sub-menu and the back key
-    /// returns to Home through Transition's sub-scene stack.
+    /// Home: the device boots Intro -> Title, a user past the tutorial logs in and is sent Home, which shows its
+    /// default sub-scene; the Mission sub-scene opens from the sub-menu and the back key returns to Home through
+    /// Transition's sub-scene stack; touching the idol sends love to the stand-in server.
     /// </summary>
     [Collection("Engine")]
     public class HomeTests : IDisposable
@@ -45,19 +45,26 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void TouchingTheIdolSendsLoveAndTheMissionOpensAndTheBackKeyReturnsHome()
+        public void TheMissionOpensFromTheSubMenuTheBackKeyReturnsHomeAndTouchingTheIdolSendsLove()
         {
             var home = BootToHome();
             Assert.Equal(SubSceneInfo.Home.SubSceneName, home.SubSceneController.GetActiveSubScene().name);
 
+            var homeView = home.SubSceneController.GetActiveSubScene();
             var mission = home.SubSceneController.GetSubSceneBaseByName(SubSceneInfo.Mission.SubSceneName);
             this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>().transform.Find("MissionButton")));
             RunUntil(() => home.SubSceneController.GetActiveSubScene() == mission && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             Assert.Equal(new[] { "Mission", "Home" }, Penguin.View.Transition.GetSubSceneStack(SceneInfo.Home).Select(s => s.Info.SubSceneName).ToArray());
 
             this.device.Execute("back");
-            RunUntil(() => home.SubSceneController.GetActiveSubScene().name == SubSceneInfo.Home.SubSceneName && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            RunUntil(() => home.SubSceneController.GetActiveSubScene() == homeView && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             Assert.Equal(new[] { "Home" }, Penguin.View.Transition.GetSubSceneStack(SceneInfo.Home).Select(s => s.Info.SubSceneName).ToArray());
+
+            // the blank model has no drawable to hit, so the touch is given as the Live2D view gives it
+            home.OnIdolTouch("Live2DView", play => { });
+            RunUntil(() => UserDM.UserIdolByIdolId[1].Love > 0);
+            Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[1].Love);
+            Assert.Equal(1L, this.server.Api.User.Status["sent_love_count"]);
         }
 
         // Logs in a user past the tutorial (favourite idol 1) as DMJobTests does, boots Intro -> Title and loads Home.

@@ -1,0 +1,49 @@
+// Stand-in server: the paths of Home (HomeDM). /home/sendLove takes the taps on the home idol (the favourite
+// idol): each tap gives the idol LovePerTap love, its love_level follows m_idol_love_level, and
+// user_status.last_love_sent_at / sent_love_count record the sending (the count starts again once
+// Constant.HomeTapLimitTime has passed since the last sending).
+using System.Collections.Generic;
+
+namespace Server
+{
+    public static class HomeHandlers
+    {
+        /// <summary>The love one tap gives.</summary>
+        public const long LovePerTap = 10;
+
+        /// <summary>Constant.HomeTapLimitTime: the seconds over which sendings are counted.</summary>
+        private const long TapLimitTime = 3600;
+
+        public static void Register(ApiHandlers api)
+        {
+            api.Handlers["/home/sendLove"] = req => SendLove(api, req);
+        }
+
+        private static Answer SendLove(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var taps = JobHandlers.Long(req, "tap_love_horizontal_count") + JobHandlers.Long(req, "tap_love_vertical_count");
+            var idolId = JobHandlers.Long(api.User.Status, "favorite_idol_id");
+            var diff = new UserModelDiff(api.User);
+            var idol = diff.Get(UserModelDiff.Idols, idolId);
+            if (taps <= 0 || idol == null)
+            {
+                return JobHandlers.Unchanged(api);
+            }
+            var love = JobHandlers.Long(idol, "love") + taps * LovePerTap;
+            var levels = MasterTables.Select("SELECT love_level FROM m_idol_love_level WHERE love <= ? ORDER BY love_level DESC LIMIT 1", love);
+            var changed = new Dictionary<string, object>(idol);
+            changed["love"] = love;
+            if (levels.Count > 0)
+            {
+                changed["love_level"] = levels[0]["love_level"];
+            }
+            diff.Set(UserModelDiff.Idols, idolId, changed);
+
+            var now = JobHandlers.Now();
+            var sent = now - JobHandlers.Long(api.User.Status, "last_love_sent_at") <= TapLimitTime ? JobHandlers.Long(api.User.Status, "sent_love_count") : 0L;
+            api.User.Status["last_love_sent_at"] = now;
+            api.User.Status["sent_love_count"] = sent + 1;
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
+        }
+    }
+}
