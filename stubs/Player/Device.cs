@@ -225,12 +225,9 @@ namespace Player
                 return;
             }
             PointerEventData data = new PointerEventData(EventSystem.current);
-            data.pointerPress = go;
-            data.pointerEnter = go;
             RectTransform rt = (RectTransform)go.transform;
             Vector3 center = rt.position;
             data.position = new Vector2(center.x, center.y);
-            data.pressPosition = data.position;
             foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>())
             {
                 Call(() => h.OnPointerDown(data));
@@ -251,7 +248,7 @@ namespace Player
             this.RunFrame();
         }
 
-        // Types into the InputField at the path: sets its text (onValueChanged), ends the edit (onEndEdit), then a frame.
+        // Types into the InputField at the path: sets its text (onValueChanged), then a frame.
         public void Type(string path, string text)
         {
             GameObject go = this.FindObject(path);
@@ -266,7 +263,6 @@ namespace Player
                 return;
             }
             Call(() => field.text = text);
-            Call(() => field.onEndEdit.Invoke(field.text));
             this.RunFrame();
         }
 

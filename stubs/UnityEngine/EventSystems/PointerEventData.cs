@@ -12,13 +12,7 @@ namespace UnityEngine.EventSystems
 
         public Vector2 delta { get; set; }
 
-        public Vector2 pressPosition { get; set; }
-
         public int clickCount { get; set; }
-
-        public GameObject pointerPress { get; set; }
-
-        public GameObject pointerEnter { get; set; }
 
         public Camera enterEventCamera { get; set; }
     }

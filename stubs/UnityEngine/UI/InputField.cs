@@ -15,7 +15,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField]
-        private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
@@ -38,23 +37,12 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public OnValidateInput onValidateInput { get; set; }
 
         public OnChangeEvent onValueChanged
         {
             get { return this.m_OnValueChanged; }
             set { this.m_OnValueChanged = value; }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return this.m_OnEndEdit; }
-            set { this.m_OnEndEdit = value; }
         }
 
         public ContentType contentType
