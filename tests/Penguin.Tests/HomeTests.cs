@@ -67,7 +67,8 @@ namespace Penguin.Tests
             Assert.Equal(1L, this.server.Api.User.Status["sent_love_count"]);
         }
 
-        // Logs in a user past the tutorial (favourite idol 1) as DMJobTests does, boots Intro -> Title and loads Home.
+        // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,
+        // logs in there and is sent Home.
         private Penguin.View.Home.EntryPoint BootToHome()
         {
             SelmeVel.Config.Initialize();
@@ -76,6 +77,7 @@ namespace Penguin.Tests
             var updated = false;
             MasterData.Update(GameServer.MasterVersion, () => updated = true);
             RunUntil(() => updated);
+            // the asset database of a title download done before
             var commit = MasterData.UpdateAssetDb(true);
             if (commit != null)
             {
@@ -89,21 +91,14 @@ namespace Penguin.Tests
             user.Status["tutorial_step"] = 4L;
             user.Status["tutorial_end_at"] = JobHandlers.Now();
             this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
-            login = null;
-            DMHttpApi.Login(res => login = res);
-            RunUntil(() => login != null);
-            State.Set(new StateObject(login));
+            PeLocalStorage.FirstHomeViewed = 1;
 
             Assert.True(this.device.Start("Intro"));
-            Penguin.View.Title.EntryPoint title = null;
-            RunUntil(() => (title = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.EntryPoint>()) != null
-                && title.SubSceneController != null && title.SubSceneController.GetActiveSubScene() != null
-                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Home);
             Penguin.View.Home.EntryPoint home = null;
             RunUntil(() => (home = UnityEngine.Object.FindObjectOfType<Penguin.View.Home.EntryPoint>()) != null
                 && home.SubSceneController != null && home.SubSceneController.GetActiveSubScene() != null
                 && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Assert.Equal(new[] { "Home" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
             return home;
         }
 
