@@ -1,6 +1,7 @@
 // Stands in for Unity's UnityEngine.Camera: a view into the scene (nothing is rendered); converts between
 // screen and world points for its orthographic or perspective settings.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -57,7 +58,8 @@ namespace UnityEngine
                         list.Add(c);
                     }
                 }
-                return list.ToArray();
+                // in drawing order: by depth
+                return list.OrderBy(c => c.depth).ToArray();
             }
         }
 

@@ -229,6 +229,15 @@ namespace UnityEngine
         {
             List<Component> list = new List<Component>();
             this.CollectInChildren(type, includeInactive, list);
+            if (list.Count == 0 && this.placeholder && (includeInactive || this.activeInHierarchy))
+            {
+                // as GetComponentInChildren: a blank placeholder holds a blank one of what is asked
+                Component blank = this.GetComponent(type);
+                if (blank != null)
+                {
+                    list.Add(blank);
+                }
+            }
             return list.ToArray();
         }
 

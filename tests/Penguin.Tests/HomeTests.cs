@@ -65,6 +65,9 @@ namespace Penguin.Tests
             RunUntil(() => UserDM.UserIdolByIdolId[1].Love > 0);
             Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[1].Love);
             Assert.Equal(1L, this.server.Api.User.Status["sent_love_count"]);
+            this.device.Execute("frames 60");
+            Assert.Equal("+" + HomeHandlers.LovePerTap, UnityEngine.Object.FindObjectOfType<Penguin.View.Common.LoveGauge>().transform.Find("ValueFrame/Value").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
         }
 
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,

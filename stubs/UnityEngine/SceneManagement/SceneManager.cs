@@ -1,7 +1,8 @@
 // Stands in for Unity's UnityEngine.SceneManagement.SceneManager. Scenes are not files here: loading a scene
 // (at the end of the frame, as Unity does) destroys the last scene's objects (not the DontDestroyOnLoad ones),
 // asks the host's scene list (EngineHost.SceneResolver) for the root component type, makes the root object
-// (named "EntryPoint" when the type derives from EntryPointBase, else the type's name), adds the component
+// (named "EntryPoint" when the type derives from EntryPointBase, else the type's name) beside the scene's
+// "Main Camera", adds the component
 // and fills its serialized references as a scene would (SceneFiller) before it wakes.
 using System;
 using System.Collections.Generic;
@@ -80,6 +81,10 @@ namespace UnityEngine.SceneManagement
             PlayerLoop.BeginDeferred();
             try
             {
+                // the camera every scene holds (Unity's "Main Camera": every layer, drawn first)
+                GameObject camera = new GameObject("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>().depth = -1f;
                 GameObject root = new GameObject(rootName);
                 Component component = root.AddComponent(rootType);
                 SceneFiller.FillScene(component);
