@@ -80,3 +80,5 @@ INSERT INTO m_dictionary VALUES ('rarity_text_2', 'R');
 INSERT INTO m_dictionary VALUES ('rarity_text_3', 'SR');
 INSERT INTO m_dictionary VALUES ('rarity_text_4', 'UR');
 INSERT INTO m_dictionary VALUES ('rarity_text_5', 'UR');
+INSERT INTO m_dictionary VALUES ('present_route_1_base', '運営からのプレゼント（{0}）');
+INSERT INTO m_dictionary VALUES ('present_route_1_default', '運営からのプレゼント');

@@ -89,6 +89,7 @@ CREATE TABLE m_content_unlock_item (id INTEGER NOT NULL, live_attribute INTEGER 
 CREATE TABLE m_custom_tag (id INTEGER NOT NULL, tag_name TEXT NOT NULL, start_tag TEXT NOT NULL, close_tag TEXT NOT NULL, empty_element_tag_text TEXT NOT NULL);
 INSERT INTO m_custom_tag VALUES (1, 'em', '<color=#ff3366>', '</color>', 'master.custom_tag_em');
 CREATE TABLE m_filter (filter_sorter_scene INTEGER NOT NULL, filter_cond_type INTEGER NOT NULL, display_priority INTEGER NOT NULL);
+INSERT INTO m_filter VALUES (11, 3, 1);
 CREATE TABLE m_filter_card (filter_sorter_scene INTEGER NOT NULL, filter_cond INTEGER NOT NULL, display_priority INTEGER NOT NULL, is_default INTEGER NOT NULL);
 CREATE TABLE m_gacha_point (id INTEGER NOT NULL, name TEXT NOT NULL, item_rarity INTEGER NOT NULL, description TEXT NOT NULL, thumbnail_asset_path TEXT NOT NULL, inline_image_tag TEXT NOT NULL, deactivated_at INTEGER, is_billing INTEGER NOT NULL);
 INSERT INTO m_gacha_point VALUES (1, 'master.gacha_point_name_1', 1, 'master.gacha_point_description_1', 'item/gacha_point/1', '<gp1>', NULL, 0);
@@ -278,6 +279,7 @@ INSERT INTO m_move_back_motion VALUES (1, 'motion/1/move_back');
 CREATE TABLE m_notice_category_setting (category INTEGER NOT NULL, main_content_height INTEGER NOT NULL);
 CREATE TABLE m_platform_achievement (id TEXT NOT NULL, category INTEGER NOT NULL, score INTEGER NOT NULL);
 CREATE TABLE m_present_route_type_setting (route_type INTEGER NOT NULL, description_base TEXT NOT NULL, description_default TEXT NOT NULL);
+INSERT INTO m_present_route_type_setting VALUES (1, 'master.present_route_1_base', 'master.present_route_1_default');
 CREATE TABLE m_push_notification_setting (id INTEGER NOT NULL, type INTEGER NOT NULL, message_id INTEGER NOT NULL, datetime_condition INTEGER, play_days_condition INTEGER, comeback_days_condition INTEGER);
 CREATE TABLE m_related_site (id INTEGER NOT NULL, type TEXT NOT NULL, channel_id TEXT NOT NULL, name TEXT NOT NULL, url TEXT NOT NULL, display_priority INTEGER NOT NULL);
 CREATE TABLE m_sale_popup_message (id INTEGER NOT NULL, start_at INTEGER NOT NULL, end_at INTEGER NOT NULL, display_order INTEGER NOT NULL, category INTEGER NOT NULL, message TEXT NOT NULL);

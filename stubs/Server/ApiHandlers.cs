@@ -241,7 +241,7 @@ namespace Server
         {
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_model", new UserModelDiff(this.User).UserModel() },
-                { "present_count", 0L },
+                { "present_count", (long)this.User.Presents.Count },
                 { "notice_info_unread_count", 0L },
                 { "notice_update_unread_count", 0L },
                 { "notice_bug_unread_count", 0L },

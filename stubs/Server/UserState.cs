@@ -35,6 +35,9 @@ namespace Server
         /// <summary>user_model.user_status: every key DeserializeUserStatus reads as mandatory.</summary>
         public Dictionary<string, object> Status { get; private set; }
 
+        /// <summary>The presents not yet received (present_items of /present/fetchPresent: id, item, present_route_type, posted_at).</summary>
+        public List<Dictionary<string, object>> Presents { get; private set; } = new List<Dictionary<string, object>>();
+
         /// <summary>The user's maps (flat [key, value, ...] arrays, as the client reads them), by user_model key.</summary>
         public Dictionary<string, List<object>> Maps { get; private set; } = NewMaps();
 

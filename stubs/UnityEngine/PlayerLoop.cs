@@ -93,7 +93,8 @@ namespace UnityEngine
                     {
                         if (required != null && go.GetComponent(required) == null)
                         {
-                            AddComponent(go, required, true);
+                            // an abstract requirement is met by a concrete one (as a designer's object holds)
+                            AddComponent(go, SceneFiller.Concrete(required) ?? required, true);
                         }
                     }
                 }

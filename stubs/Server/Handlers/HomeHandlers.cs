@@ -1,7 +1,10 @@
 // Stand-in server: the paths of Home (HomeDM). /home/sendLove takes the taps on the home idol (the favourite
 // idol): each tap gives the idol LovePerTap love, its love_level follows m_idol_love_level, and
 // user_status.last_love_sent_at / sent_love_count record the sending (the count starts again once
-// Constant.HomeTapLimitTime has passed since the last sending).
+// Constant.HomeTapLimitTime has passed since the last sending). /present/fetchPresent lists UserState.Presents;
+// /present/receivePresent hands the asked presents over (sns coins to user_status.free_sns_coin, a card as the
+// gacha gives one) and drops them from the box; an id not in the box is skipped.
+using System;
 using System.Collections.Generic;
 
 namespace Server
@@ -14,9 +17,43 @@ namespace Server
         /// <summary>Constant.HomeTapLimitTime: the seconds over which sendings are counted.</summary>
         private const long TapLimitTime = 3600;
 
+        /// <summary>ItemType.Card and ItemType.SnsCoin.</summary>
+        private const long ItemTypeCard = 1, ItemTypeSnsCoin = 2;
+
         public static void Register(ApiHandlers api)
         {
             api.Handlers["/home/sendLove"] = req => SendLove(api, req);
+            api.Handlers["/present/fetchPresent"] = req => Answer.Ok(new Dictionary<string, object> { { "present_items", new List<object>(api.User.Presents) } });
+            api.Handlers["/present/receivePresent"] = req => ReceivePresent(api, req);
+        }
+
+        private static Answer ReceivePresent(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var ids = new HashSet<long>();
+            foreach (var id in (List<object>)req["ids"])
+            {
+                ids.Add(Convert.ToInt64(id));
+            }
+            var diff = new UserModelDiff(api.User);
+            foreach (var present in api.User.Presents.FindAll(p => ids.Contains(JobHandlers.Long(p, "id"))))
+            {
+                var item = (Dictionary<string, object>)present["item"];
+                var amount = JobHandlers.Long(item, "amount");
+                switch (JobHandlers.Long(item, "item_type"))
+                {
+                    case ItemTypeSnsCoin:
+                        api.User.Status["free_sns_coin"] = JobHandlers.Long(api.User.Status, "free_sns_coin") + amount;
+                        break;
+                    case ItemTypeCard:
+                        for (var i = 0; i < amount; i++)
+                        {
+                            CardHandlers.GiveCard(diff, JobHandlers.Long(item, "item_id"));
+                        }
+                        break;
+                }
+                api.User.Presents.Remove(present);
+            }
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
         private static Answer SendLove(ApiHandlers api, Dictionary<string, object> req)
