@@ -7,9 +7,9 @@ CREATE TABLE m_asset_sound_sheet (cue_name TEXT NOT NULL, sheet_name TEXT NOT NU
 CREATE TABLE m_background_image (id INTEGER NOT NULL, type INTEGER NOT NULL, name TEXT NOT NULL, hint TEXT NOT NULL, background_asset_path TEXT, thumbnail_asset_path TEXT, display_priority INTEGER NOT NULL, story_type INTEGER, story_id INTEGER, released_at INTEGER NOT NULL);
 INSERT INTO m_background_image VALUES (1, 1, 'master.background_name_1', 'master.background_hint_1', 'bg/home/1', 'bg/home/1_thumb', 1, NULL, NULL, 1700000000);
 CREATE TABLE m_card (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, suit_id INTEGER NOT NULL, leader_skill_id INTEGER, follower_skill_id INTEGER, rarity INTEGER NOT NULL, live_attribute INTEGER NOT NULL, name TEXT NOT NULL, album_no INTEGER, can_expend INTEGER NOT NULL, content_flow_id INTEGER NOT NULL, add_ability_id INTEGER NOT NULL, gacha_background_asset_path TEXT, released_at INTEGER NOT NULL);
-INSERT INTO m_card VALUES (1001, 1, 1, 1, 1, 4, 1, 'master.card_name_1001', 1001, 1, 1, 1, NULL, 1700000000);
-INSERT INTO m_card VALUES (1002, 1, 1, 1, 1, 2, 2, 'master.card_name_1002', 1002, 1, 1, 1, NULL, 1700000000);
-INSERT INTO m_card VALUES (2001, 2, 2, 1, 1, 3, 3, 'master.card_name_2001', 2001, 1, 1, 1, NULL, 1700000000);
+INSERT INTO m_card VALUES (1001, 1, 1, 1, 1, 4, 1, 'master.card_name_1001', 1001, 1, 1, 1, 'card/gacha_bg/1001', 1700000000);
+INSERT INTO m_card VALUES (1002, 1, 1, 1, 1, 2, 2, 'master.card_name_1002', 1002, 1, 1, 1, 'card/gacha_bg/1002', 1700000000);
+INSERT INTO m_card VALUES (2001, 2, 2, 1, 1, 3, 3, 'master.card_name_2001', 2001, 1, 1, 1, 'card/gacha_bg/2001', 1700000000);
 CREATE TABLE m_card_ability_type_setting (card_ability_type INTEGER NOT NULL, name TEXT NOT NULL);
 INSERT INTO m_card_ability_type_setting VALUES (1, 'master.ability_name_1');
 INSERT INTO m_card_ability_type_setting VALUES (2, 'master.ability_name_2');
@@ -32,6 +32,9 @@ INSERT INTO m_card_image VALUES (2001, 1, 'card/2001/1/thumb_s', 'card/2001/1/th
 INSERT INTO m_card_image VALUES (2001, 2, 'card/2001/2/thumb_s', 'card/2001/2/thumb_s_bg', 'card/2001/2/card', 'card/2001/2/card_s', 'card/2001/2/idol');
 CREATE TABLE m_card_image_center_idol (card_id INTEGER NOT NULL, step INTEGER NOT NULL, offset_x_to_fix_rate INTEGER NOT NULL, offset_y_to_fix_rate INTEGER NOT NULL, scale_to_fix_rate INTEGER NOT NULL, degree_to_fix_rate INTEGER NOT NULL);
 CREATE TABLE m_card_image_gacha_result (card_id INTEGER NOT NULL, step INTEGER NOT NULL, offset_x_to_fix_rate INTEGER NOT NULL, offset_y_to_fix_rate INTEGER NOT NULL, scale_to_fix_rate INTEGER NOT NULL, degree_to_fix_rate INTEGER NOT NULL);
+INSERT INTO m_card_image_gacha_result VALUES (1001, 1, 0, 0, 10000, 0);
+INSERT INTO m_card_image_gacha_result VALUES (1002, 1, 0, 0, 10000, 0);
+INSERT INTO m_card_image_gacha_result VALUES (2001, 1, 0, 0, 10000, 0);
 CREATE TABLE m_card_image_live_cutin (card_id INTEGER NOT NULL, step INTEGER NOT NULL, offset_x_to_fix_rate INTEGER NOT NULL, offset_y_to_fix_rate INTEGER NOT NULL, scale_to_fix_rate INTEGER NOT NULL, degree_to_fix_rate INTEGER NOT NULL);
 INSERT INTO m_card_image_live_cutin VALUES (1001, 1, 0, 0, 10000, 0);
 INSERT INTO m_card_image_live_cutin VALUES (1001, 2, 0, 0, 10000, 0);
@@ -85,6 +88,7 @@ INSERT INTO m_card_rarity_setting VALUES (3, 2, 5, 300, 30, 3, 3, 'master.rarity
 INSERT INTO m_card_rarity_setting VALUES (4, 3, 5, 400, 40, 3, 4, 'master.rarity_text_4', 5);
 INSERT INTO m_card_rarity_setting VALUES (5, 3, 5, 500, 50, 3, 5, 'master.rarity_text_5', 5);
 CREATE TABLE m_card_special_voice (id INTEGER NOT NULL, special_voice_cue TEXT NOT NULL, special_voice_text TEXT NOT NULL);
+INSERT INTO m_card_special_voice VALUES (1001, 'vox_otoya_1001001', 'master.card_special_voice_1001');
 CREATE TABLE m_content_unlock_item (id INTEGER NOT NULL, live_attribute INTEGER NOT NULL, name TEXT NOT NULL, item_rarity INTEGER NOT NULL, thumbnail_asset_path TEXT NOT NULL, inline_image_tag TEXT NOT NULL, display_priority INTEGER NOT NULL, description TEXT NOT NULL);
 CREATE TABLE m_custom_tag (id INTEGER NOT NULL, tag_name TEXT NOT NULL, start_tag TEXT NOT NULL, close_tag TEXT NOT NULL, empty_element_tag_text TEXT NOT NULL);
 INSERT INTO m_custom_tag VALUES (1, 'em', '<color=#ff3366>', '</color>', 'master.custom_tag_em');

@@ -56,7 +56,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             this.Advance();
-            return new AnimatorStateInfo(this.stateName, this.stateTime / StateLength, StateLength);
+            return new AnimatorStateInfo(this.stateName, this.stateTime / StateLength, StateLength, this);
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -64,6 +64,20 @@ namespace UnityEngine
             AnimationClip clip = new AnimationClip();
             clip.name = this.stateName;
             return new[] { new AnimatorClipInfo(clip) };
+        }
+
+        // The default state, entered when the animator started: its clock has run since.
+        internal void EnterDefault(string name)
+        {
+            this.Advance();
+            if (this.stateName.Length == 0)
+            {
+                this.stateName = name;
+                if (!playing.Contains(this))
+                {
+                    playing.Add(this);
+                }
+            }
         }
 
         private void Enter(string name, float normalizedTime)

@@ -1,13 +1,17 @@
-// Stands in for Unity's UnityEngine.AnimatorStateInfo: the current state of an Animator layer.
+// Stands in for Unity's UnityEngine.AnimatorStateInfo: the current state of an Animator layer. Before any state
+// is entered the animator stands in its controller's default state, which a blank controller takes to be the
+// first state asked for.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
         private readonly string name;
+        private readonly Animator animator;
 
-        internal AnimatorStateInfo(string name, float normalizedTime, float length)
+        internal AnimatorStateInfo(string name, float normalizedTime, float length, Animator animator = null)
         {
             this.name = name;
+            this.animator = animator;
             this.normalizedTime = normalizedTime;
             this.length = length;
         }
@@ -18,6 +22,11 @@ namespace UnityEngine
 
         public bool IsName(string name)
         {
+            if (this.name.Length == 0 && this.animator != null && !string.IsNullOrEmpty(name))
+            {
+                this.animator.EnterDefault(name);
+                return true;
+            }
             return this.name == name || (this.name.Length > 0 && name.EndsWith("." + this.name));
         }
     }

@@ -13,6 +13,8 @@ namespace UnityEngine
         internal bool asset;
         // The copy of a blank prefab asset: what it is asked for is its own, not met with the scene's.
         internal bool prefabCopy;
+        // A blank element of a designer's array: its references are its own too.
+        internal bool ownReferences;
         internal int sceneHandle;
         private RectTransform rectTransform;
 

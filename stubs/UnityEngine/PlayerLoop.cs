@@ -115,6 +115,16 @@ namespace UnityEngine
             return c;
         }
 
+        // A script that a copy of a blank prefab is found to hold woke with the copy, active or not since.
+        internal static void WakeAsInstantiated(Component c)
+        {
+            MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null && !mb.destroyed && !mb.awoken && mb.owner.InScene)
+            {
+                Awake(mb);
+            }
+        }
+
         private static void Awake(MonoBehaviour mb)
         {
             mb.awoken = true;

@@ -3,8 +3,8 @@
 // would fill them: a blank placeholder object under the holder, named after the field, holding a new component
 // of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
 // meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
-// components of that element type, and those the scene leaves short (a designer's GameObject[] of frames, a
-// prefab's own texts) are filled up with blank placeholders to DesignerLength elements;
+// components of that element type (a sub-scene's: its own), and those the scene leaves short (a designer's GameObject[] of frames, a
+// prefab's own texts) are filled up with blank placeholders to DesignerLength elements, each with its own references;
 // null strings become "" and serializable classes are made, as Unity's deserialiser does.
 using System;
 using System.Collections;
@@ -55,18 +55,24 @@ namespace UnityEngine
             {
                 return null;
             }
+            Component c;
             PlayerLoop.BeginDeferred();
             try
             {
-                Component c = PlayerLoop.AddComponent(go, concrete, true);
+                c = PlayerLoop.AddComponent(go, concrete, true);
                 Fill(c, go, 1);
                 FillLists();
-                return c;
             }
             finally
             {
                 PlayerLoop.EndDeferred();
             }
+            // In a copy of a blank prefab it was in the prefab, so it woke when the copy was made.
+            if (InBlankPrefabCopy(go))
+            {
+                PlayerLoop.WakeAsInstantiated(c);
+            }
+            return c;
         }
 
         private static void Fill(object target, GameObject holder, int depth)
@@ -122,7 +128,7 @@ namespace UnityEngine
             }
         }
 
-        private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth)
+        private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth, bool own = false)
         {
             if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
             {
@@ -159,13 +165,18 @@ namespace UnityEngine
             {
                 return existing;
             }
-            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash").
-            GameObject child = new GameObject(char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
+            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash"); a part
+            // saved inactive (a sub-scene) after its script, as the root finds it by name (top -> "GachaTop").
+            bool inactive = shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
+            GameObject child = new GameObject(inactive ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
             child.placeholder = true;
+            child.ownReferences = own;
             child.transform.SetParent(holder.transform, false);
-            if (shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete))
+            if (inactive)
             {
+                // a sub-scene is laid out on its own canvas
                 child.SetActive(false);
+                PlayerLoop.AddComponent(child, typeof(Canvas), false);
             }
             Object made;
             if (concrete == typeof(GameObject))
@@ -201,8 +212,13 @@ namespace UnityEngine
                 Type element = SerializedFields.ListElementType(f.FieldType);
                 List<Object> found = new List<Object>();
                 bool scene = element != typeof(GameObject) && (holder == null || InSceneProper(holder));
+                GameObject part = PartOf(holder);
                 foreach (GameObject go in scene ? PlayerLoop.AllGameObjects() : Enumerable.Empty<GameObject>())
                 {
+                    if (part != null && !Under(go.transform, part.transform))
+                    {
+                        continue;
+                    }
                     foreach (Component c in go.components)
                     {
                         if (!c.destroyed && element.IsInstanceOfType(c) && !ReferenceEquals(c, target))
@@ -213,7 +229,7 @@ namespace UnityEngine
                 }
                 for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth; i++)
                 {
-                    Object blank = MakeReference(element, f.Name + i, holder, depth);
+                    Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
                     {
                         break;
@@ -240,13 +256,48 @@ namespace UnityEngine
             }
         }
 
-        // In a scene and not within a copy of a blank prefab, whose references are its own.
+        // The scene part (a sub-scene saved inactive) that holds the object, or null: its arrays hold its own parts.
+        private static GameObject PartOf(GameObject holder)
+        {
+            for (Transform t = holder == null || EngineHost.InactiveInScene == null ? null : holder.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.components.Any(c => EngineHost.InactiveInScene.IsInstanceOfType(c)))
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        private static bool InBlankPrefabCopy(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.prefabCopy)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static bool Under(Transform t, Transform ancestor)
+        {
+            while (t != null && t != ancestor)
+            {
+                t = t.parent;
+            }
+            return t != null;
+        }
+
+        // In a scene and not within a copy of a blank prefab (or a blank element of a designer's array), whose
+        // references are its own.
         private static bool InSceneProper(GameObject holder)
         {
             bool shared = holder.InScene;
             for (Transform t = holder.transform; t != null && shared; t = t.parent)
             {
-                shared = !t.gameObject.prefabCopy;
+                shared = !t.gameObject.prefabCopy && !t.gameObject.ownReferences;
             }
             return shared;
         }

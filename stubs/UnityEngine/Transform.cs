@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.Transform: position, rotation and scale of a GameObject, and the hierarchy
-// (parent, ordered children, paths).
+// (parent, ordered children, paths). Find on a copy of a blank prefab makes the blank children it is asked for.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -197,6 +197,14 @@ namespace UnityEngine
                         break;
                     }
                 }
+                if (next == null && InBlankPrefabCopy(current))
+                {
+                    // A blank prefab's copy holds the children its scripts look up by path, blank.
+                    GameObject made = new GameObject(part);
+                    made.placeholder = true;
+                    made.transform.SetParent(current, false);
+                    next = made.transform;
+                }
                 if (next == null)
                 {
                     return null;
@@ -204,6 +212,22 @@ namespace UnityEngine
                 current = next;
             }
             return current;
+        }
+
+        private static bool InBlankPrefabCopy(Transform t)
+        {
+            if (!t.owner.placeholder)
+            {
+                return false;
+            }
+            for (; t != null; t = t.parentTransform)
+            {
+                if (t.owner.prefabCopy)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public int GetSiblingIndex()

@@ -1,5 +1,6 @@
 // Stands in for Jigbox.Components.ToggleGroup: keeps one of its toggles on. Turning a toggle on turns the others
-// off, sets ActiveToggleIndex and raises OnActiveToggleChangedDelegates with the index.
+// off, sets ActiveToggleIndex and raises OnActiveToggleChangedDelegates with the index. A group holding no toggle
+// stands at index 0.
 using System;
 using System.Collections.Generic;
 using Jigbox.Delegatable;
@@ -16,9 +17,11 @@ namespace Jigbox.Components
         private int activeToggleIndex = -1;
         private bool changing;
 
+        // A group left without toggles here (the scene's own are not filled) stands at its first, as a designer
+        // leaves a tab group, until it is set.
         public int ActiveToggleIndex
         {
-            get { return this.activeToggleIndex; }
+            get { return this.activeToggleIndex < 0 && this.toggles.Count == 0 ? 0 : this.activeToggleIndex; }
         }
 
         public DelegatableList OnActiveToggleChangedDelegates

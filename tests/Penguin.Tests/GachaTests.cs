@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
+using Penguin.View.Gacha;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Draw gacha: a logged-in user past the tutorial goes from the title to the Gacha scene, whose top shows the
+    /// server's gacha; tapping a draw button and confirming sends the draw, the coins go, the animation plays and
+    /// the result shows the drawn card.
+    /// </summary>
+    [Collection("Engine")]
+    public class GachaTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public GachaTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-gacha-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            // the app reads the server settings at its first start; Intro starts once a process
+            SelmeVel.Config.Initialize();
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void ASingleDrawSpendsTheCoinPlaysTheAnimationAndShowsTheDrawnCard()
+        {
+            BootAndLogIn(100L);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Gacha);
+            var gacha = RunUntilFound<Penguin.View.Gacha.EntryPoint>();
+            RunUntil(() => gacha.CurrentSubScene != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            var top = gacha.GetComponentInChildren<GachaTop>();
+            var coin = top.transform.Find("FreeCoinLabel").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => coin.text == "100");
+            Assert.Equal("50", top.transform.Find("DrawButtons0/Price").GetComponent<Penguin.Extends.LocalizedText>().text);
+
+            this.device.Tap(PathOf(top.transform.Find("DrawButtons0/Button")));
+            var confirm = RunUntilFound<GachaDrawConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => confirm.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => gacha.CurrentSubScene.Info == Penguin.SubSceneInfo.GachaAnimation);
+            Assert.Equal(50L, this.server.Api.User.Status["free_sns_coin"]);
+            Assert.Single(UserDM.UserCardById);
+
+            // the animation waits for a touch to start and another on the card; the user taps it through
+            var touch = RunUntilFound<GachaAnimationTouch>();
+            RunUntil(() =>
+            {
+                if (touch.TouchButton.Clickable)
+                {
+                    this.device.Tap(PathOf(touch.TouchButton.transform));
+                }
+                return gacha.CurrentSubScene.Info == Penguin.SubSceneInfo.GachaResult;
+            });
+            var card = RunUntilFound<Penguin.View.Common.Card.Card>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+
+            // the drawn card is shown with its rarity and its idol's name
+            var drawn = Penguin.DM.Dbapi.CardMaster.Get(UserDM.UserCardById.Values.Single().CardMasterId);
+            Assert.True(card.transform.Find("RarityIconList" + ((int)drawn.Rarity - 1)).gameObject.activeSelf);
+            Assert.True(card.transform.Find("NameImageList" + (drawn.IdolId - 1)).gameObject.activeSelf);
+            Assert.Equal(50, UserDM.FreeSnsCoin);
+        }
+
+        private void BootAndLogIn(long freeSnsCoin)
+        {
+            // the title waits for a new user to start new or recover; closing that leaves it idle
+            Assert.True(this.device.Start("Intro"));
+            var select = RunUntilFound<Penguin.View.Title.UserDataRecoverySelectDialog>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => select.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(select.transform.Find("CloseButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            this.server.Api.User.Status["tutorial_end_at"] = 1L;
+            this.server.Api.User.Status["free_sns_coin"] = freeSnsCoin;
+            State.Set(new StateObject(login));
+            State.Inst.UserModel.UserStatus.TutorialEndAt = 1L;
+        }
+
+        private T RunUntilFound<T>() where T : UnityEngine.Object
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            return found;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
