@@ -93,7 +93,8 @@ namespace UnityEngine
                     {
                         if (required != null && go.GetComponent(required) == null)
                         {
-                            AddComponent(go, required, true);
+                            // an abstract requirement is met by a concrete kind of it, as the scene's object holds
+                            AddComponent(go, required.IsAbstract ? SceneFiller.Concrete(required) : required, true);
                         }
                     }
                 }

@@ -302,7 +302,9 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name, or null.
+        // The concrete subtype of an abstract script type bearing the given name (or, for a variant of a prefab
+        // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
+        // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
         {
             Type[] candidates;
@@ -314,7 +316,15 @@ namespace UnityEngine
             {
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
-            return candidates.FirstOrDefault(t => t.Name == name && type.IsAssignableFrom(t) && !t.IsAbstract);
+            Type[] kinds = candidates.Where(t => type.IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+            Type exact = kinds.FirstOrDefault(t => t.Name == name);
+            if (exact != null || type.IsInterface)
+            {
+                return exact;
+            }
+            Type[] longer = kinds.Where(t => t.Name.StartsWith(name, StringComparison.Ordinal)).ToArray();
+            return kinds.Where(t => name.StartsWith(t.Name, StringComparison.Ordinal)).OrderByDescending(t => t.Name.Length).FirstOrDefault()
+                ?? (longer.Length == 1 ? longer[0] : null);
         }
 
         // The type to make for a field: the type itself when it can be made, else a known engine stand-in

@@ -17,7 +17,8 @@ namespace Penguin.Tests
     /// <summary>
     /// Draw gacha: a logged-in user past the tutorial goes from the title to the Gacha scene, whose top shows the
     /// server's gacha; tapping a draw button and confirming sends the draw, the coins go, the animation plays and
-    /// the result shows the drawn card.
+    /// the result shows the drawn card. Shop: a paid product's order reaches the server, the pay channel answers
+    /// unpaid and the shop says the purchase failed.
     /// </summary>
     [Collection("Engine")]
     public class GachaTests : IDisposable
@@ -85,6 +86,44 @@ namespace Penguin.Tests
             Assert.True(card.transform.Find("RarityIconList" + ((int)drawn.Rarity - 1)).gameObject.activeSelf);
             Assert.True(card.transform.Find("NameImageList" + (drawn.IdolId - 1)).gameObject.activeSelf);
             Assert.Equal(50, UserDM.FreeSnsCoin);
+        }
+
+        [Fact]
+        public void APaidProductInTheShopStaysUnpaidAndTheShopSaysSo()
+        {
+            BootAndLogIn(0L);
+            // paid coin is sold to a linked account: the user links a KC account and logs in again
+            this.server.Api.User.KcUserName = "penguin";
+            LogIn();
+
+            Penguin.View.Shop.ShopDialog.Open(Penguin.DM.Dbapi.ProductCategory.VirtualMoney);
+            Penguin.View.Shop.ShopItem item = null;
+            RunUntil(() => (item = UnityEngine.Object.FindObjectsOfType<Penguin.View.Shop.ShopItem>().FirstOrDefault(i => i.transform.Find("Price").GetComponent<Jigbox.Components.TextView>().Text == "¥120")) != null);
+            this.device.Tap(PathOf(item.transform.Find("SelectButton")));
+            var prePay = RunUntilFound<Penguin.View.Shop.PrePayPanel>();
+            var dialog = prePay.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            Assert.Equal("￥120", prePay.transform.Find("ItemPrice").GetComponent<UnityEngine.UI.Text>().text);
+
+            // the order reaches the server; the pay channel answers unpaid, and the shop says the purchase failed
+            var orders = ShopHandlers.OrderCount;
+            this.device.Tap(PathOf(prePay.transform.Find("SureBtn")));
+            var failed = LocaleDM.GetText("shop", "ui_View_Shop_ShopItem_2");
+            Assert.Equal("The purchase failed.", failed);
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Penguin.View.Common.MessageDialogItem>().Any(m => m.GetComponentInChildren<Jigbox.Components.TextView>().Text == failed));
+            RunUntil(() => prePay == null && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal(orders + 1, ShopHandlers.OrderCount);
+            Assert.Equal(0L, this.server.Api.User.Status["apple_sns_coin"]);
+            Assert.Equal(0, UserDM.BillingSnsCoin);
+        }
+
+        private void LogIn()
+        {
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+            State.Inst.UserModel.UserStatus.TutorialEndAt = 1L;
         }
 
         private void BootAndLogIn(long freeSnsCoin)

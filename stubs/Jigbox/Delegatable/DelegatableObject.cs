@@ -90,7 +90,7 @@ namespace Jigbox.Delegatable
             }
             catch (TargetInvocationException e)
             {
-                throw e.InnerException ?? e;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
             }
         }
     }

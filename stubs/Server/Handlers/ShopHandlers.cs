@@ -1,6 +1,7 @@
 // Stand-in server: /shop/fetchShopProductList. The catalogue of each category: sns coin for money (the paid
 // purchase itself stays unpaid: no store answers here), live point recovery, gacha points and story keys for sns
 // coin; the user's billing info (no purchase limit, nothing bought this month) and no age given yet.
+// /billing/getPayOrder: an order for a product sold for money, which the channel SDK would then pay (none does here).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -12,12 +13,35 @@ namespace Server
         private const long BuyMoney = 1, BuySnsCoin = 2;
         private const long ItemSnsCoin = 2, ItemGachaPoint = 3, ItemLivePoint = 4, ItemStoryMainPoint = 9;
 
+        private static long orders;
+
+        /// <summary>The pay orders made so far.</summary>
+        public static long OrderCount
+        {
+            get { return System.Threading.Interlocked.Read(ref orders); }
+        }
+
         public static void Register(ApiHandlers api)
         {
+            api.Handlers["/billing/getPayOrder"] = req => PayOrder(api, req);
             api.Handlers["/shop/fetchShopProductList"] = req => Answer.Ok(new Dictionary<string, object> {
                 { "product_list", Products(JobHandlers.Long(req, "category")) },
                 { "user_billing_info", new Dictionary<string, object> { { "purchase_limit", null }, { "purchased_sns_coin_in_this_month", 0L } } },
                 { "age", null },
+            });
+        }
+
+        private static Answer PayOrder(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var product = Products(VirtualMoney).Cast<Dictionary<string, object>>().FirstOrDefault(p => p["id"].ToString() == (string)req["product_id"]);
+            if (product == null)
+            {
+                return JobHandlers.Error("shop.m_shop_purchase_error");
+            }
+            var order = System.Threading.Interlocked.Increment(ref orders);
+            return Answer.Ok(new Dictionary<string, object> {
+                { "order_id", "order_" + api.User.UserId + "_" + order },
+                { "extension", "product=" + product["platform_product_id"] + "&price=" + product["price"] + "&pay_type=" + req["pay_type"] },
             });
         }
 
