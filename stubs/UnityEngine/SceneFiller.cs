@@ -3,9 +3,10 @@
 // would fill them: a blank placeholder object under the holder, named after the field, holding a new component
 // of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
 // meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
-// components of that element type (a sub-scene's: its own), and those the scene leaves short (a designer's GameObject[] of frames, a
-// prefab's own texts) are filled up with blank placeholders to DesignerLength elements, each with its own references;
-// null strings become "" and serializable classes are made, as Unity's deserialiser does.
+// components of that element type (a sub-scene's: its own), and those the scene leaves short (a designer's
+// GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to DesignerLength elements,
+// each with its own references; null strings become "" and serializable classes are made, as Unity's deserialiser
+// does. A sub-scene (saved inactive) is named after its script and stands on its own canvas.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -58,6 +58,7 @@ namespace Penguin.Tests
             var top = gacha.GetComponentInChildren<GachaTop>();
             var coin = top.transform.Find("FreeCoinLabel").GetComponent<Penguin.Extends.LocalizedText>();
             RunUntil(() => coin.text == "100");
+            Assert.Equal("Draw 1", top.transform.Find("DrawButtons0/Label").GetComponent<Penguin.Extends.LocalizedText>().text);
             Assert.Equal("50", top.transform.Find("DrawButtons0/Price").GetComponent<Penguin.Extends.LocalizedText>().text);
 
             this.device.Tap(PathOf(top.transform.Find("DrawButtons0/Button")));

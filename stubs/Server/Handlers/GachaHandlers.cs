@@ -82,7 +82,7 @@ namespace Server
                 { "gacha_pay", new Dictionary<string, object> { { "pay_type", 1L }, { "pay_id", null } } },
                 { "gacha_visual", new Dictionary<string, object> {
                     { "gacha_movie_list", new List<object>() },
-                    { "name", "gacha.name_1" },
+                    { "name", "Penguin Gacha" },
                     { "tab_on_image_asset_path", "gacha/1/tab_on" },
                     { "tab_off_image_asset_path", "gacha/1/tab_off" },
                     { "main_image_asset_path", "gacha/1/main" },
@@ -117,7 +117,7 @@ namespace Server
             return new Dictionary<string, object> {
                 { "id", id },
                 { "draw_count", drawCount },
-                { "name", "gacha.draw_" + drawCount },
+                { "name", drawCount == 1 ? "Draw 1" : "Draw " + drawCount },
                 { "is_super_rare_confirm", false },
                 { "select_idol_list", null },
                 { "gacha_limit", null },
