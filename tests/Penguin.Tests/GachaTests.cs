@@ -111,11 +111,21 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(prePay.transform.Find("SureBtn")));
             var failed = LocaleDM.GetText("shop", "ui_View_Shop_ShopItem_2");
             Assert.Equal("The purchase failed.", failed);
-            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Penguin.View.Common.MessageDialogItem>().Any(m => m.GetComponentInChildren<Jigbox.Components.TextView>().Text == failed));
+            Penguin.View.Common.MessageDialogItem message = null;
+            RunUntil(() => (message = UnityEngine.Object.FindObjectsOfType<Penguin.View.Common.MessageDialogItem>().FirstOrDefault(m => m.GetComponentInChildren<Jigbox.Components.TextView>().Text == failed)) != null);
             RunUntil(() => prePay == null && !Penguin.Loader.AssetLoader.IsLoading);
             Assert.Equal(orders + 1, ShopHandlers.OrderCount);
             Assert.Equal(0L, this.server.Api.User.Status["apple_sns_coin"]);
             Assert.Equal(0, UserDM.BillingSnsCoin);
+
+            // the user dismisses the message and leaves the shop
+            var messageDialog = message.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => messageDialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(messageDialog.transform.Find("YesButton")));
+            var shop = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.FullScreenDialog>();
+            RunUntil(() => messageDialog == null);
+            this.device.Tap(PathOf(shop.transform.Find("BackButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
         }
 
         private void LogIn()
