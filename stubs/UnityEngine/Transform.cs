@@ -1,5 +1,6 @@
 // Stands in for Unity's UnityEngine.Transform: position, rotation and scale of a GameObject, and the hierarchy
-// (parent, ordered children, paths). Find on a blank placeholder answers a blank child of that name.
+// (parent, ordered children, paths). Find on a blank placeholder or a copy of a blank prefab makes the blank
+// children it is asked for.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -197,13 +198,13 @@ namespace UnityEngine
                         break;
                     }
                 }
-                if (next == null && current.owner.placeholder)
+                if (next == null && (current.owner.placeholder || InBlankPrefabCopy(current)))
                 {
-                    // A blank placeholder holds the children its designer gave it, blank ("Default", "Selected").
-                    GameObject blank = new GameObject(part);
-                    blank.placeholder = true;
-                    blank.transform.SetParent(current, false);
-                    next = blank.transform;
+                    // A blank placeholder or prefab copy holds the children its scripts look up by path, blank.
+                    GameObject made = new GameObject(part);
+                    made.placeholder = true;
+                    made.transform.SetParent(current, false);
+                    next = made.transform;
                 }
                 if (next == null)
                 {
@@ -212,6 +213,22 @@ namespace UnityEngine
                 current = next;
             }
             return current;
+        }
+
+        private static bool InBlankPrefabCopy(Transform t)
+        {
+            if (!t.owner.placeholder)
+            {
+                return false;
+            }
+            for (; t != null; t = t.parentTransform)
+            {
+                if (t.owner.prefabCopy)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public int GetSiblingIndex()
