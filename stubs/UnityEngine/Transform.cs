@@ -1,6 +1,6 @@
 // Stands in for Unity's UnityEngine.Transform: position, rotation and scale of a GameObject, and the hierarchy
 // (parent, ordered children, paths). Find on a blank placeholder or a copy of a blank prefab makes the blank
-// children it is asked for.
+// children it is asked for; on a placeholder it finds a label through the frame it stands in.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -196,6 +196,18 @@ namespace UnityEngine
                     {
                         next = child;
                         break;
+                    }
+                }
+                if (next == null && current.owner.placeholder)
+                {
+                    // a blank label stands in a frame of its own (SceneFiller): the path names the label
+                    foreach (Transform frame in current.children)
+                    {
+                        if (frame.owner.name == part + "Frame" && frame.children.Count == 1 && frame.children[0].owner.name == part)
+                        {
+                            next = frame.children[0];
+                            break;
+                        }
                     }
                 }
                 if (next == null && (current.owner.placeholder || InBlankPrefabCopy(current)))
