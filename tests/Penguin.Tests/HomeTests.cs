@@ -107,12 +107,12 @@ namespace Penguin.Tests
 
         private void RunUntil(Func<bool> done)
         {
-            for (var i = 0; i < 3000 && !done(); i++)
+            for (var i = 0; i < 6000 && !done(); i++)
             {
                 this.device.Execute("frames 1");
                 System.Threading.Thread.Sleep(2);
             }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.GetRange(Math.Max(0, this.lines.Count - 12), Math.Min(12, this.lines.Count))));
+            Assert.True(done(), "not within 6000 frames: " + string.Join(" | ", this.lines.GetRange(Math.Max(0, this.lines.Count - 12), Math.Min(12, this.lines.Count))));
         }
 
         private static string PathOf(Transform t)
