@@ -1,7 +1,9 @@
 // Stands in for Unity's asset files: makes the blank asset of a type that Resources and asset bundles answer.
 // A prefab is a placeholder GameObject kept out of the scene (never woken, never found); scriptable objects get
-// their serialized fields made as on load.
+// their serialized fields made as on load. A text asset is read from the game's shipped files when there is one
+// (resources/ of the repository, copied beside the program as Resources/: the path with .txt, .json or .bytes).
 using System;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -24,7 +26,7 @@ namespace UnityEngine
             }
             if (type == typeof(TextAsset))
             {
-                return new TextAsset(string.Empty) { name = name };
+                return new TextAsset(ShippedText(path)) { name = name };
             }
             Type concrete = SceneFiller.Concrete(type);
             if (concrete == null)
@@ -36,6 +38,19 @@ namespace UnityEngine
             blank.placeholder = true;
             SceneFiller.FillAsset(blank);
             return blank;
+        }
+
+        private static string ShippedText(string path)
+        {
+            foreach (string extension in new[] { ".txt", ".json", ".bytes" })
+            {
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", (path ?? string.Empty) + extension);
+                if (File.Exists(file))
+                {
+                    return File.ReadAllText(file);
+                }
+            }
+            return string.Empty;
         }
     }
 }

@@ -93,7 +93,8 @@ namespace UnityEngine
                     {
                         if (required != null && go.GetComponent(required) == null)
                         {
-                            AddComponent(go, required, true);
+                            // an abstract requirement: the scene's designer gave a concrete one
+                            AddComponent(go, SceneFiller.Concrete(required), true);
                         }
                     }
                 }

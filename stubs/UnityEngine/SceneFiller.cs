@@ -1,6 +1,7 @@
 // Stands in for Unity's scene/prefab deserialisation: scenes and prefabs are not files here, so the serialized
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
-// would fill them: a blank placeholder object under the holder, named after the field, holding a new component
+// would fill them: a blank placeholder object under the holder, named after the field (a sub-scene after its
+// script), holding a new component
 // of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
 // meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
 // components of that element type, and those the scene leaves short (a designer's GameObject[] of frames, a
@@ -159,11 +160,13 @@ namespace UnityEngine
             {
                 return existing;
             }
-            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash").
-            GameObject child = new GameObject(char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
+            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash"); a
+            // sub-scene after its script (mainChapter -> "MainStoryChapter"), the name its scene looks it up by.
+            bool subScene = shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
+            GameObject child = new GameObject(subScene ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
-            if (shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete))
+            if (subScene)
             {
                 child.SetActive(false);
             }

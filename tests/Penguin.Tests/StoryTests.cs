@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Penguin.DM.SelmeVelDM;
+using Penguin.View.StorySelect;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Read a main-story episode: a logged-in user past the tutorial goes to StorySelect, opens the main story's
+    /// chapter and part, spends a key on the locked episode and reads it on the NovelKit engine to its end; the
+    /// unlock and the read reach the server.
+    /// </summary>
+    [Collection("Engine")]
+    public class StoryTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public StoryTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-story-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void AUserSpendsAKeyOnAnEpisodeAndReadsItToItsEnd()
+        {
+            LogInPastTheTutorial(1);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
+            var top = RunUntilFound<StorySelectTop>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && top.gameObject.activeInHierarchy);
+            this.device.Execute("tree");
+            throw new Exception(string.Join("\n", this.lines));
+        }
+
+        // Boots Intro -> Title through the device, then logs the user in as DMJobTests does; the server's user is
+        // past the tutorial and holds the given keys.
+        private void LogInPastTheTutorial(long keys)
+        {
+            Assert.True(this.device.Start("Intro"));
+            RunUntilFound<Penguin.View.Title.UserDataRecoverySelectDialog>();
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+            var chosen = false;
+            Penguin.DM.TitleDM.UpdateFavoriteIdol(new Penguin.DM.TitleDM.Idol(1), () => chosen = true);
+            RunUntil(() => chosen);
+            this.server.Api.User.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
+            this.server.Api.User.Status["tutorial_end_at"] = 1L;
+            this.server.Api.User.Status["story_main_point"] = keys;
+            DMHttpApi.Logout();
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+        }
+
+        private T RunUntilFound<T>() where T : UnityEngine.Object
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            return found;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
