@@ -36,7 +36,27 @@ namespace Player
             { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
         };
 
+        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
+        // end of the prefab's path in its scene.
+        public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
+        {
+            { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
+            { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
+        };
+
         private static Assembly penguin;
+
+        public static string DesignerName(string path)
+        {
+            foreach (KeyValuePair<string, string> entry in DesignerNames)
+            {
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal))
+                {
+                    return entry.Value;
+                }
+            }
+            return null;
+        }
 
         // The root type of the scene, or null when the scene is unknown or its type is not built.
         public static Type Resolve(string sceneName)
@@ -52,6 +72,7 @@ namespace Player
             }
             // The sub-scenes of a scene are saved inactive: the scene's root activates the one it shows.
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
+            EngineHost.DesignerName = DesignerName;
             return penguin.GetType(typeName, false);
         }
     }

@@ -13,6 +13,11 @@ namespace UnityEngine
         // its root shows when their turn comes): they wake when first activated.
         public static Type InactiveInScene;
 
+        // The name a scene's designer gave a placeholder object, by its path under the scene's sub-scene or root
+        // (e.g. "MainStoryChapter/ListView/ItemPrefab" -> "MainStoryPartCell": a list's cell prefab, named after the
+        // script it holds); null: named after its field.
+        public static Func<string, string> DesignerName;
+
         // Receives each console line of the engine (logs, warnings, errors, exceptions); default: stdout.
         public static Action<string> LogSink = Console.WriteLine;
 

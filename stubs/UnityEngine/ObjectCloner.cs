@@ -46,7 +46,8 @@ namespace UnityEngine
             {
                 copyRoot = CopyTree(sourceRoot, null, map, pairs);
                 copyRoot.name = sourceRoot.name + "(Clone)";
-                copyRoot.prefabCopy = sourceRoot.asset || sourceRoot.prefabCopy;
+                // a copy of a blank object (a prefab asset or a scene's template, e.g. a list's cell prefab) fills its own
+                copyRoot.prefabCopy = sourceRoot.asset || sourceRoot.prefabCopy || sourceRoot.placeholder;
                 foreach (KeyValuePair<Component, Component> pair in pairs)
                 {
                     CopyFields(pair.Key, pair.Value, map, 0);

@@ -1,9 +1,9 @@
 // Stands in for Unity's scene/prefab deserialisation: scenes and prefabs are not files here, so the serialized
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
 // would fill them: a blank placeholder object under the holder, named after the field (a sub-scene after its
-// script), holding a new component
-// of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
-// meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
+// script), holding a new component of the field's type, filled the same way (depth-limited). Within a scene,
+// fields of the same type and name meet at the same object, but each sub-scene and each copy of a blank prefab
+// has its own. Arrays and lists of components get the scene's
 // components of that element type, and those the scene leaves short (a designer's GameObject[] of frames, a
 // prefab's own texts) are filled up with blank placeholders to DesignerLength elements;
 // null strings become "" and serializable classes are made, as Unity's deserialiser does.
@@ -148,7 +148,7 @@ namespace UnityEngine
                 GameObject prefabObject = prefab as GameObject;
                 return prefabObject != null && concrete != typeof(GameObject) ? prefabObject.transform : prefab;
             }
-            string key = concrete.FullName + "/" + fieldName;
+            string key = SubSceneScope(holder) + concrete.FullName + "/" + fieldName;
             Object existing;
             bool shared = InSceneProper(holder);
             // A reference to the scene's own root script (e.g. a controller's entry point) is the root itself.
@@ -163,7 +163,9 @@ namespace UnityEngine
             // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash"); a
             // sub-scene after its script (mainChapter -> "MainStoryChapter"), the name its scene looks it up by.
             bool subScene = shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
-            GameObject child = new GameObject(subScene ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
+            string childName = subScene ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1);
+            string designed = EngineHost.DesignerName == null ? null : EngineHost.DesignerName(PathOf(holder.transform) + "/" + childName);
+            GameObject child = new GameObject(designed ?? childName);
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
             if (subScene)
@@ -241,6 +243,28 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // The sub-scene a holder lies in ("" outside any): each sub-scene has its own objects (two sub-scenes'
+        // lists of the same field name are two lists).
+        private static string SubSceneScope(GameObject holder)
+        {
+            for (Transform t = holder.transform; t != null && EngineHost.InactiveInScene != null; t = t.parent)
+            {
+                foreach (Component c in t.gameObject.components)
+                {
+                    if (EngineHost.InactiveInScene.IsInstanceOfType(c))
+                    {
+                        return t.gameObject.GetInstanceID() + "|";
+                    }
+                }
+            }
+            return string.Empty;
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
         // In a scene and not within a copy of a blank prefab, whose references are its own.

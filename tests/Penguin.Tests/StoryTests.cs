@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Penguin.DM.SelmeVelDM;
 using Penguin.View.StorySelect;
 using Player;
@@ -28,6 +29,7 @@ namespace Penguin.Tests
         {
             Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-story-test"));
             EngineHost.Reset();
+            Jackpot.MainThreadDispatcher.Initialize();
             State.Set((StateObject)null);
             this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
             this.server.Start();
@@ -44,22 +46,45 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void AUserSpendsAKeyOnAnEpisodeAndReadsItToItsEnd()
+        public void AUserOpensTheMainStoryAndSpendsAKeyOnItsFirstEpisode()
         {
             LogInPastTheTutorial(1);
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
-            var top = RunUntilFound<StorySelectTop>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && top.gameObject.activeInHierarchy);
-            this.device.Execute("tree");
-            throw new Exception(string.Join("\n", this.lines));
+            RunUntilFound<StorySelectTop>();
+            RunUntilIdle();
+            this.device.Tap("/EntryPoint/StorySelectTop/MainStoryButton");
+            var part = RunUntilFound<MainStoryPartCell>();
+            RunUntilIdle();
+            this.device.Tap(PathOf(part.transform.Find("CellButton")));
+            RunUntilFound<MainStoryEpisode>();
+            RunUntilIdle();
+            Assert.Equal("Chapter 1", GameObject.Find("/EntryPoint/MainStoryEpisode/TitleText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("1", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
+            this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && confirm.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.StoryMainPoint == 0);
+
+            Assert.Equal(0L, this.server.Api.User.Status["story_main_point"]);
+            Assert.Equal(1, UserDM.UserStoryMainPartById.Values.Single().NewEpisodeNo);
+            Assert.Equal("0", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            // stops here: the unlock sound's end never comes, so the Story scene is not opened yet
         }
 
         // Boots Intro -> Title through the device, then logs the user in as DMJobTests does; the server's user is
         // past the tutorial and holds the given keys.
         private void LogInPastTheTutorial(long keys)
         {
+            // as DMJobTests: the client's config points at this test's server (Intro's restart keeps the last one)
+            SelmeVel.Config.Initialize();
             Assert.True(this.device.Start("Intro"));
-            RunUntilFound<Penguin.View.Title.UserDataRecoverySelectDialog>();
+            // the title asks a new device to start new or recover: the user closes the question
+            var select = RunUntilFound<Penguin.View.Title.UserDataRecoverySelectDialog>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => select.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(select.transform.Find("CloseButton")));
+            RunUntil(() => select == null);
             ServerConfig.ServerMasterDataEndpoint = this.server.Url;
             var updated = false;
             MasterData.Update(GameServer.MasterVersion, () => updated = true);
@@ -84,6 +109,11 @@ namespace Penguin.Tests
             DMHttpApi.Login(res => login = res);
             RunUntil(() => login != null);
             State.Set(new StateObject(login));
+        }
+
+        private void RunUntilIdle()
+        {
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         private T RunUntilFound<T>() where T : UnityEngine.Object
