@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Penguin.DM;
 using Penguin.DM.SelmeVelDM;
 using Penguin.View.StorySelect;
 using Player;
@@ -49,15 +50,7 @@ namespace Penguin.Tests
         public void AUserOpensTheMainStoryAndSpendsAKeyOnItsFirstEpisode()
         {
             LogInPastTheTutorial(1);
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
-            RunUntilFound<StorySelectTop>();
-            RunUntilIdle();
-            this.device.Tap("/EntryPoint/StorySelectTop/MainStoryButton");
-            var part = RunUntilFound<MainStoryPartCell>();
-            RunUntilIdle();
-            this.device.Tap(PathOf(part.transform.Find("CellButton")));
-            RunUntilFound<MainStoryEpisode>();
-            RunUntilIdle();
+            OpenEpisodes();
             Assert.Equal("Chapter 1", GameObject.Find("/EntryPoint/MainStoryEpisode/TitleText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("1", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
             this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
@@ -71,6 +64,51 @@ namespace Penguin.Tests
             Assert.Equal("0", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
             // stops here: the unlock sound's end never comes, so the Story scene is not opened yet
+        }
+
+        [Fact]
+        public void AUserReadsAnUnlockedEpisodeToItsEndOnTheStoryEngine()
+        {
+            LogInPastTheTutorial(1);
+            var part = StorySelectMainDM.GetMainStoryChapterList().SelectMany(c => c.MainStoryParts).First(p => p.ChapterNo == 1);
+            var unlocked = false;
+            StorySelectMainDM.UnlockMainStoryEpisode(StorySelectMainDM.GetMainStoryEpisodeList(part)[0], () => unlocked = true, () => { });
+            RunUntil(() => unlocked);
+            OpenEpisodes();
+            this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
+            RunUntilFound<Penguin.View.Story.StorySubScene>();
+            GameObject text = null;
+            RunUntil(() => (text = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager/AdvWindowManager/Window/TextController/MainText")) != null
+                && text.GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
+
+            // taps on the story go on past its one line to its end, and the story goes back to the episodes
+            var frame = 0;
+            RunUntil(() =>
+            {
+                var screen = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                if (screen != null && frame++ % 60 == 0)
+                {
+                    this.device.Tap(PathOf(screen.transform));
+                }
+                return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect";
+            });
+            RunUntilFound<MainStoryEpisode>();
+            RunUntilIdle();
+            Assert.Equal(1, UserDM.UserStoryMainPartById.Values.Single().ReadEpisodeNo);
+            Assert.Equal(1L, this.server.Api.User.Maps["user_story_main_part_by_id"].OfType<Dictionary<string, object>>().Single()["read_episode_no"]);
+        }
+
+        private void OpenEpisodes()
+        {
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
+            RunUntilFound<StorySelectTop>();
+            RunUntilIdle();
+            this.device.Tap("/EntryPoint/StorySelectTop/MainStoryButton");
+            var part = RunUntilFound<MainStoryPartCell>();
+            RunUntilIdle();
+            this.device.Tap(PathOf(part.transform.Find("CellButton")));
+            RunUntilFound<MainStoryEpisode>();
+            RunUntilIdle();
         }
 
         // Boots Intro -> Title through the device, then logs the user in as DMJobTests does; the server's user is
