@@ -47,7 +47,7 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void AUserOpensTheMainStoryAndSpendsAKeyOnItsFirstEpisode()
+        public void AUserSpendsAKeyOnAnEpisodeAndReadsItToItsEnd()
         {
             LogInPastTheTutorial(1);
             OpenEpisodes();
@@ -62,26 +62,14 @@ namespace Penguin.Tests
             Assert.Equal(0L, this.server.Api.User.Status["story_main_point"]);
             Assert.Equal(1, UserDM.UserStoryMainPartById.Values.Single().NewEpisodeNo);
             Assert.Equal("0", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
-            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
-            // stops here: the unlock sound's end never comes, so the Story scene is not opened yet
-        }
 
-        [Fact]
-        public void AUserReadsAnUnlockedEpisodeToItsEndOnTheStoryEngine()
-        {
-            LogInPastTheTutorial(1);
-            var part = StorySelectMainDM.GetMainStoryChapterList().SelectMany(c => c.MainStoryParts).First(p => p.ChapterNo == 1);
-            var unlocked = false;
-            StorySelectMainDM.UnlockMainStoryEpisode(StorySelectMainDM.GetMainStoryEpisodeList(part)[0], () => unlocked = true, () => { });
-            RunUntil(() => unlocked);
-            OpenEpisodes();
-            this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
+            // the unlocked episode opens on the story engine with its one line
             RunUntilFound<Penguin.View.Story.StorySubScene>();
             GameObject text = null;
             RunUntil(() => (text = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager/AdvWindowManager/Window/TextController/MainText")) != null
                 && text.GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
 
-            // taps on the story go on past its one line to its end, and the story goes back to the episodes
+            // taps on the story go on past its line to its end, and the story goes back to the episodes
             var frame = 0;
             RunUntil(() =>
             {

@@ -1,5 +1,6 @@
 // Stands in for CRI ADX2's CriAtomExPlayer: starts cues (nothing is heard) and keeps the state of its playbacks
-// and its parameters.
+// and its parameters. Cue data is blank, so a cue has no length: a playback of a player with the audio-synced
+// timer (music) runs on the engine's clock until stopped; any other (a sound effect, a voice) ends as it starts.
 using System;
 using System.Collections.Generic;
 
@@ -26,9 +27,11 @@ public class CriAtomExPlayer : IDisposable
     private float volume = 1f;
     private bool loop;
     private CriAtomEx.SoundRendererType rendererType;
+    private readonly bool audioSyncedTimer;
 
     public CriAtomExPlayer(bool enableAudioSyncedTimer)
     {
+        this.audioSyncedTimer = enableAudioSyncedTimer;
     }
 
     public void SetCue(CriAtomExAcb acb, string name)
@@ -46,6 +49,10 @@ public class CriAtomExPlayer : IDisposable
         this.started = true;
         CriPlaybackState state = new CriPlaybackState(this, this.startTimeMs, this.firstBlockIndex, this.paused);
         this.playbacks.Add(state);
+        if (!this.audioSyncedTimer)
+        {
+            state.Remove();
+        }
         return new CriAtomExPlayback(state.id);
     }
 
