@@ -16,8 +16,8 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// Read a main-story episode: a logged-in user past the tutorial goes to StorySelect, opens the main story's
-    /// chapter and part, spends a key on the locked episode and reads it on the NovelKit engine to its end; the
-    /// unlock and the read reach the server.
+    /// chapter and part, spends a key on the first episode and reads it on the NovelKit engine to its end; the
+    /// unlock and the read reach the server. Without a key the unlock is refused.
     /// </summary>
     [Collection("Engine")]
     public class StoryTests : IDisposable
@@ -30,7 +30,6 @@ namespace Penguin.Tests
         {
             Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-story-test"));
             EngineHost.Reset();
-            Jackpot.MainThreadDispatcher.Initialize();
             State.Set((StateObject)null);
             this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
             this.server.Start();
@@ -86,6 +85,26 @@ namespace Penguin.Tests
             Assert.Equal(1L, this.server.Api.User.Maps["user_story_main_part_by_id"].OfType<Dictionary<string, object>>().Single()["read_episode_no"]);
         }
 
+        [Fact]
+        public void WithoutAKeyTheUnlockIsRefusedAndNothingReachesTheServer()
+        {
+            LogInPastTheTutorial(0);
+            OpenEpisodes();
+            this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && confirm.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+
+            // the not-enough-keys dialog offers the lives that give keys; the user says no
+            Penguin.View.Common.Dialog.CommonDialog refused = null;
+            RunUntil(() => confirm == null && (refused = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && refused.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(refused.transform.Find("NoButton")));
+            RunUntil(() => refused == null);
+            Assert.Empty(this.server.Api.User.Maps["user_story_main_part_by_id"]);
+            Assert.Empty(UserDM.UserStoryMainPartById);
+            Assert.Equal("StorySelect", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
+        }
+
         private void OpenEpisodes()
         {
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
@@ -124,8 +143,9 @@ namespace Penguin.Tests
             DMHttpApi.Login(res => login = res);
             RunUntil(() => login != null);
             State.Set(new StateObject(login));
+            // the title's favourite idol (the story select shows the idol), then a tutorial already done
             var chosen = false;
-            Penguin.DM.TitleDM.UpdateFavoriteIdol(new Penguin.DM.TitleDM.Idol(1), () => chosen = true);
+            TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
             RunUntil(() => chosen);
             this.server.Api.User.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
             this.server.Api.User.Status["tutorial_end_at"] = 1L;
