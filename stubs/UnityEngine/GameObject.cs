@@ -13,6 +13,8 @@ namespace UnityEngine
         internal bool asset;
         // The copy of a blank prefab asset: what it is asked for is its own, not met with the scene's.
         internal bool prefabCopy;
+        // A blank element of a designer's array: its references are its own too.
+        internal bool ownReferences;
         internal int sceneHandle;
         private RectTransform rectTransform;
 
@@ -128,8 +130,8 @@ namespace UnityEngine
             }
             if (this.placeholder && (type.IsInterface || typeof(Component).IsAssignableFrom(type) && type.IsAbstract))
             {
-                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base, a
-                // MainStoryPartCell(Clone) for its ICell).
+                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base,
+                // ShopItem(Clone) for its ICell).
                 type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty));
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)

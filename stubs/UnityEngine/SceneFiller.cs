@@ -1,12 +1,13 @@
 // Stands in for Unity's scene/prefab deserialisation: scenes and prefabs are not files here, so the serialized
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
-// would fill them: a blank placeholder object under the holder, named after the field (a sub-scene after its
-// script), holding a new component of the field's type, filled the same way (depth-limited). Within a scene,
-// fields of the same type and name meet at the same object, but each sub-scene and each copy of a blank prefab
-// has its own. Arrays and lists of components get the scene's
-// components of that element type, and those the scene leaves short (a designer's GameObject[] of frames, a
-// prefab's own texts) are filled up with blank placeholders to DesignerLength elements;
-// null strings become "" and serializable classes are made, as Unity's deserialiser does.
+// would fill them: a blank placeholder object under the holder, named after the field (or as the Player's
+// DesignerName says), holding a new component of the field's type, filled the same way (depth-limited). Within a
+// scene, fields of the same type and name meet at the same object, but each sub-scene and each copy of a blank
+// prefab has its own. Arrays and lists of components get the scene's
+// components of that element type (a sub-scene's: its own), and those the scene leaves short (a designer's
+// GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to DesignerLength elements,
+// each with its own references; null strings become "" and serializable classes are made, as Unity's deserialiser
+// does. A sub-scene (saved inactive) is named after its script and stands on its own canvas.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,18 +57,24 @@ namespace UnityEngine
             {
                 return null;
             }
+            Component c;
             PlayerLoop.BeginDeferred();
             try
             {
-                Component c = PlayerLoop.AddComponent(go, concrete, true);
+                c = PlayerLoop.AddComponent(go, concrete, true);
                 Fill(c, go, 1);
                 FillLists();
-                return c;
             }
             finally
             {
                 PlayerLoop.EndDeferred();
             }
+            // In a copy of a blank prefab it was in the prefab, so it woke when the copy was made.
+            if (InBlankPrefabCopy(go))
+            {
+                PlayerLoop.WakeAsInstantiated(c);
+            }
+            return c;
         }
 
         private static void Fill(object target, GameObject holder, int depth)
@@ -123,7 +130,7 @@ namespace UnityEngine
             }
         }
 
-        private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth)
+        private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth, bool own = false)
         {
             if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
             {
@@ -160,17 +167,21 @@ namespace UnityEngine
             {
                 return existing;
             }
-            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash"); a
-            // sub-scene after its script (mainChapter -> "MainStoryChapter"), the name its scene looks it up by.
-            bool subScene = shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
-            string childName = subScene ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1);
+            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash"); a part
+            // saved inactive (a sub-scene) after its script, as the root finds it by name (top -> "GachaTop").
+            bool inactive = shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
+            string childName = inactive ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1);
+            // a name the scene's designer chose that the code cannot tell (a list's cell prefab after its script)
             string designed = EngineHost.DesignerName == null ? null : EngineHost.DesignerName(PathOf(holder.transform) + "/" + childName);
             GameObject child = new GameObject(designed ?? childName);
             child.placeholder = true;
+            child.ownReferences = own;
             child.transform.SetParent(holder.transform, false);
-            if (subScene)
+            if (inactive)
             {
+                // a sub-scene is laid out on its own canvas
                 child.SetActive(false);
+                PlayerLoop.AddComponent(child, typeof(Canvas), false);
             }
             Object made;
             if (concrete == typeof(GameObject))
@@ -206,8 +217,13 @@ namespace UnityEngine
                 Type element = SerializedFields.ListElementType(f.FieldType);
                 List<Object> found = new List<Object>();
                 bool scene = element != typeof(GameObject) && (holder == null || InSceneProper(holder));
+                GameObject part = PartOf(holder);
                 foreach (GameObject go in scene ? PlayerLoop.AllGameObjects() : Enumerable.Empty<GameObject>())
                 {
+                    if (part != null && !Under(go.transform, part.transform))
+                    {
+                        continue;
+                    }
                     foreach (Component c in go.components)
                     {
                         if (!c.destroyed && element.IsInstanceOfType(c) && !ReferenceEquals(c, target))
@@ -218,7 +234,7 @@ namespace UnityEngine
                 }
                 for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth; i++)
                 {
-                    Object blank = MakeReference(element, f.Name + i, holder, depth);
+                    Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
                     {
                         break;
@@ -249,17 +265,8 @@ namespace UnityEngine
         // lists of the same field name are two lists).
         private static string SubSceneScope(GameObject holder)
         {
-            for (Transform t = holder.transform; t != null && EngineHost.InactiveInScene != null; t = t.parent)
-            {
-                foreach (Component c in t.gameObject.components)
-                {
-                    if (EngineHost.InactiveInScene.IsInstanceOfType(c))
-                    {
-                        return t.gameObject.GetInstanceID() + "|";
-                    }
-                }
-            }
-            return string.Empty;
+            GameObject part = PartOf(holder);
+            return part == null ? string.Empty : part.GetInstanceID() + "|";
         }
 
         private static string PathOf(Transform t)
@@ -267,18 +274,55 @@ namespace UnityEngine
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        // In a scene and not within a copy of a blank prefab, whose references are its own.
+        // The scene part (a sub-scene saved inactive) that holds the object, or null: its arrays hold its own parts.
+        private static GameObject PartOf(GameObject holder)
+        {
+            for (Transform t = holder == null || EngineHost.InactiveInScene == null ? null : holder.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.components.Any(c => EngineHost.InactiveInScene.IsInstanceOfType(c)))
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        private static bool InBlankPrefabCopy(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.prefabCopy)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static bool Under(Transform t, Transform ancestor)
+        {
+            while (t != null && t != ancestor)
+            {
+                t = t.parent;
+            }
+            return t != null;
+        }
+
+        // In a scene and not within a copy of a blank prefab (or a blank element of a designer's array), whose
+        // references are its own.
         private static bool InSceneProper(GameObject holder)
         {
             bool shared = holder.InScene;
             for (Transform t = holder.transform; t != null && shared; t = t.parent)
             {
-                shared = !t.gameObject.prefabCopy;
+                shared = !t.gameObject.prefabCopy && !t.gameObject.ownReferences;
             }
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name, or null.
+        // The concrete subtype of an abstract script type bearing the given name (or, for a variant of a prefab
+        // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
+        // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
         {
             Type[] candidates;
@@ -290,7 +334,15 @@ namespace UnityEngine
             {
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
-            return candidates.FirstOrDefault(t => t.Name == name && type.IsAssignableFrom(t) && !t.IsAbstract);
+            Type[] kinds = candidates.Where(t => type.IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+            Type exact = kinds.FirstOrDefault(t => t.Name == name);
+            if (exact != null || type.IsInterface)
+            {
+                return exact;
+            }
+            Type[] longer = kinds.Where(t => t.Name.StartsWith(name, StringComparison.Ordinal)).ToArray();
+            return kinds.Where(t => name.StartsWith(t.Name, StringComparison.Ordinal)).OrderByDescending(t => t.Name.Length).FirstOrDefault()
+                ?? (longer.Length == 1 ? longer[0] : null);
         }
 
         // The type to make for a field: the type itself when it can be made, else a known engine stand-in

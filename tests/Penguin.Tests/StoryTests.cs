@@ -64,9 +64,9 @@ namespace Penguin.Tests
 
             // the unlocked episode opens on the story engine with its one line
             RunUntilFound<Penguin.View.Story.StorySubScene>();
-            GameObject text = null;
-            RunUntil(() => (text = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager/AdvWindowManager/Window/TextController/MainText")) != null
-                && text.GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
+            Jigbox.NovelKit.AdvWindowTextController window = null;
+            RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
+                && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
 
             // taps on the story go on past its line to its end, and the story goes back to the episodes
             var frame = 0;
