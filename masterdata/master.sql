@@ -295,8 +295,8 @@ CREATE TABLE m_sound_event_cue_mapping (sound_event INTEGER NOT NULL, cue TEXT N
 CREATE TABLE m_still_image (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, number INTEGER NOT NULL, still_asset_path TEXT NOT NULL, thumbnail_asset_path TEXT NOT NULL, story_side_id INTEGER NOT NULL);
 CREATE TABLE m_still_image_acquisition_reward (still_image_acquisition_total INTEGER NOT NULL, item_type INTEGER NOT NULL, item_id INTEGER, item_grade INTEGER, item_amount INTEGER NOT NULL);
 CREATE TABLE m_story_main (chapter_no INTEGER NOT NULL, part_no INTEGER NOT NULL, episode_no INTEGER NOT NULL, title TEXT NOT NULL, file_name TEXT NOT NULL, story_main_point INTEGER NOT NULL, is_debug_tool_active INTEGER NOT NULL);
-INSERT INTO m_story_main VALUES (1, 1, 1, 'master.story_main_1_1_1', 'story/main/1_1_1', 0, 0);
-INSERT INTO m_story_main VALUES (1, 1, 2, 'master.story_main_1_1_2', 'story/main/1_1_2', 1, 0);
+INSERT INTO m_story_main VALUES (1, 1, 1, 'master.story_main_1_1_1', 'story/main/1_1_1', 1, 0);
+INSERT INTO m_story_main VALUES (1, 1, 2, 'master.story_main_1_1_2', 'story/main/1_1_2', 2, 0);
 CREATE TABLE m_story_main_part (id INTEGER NOT NULL, chapter_no INTEGER NOT NULL, part_no INTEGER NOT NULL, live_id INTEGER NOT NULL, clear_difficulty INTEGER NOT NULL, live_display_priority INTEGER NOT NULL, story_name TEXT NOT NULL, summary TEXT NOT NULL, actor TEXT NOT NULL, background_asset_path TEXT NOT NULL);
 INSERT INTO m_story_main_part VALUES (1, 1, 1, 1, 1, 1, 'master.story_main_part_1', 'master.story_main_part_summary_1', 'master.story_main_part_actor_1', 'story/bg/1');
 CREATE TABLE m_story_side (id INTEGER NOT NULL, card_id INTEGER NOT NULL, episode_no INTEGER NOT NULL, file_name TEXT NOT NULL, display_priority INTEGER NOT NULL, idol_love INTEGER NOT NULL, is_debug_tool_active INTEGER NOT NULL);
@@ -305,8 +305,7 @@ CREATE TABLE m_suit (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, model_name T
 INSERT INTO m_suit VALUES (1, 1, 'idol1_suit1', 'live2d/1/moc', 'live2d/1/physics');
 INSERT INTO m_suit VALUES (2, 2, 'idol2_suit1', 'live2d/2/moc', 'live2d/2/physics');
 CREATE TABLE m_suit_texture (id INTEGER NOT NULL, suit_id INTEGER NOT NULL, order_no INTEGER NOT NULL, texture_image_asset_path TEXT NOT NULL);
-INSERT INTO m_suit_texture VALUES (1, 1, 1, 'live2d/1/texture_00');
-INSERT INTO m_suit_texture VALUES (2, 2, 1, 'live2d/2/texture_00');
+INSERT INTO m_suit_texture VALUES (1, 1, 1, 'live2d/1/texture');
 CREATE TABLE m_system_background (idol_id INTEGER NOT NULL, stripe_main_color TEXT NOT NULL, stripe_sub_color TEXT NOT NULL, block_main_color TEXT NOT NULL, block_sub_color TEXT NOT NULL, thumbnail_asset_path TEXT NOT NULL);
 INSERT INTO m_system_background VALUES (1, '#3399ff', '#99ccff', '#3399ff', '#99ccff', 'bg/system/1');
 INSERT INTO m_system_background VALUES (2, '#ff3366', '#ff99aa', '#ff3366', '#ff99aa', 'bg/system/2');
@@ -327,5 +326,6 @@ INSERT INTO m_voice_motion VALUES ('vm_2_wait', 'voice/2/wait', 2000, NULL, 2);
 CREATE TABLE m_voice_motion_condition_card (id INTEGER NOT NULL, card_id INTEGER NOT NULL, voice_motion_id TEXT NOT NULL, voice_condition_stage INTEGER NOT NULL, priority INTEGER NOT NULL);
 CREATE TABLE m_voice_motion_condition_friendship (id INTEGER NOT NULL, from_idol_id INTEGER NOT NULL, to_idol_id INTEGER NOT NULL, voice_motion_id TEXT NOT NULL, friendship_level INTEGER NOT NULL, priority INTEGER NOT NULL);
 CREATE TABLE m_voice_motion_condition_idol (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, condition_type INTEGER NOT NULL, voice_motion_id TEXT NOT NULL, priority INTEGER NOT NULL, love_level_stage INTEGER NOT NULL);
+INSERT INTO m_voice_motion_condition_idol VALUES (1, 1, 38, 'vm_1_wait', 1, 1);
 CREATE TABLE m_voice_motion_message (voice_motion_id TEXT NOT NULL, message TEXT NOT NULL);
 CREATE TABLE m_voice_motion_pattern (voice_motion_id TEXT NOT NULL, motion_pattern_id TEXT NOT NULL, time_ms INTEGER NOT NULL);
