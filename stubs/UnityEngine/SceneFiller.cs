@@ -2,8 +2,8 @@
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
 // would fill them: a blank placeholder object under the holder, named after the field (or as the Player's
 // DesignerName says; a label in a frame of its own), holding a new component of the field's type, filled the
-// same way (depth-limited). Within a scene, fields of the same type and name meet at the same object, but each sub-scene and each copy of a blank
-// prefab has its own. Arrays and lists of components get the scene's
+// same way (depth-limited). Within a scene, fields of the same type and name meet at the same object, but each
+// sub-scene and each copy of a blank prefab has its own. Arrays and lists of components get the scene's
 // components of that element type (a sub-scene's: its own), and those the scene leaves short (a designer's
 // GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to DesignerLength elements,
 // each with its own references; null strings become "" and serializable classes are made, as Unity's deserialiser
