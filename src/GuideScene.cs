@@ -5,10 +5,11 @@ namespace Penguin.DM.Dbapi
     /// </summary>
     public enum GuideScene
     {
-        Undefined = 1,
         None = 2,
-        NONE = 3,
-        Current = 4,
+        // the names the views pass for "the guides of the sub-scene, none in particular" (GuideSceneDM.GetDialogInfo)
+        Undefined = None,
+        NONE = None,
+        Current = None,
         BeginnerMissionAllClear = 5,
         BeginnerMissionEasyLiveCClear = 6,
         BeginnerMissionIdolTouchZoom = 7,

@@ -128,8 +128,9 @@ namespace UnityEngine
             }
             if (this.placeholder && typeof(Component).IsAssignableFrom(type) && (type.IsAbstract || type.IsInterface))
             {
-                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base).
-                type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty));
+                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base), else
+                // the kind a field of that type would get (a BaseButton is a SimpleButton).
+                type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty)) ?? SceneFiller.Concrete(type);
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
             {

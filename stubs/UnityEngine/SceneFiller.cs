@@ -1,11 +1,12 @@
 // Stands in for Unity's scene/prefab deserialisation: scenes and prefabs are not files here, so the serialized
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
 // would fill them: a blank placeholder object under the holder, named after the field, holding a new component
-// of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
-// meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
-// components of that element type, and those the scene leaves short (a designer's GameObject[] of frames, a
-// prefab's own texts) are filled up with blank placeholders to DesignerLength elements;
-// null strings become "" and serializable classes are made, as Unity's deserialiser does.
+// of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name of
+// the root and its parts meet at the same object (what lies within a part is its own); a copy of a blank prefab
+// gets its own, and a field named for a prefab holds a blank prefab asset. A sub-scene is named after its type.
+// Arrays and lists of components get the scene's components of that element type, and those the scene leaves
+// short (a designer's GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to
+// DesignerLength elements; null strings become "" and serializable classes are made, as Unity's deserialiser does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -141,7 +142,8 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (holder == null)
+            // A field named for a prefab (cellPrefab) holds an asset, not an object of the scene.
+            if (holder == null || fieldName.EndsWith("Prefab", StringComparison.Ordinal))
             {
                 Object prefab = AssetFactory.Blank(typeof(Transform).IsAssignableFrom(concrete) ? typeof(GameObject) : concrete, fieldName);
                 GameObject prefabObject = prefab as GameObject;
@@ -149,7 +151,9 @@ namespace UnityEngine
             }
             string key = concrete.FullName + "/" + fieldName;
             Object existing;
-            bool shared = InSceneProper(holder);
+            // References meet among the scene's root and its parts (sub-scenes); what lies within a part (a list
+            // view's scroll rect) is that part's own.
+            bool shared = InSceneProper(holder) && depth <= 1;
             // A reference to the scene's own root script (e.g. a controller's entry point) is the root itself.
             if (shared && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
             {
@@ -159,11 +163,13 @@ namespace UnityEngine
             {
                 return existing;
             }
-            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash").
-            GameObject child = new GameObject(char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
+            // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash"); a
+            // sub-scene after its type, as the scene's sub-scene list knows it (musicSelect -> "LiveMusicSelect").
+            bool subScene = shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
+            GameObject child = new GameObject(subScene ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
-            if (shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete))
+            if (subScene)
             {
                 child.SetActive(false);
             }

@@ -90,7 +90,8 @@ namespace Jigbox.Delegatable
             }
             catch (TargetInvocationException e)
             {
-                throw e.InnerException ?? e;
+                // the handler's own exception, with its stack, as a direct call would throw it
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
             }
         }
     }

@@ -43,6 +43,9 @@ namespace Forfeit
         public static extern int sqlite3_bind_int64(IntPtr stmt, int index, long value);
 
         [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int sqlite3_bind_null(IntPtr stmt, int index);
+
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
         public static extern int sqlite3_bind_text(IntPtr stmt, int index, byte[] value, int n, IntPtr destructor);
 
         [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]

@@ -1,4 +1,7 @@
-// Stand-in server: /live/startPermanent and /live/finishPermanent. Starting a permanent live spends the asked
+// Stand-in server: /live/fetchLiveList, /live/fetchLiveSupporters, /live/startPermanent and /live/finishPermanent.
+// The live list holds no campaign lives: the master data has no campaign schedule (the permanent lives come from
+// the master data itself); the supporters are the other players, and the stand-in keeps none (the client adds
+// its own "no supporter" choice). Starting a permanent live spends the asked
 // live points (at least the m_live_difficulty.live_point) from user_status (live_point_full_at / live_point_broken,
 // as UserDM.GetLivePoint reads them) and answers a transaction id, the notes and the tap scores; finishing the
 // transaction records the play in user_live_difficulty_permanent_by_id (a clear when hp is left) and gives the
@@ -19,6 +22,8 @@ namespace Server
         public static void Register(ApiHandlers api)
         {
             var transactions = new Dictionary<long, Dictionary<string, object>>();
+            api.Handlers["/live/fetchLiveList"] = req => Answer.Ok(new Dictionary<string, object> { { "live_campaign_list", new List<object>() } });
+            api.Handlers["/live/fetchLiveSupporters"] = req => Answer.Ok(new Dictionary<string, object> { { "supporters", new List<object>() } });
             api.Handlers["/live/startPermanent"] = req => Start(api, transactions, req);
             api.Handlers["/live/finishPermanent"] = req => Finish(api, transactions, req);
         }

@@ -112,7 +112,11 @@ namespace SelmeVel
             for (var i = 0; i < args.Length; i++)
             {
                 var arg = args[i];
-                if (arg is string)
+                if (arg == null)
+                {
+                    Check(Sqlite3.sqlite3_bind_null(stmt, i + 1), "sqlite3_bind_null");
+                }
+                else if (arg is string)
                 {
                     BindString(stmt, i + 1, (string)arg);
                 }
