@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
 using Player;
 using SelmeVel;
 using SelmeVel.Structure;
@@ -34,6 +35,8 @@ namespace Penguin.Tests
             PlayerPrefs.DeleteAll();
             this.device = new Device(this.lines.Add) { RealTime = false };
             this.device.Configure(this.server.Url);
+            // the device's settings as a fresh start reads them (Intro only restarts once it has initialised)
+            SelmeVel.Config.Initialize();
             File.Delete("/tmp/live-ex.txt");
             var seen = new HashSet<string>();
             Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception && seen.Add(c + st)) File.AppendAllText("/tmp/live-ex.txt", c + "\n" + st + "\n"); };
@@ -57,7 +60,10 @@ namespace Penguin.Tests
             var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
             this.device.Tap(PathOf(supporter.transform.Find("Button")));
             var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
-            this.device.Execute("frames 60");
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+            RunUntilFound<Penguin.View.LivePerformance.EntryPoint>();
+            this.device.Execute("frames 200");
             File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
         }
 
@@ -93,6 +99,19 @@ namespace Penguin.Tests
             var drawn = false;
             GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 10), null, (g, gacha, result) => drawn = true, (title, message) => { });
             RunUntil(() => drawn);
+            // past the tutorial the main deck holds the user's cards; the title's login brings it
+            var deck = new Dictionary<string, object> { { "deck_id", 1L }, { "name", "Deck 1" } };
+            var cards = new UserModelDiff(this.server.Api.User).Entries(UserModelDiff.Cards).Select(e => e.Key).ToList();
+            for (var i = 0; i < 7; i++)
+            {
+                deck["user_card_id_" + (i + 1)] = cards[i];
+            }
+            new UserModelDiff(this.server.Api.User).Set(UserModelDiff.Decks, 1L, deck);
+            DMHttpApi.Logout();
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
         }
 
         private T RunUntilFound<T>() where T : UnityEngine.Object
