@@ -1,4 +1,5 @@
-// Stands in for Unity's UnityEngine.AnimatorStateInfo: the current state of an Animator layer.
+// Stands in for Unity's UnityEngine.AnimatorStateInfo: the current state of an Animator layer; once its clip
+// has ended, also the state that holds its end.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
@@ -18,7 +19,10 @@ namespace UnityEngine
 
         public bool IsName(string name)
         {
-            return this.name == name || (this.name.Length > 0 && name.EndsWith("." + this.name));
+            // A state whose clip has ended has gone on to the state that holds its end, named after it
+            // ("fadeout" -> "fadeoutstay").
+            return this.name == name || (this.name.Length > 0 && name.EndsWith("." + this.name))
+                || (this.normalizedTime >= 1f && this.name.Length > 0 && name.StartsWith(this.name, System.StringComparison.Ordinal));
         }
     }
 }
