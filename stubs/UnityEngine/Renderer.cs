@@ -28,7 +28,15 @@ namespace UnityEngine
 
         public Material sharedMaterial
         {
-            get { return this.materials.Length > 0 ? this.materials[0] : null; }
+            get
+            {
+                // a blank scene object's renderer has the blank material its designer gave it
+                if (this.materials.Length == 0 && this.gameObject.placeholder)
+                {
+                    this.materials = new[] { new Material() };
+                }
+                return this.materials.Length > 0 ? this.materials[0] : null;
+            }
             set { this.materials = new[] { value }; }
         }
 

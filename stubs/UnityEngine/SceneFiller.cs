@@ -6,7 +6,8 @@
 // gets its own, and a field named for a prefab holds a blank prefab asset. A sub-scene is named after its type.
 // Arrays and lists of components get the scene's components of that element type, and those the scene leaves
 // short (a designer's GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to
-// DesignerLength elements; null strings become "" and serializable classes are made, as Unity's deserialiser does.
+// DesignerLength elements, as are an asset's arrays of serializable classes; null strings become "" and
+// serializable classes are made, as Unity's deserialiser does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,6 +102,18 @@ namespace UnityEngine
                     {
                         pendingLists.Add((target, f, holder, depth));
                     }
+                    else if (holder == null && ft.IsArray && SerializedFields.IsSerializableClass(element) && ((ICollection)current).Count == 0 && depth + 1 < MaxDepth)
+                    {
+                        // an asset's designer data (a ScriptableObject's table of motions): blank entries
+                        Array entries = Array.CreateInstance(element, DesignerLength);
+                        for (int i = 0; i < DesignerLength; i++)
+                        {
+                            object entry = ObjectCloner.NewInstance(element);
+                            Fill(entry, null, depth + 1);
+                            entries.SetValue(entry, i);
+                        }
+                        f.SetValue(target, entries);
+                    }
                     continue;
                 }
                 if (ft == typeof(string))
@@ -135,6 +148,11 @@ namespace UnityEngine
                 Object blank = (Object)ObjectCloner.NewInstance(asset);
                 blank.name = fieldName;
                 blank.placeholder = true;
+                if (depth + 1 < MaxDepth)
+                {
+                    // an asset's own serialized data (a ScriptableObject's arrays) is there, empty
+                    Fill(blank, null, depth + 1);
+                }
                 return blank;
             }
             Type concrete = type == typeof(GameObject) ? type : Concrete(type);

@@ -63,7 +63,8 @@ namespace Penguin.Tests
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
             this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
             RunUntilFound<Penguin.View.LivePerformance.EntryPoint>();
-            this.device.Execute("frames 200");
+            RunUntilFound<Penguin.View.LiveResult.EntryPoint>();
+            this.device.Execute("frames 100");
             File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
         }
 
