@@ -6,7 +6,7 @@
 // gets its own, and a field named for a prefab holds a blank prefab asset. A sub-scene is named after its type.
 // Arrays and lists of components get the scene's components of that element type, and those the scene leaves
 // short (a designer's GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to
-// DesignerLength elements, as are an asset's arrays of serializable classes; null strings become "" and
+// DesignerLength elements, as are arrays of assets and an asset's arrays of serializable classes; null strings become "" and
 // serializable classes are made, as Unity's deserialiser does.
 using System;
 using System.Collections;
@@ -101,6 +101,16 @@ namespace UnityEngine
                     if ((typeof(Component).IsAssignableFrom(element) || element == typeof(GameObject)) && ((ICollection)current).Count == 0)
                     {
                         pendingLists.Add((target, f, holder, depth));
+                    }
+                    else if (ft.IsArray && typeof(Object).IsAssignableFrom(element) && ((ICollection)current).Count == 0 && Concrete(element) != null)
+                    {
+                        // a designer's array of assets (the sprites of the judgement texts): blank ones
+                        Array assets = Array.CreateInstance(element, DesignerLength);
+                        for (int i = 0; i < DesignerLength; i++)
+                        {
+                            assets.SetValue(MakeReference(element, f.Name + i, holder, depth), i);
+                        }
+                        f.SetValue(target, assets);
                     }
                     else if (holder == null && ft.IsArray && SerializedFields.IsSerializableClass(element) && ((ICollection)current).Count == 0 && depth + 1 < MaxDepth)
                     {

@@ -63,6 +63,25 @@ namespace Penguin.Tests
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
             this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
             RunUntilFound<Penguin.View.LivePerformance.EntryPoint>();
+            {
+                var sb = new System.Text.StringBuilder();
+                for (var k = 0; k < 40; k++)
+                {
+                    this.device.Execute("frames 60");
+                    var pl = UnityEngine.Object.FindObjectOfType<Penguin.View.LivePerformance.Player>();
+                    if (pl == null) { sb.Append("no player\n"); continue; }
+                    var eng = (Penguin.View.LivePerformance.Engine)typeof(Penguin.View.LivePerformance.Player).GetField("engine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl);
+                    sb.Append("t=" + Time.time + " music=" + eng.MusicFinished + " notes=" + eng.AllNotesFinished + " eff=" + eng.AllEffectsFinished + " cur=" + pl.SoundManager.CurrentMusicTime + " len=" + pl.SoundManager.MusicLength + " playing=" + pl.SoundManager.IsPlaying() + " hp=" + LiveLogicDM.HP + " en=" + pl.enabled + " loaded=" + eng.AllLoadCallbacksExecuted);
+                    var nmf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                    var nm = eng.NoteManager;
+                    var act = (System.Collections.Generic.List<Penguin.View.LivePerformance.Note>)typeof(Penguin.View.LivePerformance.NoteManager).GetField("activeNotes", nmf).GetValue(nm);
+                    var cmds = (System.Collections.IList)typeof(Penguin.View.LivePerformance.NoteManager).GetField("commands", nmf).GetValue(nm);
+                    sb.Append(" active=" + act.Count + " cmds=" + (cmds == null ? -1 : cmds.Count) + " processed=" + typeof(Penguin.View.LivePerformance.NoteManager).GetField("processedNoteCount", nmf).GetValue(nm) + " results=" + pl.NoteCommandResults.Count);
+                    foreach (var n in act) sb.Append(" [" + n.Command.TapTime + " " + n.CanUnspawn + " " + pl.NoteCommandResults.ContainsKey(n.Command) + " tail=" + n.IsLongTail + " slide=" + n.IsSlide + "]");
+                    sb.Append("\n");
+                }
+                File.WriteAllText("/tmp/live-probe.txt", sb.ToString());
+            }
             RunUntilFound<Penguin.View.LiveResult.EntryPoint>();
             this.device.Execute("frames 100");
             File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));

@@ -19,6 +19,9 @@ namespace Server
         /// <summary>Milliseconds between two notes of the answered score.</summary>
         private const long NoteInterval = 500L;
 
+        /// <summary>Milliseconds before the first note: past the longest time a note takes to come down (2000).</summary>
+        private const long LeadIn = 3000L;
+
         public static void Register(ApiHandlers api)
         {
             var transactions = new Dictionary<long, Dictionary<string, object>>();
@@ -48,7 +51,7 @@ namespace Server
             for (var i = 0L; i < count; i++)
             {
                 notes.Add(new Dictionary<string, object> {
-                    { "tap_time", (i + 1) * NoteInterval }, { "track_index", i % tracks }, { "long_duration", 0L },
+                    { "tap_time", LeadIn + i * NoteInterval }, { "track_index", i % tracks }, { "long_duration", 0L },
                     { "is_long_head", false }, { "is_long_tail", false }, { "is_synchro", false }, { "is_slide", false },
                     { "slide_note_icon_type", 0L }, { "skill_note_type", 0L }, { "note_effect", 0L } });
             }
