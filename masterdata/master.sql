@@ -31,6 +31,12 @@ INSERT INTO m_card_image VALUES (1002, 2, 'card/1002/2/thumb_s', 'card/1002/2/th
 INSERT INTO m_card_image VALUES (2001, 1, 'card/2001/1/thumb_s', 'card/2001/1/thumb_s_bg', 'card/2001/1/card', 'card/2001/1/card_s', 'card/2001/1/idol');
 INSERT INTO m_card_image VALUES (2001, 2, 'card/2001/2/thumb_s', 'card/2001/2/thumb_s_bg', 'card/2001/2/card', 'card/2001/2/card_s', 'card/2001/2/idol');
 CREATE TABLE m_card_image_center_idol (card_id INTEGER NOT NULL, step INTEGER NOT NULL, offset_x_to_fix_rate INTEGER NOT NULL, offset_y_to_fix_rate INTEGER NOT NULL, scale_to_fix_rate INTEGER NOT NULL, degree_to_fix_rate INTEGER NOT NULL);
+INSERT INTO m_card_image_center_idol VALUES (1001, 1, 0, 0, 10000, 0);
+INSERT INTO m_card_image_center_idol VALUES (1001, 2, 0, 0, 10000, 0);
+INSERT INTO m_card_image_center_idol VALUES (1002, 1, 0, 0, 10000, 0);
+INSERT INTO m_card_image_center_idol VALUES (1002, 2, 0, 0, 10000, 0);
+INSERT INTO m_card_image_center_idol VALUES (2001, 1, 0, 0, 10000, 0);
+INSERT INTO m_card_image_center_idol VALUES (2001, 2, 0, 0, 10000, 0);
 CREATE TABLE m_card_image_gacha_result (card_id INTEGER NOT NULL, step INTEGER NOT NULL, offset_x_to_fix_rate INTEGER NOT NULL, offset_y_to_fix_rate INTEGER NOT NULL, scale_to_fix_rate INTEGER NOT NULL, degree_to_fix_rate INTEGER NOT NULL);
 CREATE TABLE m_card_image_live_cutin (card_id INTEGER NOT NULL, step INTEGER NOT NULL, offset_x_to_fix_rate INTEGER NOT NULL, offset_y_to_fix_rate INTEGER NOT NULL, scale_to_fix_rate INTEGER NOT NULL, degree_to_fix_rate INTEGER NOT NULL);
 INSERT INTO m_card_image_live_cutin VALUES (1001, 1, 0, 0, 10000, 0);

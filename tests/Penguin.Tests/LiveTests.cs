@@ -112,6 +112,9 @@ namespace Penguin.Tests
             this.server.Api.User.Status["free_sns_coin"] = 500L;
             this.server.Api.User.Status["tutorial_end_at"] = 1L;
             State.Inst.UserModel.UserStatus.TutorialEndAt = 1L;
+            var chosen = false;
+            TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
+            RunUntil(() => chosen);
             var fetched = false;
             GachaTopDM.FetchGachaList(() => fetched = true, () => { });
             RunUntil(() => fetched);
