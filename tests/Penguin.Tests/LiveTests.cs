@@ -14,9 +14,10 @@ using Xunit;
 namespace Penguin.Tests
 {
     /// <summary>
-    /// Play a live: a logged-in user past the tutorial goes to LivePrepare, picks a live, a supporter and the deck,
-    /// starts it (the start reaches the server), the LivePerformance scene plays the chart to its end (the finish
-    /// reaches the server) and LiveResult shows the score.
+    /// Play a live: a user past the tutorial goes to LivePrepare, picks the live the list shows, plays without a
+    /// supporter, starts it with the main deck (the start reaches the server), the LivePerformance scene plays the
+    /// chart to its end on the engine clock, no note tapped (the finish reaches the server), and LiveResult shows
+    /// the song and the judgements.
     /// </summary>
     [Collection("Engine")]
     public class LiveTests : IDisposable
@@ -37,9 +38,6 @@ namespace Penguin.Tests
             this.device.Configure(this.server.Url);
             // the device's settings as a fresh start reads them (Intro only restarts once it has initialised)
             SelmeVel.Config.Initialize();
-            File.Delete("/tmp/live-ex.txt");
-            var seen = new HashSet<string>();
-            Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception && seen.Add(c + st)) File.AppendAllText("/tmp/live-ex.txt", c + "\n" + st + "\n"); };
         }
 
         public void Dispose()
@@ -53,42 +51,34 @@ namespace Penguin.Tests
         public void AUserPicksALiveStartsItPlaysItAndSeesTheResult()
         {
             LogIn();
+            var livePoint = UserDM.GetLivePoint().LivePoint;
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.LivePrepare.EntryPoint>() != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            Assert.Equal("Prologue", cell.transform.Find("Text").GetComponent<Penguin.Extends.LocalizedText>().text);
+
             this.device.Tap(PathOf(cell.transform.Find("Button")));
             var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
             this.device.Tap(PathOf(supporter.transform.Find("Button")));
             var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
             this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
-            RunUntilFound<Penguin.View.LivePerformance.EntryPoint>();
-            {
-                var sb = new System.Text.StringBuilder();
-                for (var k = 0; k < 40; k++)
-                {
-                    this.device.Execute("frames 60");
-                    var pl = UnityEngine.Object.FindObjectOfType<Penguin.View.LivePerformance.Player>();
-                    if (pl == null) { sb.Append("no player\n"); continue; }
-                    var eng = (Penguin.View.LivePerformance.Engine)typeof(Penguin.View.LivePerformance.Player).GetField("engine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl);
-                    sb.Append("t=" + Time.time + " music=" + eng.MusicFinished + " notes=" + eng.AllNotesFinished + " eff=" + eng.AllEffectsFinished + " cur=" + pl.SoundManager.CurrentMusicTime + " len=" + pl.SoundManager.MusicLength + " playing=" + pl.SoundManager.IsPlaying() + " hp=" + LiveLogicDM.HP + " en=" + pl.enabled + " loaded=" + eng.AllLoadCallbacksExecuted);
-                    var nmf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-                    var nm = eng.NoteManager;
-                    var act = (System.Collections.Generic.List<Penguin.View.LivePerformance.Note>)typeof(Penguin.View.LivePerformance.NoteManager).GetField("activeNotes", nmf).GetValue(nm);
-                    var cmds = (System.Collections.IList)typeof(Penguin.View.LivePerformance.NoteManager).GetField("commands", nmf).GetValue(nm);
-                    sb.Append(" active=" + act.Count + " cmds=" + (cmds == null ? -1 : cmds.Count) + " processed=" + typeof(Penguin.View.LivePerformance.NoteManager).GetField("processedNoteCount", nmf).GetValue(nm) + " results=" + pl.NoteCommandResults.Count);
-                    foreach (var n in act) sb.Append(" [" + n.Command.TapTime + " " + n.CanUnspawn + " " + pl.NoteCommandResults.ContainsKey(n.Command) + " tail=" + n.IsLongTail + " slide=" + n.IsSlide + "]");
-                    sb.Append("\n");
-                }
-                File.WriteAllText("/tmp/live-probe.txt", sb.ToString());
-            }
-            RunUntilFound<Penguin.View.LiveResult.EntryPoint>();
-            this.device.Execute("frames 100");
-            File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
+            RunUntilFound<Penguin.View.LivePerformance.Player>();
+
+            var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal("Prologue", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
+            // the judgements count up to the five notes missed
+            var miss = result.transform.Find("TapCountResultView/Miss/FrontValue").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => miss.text == "5");
+            var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
+            Assert.Equal(1L, played["play_count"]);
+            Assert.Equal(1, UserDM.UserLiveDifficultyById[10011].PlayCount);
+            Assert.Equal(livePoint - 5, UserDM.GetLivePoint().LivePoint);
         }
 
-        // Boots Intro -> Title through the device, then logs the user in as the title would (master data, Login,
-        // State), past the tutorial, with the cards of a ten draw.
+        // Boots Intro -> Title through the device; at the title's first question the user is logged in as the
+        // title would do it (master data, Login, State) and brought past the tutorial: a favourite idol, the cards
+        // of a ten draw and the main deck, which the title's next login brings.
         private void LogIn()
         {
             Assert.True(this.device.Start("Intro"));
@@ -111,7 +101,6 @@ namespace Penguin.Tests
             State.Set(new StateObject(login));
             this.server.Api.User.Status["free_sns_coin"] = 500L;
             this.server.Api.User.Status["tutorial_end_at"] = 1L;
-            State.Inst.UserModel.UserStatus.TutorialEndAt = 1L;
             var chosen = false;
             TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
             RunUntil(() => chosen);
@@ -122,7 +111,6 @@ namespace Penguin.Tests
             var drawn = false;
             GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 10), null, (g, gacha, result) => drawn = true, (title, message) => { });
             RunUntil(() => drawn);
-            // past the tutorial the main deck holds the user's cards; the title's login brings it
             var deck = new Dictionary<string, object> { { "deck_id", 1L }, { "name", "Deck 1" } };
             var cards = new UserModelDiff(this.server.Api.User).Entries(UserModelDiff.Cards).Select(e => e.Key).ToList();
             for (var i = 0; i < 7; i++)
@@ -151,7 +139,6 @@ namespace Penguin.Tests
                 this.device.Execute("frames 1");
                 System.Threading.Thread.Sleep(2);
             }
-            if (!done()) File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
             Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
         }
 
