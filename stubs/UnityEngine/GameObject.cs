@@ -13,6 +13,8 @@ namespace UnityEngine
         internal bool asset;
         // The copy of a blank prefab asset: what it is asked for is its own, not met with the scene's.
         internal bool prefabCopy;
+        // A blank element of a designer's array: its references are its own too.
+        internal bool ownReferences;
         internal int sceneHandle;
         private RectTransform rectTransform;
 
@@ -126,10 +128,11 @@ namespace UnityEngine
                     return c;
                 }
             }
-            if (this.placeholder && typeof(Component).IsAssignableFrom(type) && (type.IsAbstract || type.IsInterface))
+            if (this.placeholder && (type.IsInterface || typeof(Component).IsAssignableFrom(type) && type.IsAbstract))
             {
-                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base), else
-                // the kind a field of that type would get (a BaseButton is a SimpleButton).
+                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base,
+                // ShopItem(Clone) for its ICell), else the kind a field of that type would get (a BaseButton is a
+                // SimpleButton).
                 type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty)) ?? SceneFiller.Concrete(type);
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)

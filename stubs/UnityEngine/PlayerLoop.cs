@@ -93,7 +93,8 @@ namespace UnityEngine
                     {
                         if (required != null && go.GetComponent(required) == null)
                         {
-                            AddComponent(go, required, true);
+                            // an abstract requirement is met by a concrete kind of it, as the scene's object holds
+                            AddComponent(go, required.IsAbstract ? SceneFiller.Concrete(required) : required, true);
                         }
                     }
                 }
@@ -113,6 +114,16 @@ namespace UnityEngine
                 Awake(mb);
             }
             return c;
+        }
+
+        // A script that a copy of a blank prefab is found to hold woke with the copy, active or not since.
+        internal static void WakeAsInstantiated(Component c)
+        {
+            MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null && !mb.destroyed && !mb.awoken && mb.owner.InScene)
+            {
+                Awake(mb);
+            }
         }
 
         private static void Awake(MonoBehaviour mb)

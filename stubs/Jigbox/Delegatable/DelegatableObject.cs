@@ -90,7 +90,6 @@ namespace Jigbox.Delegatable
             }
             catch (TargetInvocationException e)
             {
-                // the handler's own exception, with its stack, as a direct call would throw it
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
             }
         }
