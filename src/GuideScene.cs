@@ -47,6 +47,8 @@ namespace Penguin.DM.Dbapi
         MainPlayStoryMainPoint = 39,
         MainPlaySummary = 40,
         MedalExchangeFirstVisit = 41,
-        UserReward = 42,
+        // the guide the UserReward sub-scene asks for by its own name: its main-play guide (GuideSceneDM.IsDisplay
+        // knows every guide the user can have, and this is the one of UserReward)
+        UserReward = MainPlayLiveResultUserReward,
     }
 }

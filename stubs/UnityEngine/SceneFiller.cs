@@ -186,11 +186,13 @@ namespace UnityEngine
             }
             string key = concrete.FullName + "/" + fieldName;
             Object existing;
-            // References meet among the scene's root and its parts (sub-scenes); what lies within a part (a list
-            // view's scroll rect) is that part's own.
-            bool shared = InSceneProper(holder) && depth <= 1;
+            // References meet among the scene's root and its parts (sub-scenes); what lies within a part (a
+            // sub-scene's next button, a list view's scroll rect) is that part's own, but for the sub-scenes.
+            bool inScene = InSceneProper(holder);
+            bool subSceneType = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
+            bool shared = inScene && depth <= 1 && (subSceneType || PartOf(holder) == null);
             // A reference to the scene's own root script (e.g. a controller's entry point) is the root itself.
-            if (shared && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
+            if (inScene && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
             {
                 return sceneRoot;
             }

@@ -74,6 +74,13 @@ namespace Penguin.Tests
             Assert.Equal(1L, played["play_count"]);
             Assert.Equal(1, UserDM.UserLiveDifficultyById[10011].PlayCount);
             Assert.Equal(livePoint - 5, UserDM.GetLivePoint().LivePoint);
+
+            var next = result.transform.Find("NextButton/Button").gameObject;
+            RunUntil(() => next.activeInHierarchy);
+            this.device.Tap(PathOf(next.transform));
+            var reward = RunUntilFound<Penguin.View.LiveResult.UserReward>();
+            this.device.Execute("frames 300");
+            File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
         }
 
         // Boots Intro -> Title through the device; at the title's first question the user is logged in as the
@@ -139,6 +146,7 @@ namespace Penguin.Tests
                 this.device.Execute("frames 1");
                 System.Threading.Thread.Sleep(2);
             }
+            if (!done()) File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
             Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
         }
 
