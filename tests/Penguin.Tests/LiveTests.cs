@@ -16,8 +16,8 @@ namespace Penguin.Tests
     /// <summary>
     /// Play a live: a user past the tutorial goes to LivePrepare, picks the live the list shows, plays without a
     /// supporter, starts it with the main deck (the start reaches the server), the LivePerformance scene plays the
-    /// chart to its end on the engine clock, no note tapped (the finish reaches the server), and LiveResult shows
-    /// the song and the judgements.
+    /// chart to its end on the engine clock, no note tapped (the finish reaches the server), LiveResult shows the
+    /// song and the judgements, and its next buttons lead through the user's rewards to the deck cards' experience.
     /// </summary>
     [Collection("Engine")]
     public class LiveTests : IDisposable
@@ -75,12 +75,19 @@ namespace Penguin.Tests
             Assert.Equal(1, UserDM.UserLiveDifficultyById[10011].PlayCount);
             Assert.Equal(livePoint - 5, UserDM.GetLivePoint().LivePoint);
 
+            // on to the user's rewards, whose next button first skips their effect, then leaves for the cards' experience
             var next = result.transform.Find("NextButton/Button").gameObject;
             RunUntil(() => next.activeInHierarchy);
             this.device.Tap(PathOf(next.transform));
             var reward = RunUntilFound<Penguin.View.LiveResult.UserReward>();
+            next = reward.transform.Find("NextButton/Button").gameObject;
+            RunUntil(() => next.activeInHierarchy);
+            this.device.Tap(PathOf(next.transform));
             this.device.Execute("frames 300");
-            File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
+            this.device.Tap(PathOf(next.transform));
+            var experience = RunUntilFound<Penguin.View.LiveResult.CardExperience>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal(7, experience.GetComponentsInChildren<Penguin.View.LiveResult.Card>().Length);
         }
 
         // Boots Intro -> Title through the device; at the title's first question the user is logged in as the
@@ -146,7 +153,6 @@ namespace Penguin.Tests
                 this.device.Execute("frames 1");
                 System.Threading.Thread.Sleep(2);
             }
-            if (!done()) File.WriteAllText("/tmp/live-tree.txt", this.device.Tree() + "\n----\n" + string.Join("\n", this.lines.Distinct()));
             Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
         }
 
