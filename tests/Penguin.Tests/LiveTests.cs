@@ -90,10 +90,35 @@ namespace Penguin.Tests
             Assert.Equal(7, experience.GetComponentsInChildren<Penguin.View.LiveResult.Card>().Length);
         }
 
+        [Fact]
+        public void AfterAClearTheAutoModePlaysTheLiveItselfAndGoesStraightToTheRewards()
+        {
+            LogIn(true);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            this.device.Tap(PathOf(cell.transform.Find("Button")));
+            var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
+            this.device.Tap(PathOf(supporter.transform.Find("Button")));
+            var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(deck.transform.Find("AutoModeToggle")));
+            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+
+            RunUntilFound<Penguin.View.LivePerformance.AutoPlayer>();
+            Assert.True(LiveLogicDM.IsAuto);
+            RunUntilFound<Penguin.View.LiveResult.UserReward>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Penguin.View.LiveResult.LiveResult>());
+            var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
+            Assert.Equal(2L, played["play_count"]);
+            Assert.True((long)played["max_combo"] > 0L);
+        }
+
         // Boots Intro -> Title through the device; at the title's first question the user is logged in as the
         // title would do it (master data, Login, State) and brought past the tutorial: a favourite idol, the cards
-        // of a ten draw and the main deck, which the title's next login brings.
-        private void LogIn()
+        // of a ten draw and the main deck (and, cleared, a clear of the initial live's easy difficulty), which the
+        // title's next login brings.
+        private void LogIn(bool cleared = false)
         {
             Assert.True(this.device.Start("Intro"));
             Penguin.View.Title.UserDataRecoverySelectDialog select = null;
@@ -132,6 +157,13 @@ namespace Penguin.Tests
                 deck["user_card_id_" + (i + 1)] = cards[i];
             }
             new UserModelDiff(this.server.Api.User).Set(UserModelDiff.Decks, 1L, deck);
+            if (cleared)
+            {
+                new UserModelDiff(this.server.Api.User).Set(UserModelDiff.LiveDifficultyPermanents, 10011L, new Dictionary<string, object> {
+                    { "live_difficulty_id", 10011L }, { "max_score", 0L }, { "max_combo", 0L }, { "play_count", 1L }, { "clear_count", 1L },
+                    { "cancel_count", 0L }, { "not_cleared_count", 0L }, { "score_achievement", 0L }, { "combo_achievement", 0L },
+                    { "clear_achievement", 0L }, { "is_full_combo", false }, { "is_perfect_combo", false } });
+            }
             DMHttpApi.Logout();
             login = null;
             DMHttpApi.Login(res => login = res);
