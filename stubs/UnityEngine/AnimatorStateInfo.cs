@@ -1,6 +1,6 @@
 // Stands in for Unity's UnityEngine.AnimatorStateInfo: the current state of an Animator layer. Before any state
 // is entered the animator stands in its controller's default state, which a blank controller takes to be the
-// first state asked for.
+// first state asked for; once a state's clip has ended, it is also the state that holds its end.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
@@ -27,7 +27,10 @@ namespace UnityEngine
                 this.animator.EnterDefault(name);
                 return true;
             }
-            return this.name == name || (this.name.Length > 0 && name.EndsWith("." + this.name));
+            // A state whose clip has ended has gone on to the state that holds its end, named after it
+            // ("fadeout" -> "fadeoutstay").
+            return this.name == name || (this.name.Length > 0 && name.EndsWith("." + this.name))
+                || (this.normalizedTime >= 1f && this.name.Length > 0 && name.StartsWith(this.name, System.StringComparison.Ordinal));
         }
     }
 }
