@@ -5,11 +5,11 @@ namespace Penguin.DM.Dbapi
     /// </summary>
     public enum GuideScene
     {
-        // "no particular guide": the three names the callers use for it (GuideSceneDM.GetDialogInfo reads None)
-        Undefined = 1,
-        None = Undefined,
-        NONE = Undefined,
-        Current = 4,
+        None = 2,
+        // the names the views pass for "the guides of the sub-scene, none in particular" (GuideSceneDM.GetDialogInfo)
+        Undefined = None,
+        NONE = None,
+        Current = None,
         BeginnerMissionAllClear = 5,
         BeginnerMissionEasyLiveCClear = 6,
         BeginnerMissionIdolTouchZoom = 7,
@@ -47,6 +47,8 @@ namespace Penguin.DM.Dbapi
         MainPlayStoryMainPoint = 39,
         MainPlaySummary = 40,
         MedalExchangeFirstVisit = 41,
-        UserReward = 42,
+        // the guide the UserReward sub-scene asks for by its own name: its main-play guide (GuideSceneDM.IsDisplay
+        // knows every guide the user can have, and this is the one of UserReward)
+        UserReward = MainPlayLiveResultUserReward,
     }
 }

@@ -131,8 +131,9 @@ namespace UnityEngine
             if (this.placeholder && (type.IsInterface || typeof(Component).IsAssignableFrom(type) && type.IsAbstract))
             {
                 // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base,
-                // ShopItem(Clone) for its ICell).
-                type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty));
+                // ShopItem(Clone) for its ICell), else the kind a field of that type would get (a BaseButton is a
+                // SimpleButton).
+                type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty)) ?? SceneFiller.Concrete(type);
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
             {

@@ -2,12 +2,13 @@
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
 // would fill them: a blank placeholder object under the holder, named after the field (or as the Player's
 // DesignerName says; a label in a frame of its own), holding a new component of the field's type, filled the
-// same way (depth-limited). Within a scene, fields of the same type and name meet at the same object, but each
-// sub-scene and each copy of a blank prefab has its own. Arrays and lists of components get the scene's
-// components of that element type (a sub-scene's: its own), and those the scene leaves short (a designer's
-// GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to DesignerLength elements,
-// each with its own references; null strings become "" and serializable classes are made, as Unity's deserialiser
-// does. A sub-scene (saved inactive) is named after its script and stands on its own canvas.
+// same way (depth-limited). Within a scene, fields of the same type and name of the root and its parts meet at
+// the same object (what lies within a part is its own); each copy of a blank prefab has its own, and a field named for a prefab holds a blank prefab
+// asset. Arrays and lists of components get the scene's components of that element type (a sub-scene's: its own),
+// and those the scene leaves short (a designer's GameObject[] of frames, a prefab's own texts) are filled up with
+// blank placeholders to DesignerLength elements, each with its own references, as are arrays of assets and an
+// asset's arrays of serializable classes; null strings become "" and serializable classes are made, as Unity's
+// deserialiser does. A sub-scene (saved inactive) is named after its script and stands on its own canvas.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -108,6 +109,28 @@ namespace UnityEngine
                     {
                         pendingLists.Add((target, f, holder, depth));
                     }
+                    else if (ft.IsArray && typeof(Object).IsAssignableFrom(element) && ((ICollection)current).Count == 0 && Concrete(element) != null)
+                    {
+                        // a designer's array of assets (the sprites of the judgement texts): blank ones
+                        Array assets = Array.CreateInstance(element, DesignerLength);
+                        for (int i = 0; i < DesignerLength; i++)
+                        {
+                            assets.SetValue(MakeReference(element, f.Name + i, holder, depth), i);
+                        }
+                        f.SetValue(target, assets);
+                    }
+                    else if (holder == null && ft.IsArray && SerializedFields.IsSerializableClass(element) && ((ICollection)current).Count == 0 && depth + 1 < MaxDepth)
+                    {
+                        // an asset's designer data (a ScriptableObject's table of motions): blank entries
+                        Array entries = Array.CreateInstance(element, DesignerLength);
+                        for (int i = 0; i < DesignerLength; i++)
+                        {
+                            object entry = ObjectCloner.NewInstance(element);
+                            Fill(entry, null, depth + 1);
+                            entries.SetValue(entry, i);
+                        }
+                        f.SetValue(target, entries);
+                    }
                     continue;
                 }
                 if (ft == typeof(string))
@@ -142,6 +165,11 @@ namespace UnityEngine
                 Object blank = (Object)ObjectCloner.NewInstance(asset);
                 blank.name = fieldName;
                 blank.placeholder = true;
+                if (depth + 1 < MaxDepth)
+                {
+                    // an asset's own serialized data (a ScriptableObject's arrays) is there, empty
+                    Fill(blank, null, depth + 1);
+                }
                 return blank;
             }
             Type concrete = type == typeof(GameObject) ? type : Concrete(type);
@@ -149,17 +177,25 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (holder == null)
+            // A field named for a prefab (cellPrefab) holds an asset, not an object of the scene.
+            if (holder == null || fieldName.EndsWith("Prefab", StringComparison.Ordinal))
             {
-                Object prefab = AssetFactory.Blank(typeof(Transform).IsAssignableFrom(concrete) ? typeof(GameObject) : concrete, fieldName);
+                // named as its designer named it, where the Player knows (a list's cell prefab after its script)
+                string prefabName = holder == null || EngineHost.DesignerName == null ? null
+                    : EngineHost.DesignerName(PathOf(holder.transform) + "/" + char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
+                Object prefab = AssetFactory.Blank(typeof(Transform).IsAssignableFrom(concrete) ? typeof(GameObject) : concrete, prefabName ?? fieldName);
                 GameObject prefabObject = prefab as GameObject;
                 return prefabObject != null && concrete != typeof(GameObject) ? prefabObject.transform : prefab;
             }
             string key = SubSceneScope(holder) + concrete.FullName + "/" + fieldName;
             Object existing;
-            bool shared = InSceneProper(holder);
+            // References meet among the scene's root and its parts (sub-scenes); what lies within a part (a
+            // sub-scene's next button, a list view's scroll rect) is that part's own, but for the sub-scenes.
+            bool inScene = InSceneProper(holder);
+            bool subSceneType = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
+            bool shared = inScene && depth <= 1 && (subSceneType || PartOf(holder) == null);
             // A reference to the scene's own root script (e.g. a controller's entry point) is the root itself.
-            if (shared && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
+            if (inScene && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
             {
                 return sceneRoot;
             }
