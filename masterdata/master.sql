@@ -111,6 +111,8 @@ INSERT INTO m_idol_friendship_level VALUES (1, 0);
 INSERT INTO m_idol_friendship_level VALUES (2, 50);
 INSERT INTO m_idol_friendship_level VALUES (3, 150);
 CREATE TABLE m_idol_lip_sync (idol_id INTEGER NOT NULL, amplitude_scale INTEGER NOT NULL, slience_threshold INTEGER NOT NULL, sampling_threshold INTEGER NOT NULL, full_open_amplitude_line INTEGER NOT NULL, lip_full_open_base_size INTEGER NOT NULL, lip_half_open_base_size INTEGER NOT NULL);
+INSERT INTO m_idol_lip_sync VALUES (1, 10000, 100, 50, 5000, 10000, 5000);
+INSERT INTO m_idol_lip_sync VALUES (2, 10000, 100, 50, 5000, 10000, 5000);
 CREATE TABLE m_idol_lip_sync_param_override (path TEXT NOT NULL, slience_threshold INTEGER NOT NULL, sampling_threshold INTEGER NOT NULL, full_open_amplitude_line INTEGER NOT NULL);
 CREATE TABLE m_idol_love_level (love_level INTEGER NOT NULL, love INTEGER NOT NULL);
 INSERT INTO m_idol_love_level VALUES (1, 0);
@@ -296,6 +298,8 @@ CREATE TABLE m_suit (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, model_name T
 INSERT INTO m_suit VALUES (1, 1, 'idol1_suit1', 'live2d/1/moc', 'live2d/1/physics');
 INSERT INTO m_suit VALUES (2, 2, 'idol2_suit1', 'live2d/2/moc', 'live2d/2/physics');
 CREATE TABLE m_suit_texture (id INTEGER NOT NULL, suit_id INTEGER NOT NULL, order_no INTEGER NOT NULL, texture_image_asset_path TEXT NOT NULL);
+INSERT INTO m_suit_texture VALUES (1, 1, 1, 'live2d/1/texture_00');
+INSERT INTO m_suit_texture VALUES (2, 2, 1, 'live2d/2/texture_00');
 CREATE TABLE m_system_background (idol_id INTEGER NOT NULL, stripe_main_color TEXT NOT NULL, stripe_sub_color TEXT NOT NULL, block_main_color TEXT NOT NULL, block_sub_color TEXT NOT NULL, thumbnail_asset_path TEXT NOT NULL);
 INSERT INTO m_system_background VALUES (1, '#3399ff', '#99ccff', '#3399ff', '#99ccff', 'bg/system/1');
 INSERT INTO m_system_background VALUES (2, '#ff3366', '#ff99aa', '#ff3366', '#ff99aa', 'bg/system/2');

@@ -7,7 +7,7 @@ namespace Penguin.DM.Dbapi
     {
         Undefined = 1,
         None = 2,
-        NONE = 3,
+        NONE = None,
         Current = 4,
         BeginnerMissionAllClear = 5,
         BeginnerMissionEasyLiveCClear = 6,

@@ -52,7 +52,22 @@ namespace Player
             }
             // The sub-scenes of a scene are saved inactive: the scene's root activates the one it shows.
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
+            EngineHost.DesignerName = SubSceneObjectName;
             return penguin.GetType(typeName, false);
+        }
+
+        // A sub-scene's object bears the name of its SubSceneInfo (the SubSceneInfo field of the same name as the
+        // scene's field, e.g. cardTop -> SubSceneInfo.CardTop -> "Top"), which SubSceneController looks it up by.
+        private static string SubSceneObjectName(Type type, string name)
+        {
+            if (EngineHost.InactiveInScene == null || !EngineHost.InactiveInScene.IsAssignableFrom(type))
+            {
+                return null;
+            }
+            Type infoType = penguin.GetType("Penguin.SubSceneInfo", false);
+            FieldInfo info = infoType == null ? null : infoType.GetField(name, BindingFlags.Public | BindingFlags.Static);
+            object value = info == null ? null : info.GetValue(null);
+            return value == null ? null : (string)infoType.GetProperty("SubSceneName").GetValue(value);
         }
     }
 }

@@ -13,6 +13,10 @@ namespace UnityEngine
         // its root shows when their turn comes): they wake when first activated.
         public static Type InactiveInScene;
 
+        // The name a scene's designer gave the object of a component type that a field names (type, the field's
+        // name capitalised -> object name); null or unset: the capitalised field name.
+        public static Func<Type, string, string> DesignerName;
+
         // Receives each console line of the engine (logs, warnings, errors, exceptions); default: stdout.
         public static Action<string> LogSink = Console.WriteLine;
 

@@ -1,5 +1,6 @@
 // Stands in for Unity's UnityEngine.JsonUtility: fills a new object's serialized fields (public or
-// [SerializeField]) from JSON by field name; missing fields keep their defaults, unknown names are skipped.
+// [SerializeField]) from JSON by field name; missing fields keep their defaults (a missing list is empty), unknown
+// names are skipped; a blank text is an empty document.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -11,9 +12,10 @@ namespace UnityEngine
     {
         public static T FromJson<T>(string json)
         {
+            // a blank text asset (the art is blank here) reads as an empty document
             if (string.IsNullOrWhiteSpace(json))
             {
-                return default(T);
+                json = "{}";
             }
             using (JsonDocument doc = JsonDocument.Parse(json))
             {
@@ -77,6 +79,11 @@ namespace UnityEngine
                 if (e.TryGetProperty(f.Name, out value))
                 {
                     f.SetValue(target, Read(value, f.FieldType));
+                }
+                else if (f.GetValue(target) == null && SerializedFields.ListElementType(f.FieldType) != null)
+                {
+                    // Unity's serializer leaves no list null: a missing one is empty
+                    f.SetValue(target, Read(default(JsonElement), f.FieldType));
                 }
             }
             return target;

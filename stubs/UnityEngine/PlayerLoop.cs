@@ -93,7 +93,8 @@ namespace UnityEngine
                     {
                         if (required != null && go.GetComponent(required) == null)
                         {
-                            AddComponent(go, required, true);
+                            // an abstract requirement stands in the scene as one of its concrete types
+                            AddComponent(go, SceneFiller.Concrete(required), true);
                         }
                     }
                 }

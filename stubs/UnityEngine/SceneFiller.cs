@@ -160,7 +160,9 @@ namespace UnityEngine
                 return existing;
             }
             // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash").
-            GameObject child = new GameObject(char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
+            string childName = char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1);
+            string designerName = shared && EngineHost.DesignerName != null ? EngineHost.DesignerName(concrete, childName) : null;
+            GameObject child = new GameObject(designerName ?? childName);
             child.placeholder = true;
             child.transform.SetParent(holder.transform, false);
             if (shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete))

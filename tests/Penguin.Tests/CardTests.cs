@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Penguin.DM;
+using Penguin.View.Card;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Card: the device boots Intro -> Title against the stand-in server started in this process, a user who has
+    /// cards logs in (as DMJobTests does) and goes to the Card scene; from its top the user levels a card up.
+    /// </summary>
+    [Collection("Engine")]
+    public class CardTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public CardTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-card-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            File.WriteAllText("/tmp/card-trace.txt", "");
+            Application.logMessageReceived += (c, t, ty) => { if (ty == LogType.Exception) File.AppendAllText("/tmp/card-trace.txt", c + "\n" + t + "\n\n"); };
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void ACardLevelsUpWithAMaterialCardFromTheCardTop()
+        {
+            LogInToTheCardScene(1001, 1002);
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("PowerupButton")));
+            var baseSelect = RunUntilShown<PowerupBaseCardSelect>();
+            this.lines.Add(this.device.Tree());
+            Assert.True(false, string.Join("\n", this.lines));
+        }
+
+        /// <summary>Boots to the title, logs a user holding the given cards in, and loads the Card scene.</summary>
+        private void LogInToTheCardScene(params long[] cardMasterIds)
+        {
+            Assert.True(this.device.Start("Intro"));
+            // the title asks a new device to start new or recover: the user closes that and logs in as DMJobTests does
+            Penguin.View.Title.UserDataRecoverySelectDialog select = null;
+            RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.UserDataRecoverySelectDialog>()) != null);
+            var dialog = select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+
+            var user = this.server.Api.User;
+            // past the title and the tutorial: a favourite idol, the tutorial's last step
+            user.Status["favorite_idol_id"] = 1L;
+            user.Status["tutorial_step"] = 4L;
+            user.Status["tutorial_end_at"] = 1L;
+            var diff = new UserModelDiff(user);
+            foreach (var id in cardMasterIds)
+            {
+                CardHandlers.GiveCard(diff, id);
+            }
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Card);
+            RunUntilShown<CardTop>();
+        }
+
+        private T RunUntilShown<T>() where T : Penguin.View.SubSceneBase
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            return found;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            if (!done()) File.WriteAllLines("/tmp/card-lines.txt", this.lines);
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
