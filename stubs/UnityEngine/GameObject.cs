@@ -126,9 +126,10 @@ namespace UnityEngine
                     return c;
                 }
             }
-            if (this.placeholder && typeof(Component).IsAssignableFrom(type) && (type.IsAbstract || type.IsInterface))
+            if (this.placeholder && (type.IsInterface || typeof(Component).IsAssignableFrom(type) && type.IsAbstract))
             {
-                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base).
+                // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base,
+                // CardThumbnail(Clone) for its ICell).
                 type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty));
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)

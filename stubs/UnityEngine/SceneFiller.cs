@@ -155,7 +155,10 @@ namespace UnityEngine
             {
                 return sceneRoot;
             }
-            if (shared && sceneObjects.TryGetValue(key, out existing) && existing != null)
+            // ... but a sub-scene's parts are its own: a field does not meet an object inside another sub-scene
+            bool mine = !shared || !sceneObjects.TryGetValue(key, out existing) || existing == null
+                || SubSceneOf(existing) == null || SubSceneOf(existing) == SubSceneOf(holder);
+            if (shared && mine && sceneObjects.TryGetValue(key, out existing) && existing != null)
             {
                 return existing;
             }
@@ -187,11 +190,26 @@ namespace UnityEngine
                 }
                 made = c;
             }
-            if (shared)
+            if (shared && mine)
             {
                 sceneObjects[key] = made;
             }
             return made;
+        }
+
+        // The nearest object (the object itself or a parent) that is a sub-scene (EngineHost.InactiveInScene), or null.
+        private static GameObject SubSceneOf(Object o)
+        {
+            Component c = o as Component;
+            GameObject go = c != null ? c.gameObject : o as GameObject;
+            for (Transform t = go == null || EngineHost.InactiveInScene == null ? null : go.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.components.Any(k => !k.destroyed && EngineHost.InactiveInScene.IsInstanceOfType(k)))
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
         }
 
         private static void FillLists()

@@ -52,8 +52,14 @@ namespace Penguin.Tests
             var top = UnityEngine.Object.FindObjectOfType<CardTop>();
             this.device.Tap(PathOf(top.transform.Find("PowerupButton")));
             var baseSelect = RunUntilShown<PowerupBaseCardSelect>();
-            this.lines.Add(this.device.Tree());
-            Assert.True(false, string.Join("\n", this.lines));
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            var powerup = RunUntilShown<PowerupCardSelect>();
+            this.device.Execute("frames 60");
+            File.WriteAllText("/tmp/card-tree.txt", this.device.Tree());
+            File.WriteAllLines("/tmp/card-lines.txt", this.lines);
+            Assert.Fail(string.Join("\n", this.lines));
         }
 
         /// <summary>Boots to the title, logs a user holding the given cards in, and loads the Card scene.</summary>

@@ -120,7 +120,7 @@ namespace SelmeVel
                 {
                     BindInt(stmt, i + 1, (int)arg);
                 }
-                else if (arg is long || arg is Enum)
+                else if (arg is long || arg is Enum || arg is bool)
                 {
                     Check(Sqlite3.sqlite3_bind_int64(stmt, i + 1, Convert.ToInt64(arg)), "sqlite3_bind_int64");
                 }
