@@ -271,7 +271,7 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name, or null.
+        // The concrete subtype of an abstract script type bearing the given name (or the one named name + a suffix), or null.
         internal static Type NamedSubtype(Type type, string name)
         {
             Type[] candidates;
@@ -283,7 +283,10 @@ namespace UnityEngine
             {
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
-            return candidates.FirstOrDefault(t => t.Name == name && type.IsAssignableFrom(t) && !t.IsAbstract);
+            Type[] subtypes = candidates.Where(t => type.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+            // else the one script whose name the prefab's name begins (UISimpleEffect holds its UISimpleEffectDialog)
+            Type[] prefixed = name.Length == 0 ? new Type[0] : subtypes.Where(t => t.Name.StartsWith(name, StringComparison.Ordinal)).ToArray();
+            return subtypes.FirstOrDefault(t => t.Name == name) ?? (prefixed.Length == 1 ? prefixed[0] : null);
         }
 
         // The type to make for a field: the type itself when it can be made, else a known engine stand-in

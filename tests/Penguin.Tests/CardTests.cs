@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
 using Penguin.View.Card;
 using Player;
 using SelmeVel;
@@ -28,14 +29,16 @@ namespace Penguin.Tests
         {
             Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-card-test"));
             EngineHost.Reset();
+            // a fresh start, as Intro's restart has it: no dialog of an earlier test left on the dialog stacks
+            Penguin.View.Common.Dialog.Base.CloseAll();
             State.Set((StateObject)null);
             this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
             this.server.Start();
             PlayerPrefs.DeleteAll();
             this.device = new Device(this.lines.Add) { RealTime = false };
             this.device.Configure(this.server.Url);
-            File.WriteAllText("/tmp/card-trace.txt", "");
-            Application.logMessageReceived += (c, t, ty) => { if (ty == LogType.Exception) File.AppendAllText("/tmp/card-trace.txt", c + "\n" + t + "\n\n"); };
+            // the config read from this device's settings, as at a first start (a restarted Intro keeps an earlier test's)
+            SelmeVel.Config.Initialize();
         }
 
         public void Dispose()
@@ -56,10 +59,31 @@ namespace Penguin.Tests
             RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
             this.device.Tap(PathOf(cells[0].transform.Find("Button")));
             var powerup = RunUntilShown<PowerupCardSelect>();
-            this.device.Execute("frames 60");
-            File.WriteAllText("/tmp/card-tree.txt", this.device.Tree());
-            File.WriteAllLines("/tmp/card-lines.txt", this.lines);
-            Assert.Fail(string.Join("\n", this.lines));
+            var level = powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>();
+            PowerupItemCell[] materials = null;
+            RunUntil(() => (materials = powerup.GetComponentsInChildren<PowerupItemCell>()).Length == 1 && level.text == "1");
+            var material = materials[0];
+
+            // the user picks the other card as material and taps level up; the confirm dialog's Yes sends it
+            this.device.Tap(PathOf(material.transform.Find("Button")));
+            Assert.NotEqual("1", level.text);
+            this.device.Tap(PathOf(powerup.transform.Find("CardListExecuteButton/ExecuteButton")));
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<PowerupConfirmDialogItem>() != null
+                && (confirm = UnityEngine.Object.FindObjectOfType<PowerupConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserCardById.Count == 1);
+            var serverCards = new UserModelDiff(this.server.Api.User).Entries(UserModelDiff.Cards).ToList();
+            Assert.Single(serverCards);
+            var levelled = (long)serverCards[0].Value["level"];
+            Assert.True(levelled > 1);
+            Assert.Equal(levelled, UserDM.UserCardById[(int)serverCards[0].Key].Level);
+            // the level-up effect plays and closes; the sub-scene shows the card at its new level, no material left
+            var selected = powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && selected.text == " 0/10");
+            Assert.Equal(levelled.ToString(), level.text);
+            Assert.Empty(powerup.GetComponentsInChildren<PowerupItemCell>());
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         /// <summary>Boots to the title, logs a user holding the given cards in, and loads the Card scene.</summary>
@@ -72,7 +96,7 @@ namespace Penguin.Tests
             var dialog = select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             RunUntil(() => dialog.transform.localScale == Vector3.one);
             this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
-            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            RunUntil(() => dialog == null);
             ServerConfig.ServerMasterDataEndpoint = this.server.Url;
             var updated = false;
             MasterData.Update(GameServer.MasterVersion, () => updated = true);
@@ -121,7 +145,6 @@ namespace Penguin.Tests
                 this.device.Execute("frames 1");
                 System.Threading.Thread.Sleep(2);
             }
-            if (!done()) File.WriteAllLines("/tmp/card-lines.txt", this.lines);
             Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
 
