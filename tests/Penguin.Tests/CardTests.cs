@@ -51,7 +51,7 @@ namespace Penguin.Tests
         [Fact]
         public void ACardLevelsUpWithAMaterialCardFromTheCardTop()
         {
-            LogInToTheCardScene(1001, 1002);
+            LogInToTheCardScene(1, 1001, 1002);
             var top = UnityEngine.Object.FindObjectOfType<CardTop>();
             this.device.Tap(PathOf(top.transform.Find("PowerupButton")));
             var baseSelect = RunUntilShown<PowerupBaseCardSelect>();
@@ -86,8 +86,31 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
-        /// <summary>Boots to the title, logs a user holding the given cards in, and loads the Card scene.</summary>
-        private void LogInToTheCardScene(params long[] cardMasterIds)
+        [Fact]
+        public void TheCardListOpensACardsDetailWhoseToggleLocksTheCard()
+        {
+            // a card whose other shot is unlocked: its detail shows the shot switch beside the lock toggle
+            LogInToTheCardScene(2, 1001);
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("CardListButton")));
+            var list = RunUntilShown<CardList>();
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = list.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 1);
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            CardDetailDialogItem detail = null;
+            // the detail shows the card's total ability at its level (110 + 100 + 90)
+            RunUntil(() => (detail = UnityEngine.Object.FindObjectOfType<CardDetailDialogItem>()) != null && detail.gameObject.activeInHierarchy
+                && detail.transform.Find("TotalAbilityText").GetComponent<Penguin.Extends.LocalizedText>().text == "300" && !DMHttpApi.IsGuarded);
+            Assert.False(UserDM.UserCardById[1].IsLock);
+
+            this.device.Tap(PathOf(detail.transform.Find("LockToggle")));
+            RunUntil(() => UserDM.UserCardById[1].IsLock);
+            Assert.Equal(true, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Cards, 1)["is_lock"]);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>Boots to the title, logs a user holding the given cards (their shots unlocked to the step) in, and loads the Card scene.</summary>
+        private void LogInToTheCardScene(long unlockedImageStep, params long[] cardMasterIds)
         {
             Assert.True(this.device.Start("Intro"));
             // the title asks a new device to start new or recover: the user closes that and logs in as DMJobTests does
@@ -119,6 +142,9 @@ namespace Penguin.Tests
             foreach (var id in cardMasterIds)
             {
                 CardHandlers.GiveCard(diff, id);
+                var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, id));
+                unique["unlocked_card_image_step"] = unlockedImageStep;
+                diff.Set(UserModelDiff.CardUniques, id, unique);
             }
             login = null;
             DMHttpApi.Login(res => login = res);

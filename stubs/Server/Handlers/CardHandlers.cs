@@ -1,4 +1,5 @@
-// Stand-in server: /card/fetchLevelUpCampaignList (no campaign runs) and /card/levelUpCard. A level-up adds
+// Stand-in server: /card/fetchLevelUpCampaignList (no campaign runs), /card/setLockStatus and /card/setCardImageStep
+// (the card's is_lock, current_card_image_step; an unknown card changes nothing) and /card/levelUpCard. A level-up adds
 // to the base card the exp of each consumed card (m_card_rarity_setting.use_card_exp of its rarity) and of
 // each consumed exp item (m_card_exp_item.card_exp x amount), takes the level of m_card_level that the exp
 // reaches (capped by m_card_rarity_grade_setting.max_level of the card's grade), removes the consumed cards
@@ -15,6 +16,24 @@ namespace Server
         {
             api.Handlers["/card/fetchLevelUpCampaignList"] = req => Answer.Ok(new Dictionary<string, object> { { "campaigns", new List<object>() } });
             api.Handlers["/card/levelUpCard"] = req => LevelUp(api, req);
+            api.Handlers["/card/setLockStatus"] = req => SetCardField(api, req, "is_lock", req.ContainsKey("locked") && true.Equals(req["locked"]));
+            api.Handlers["/card/setCardImageStep"] = req => SetCardField(api, req, "current_card_image_step", JobHandlers.Long(req, "step"));
+        }
+
+        /// <summary>Sets one field of the user's card (an unknown card changes nothing).</summary>
+        private static Answer SetCardField(ApiHandlers api, Dictionary<string, object> req, string field, object value)
+        {
+            var diff = new UserModelDiff(api.User);
+            var id = JobHandlers.Long(req, "user_card_id");
+            var card = diff.Get(UserModelDiff.Cards, id);
+            if (card == null)
+            {
+                return JobHandlers.Unchanged(api);
+            }
+            card = new Dictionary<string, object>(card);
+            card[field] = value;
+            diff.Set(UserModelDiff.Cards, id, card);
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
         /// <summary>A new user card of the master card, its unique entry (made, or counted once more) and its idol's entry.</summary>
