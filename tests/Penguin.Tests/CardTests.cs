@@ -52,17 +52,9 @@ namespace Penguin.Tests
         public void ACardLevelsUpWithAMaterialCardFromTheCardTop()
         {
             LogInToTheCardScene(1, 1001, 1002);
-            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
-            this.device.Tap(PathOf(top.transform.Find("PowerupButton")));
-            var baseSelect = RunUntilShown<PowerupBaseCardSelect>();
-            Penguin.View.Common.Card.CardThumbnail[] cells = null;
-            RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
-            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
-            var powerup = RunUntilShown<PowerupCardSelect>();
+            var powerup = OpenTheLessonOfTheFirstCard();
             var level = powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>();
-            PowerupItemCell[] materials = null;
-            RunUntil(() => (materials = powerup.GetComponentsInChildren<PowerupItemCell>()).Length == 1 && level.text == "1");
-            var material = materials[0];
+            var material = powerup.GetComponentsInChildren<PowerupItemCell>().Single();
 
             // the user picks the other card as material and taps level up; the confirm dialog's Yes sends it
             this.device.Tap(PathOf(material.transform.Find("Button")));
@@ -83,6 +75,28 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && selected.text == " 0/10");
             Assert.Equal(levelled.ToString(), level.text);
             Assert.Empty(powerup.GetComponentsInChildren<PowerupItemCell>());
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void ALockedCardCannotBeChosenAsMaterial()
+        {
+            // the base card (level 2) lists first; the other card is locked
+            LogInToTheCardScene(1, new long[] { 1001, 1002 }, diff =>
+            {
+                var levelled = new Dictionary<string, object>(diff.Get(UserModelDiff.Cards, 1)) { ["level"] = 2L, ["exp"] = 100L };
+                diff.Set(UserModelDiff.Cards, 1, levelled);
+                var locked = new Dictionary<string, object>(diff.Get(UserModelDiff.Cards, 2)) { ["is_lock"] = true };
+                diff.Set(UserModelDiff.Cards, 2, locked);
+            });
+            var powerup = OpenTheLessonOfTheFirstCard("2");
+            var material = powerup.GetComponentsInChildren<PowerupItemCell>().Single();
+
+            this.device.Tap(PathOf(material.transform.Find("Button")));
+            this.device.Execute("frames 10");
+            Assert.Equal(" 0/10", powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal("2", powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal(2, UserDM.UserCardById.Count);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
@@ -109,8 +123,28 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        /// <summary>From the Card top: lesson, the first card as the base; waits for PowerupCardSelect to list the material.</summary>
+        private PowerupCardSelect OpenTheLessonOfTheFirstCard(string baseLevel = "1")
+        {
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("PowerupButton")));
+            var baseSelect = RunUntilShown<PowerupBaseCardSelect>();
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            var powerup = RunUntilShown<PowerupCardSelect>();
+            var level = powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => powerup.GetComponentsInChildren<PowerupItemCell>().Length == 1 && level.text == baseLevel);
+            return powerup;
+        }
+
         /// <summary>Boots to the title, logs a user holding the given cards (their shots unlocked to the step) in, and loads the Card scene.</summary>
         private void LogInToTheCardScene(long unlockedImageStep, params long[] cardMasterIds)
+        {
+            LogInToTheCardScene(unlockedImageStep, cardMasterIds, null);
+        }
+
+        private void LogInToTheCardScene(long unlockedImageStep, long[] cardMasterIds, Action<UserModelDiff> change)
         {
             Assert.True(this.device.Start("Intro"));
             // the title asks a new device to start new or recover: the user closes that and logs in as DMJobTests does
@@ -145,6 +179,10 @@ namespace Penguin.Tests
                 var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, id));
                 unique["unlocked_card_image_step"] = unlockedImageStep;
                 diff.Set(UserModelDiff.CardUniques, id, unique);
+            }
+            if (change != null)
+            {
+                change(diff);
             }
             login = null;
             DMHttpApi.Login(res => login = res);
