@@ -36,7 +36,29 @@ namespace Player
             { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
         };
 
+        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
+        // end of the prefab's path in its scene.
+        public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
+        {
+            { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
+            { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
+            // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
+            { "CardTop", "Top" },
+        };
+
         private static Assembly penguin;
+
+        public static string DesignerName(string path)
+        {
+            foreach (KeyValuePair<string, string> entry in DesignerNames)
+            {
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal))
+                {
+                    return entry.Value;
+                }
+            }
+            return null;
+        }
 
         // The root type of the scene, or null when the scene is unknown or its type is not built.
         public static Type Resolve(string sceneName)
@@ -52,22 +74,8 @@ namespace Player
             }
             // The sub-scenes of a scene are saved inactive: the scene's root activates the one it shows.
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
-            EngineHost.DesignerName = SubSceneObjectName;
+            EngineHost.DesignerName = DesignerName;
             return penguin.GetType(typeName, false);
-        }
-
-        // A sub-scene's object bears the name of its SubSceneInfo (the SubSceneInfo field of the same name as the
-        // scene's field, e.g. cardTop -> SubSceneInfo.CardTop -> "Top"), which SubSceneController looks it up by.
-        private static string SubSceneObjectName(Type type, string name)
-        {
-            if (EngineHost.InactiveInScene == null || !EngineHost.InactiveInScene.IsAssignableFrom(type))
-            {
-                return null;
-            }
-            Type infoType = penguin.GetType("Penguin.SubSceneInfo", false);
-            FieldInfo info = infoType == null ? null : infoType.GetField(name, BindingFlags.Public | BindingFlags.Static);
-            object value = info == null ? null : info.GetValue(null);
-            return value == null ? null : (string)infoType.GetProperty("SubSceneName").GetValue(value);
         }
     }
 }

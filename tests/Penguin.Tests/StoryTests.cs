@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
+using Penguin.View.StorySelect;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Read a main-story episode: a logged-in user past the tutorial goes to StorySelect, opens the main story's
+    /// chapter and part, spends a key on the first episode and reads it on the NovelKit engine to its end; the
+    /// unlock and the read reach the server. Without a key the unlock is refused.
+    /// </summary>
+    [Collection("Engine")]
+    public class StoryTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public StoryTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-story-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void AUserSpendsAKeyOnAnEpisodeAndReadsItToItsEnd()
+        {
+            LogInPastTheTutorial(1);
+            OpenEpisodes();
+            Assert.Equal("Chapter 1", GameObject.Find("/EntryPoint/MainStoryEpisode/TitleText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("1", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
+            this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && confirm.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.StoryMainPoint == 0);
+
+            Assert.Equal(0L, this.server.Api.User.Status["story_main_point"]);
+            Assert.Equal(1, UserDM.UserStoryMainPartById.Values.Single().NewEpisodeNo);
+            Assert.Equal("0", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
+
+            // the unlocked episode opens on the story engine with its one line
+            RunUntilFound<Penguin.View.Story.StorySubScene>();
+            Jigbox.NovelKit.AdvWindowTextController window = null;
+            RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
+                && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
+
+            // taps on the story go on past its line to its end, and the story goes back to the episodes
+            var frame = 0;
+            RunUntil(() =>
+            {
+                var screen = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                if (screen != null && frame++ % 60 == 0)
+                {
+                    this.device.Tap(PathOf(screen.transform));
+                }
+                return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect";
+            });
+            RunUntilFound<MainStoryEpisode>();
+            RunUntilIdle();
+            Assert.Equal(1, UserDM.UserStoryMainPartById.Values.Single().ReadEpisodeNo);
+            Assert.Equal(1L, this.server.Api.User.Maps["user_story_main_part_by_id"].OfType<Dictionary<string, object>>().Single()["read_episode_no"]);
+        }
+
+        [Fact]
+        public void WithoutAKeyTheUnlockIsRefusedAndNothingReachesTheServer()
+        {
+            LogInPastTheTutorial(0);
+            OpenEpisodes();
+            this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && confirm.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+
+            // the not-enough-keys dialog offers the lives that give keys; the user says no
+            Penguin.View.Common.Dialog.CommonDialog refused = null;
+            RunUntil(() => confirm == null && (refused = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && refused.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(refused.transform.Find("NoButton")));
+            RunUntil(() => refused == null);
+            Assert.Empty(this.server.Api.User.Maps["user_story_main_part_by_id"]);
+            Assert.Empty(UserDM.UserStoryMainPartById);
+            Assert.Equal("StorySelect", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
+        }
+
+        private void OpenEpisodes()
+        {
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
+            RunUntilFound<StorySelectTop>();
+            RunUntilIdle();
+            this.device.Tap("/EntryPoint/StorySelectTop/MainStoryButton");
+            var part = RunUntilFound<MainStoryPartCell>();
+            RunUntilIdle();
+            this.device.Tap(PathOf(part.transform.Find("CellButton")));
+            RunUntilFound<MainStoryEpisode>();
+            RunUntilIdle();
+        }
+
+        // Boots Intro -> Title through the device, then logs the user in as DMJobTests does; the server's user is
+        // past the tutorial and holds the given keys.
+        private void LogInPastTheTutorial(long keys)
+        {
+            // as DMJobTests: the client's config points at this test's server (Intro's restart keeps the last one)
+            SelmeVel.Config.Initialize();
+            Assert.True(this.device.Start("Intro"));
+            // the title asks a new device to start new or recover: the user closes the question
+            var select = RunUntilFound<Penguin.View.Title.UserDataRecoverySelectDialog>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => select.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(select.transform.Find("CloseButton")));
+            RunUntil(() => select == null);
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+            // the title's favourite idol (the story select shows the idol), then a tutorial already done
+            var chosen = false;
+            TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
+            RunUntil(() => chosen);
+            this.server.Api.User.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
+            this.server.Api.User.Status["tutorial_end_at"] = 1L;
+            this.server.Api.User.Status["story_main_point"] = keys;
+            DMHttpApi.Logout();
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+        }
+
+        private void RunUntilIdle()
+        {
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        private T RunUntilFound<T>() where T : UnityEngine.Object
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            return found;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
