@@ -2,6 +2,8 @@
 -- the jobs need. The server builds master.db from this file at start (see stubs/Server/MasterDataFiles.cs).
 
 CREATE TABLE m_anti_addiction (id INTEGER NOT NULL, time INTEGER NOT NULL, hint_frequency INTEGER, hint_description TEXT, force_offline INTEGER NOT NULL, heart_beat_time INTEGER NOT NULL);
+INSERT INTO m_anti_addiction VALUES (1, 0, NULL, NULL, 0, 1);
+INSERT INTO m_anti_addiction VALUES (2, 180, NULL, 'anti_addiction_force_offline', 1, 1);
 CREATE TABLE m_approach_motion (motion_path TEXT NOT NULL);
 CREATE TABLE m_asset_sound_sheet (cue_name TEXT NOT NULL, sheet_name TEXT NOT NULL);
 CREATE TABLE m_background_image (id INTEGER NOT NULL, type INTEGER NOT NULL, name TEXT NOT NULL, hint TEXT NOT NULL, background_asset_path TEXT, thumbnail_asset_path TEXT, display_priority INTEGER NOT NULL, story_type INTEGER, story_id INTEGER, released_at INTEGER NOT NULL);

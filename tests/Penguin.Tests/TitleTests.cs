@@ -5,6 +5,7 @@ using Penguin.DM;
 using Penguin.View.Title;
 using Player;
 using SelmeVel;
+using SelmeVel.Structure;
 using Server;
 using UnityEngine;
 using Xunit;
@@ -12,9 +13,9 @@ using Xunit;
 namespace Penguin.Tests
 {
     /// <summary>
-    /// Start and log in: the device starts at Intro against the stand-in server started in this process; a new
-    /// user is asked to start new or recover, starts new, logs in, and the TutorialChecker asks for the terms of
-    /// use; agreeing to them and choosing the first of the favourite idols go to the server.
+    /// Start and log in: the device starts at Intro against the stand-in server started in this process. A new
+    /// user starts new, logs in, agrees to the terms, picks a favourite idol and chooses the download, which starts
+    /// the tutorial's prologue; a returning user taps the title, logs in and the TutorialChecker sends them Home.
     /// </summary>
     [Collection("Engine")]
     public class TitleTests : IDisposable
@@ -27,43 +28,93 @@ namespace Penguin.Tests
         {
             Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-title-test"));
             EngineHost.Reset();
+            State.Set((StateObject)null);
             this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
             this.server.Start();
             PlayerPrefs.DeleteAll();
             this.device = new Device(this.lines.Add) { RealTime = false };
             this.device.Configure(this.server.Url);
+            // a fresh device: Intro of an earlier test in this process restarts without reading the settings again
+            SelmeVel.Config.Initialize();
         }
 
         public void Dispose()
         {
+            Penguin.View.Common.Dialog.Base.CloseAll();
             DMHttpApi.Logout();
             Sqlite.CloseAll();
             this.server.Stop();
         }
 
         [Fact]
-        public void ANewUserStartsNewLogsInAndIsAskedForTheTermsThenTheFavouriteIdol()
+        public void ANewUserStartsNewAgreesToTheTermsPicksAnIdolAndChoosesTheDownloadThatStartsThePrologue()
         {
             Assert.True(this.device.Start("Intro"));
             var select = RunUntilFound<UserDataRecoverySelectDialog>();
             Assert.Null(this.server.Api.User);
 
-            this.device.Tap(PathOf(select.transform.Find("NewUserButton")));
+            TapWhenOpen(select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>(), select.transform.Find("NewUserButton"));
             var terms = RunUntilFound<TermsOfUseDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             Assert.NotNull(this.server.Api.User);
             Assert.Equal(1, this.server.Api.User.AuthCount);
 
-            RunUntil(() => terms.transform.localScale == Vector3.one);
-            this.device.Tap(PathOf(terms.transform.Find("YesButton")));
+            TapWhenOpen(terms, terms.transform.Find("YesButton"));
             var idols = RunUntilFound<FavoriteIdolSelect>();
             Assert.True(TitleDM.IsReadLatestTermsOfUse());
 
             this.device.Tap(PathOf(idols.transform.Find("Cells0")));
             this.device.Tap(PathOf(idols.transform.Find("YesButton")));
             RunUntil(() => TitleDM.IsSetFavoriteIdol());
-            RunUntilFound<NotifyRecommendDialogItem>();
-            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            var notify = RunUntilFound<NotifyRecommendDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             Assert.Equal(1001, State.Inst.FavoriteIdolCardId);
+
+            // the download choice (whole or normal), confirmed, starts the tutorial: the prologue's Story scene
+            TapWhenOpen(notify, notify.transform.Find("YesButton"));
+            var choice = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            TapWhenOpen(choice, choice.transform.Find("NoButton"));
+            var confirm = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            TapWhenOpen(confirm, confirm.transform.Find("YesButton"));
+            RunUntilFound<Penguin.View.Story.EntryPoint>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal("Story", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
+            Assert.Equal(CheckLightOrHeavyDownload.Instance.ChoiceLight, LocalStorage.GetString(CheckLightOrHeavyDownload.Instance.DownloadChoiceKey, null));
+            Assert.Equal((long)Penguin.DM.Dbapi.TutorialStep.BeforeEpisode, this.server.Api.User.Status["tutorial_step"]);
+        }
+
+        [Fact]
+        public void AReturningUserTapsTheTitleLogsInAndReachesHome()
+        {
+            // the device made its user and passed the tutorial checker before; the server holds the user past the tutorial
+            LoginResponse made = null;
+            DMHttpApi.Login(res => made = res);
+            RunUntil(() => made != null);
+            DMHttpApi.Logout();
+            var user = this.server.Api.User;
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            user.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
+            user.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
+            user.Status["tutorial_end_at"] = 1L;
+            TitleDM.SaveTutorialFlag();
+            PeLocalStorage.FirstHomeViewed = 1;
+
+            Assert.True(this.device.Start("Intro"));
+            var title = RunUntilFound<Title>();
+            RunUntil(() => title.isActiveAndEnabled && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap(PathOf(title.transform.Find("TapToStartButton")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+
+            Assert.Equal(2, user.AuthCount);
+            Assert.Equal(new[] { "Home" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(s => s.SceneName));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Title>());
+        }
+
+        // Waits for the dialog to open fully, taps its button and waits for the dialog to close.
+        private void TapWhenOpen(Penguin.View.Common.Dialog.CommonDialog dialog, Transform button)
+        {
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(button));
+            RunUntil(() => dialog == null);
         }
 
         private T RunUntilFound<T>() where T : UnityEngine.Object

@@ -115,7 +115,12 @@ namespace Jigbox.NovelKit
             this.scenarioCommands = scenario;
             this.CurrentScene = string.Empty;
             this.CommandIndex = 0;
-            this.isEnd = false;
+            // a scenario without any command (a blank text) ends at once, as an empty scene does (JumpScene)
+            this.isEnd = true;
+            foreach (List<AdvCommandBase> commands in scenario.Values)
+            {
+                this.isEnd &= commands.Count == 0;
+            }
             this.isDelay = false;
         }
 

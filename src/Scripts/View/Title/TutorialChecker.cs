@@ -98,7 +98,9 @@ namespace Penguin.View.Title
             });
 
             TitleDM.SaveTutorialFlag();
-            Transition.LoadScene(SceneInfo.Home);
+            var homeParam = new Jackpot.Memory();
+            homeParam.Set(Penguin.View.Home.EntryPoint.IsEnterFromTitleKey, true);
+            Transition.LoadScene(SceneInfo.Home, homeParam);
         }
     }
 }
