@@ -1,8 +1,10 @@
 // Stand-in server: the paths of the title and the tutorial (TitleDM, TutorialManagerDM). /user/readTermsOfUse
 // records the version read in user_status.terms_of_use_version; /tutorial/setInitialFavoriteIdol sets
 // user_status.favorite_idol_id, gives the idol's first card of m_card and opens its user_idol_by_idol_id entry
-// (that card, the idol's default background); /tutorial/nextStep moves user_status.tutorial_step one step on
-// (BeforeEpisode 1 .. Finished 4). A call that cannot be done (unknown idol) changes nothing.
+// (that card, the idol's default background), the card leading the user's main deck; /tutorial/nextStep moves
+// user_status.tutorial_step one step on (BeforeEpisode 1 .. Finished 4); /tutorial/startLive answers the notes of
+// the tutorial's live (one a beat on the tracks of its difficulty, as m_live_difficulty and
+// m_live_difficulty_setting give them). A call that cannot be done (unknown idol) changes nothing.
 using System;
 using System.Collections.Generic;
 
@@ -13,11 +15,25 @@ namespace Server
         /// <summary>TutorialStep.Finished: the last step.</summary>
         private const long TutorialStepFinished = 4;
 
+        /// <summary>Constant.TutorialLiveId and TutorialLiveDifficulty: the live of the tutorial.</summary>
+        private const long TutorialLiveId = 1001;
+
+        private const long TutorialLiveDifficulty = 1;
+
+        /// <summary>Constant.MaxDeckCardNum and DeckLeaderCardIndexId: the slots of a deck and the leader's.</summary>
+        private const int DeckCardNum = 7;
+
+        private const int DeckLeaderSlot = 4;
+
+        /// <summary>Milliseconds between two notes of the tutorial's score.</summary>
+        private const long NoteInterval = 500L;
+
         public static void Register(ApiHandlers api)
         {
             api.Handlers["/user/readTermsOfUse"] = req => ReadTermsOfUse(api, req);
             api.Handlers["/tutorial/setInitialFavoriteIdol"] = req => SetInitialFavoriteIdol(api, req);
             api.Handlers["/tutorial/nextStep"] = req => NextStep(api);
+            api.Handlers["/tutorial/startLive"] = req => StartLive();
         }
 
         private static Answer ReadTermsOfUse(ApiHandlers api, Dictionary<string, object> req)
@@ -39,7 +55,18 @@ namespace Server
             var diff = new UserModelDiff(api.User);
             if (diff.Get(UserModelDiff.CardUniques, cardId) == null)
             {
-                CardHandlers.GiveCard(diff, cardId);
+                var userCardId = CardHandlers.GiveCard(diff, cardId);
+                // the user's main deck (user_status.main_deck_id) starts with this card as its leader (Constant.DeckLeaderCardIndexId)
+                var deckId = (long)api.User.Status["main_deck_id"];
+                if (diff.Get(UserModelDiff.Decks, deckId) == null)
+                {
+                    var deck = new Dictionary<string, object> { { "deck_id", deckId }, { "name", null } };
+                    for (var slot = 1; slot <= DeckCardNum; slot++)
+                    {
+                        deck["user_card_id_" + slot] = slot == DeckLeaderSlot ? (object)userCardId : null;
+                    }
+                    diff.Set(UserModelDiff.Decks, deckId, deck);
+                }
             }
             diff.Set(UserModelDiff.Idols, idolId, new Dictionary<string, object> {
                 { "idol_id", idolId },
@@ -57,6 +84,23 @@ namespace Server
             var step = (long)api.User.Status["tutorial_step"];
             api.User.Status["tutorial_step"] = Math.Min(step + 1, TutorialStepFinished);
             return JobHandlers.Unchanged(api);
+        }
+
+        private static Answer StartLive()
+        {
+            var difficulties = MasterTables.Select(
+                "SELECT d.difficulty_num, s.button_num FROM m_live_difficulty d " +
+                "JOIN m_live_difficulty_setting s ON s.difficulty = d.difficulty WHERE d.live_id = ? AND d.difficulty = ?",
+                TutorialLiveId, TutorialLiveDifficulty);
+            var notes = new List<object>();
+            for (var i = 0L; difficulties.Count > 0 && i < (long)difficulties[0]["difficulty_num"]; i++)
+            {
+                notes.Add(new Dictionary<string, object> {
+                    { "tap_time", (i + 1) * NoteInterval }, { "track_index", i % (long)difficulties[0]["button_num"] }, { "long_duration", 0L },
+                    { "is_long_head", false }, { "is_long_tail", false }, { "is_synchro", false }, { "is_slide", false },
+                    { "slide_note_icon_type", 0L }, { "skill_note_type", 0L }, { "note_effect", 0L } });
+            }
+            return Answer.Ok(new Dictionary<string, object> { { "note_info_list", notes } });
         }
     }
 }
