@@ -176,7 +176,6 @@ INSERT INTO m_live_difficulty VALUES (11, 1, 1, 5, 5, 'live/1/notes_1', 1000, 10
 INSERT INTO m_live_difficulty VALUES (12, 1, 2, 10, 10, 'live/1/notes_2', 1000, 200000, 1, NULL, 20, 40, 100, 1, 1);
 INSERT INTO m_live_difficulty VALUES (13, 1, 3, 15, 15, 'live/1/notes_3', 1000, 300000, 1, NULL, 30, 60, 100, 1, 1);
 INSERT INTO m_live_difficulty VALUES (14, 1, 4, 20, 20, 'live/1/notes_4', 1000, 400000, 1, NULL, 40, 80, 100, 1, 1);
-INSERT INTO m_live_difficulty VALUES (10011, 1001, 1, 5, 0, 'live/1/notes_1', 1000, 100000, 1, NULL, 0, 0, 100, 0, 0);
 INSERT INTO m_live_difficulty VALUES (21, 2, 1, 5, 5, 'live/2/notes_1', 1000, 100000, 1, NULL, 10, 20, 100, 1, 1);
 INSERT INTO m_live_difficulty VALUES (22, 2, 2, 10, 10, 'live/2/notes_2', 1000, 200000, 1, NULL, 20, 40, 100, 1, 1);
 INSERT INTO m_live_difficulty VALUES (23, 2, 3, 15, 15, 'live/2/notes_3', 1000, 300000, 1, NULL, 30, 60, 100, 1, 1);
