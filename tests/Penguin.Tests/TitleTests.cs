@@ -75,7 +75,7 @@ namespace Penguin.Tests
             var confirm = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             TapWhenOpen(confirm, confirm.transform.Find("YesButton"));
             RunUntilFound<Penguin.View.Story.EntryPoint>();
-            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
             Assert.Equal("Story", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
             Assert.Equal(CheckLightOrHeavyDownload.Instance.ChoiceLight, LocalStorage.GetString(CheckLightOrHeavyDownload.Instance.DownloadChoiceKey, null));
             Assert.Equal((long)Penguin.DM.Dbapi.TutorialStep.BeforeEpisode, this.server.Api.User.Status["tutorial_step"]);
