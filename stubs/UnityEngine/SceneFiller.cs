@@ -1,8 +1,9 @@
 // Stands in for Unity's scene/prefab deserialisation: scenes and prefabs are not files here, so the serialized
 // references of a script (public or [SerializeField] fields of UnityEngine object types) are filled as a scene
-// would fill them: a blank placeholder object under the holder, named after the field, holding a new component
-// of the field's type, filled the same way (depth-limited). Within a scene, fields of the same type and name
-// meet at the same object; a copy of a blank prefab gets its own. Arrays and lists of components get the scene's
+// would fill them: a blank placeholder object under the holder, named after the field (or as the Player's
+// DesignerName says), holding a new component of the field's type, filled the same way (depth-limited). Within a
+// scene, fields of the same type and name meet at the same object, but each sub-scene and each copy of a blank
+// prefab has its own. Arrays and lists of components get the scene's
 // components of that element type (a sub-scene's: its own), and those the scene leaves short (a designer's
 // GameObject[] of frames, a prefab's own texts) are filled up with blank placeholders to DesignerLength elements,
 // each with its own references; null strings become "" and serializable classes are made, as Unity's deserialiser
@@ -154,7 +155,7 @@ namespace UnityEngine
                 GameObject prefabObject = prefab as GameObject;
                 return prefabObject != null && concrete != typeof(GameObject) ? prefabObject.transform : prefab;
             }
-            string key = concrete.FullName + "/" + fieldName;
+            string key = SubSceneScope(holder) + concrete.FullName + "/" + fieldName;
             Object existing;
             bool shared = InSceneProper(holder);
             // A reference to the scene's own root script (e.g. a controller's entry point) is the root itself.
@@ -169,7 +170,10 @@ namespace UnityEngine
             // Named as a scene's designer would name it: the field's name, capitalised (splash -> "Splash"); a part
             // saved inactive (a sub-scene) after its script, as the root finds it by name (top -> "GachaTop").
             bool inactive = shared && EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(concrete);
-            GameObject child = new GameObject(inactive ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1));
+            string childName = inactive ? concrete.Name : char.ToUpperInvariant(fieldName[0]) + fieldName.Substring(1);
+            // a name the scene's designer chose that the code cannot tell (a list's cell prefab after its script)
+            string designed = EngineHost.DesignerName == null ? null : EngineHost.DesignerName(PathOf(holder.transform) + "/" + childName);
+            GameObject child = new GameObject(designed ?? childName);
             child.placeholder = true;
             child.ownReferences = own;
             child.transform.SetParent(holder.transform, false);
@@ -255,6 +259,19 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // The sub-scene a holder lies in ("" outside any): each sub-scene has its own objects (two sub-scenes'
+        // lists of the same field name are two lists).
+        private static string SubSceneScope(GameObject holder)
+        {
+            GameObject part = PartOf(holder);
+            return part == null ? string.Empty : part.GetInstanceID() + "|";
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
         // The scene part (a sub-scene saved inactive) that holds the object, or null: its arrays hold its own parts.
