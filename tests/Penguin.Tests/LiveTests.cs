@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Play a live: a user past the tutorial goes to LivePrepare, picks the live the list shows, plays without a
+    /// supporter, starts it with the main deck (the start reaches the server), the LivePerformance scene plays the
+    /// chart to its end on the engine clock, no note tapped (the finish reaches the server), LiveResult shows the
+    /// song and the judgements, and its next buttons lead through the user's rewards to the deck cards' experience.
+    /// </summary>
+    [Collection("Engine")]
+    public class LiveTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public LiveTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-live-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            // the device's settings as a fresh start reads them (Intro only restarts once it has initialised)
+            SelmeVel.Config.Initialize();
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void AUserPicksALiveStartsItPlaysItAndSeesTheResult()
+        {
+            LogIn();
+            var livePoint = UserDM.GetLivePoint().LivePoint;
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            Assert.Equal("Prologue", cell.transform.Find("Text").GetComponent<Penguin.Extends.LocalizedText>().text);
+
+            this.device.Tap(PathOf(cell.transform.Find("Button")));
+            var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
+            this.device.Tap(PathOf(supporter.transform.Find("Button")));
+            var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+            RunUntilFound<Penguin.View.LivePerformance.Player>();
+
+            var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal("Prologue", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
+            // the judgements count up to the five notes missed
+            var miss = result.transform.Find("TapCountResultView/Miss/FrontValue").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => miss.text == "5");
+            var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
+            Assert.Equal(1L, played["play_count"]);
+            Assert.Equal(1, UserDM.UserLiveDifficultyById[10011].PlayCount);
+            Assert.Equal(livePoint - 5, UserDM.GetLivePoint().LivePoint);
+
+            // on to the user's rewards, whose next button first skips their effect, then leaves for the cards' experience
+            var next = result.transform.Find("NextButton/Button").gameObject;
+            RunUntil(() => next.activeInHierarchy);
+            this.device.Tap(PathOf(next.transform));
+            var reward = RunUntilFound<Penguin.View.LiveResult.UserReward>();
+            next = reward.transform.Find("NextButton/Button").gameObject;
+            RunUntil(() => next.activeInHierarchy);
+            this.device.Tap(PathOf(next.transform));
+            this.device.Execute("frames 300");
+            this.device.Tap(PathOf(next.transform));
+            var experience = RunUntilFound<Penguin.View.LiveResult.CardExperience>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal(7, experience.GetComponentsInChildren<Penguin.View.LiveResult.Card>().Length);
+        }
+
+        [Fact]
+        public void AfterAClearTheAutoModePlaysTheLiveItselfAndGoesStraightToTheRewards()
+        {
+            LogIn(true);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            this.device.Tap(PathOf(cell.transform.Find("Button")));
+            var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
+            this.device.Tap(PathOf(supporter.transform.Find("Button")));
+            var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(deck.transform.Find("AutoModeToggle")));
+            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+
+            RunUntilFound<Penguin.View.LivePerformance.AutoPlayer>();
+            Assert.True(LiveLogicDM.IsAuto);
+            RunUntilFound<Penguin.View.LiveResult.UserReward>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Penguin.View.LiveResult.LiveResult>());
+            var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
+            Assert.Equal(2L, played["play_count"]);
+            Assert.True((long)played["max_combo"] > 0L);
+        }
+
+        // Boots Intro -> Title through the device; at the title's first question the user is logged in as the
+        // title would do it (master data, Login, State) and brought past the tutorial: a favourite idol, the cards
+        // of a ten draw and the main deck (and, cleared, a clear of the initial live's easy difficulty), which the
+        // title's next login brings.
+        private void LogIn(bool cleared = false)
+        {
+            Assert.True(this.device.Start("Intro"));
+            Penguin.View.Title.UserDataRecoverySelectDialog select = null;
+            RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.UserDataRecoverySelectDialog>()) != null
+                && select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.localScale == Vector3.one);
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+            this.server.Api.User.Status["free_sns_coin"] = 500L;
+            this.server.Api.User.Status["tutorial_end_at"] = 1L;
+            var chosen = false;
+            TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
+            RunUntil(() => chosen);
+            var fetched = false;
+            GachaTopDM.FetchGachaList(() => fetched = true, () => { });
+            RunUntil(() => fetched);
+            var group = GachaTopDM.GetGachaList().Single();
+            var drawn = false;
+            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 10), null, (g, gacha, result) => drawn = true, (title, message) => { });
+            RunUntil(() => drawn);
+            var deck = new Dictionary<string, object> { { "deck_id", 1L }, { "name", "Deck 1" } };
+            var cards = new UserModelDiff(this.server.Api.User).Entries(UserModelDiff.Cards).Select(e => e.Key).ToList();
+            for (var i = 0; i < 7; i++)
+            {
+                deck["user_card_id_" + (i + 1)] = cards[i];
+            }
+            new UserModelDiff(this.server.Api.User).Set(UserModelDiff.Decks, 1L, deck);
+            if (cleared)
+            {
+                new UserModelDiff(this.server.Api.User).Set(UserModelDiff.LiveDifficultyPermanents, 10011L, new Dictionary<string, object> {
+                    { "live_difficulty_id", 10011L }, { "max_score", 0L }, { "max_combo", 0L }, { "play_count", 1L }, { "clear_count", 1L },
+                    { "cancel_count", 0L }, { "not_cleared_count", 0L }, { "score_achievement", 0L }, { "combo_achievement", 0L },
+                    { "clear_achievement", 0L }, { "is_full_combo", false }, { "is_perfect_combo", false } });
+            }
+            DMHttpApi.Logout();
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+        }
+
+        private T RunUntilFound<T>() where T : UnityEngine.Object
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            return found;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
