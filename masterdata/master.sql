@@ -2,6 +2,8 @@
 -- the jobs need. The server builds master.db from this file at start (see stubs/Server/MasterDataFiles.cs).
 
 CREATE TABLE m_anti_addiction (id INTEGER NOT NULL, time INTEGER NOT NULL, hint_frequency INTEGER, hint_description TEXT, force_offline INTEGER NOT NULL, heart_beat_time INTEGER NOT NULL);
+INSERT INTO m_anti_addiction VALUES (1, 0, NULL, NULL, 0, 1);
+INSERT INTO m_anti_addiction VALUES (2, 180, NULL, 'anti_addiction_force_offline', 1, 1);
 CREATE TABLE m_approach_motion (motion_path TEXT NOT NULL);
 CREATE TABLE m_asset_sound_sheet (cue_name TEXT NOT NULL, sheet_name TEXT NOT NULL);
 CREATE TABLE m_background_image (id INTEGER NOT NULL, type INTEGER NOT NULL, name TEXT NOT NULL, hint TEXT NOT NULL, background_asset_path TEXT, thumbnail_asset_path TEXT, display_priority INTEGER NOT NULL, story_type INTEGER, story_id INTEGER, released_at INTEGER NOT NULL);
@@ -22,6 +24,10 @@ CREATE TABLE m_card_content_flow_restriction (flow_id INTEGER NOT NULL, stage IN
 CREATE TABLE m_card_exp_item (id INTEGER NOT NULL, name TEXT NOT NULL, item_rarity INTEGER NOT NULL, thumnail_asset_path TEXT NOT NULL, inline_image_tag TEXT NOT NULL, card_exp INTEGER NOT NULL, follower_skill_exp INTEGER NOT NULL, description TEXT NOT NULL);
 CREATE TABLE m_card_follower_skill (id INTEGER NOT NULL, skill_level INTEGER NOT NULL, exp INTEGER NOT NULL, effect_type INTEGER NOT NULL, effect_value INTEGER NOT NULL, description TEXT NOT NULL);
 INSERT INTO m_card_follower_skill VALUES (1, 1, 0, 1, 5, 'master.follower_skill_1');
+INSERT INTO m_card_follower_skill VALUES (1, 2, 20, 1, 6, 'master.follower_skill_1');
+INSERT INTO m_card_follower_skill VALUES (1, 3, 60, 1, 7, 'master.follower_skill_1');
+INSERT INTO m_card_follower_skill VALUES (1, 4, 120, 1, 8, 'master.follower_skill_1');
+INSERT INTO m_card_follower_skill VALUES (1, 5, 200, 1, 10, 'master.follower_skill_1');
 CREATE TABLE m_card_gradeup_reward (rarity INTEGER NOT NULL, live_attribute INTEGER NOT NULL, content_unlock_item_id INTEGER NOT NULL, amount INTEGER NOT NULL);
 CREATE TABLE m_card_image (card_id INTEGER NOT NULL, step INTEGER NOT NULL, thumbnail_small_asset_path TEXT NOT NULL, thumbnail_small_background_asset_path TEXT NOT NULL, card_asset_path TEXT NOT NULL, card_small_asset_path TEXT NOT NULL, idol_asset_path TEXT NOT NULL);
 INSERT INTO m_card_image VALUES (1001, 1, 'card/1001/1/thumb_s', 'card/1001/1/thumb_s_bg', 'card/1001/1/card', 'card/1001/1/card_s', 'card/1001/1/idol');
@@ -66,6 +72,20 @@ INSERT INTO m_card_level VALUES (1001, 3, 200, 130, 120, 110);
 INSERT INTO m_card_level VALUES (1002, 1, 0, 110, 100, 90);
 INSERT INTO m_card_level VALUES (1002, 2, 100, 120, 110, 100);
 INSERT INTO m_card_level VALUES (1002, 3, 200, 130, 120, 110);
+INSERT INTO m_card_level VALUES (1001, 4, 300, 140, 130, 120);
+INSERT INTO m_card_level VALUES (1001, 5, 400, 150, 140, 130);
+INSERT INTO m_card_level VALUES (1001, 6, 500, 160, 150, 140);
+INSERT INTO m_card_level VALUES (1001, 7, 600, 170, 160, 150);
+INSERT INTO m_card_level VALUES (1001, 8, 700, 180, 170, 160);
+INSERT INTO m_card_level VALUES (1001, 9, 800, 190, 180, 170);
+INSERT INTO m_card_level VALUES (1001, 10, 900, 200, 190, 180);
+INSERT INTO m_card_level VALUES (1002, 4, 300, 140, 130, 120);
+INSERT INTO m_card_level VALUES (1002, 5, 400, 150, 140, 130);
+INSERT INTO m_card_level VALUES (1002, 6, 500, 160, 150, 140);
+INSERT INTO m_card_level VALUES (1002, 7, 600, 170, 160, 150);
+INSERT INTO m_card_level VALUES (1002, 8, 700, 180, 170, 160);
+INSERT INTO m_card_level VALUES (1002, 9, 800, 190, 180, 170);
+INSERT INTO m_card_level VALUES (1002, 10, 900, 200, 190, 180);
 INSERT INTO m_card_level VALUES (2001, 1, 0, 110, 100, 90);
 INSERT INTO m_card_level VALUES (2001, 2, 100, 120, 110, 100);
 INSERT INTO m_card_level VALUES (2001, 3, 200, 130, 120, 110);
@@ -465,6 +485,9 @@ CREATE TABLE m_sale_popup_message (id INTEGER NOT NULL, start_at INTEGER NOT NUL
 CREATE TABLE m_settings_history (history_type INTEGER NOT NULL, title TEXT NOT NULL, info TEXT NOT NULL, display_priority INTEGER NOT NULL);
 CREATE TABLE m_settings_item_list (item_type INTEGER NOT NULL, item_id INTEGER NOT NULL, display_priority INTEGER NOT NULL);
 CREATE TABLE m_sorter (filter_sorter_scene INTEGER NOT NULL, sort_cond INTEGER NOT NULL, display_priority INTEGER NOT NULL, is_default INTEGER NOT NULL);
+INSERT INTO m_sorter VALUES (1, 3, 1, 1);
+INSERT INTO m_sorter VALUES (3, 3, 1, 1);
+INSERT INTO m_sorter VALUES (4, 3, 1, 1);
 CREATE TABLE m_sound_beat_sync (cue_name TEXT NOT NULL, beat_time INTEGER NOT NULL, beat_count INTEGER NOT NULL);
 CREATE TABLE m_sound_event_cue_mapping (sound_event INTEGER NOT NULL, cue TEXT NOT NULL);
 CREATE TABLE m_still_image (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, number INTEGER NOT NULL, still_asset_path TEXT NOT NULL, thumbnail_asset_path TEXT NOT NULL, story_side_id INTEGER NOT NULL);

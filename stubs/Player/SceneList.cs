@@ -42,6 +42,8 @@ namespace Player
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
+            // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
+            { "CardTop", "Top" },
         };
 
         private static Assembly penguin;

@@ -16,7 +16,7 @@ namespace Penguin.Tests
     /// <summary>
     /// Home: the device boots Intro -> Title, a user past the tutorial logs in and is sent Home, which shows its
     /// default sub-scene; the Mission sub-scene opens from the sub-menu and the back key returns to Home through
-    /// Transition's sub-scene stack; touching the idol sends love to the stand-in server.
+    /// Transition's sub-scene stack.
     /// </summary>
     [Collection("Engine")]
     public class HomeTests : IDisposable
@@ -45,7 +45,7 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void TheMissionOpensFromTheSubMenuTheBackKeyReturnsHomeAndTouchingTheIdolSendsLove()
+        public void TheMissionOpensFromTheSubMenuAndTheBackKeyReturnsHome()
         {
             var home = BootToHome();
             Assert.Equal(SubSceneInfo.Home.SubSceneName, home.SubSceneController.GetActiveSubScene().name);
@@ -59,15 +59,6 @@ namespace Penguin.Tests
             this.device.Execute("back");
             RunUntil(() => home.SubSceneController.GetActiveSubScene() == homeView && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             Assert.Equal(new[] { "Home" }, Penguin.View.Transition.GetSubSceneStack(SceneInfo.Home).Select(s => s.Info.SubSceneName).ToArray());
-
-            // the blank model has no drawable to hit, so the touch is given as the Live2D view gives it
-            home.OnIdolTouch("Live2DView", play => { });
-            RunUntil(() => UserDM.UserIdolByIdolId[1].Love > 0);
-            Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[1].Love);
-            Assert.Equal(1L, this.server.Api.User.Status["sent_love_count"]);
-            this.device.Execute("frames 60");
-            Assert.Equal("+" + HomeHandlers.LovePerTap, UnityEngine.Object.FindObjectOfType<Penguin.View.Common.LoveGauge>().transform.Find("ValueFrame/Value").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
         }
 
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,

@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
+using Penguin.View.Card;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Card: the device boots Intro -> Title against the stand-in server started in this process, a user who has
+    /// cards logs in (as DMJobTests does) and goes to the Card scene; from its top the user levels a card up.
+    /// </summary>
+    [Collection("Engine")]
+    public class CardTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public CardTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-card-test"));
+            EngineHost.Reset();
+            // a fresh start, as Intro's restart has it: no dialog of an earlier test left on the dialog stacks
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            // the config read from this device's settings, as at a first start (a restarted Intro keeps an earlier test's)
+            SelmeVel.Config.Initialize();
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void ACardLevelsUpWithAMaterialCardFromTheCardTop()
+        {
+            LogInToTheCardScene(1, 1001, 1002);
+            var powerup = OpenTheLessonOfTheFirstCard();
+            var level = powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>();
+            var material = powerup.GetComponentsInChildren<PowerupItemCell>().Single();
+
+            // the user picks the other card as material and taps level up; the confirm dialog's Yes sends it
+            this.device.Tap(PathOf(material.transform.Find("Button")));
+            Assert.NotEqual("1", level.text);
+            this.device.Tap(PathOf(powerup.transform.Find("CardListExecuteButton/ExecuteButton")));
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<PowerupConfirmDialogItem>() != null
+                && (confirm = UnityEngine.Object.FindObjectOfType<PowerupConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserCardById.Count == 1);
+            var serverCards = new UserModelDiff(this.server.Api.User).Entries(UserModelDiff.Cards).ToList();
+            Assert.Single(serverCards);
+            var levelled = (long)serverCards[0].Value["level"];
+            Assert.True(levelled > 1);
+            Assert.Equal(levelled, UserDM.UserCardById[(int)serverCards[0].Key].Level);
+            // the level-up effect plays and closes; the sub-scene shows the card at its new level, no material left
+            var selected = powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && selected.text == " 0/10");
+            Assert.Equal(levelled.ToString(), level.text);
+            Assert.Empty(powerup.GetComponentsInChildren<PowerupItemCell>());
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void ALockedCardCannotBeChosenAsMaterial()
+        {
+            // the base card (level 2) lists first; the other card is locked
+            LogInToTheCardScene(1, new long[] { 1001, 1002 }, diff =>
+            {
+                var levelled = new Dictionary<string, object>(diff.Get(UserModelDiff.Cards, 1)) { ["level"] = 2L, ["exp"] = 100L };
+                diff.Set(UserModelDiff.Cards, 1, levelled);
+                var locked = new Dictionary<string, object>(diff.Get(UserModelDiff.Cards, 2)) { ["is_lock"] = true };
+                diff.Set(UserModelDiff.Cards, 2, locked);
+            });
+            var powerup = OpenTheLessonOfTheFirstCard("2");
+            var material = powerup.GetComponentsInChildren<PowerupItemCell>().Single();
+
+            this.device.Tap(PathOf(material.transform.Find("Button")));
+            this.device.Execute("frames 10");
+            Assert.Equal(" 0/10", powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal("2", powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal(2, UserDM.UserCardById.Count);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void TheCardListOpensACardsDetailWhoseToggleLocksTheCard()
+        {
+            // a card whose other shot is unlocked: its detail shows the shot switch beside the lock toggle
+            LogInToTheCardScene(2, 1001);
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("CardListButton")));
+            var list = RunUntilShown<CardList>();
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = list.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 1);
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            CardDetailDialogItem detail = null;
+            // the detail shows the card's total ability at its level (110 + 100 + 90)
+            RunUntil(() => (detail = UnityEngine.Object.FindObjectOfType<CardDetailDialogItem>()) != null && detail.gameObject.activeInHierarchy
+                && detail.transform.Find("TotalAbilityText").GetComponent<Penguin.Extends.LocalizedText>().text == "300" && !DMHttpApi.IsGuarded);
+            Assert.False(UserDM.UserCardById[1].IsLock);
+
+            this.device.Tap(PathOf(detail.transform.Find("LockToggle")));
+            RunUntil(() => UserDM.UserCardById[1].IsLock);
+            Assert.Equal(true, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Cards, 1)["is_lock"]);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>From the Card top: lesson, the first card as the base; waits for PowerupCardSelect to list the material.</summary>
+        private PowerupCardSelect OpenTheLessonOfTheFirstCard(string baseLevel = "1")
+        {
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("PowerupButton")));
+            var baseSelect = RunUntilShown<PowerupBaseCardSelect>();
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            var powerup = RunUntilShown<PowerupCardSelect>();
+            var level = powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => powerup.GetComponentsInChildren<PowerupItemCell>().Length == 1 && level.text == baseLevel);
+            return powerup;
+        }
+
+        /// <summary>Boots to the title, logs a user holding the given cards (their shots unlocked to the step) in, and loads the Card scene.</summary>
+        private void LogInToTheCardScene(long unlockedImageStep, params long[] cardMasterIds)
+        {
+            LogInToTheCardScene(unlockedImageStep, cardMasterIds, null);
+        }
+
+        private void LogInToTheCardScene(long unlockedImageStep, long[] cardMasterIds, Action<UserModelDiff> change)
+        {
+            Assert.True(this.device.Start("Intro"));
+            // the title asks a new device to start new or recover: the user closes that and logs in as DMJobTests does
+            Penguin.View.Title.UserDataRecoverySelectDialog select = null;
+            RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.UserDataRecoverySelectDialog>()) != null);
+            var dialog = select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
+            RunUntil(() => dialog == null);
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+
+            var user = this.server.Api.User;
+            // past the title and the tutorial: a favourite idol, the tutorial's last step
+            user.Status["favorite_idol_id"] = 1L;
+            user.Status["tutorial_step"] = 4L;
+            user.Status["tutorial_end_at"] = 1L;
+            var diff = new UserModelDiff(user);
+            foreach (var id in cardMasterIds)
+            {
+                CardHandlers.GiveCard(diff, id);
+                var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, id));
+                unique["unlocked_card_image_step"] = unlockedImageStep;
+                diff.Set(UserModelDiff.CardUniques, id, unique);
+            }
+            if (change != null)
+            {
+                change(diff);
+            }
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Card);
+            RunUntilShown<CardTop>();
+        }
+
+        private T RunUntilShown<T>() where T : Penguin.View.SubSceneBase
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            return found;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
