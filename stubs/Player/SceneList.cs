@@ -2,6 +2,7 @@
 // assembly (so the Player builds while a scene's files are still pending).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -46,7 +47,31 @@ namespace Player
             { "CardTop", "Top" },
         };
 
+        // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol
+        // scene's IdolSelect holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has).
+        public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
+        {
+            { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+        };
+
         private static Assembly penguin;
+
+        private static IEnumerable<string> Thumbnails(string row, int count)
+        {
+            return Enumerable.Range(1, count).Select(i => row + "/Idol" + i + ":Penguin.View.Common.Card.IdolThumbnailMedium");
+        }
+
+        public static string[] DesignerChildrenOf(string path)
+        {
+            foreach (KeyValuePair<string, string[]> entry in DesignerChildren)
+            {
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal))
+                {
+                    return entry.Value;
+                }
+            }
+            return null;
+        }
 
         public static string DesignerName(string path)
         {
@@ -75,6 +100,7 @@ namespace Player
             // The sub-scenes of a scene are saved inactive: the scene's root activates the one it shows.
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
             EngineHost.DesignerName = DesignerName;
+            EngineHost.DesignerChildren = DesignerChildrenOf;
             return penguin.GetType(typeName, false);
         }
     }

@@ -18,6 +18,11 @@ namespace UnityEngine
         // script it holds); null: named after its field.
         public static Func<string, string> DesignerName;
 
+        // The objects a scene's designer laid under a placeholder that no field names, by the placeholder's path:
+        // "Group1/Idol1:Penguin.View.Common.Card.IdolThumbnailMedium" (a path under it and the script it holds,
+        // of the placeholder's assembly); null or none: nothing laid there.
+        public static Func<string, string[]> DesignerChildren;
+
         // Receives each console line of the engine (logs, warnings, errors, exceptions); default: stdout.
         public static Action<string> LogSink = Console.WriteLine;
 

@@ -243,6 +243,7 @@ namespace UnityEngine
                 {
                     Fill(c, child, depth + 1);
                 }
+                LayOut(child, concrete.Assembly, depth);
                 made = c;
             }
             if (shared)
@@ -250,6 +251,34 @@ namespace UnityEngine
                 sceneObjects[key] = made;
             }
             return made;
+        }
+
+        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
+        private static void LayOut(GameObject holder, Assembly assembly, int depth)
+        {
+            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            foreach (string entry in laid ?? new string[0])
+            {
+                string[] parts = entry.Split(':');
+                Transform parent = holder.transform;
+                foreach (string name in parts[0].Split('/'))
+                {
+                    Transform next = parent.Find(name);
+                    if (next == null)
+                    {
+                        GameObject made = new GameObject(name);
+                        made.placeholder = true;
+                        made.transform.SetParent(parent, false);
+                        next = made.transform;
+                    }
+                    parent = next;
+                }
+                Component c = PlayerLoop.AddComponent(parent.gameObject, assembly.GetType(parts[1], true), true);
+                if (depth + 1 < MaxDepth)
+                {
+                    Fill(c, parent.gameObject, depth + 1);
+                }
+            }
         }
 
         private static void FillLists()
