@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Penguin.DM;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// Live settings: a user past the tutorial goes to the Settings scene, opens the live settings dialog, raises the
+    /// easy note speed with its plus button and applies it; LiveSettingsDM.UpdateLiveSettings keeps it in the device's
+    /// local storage (the project sends live settings to no server), and the dialog opened again shows it.
+    /// </summary>
+    [Collection("Engine")]
+    public class SettingsTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public SettingsTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-settings-test"));
+            EngineHost.Reset();
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            SelmeVel.Config.Initialize();
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+            // the raised speed is left to no later test
+            PlayerPrefs.DeleteAll();
+        }
+
+        [Fact]
+        public void TheLiveSettingsDialogRaisesTheEasyNoteSpeed()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Settings);
+            Penguin.View.Settings.Settings settings = null;
+            RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
+                && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            var before = LiveSettingsDM.GetLiveSettings().EasyNoteAcceleration;
+
+            Penguin.View.Settings.LiveSettingsDialogItem item;
+            var label = OpenTheLiveSettings(settings, out item);
+            RunUntil(() => label.text == before.ToString());
+            var easy = item.transform.Find("EasySpeedController");
+
+            this.device.Tap(PathOf(easy.Find("PlusButton")));
+            Assert.Equal((before + 1).ToString(), label.text);
+            this.device.Tap(PathOf(item.transform.Find("ApplyButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            Assert.Equal(before + 1, LiveSettingsDM.GetLiveSettings().EasyNoteAcceleration);
+            Assert.Equal(before + 1, PeLocalStorage.LiveSettingEasyNoteAcceleration);
+            // the setting is kept on the device (LiveSettingsDM has no server call): opened again, the dialog shows it
+            label = OpenTheLiveSettings(settings, out item);
+            RunUntil(() => label.text == (before + 1).ToString());
+            this.device.Tap(PathOf(item.transform.Find("ApplyButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>Taps the Settings' live settings button; answers the easy speed gauge's value label once the dialog is open.</summary>
+        private Penguin.Extends.LocalizedText OpenTheLiveSettings(Penguin.View.Settings.Settings settings, out Penguin.View.Settings.LiveSettingsDialogItem item)
+        {
+            this.device.Tap(PathOf(settings.transform.Find("LiveSettingsButton")));
+            Penguin.View.Settings.LiveSettingsDialogItem found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.LiveSettingsDialogItem>()) != null
+                && found.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.localScale == Vector3.one);
+            item = found;
+            return found.transform.Find("EasySpeedController/ValueLabel").GetComponent<Penguin.Extends.LocalizedText>();
+        }
+
+        /// <summary>Boots to the title, logs a user holding the favourite idol's card in past the tutorial, as CardTests does.</summary>
+        private void LogIn()
+        {
+            Assert.True(this.device.Start("Intro"));
+            Penguin.View.Title.UserDataRecoverySelectDialog select = null;
+            RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.UserDataRecoverySelectDialog>()) != null);
+            var dialog = select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
+            RunUntil(() => dialog == null);
+            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
+            var updated = false;
+            MasterData.Update(GameServer.MasterVersion, () => updated = true);
+            RunUntil(() => updated);
+            var commit = MasterData.UpdateAssetDb(true);
+            if (commit != null)
+            {
+                commit();
+            }
+            LoginResponse login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            var user = this.server.Api.User;
+            user.Status["favorite_idol_id"] = 1L;
+            user.Status["tutorial_step"] = 4L;
+            user.Status["tutorial_end_at"] = 1L;
+            // the favourite idol's card, as CardTests gives it
+            CardHandlers.GiveCard(new UserModelDiff(user), 1001);
+            login = null;
+            DMHttpApi.Login(res => login = res);
+            RunUntil(() => login != null);
+            State.Set(new StateObject(login));
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
