@@ -488,6 +488,7 @@ CREATE TABLE m_sorter (filter_sorter_scene INTEGER NOT NULL, sort_cond INTEGER N
 INSERT INTO m_sorter VALUES (1, 3, 1, 1);
 INSERT INTO m_sorter VALUES (3, 3, 1, 1);
 INSERT INTO m_sorter VALUES (4, 3, 1, 1);
+INSERT INTO m_sorter VALUES (14, 3, 1, 1);
 CREATE TABLE m_sound_beat_sync (cue_name TEXT NOT NULL, beat_time INTEGER NOT NULL, beat_count INTEGER NOT NULL);
 CREATE TABLE m_sound_event_cue_mapping (sound_event INTEGER NOT NULL, cue TEXT NOT NULL);
 CREATE TABLE m_still_image (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, number INTEGER NOT NULL, still_asset_path TEXT NOT NULL, thumbnail_asset_path TEXT NOT NULL, story_side_id INTEGER NOT NULL);

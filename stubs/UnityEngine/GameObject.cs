@@ -268,6 +268,11 @@ namespace UnityEngine
             {
                 return;
             }
+            if (this.placeholder && this.prefabCopy && this.name.Replace("(Clone)", string.Empty) == type.Name)
+            {
+                // a copy of a blank prefab holds the script it is named after (DeckGroup's CardThumbnailLarge slots)
+                this.GetComponent(type);
+            }
             foreach (Component c in this.components)
             {
                 if (!c.destroyed && type.IsInstanceOfType(c))

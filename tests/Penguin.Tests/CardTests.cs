@@ -123,6 +123,44 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        [Fact]
+        public void ADeckSlotTakesTheCardPickedInDeckCardSelect()
+        {
+            // the main deck holds the first card in its first slot
+            LogInToTheCardScene(1, new long[] { 1001, 1002 }, diff =>
+            {
+                var mainDeckId = (long)this.server.Api.User.Status["main_deck_id"];
+                var mainDeck = new Dictionary<string, object> { { "deck_id", mainDeckId }, { "name", null } };
+                for (var slot = 1; slot <= 7; slot++)
+                {
+                    mainDeck["user_card_id_" + slot] = slot == 1 ? (object)1L : null;
+                }
+                diff.Set(UserModelDiff.Decks, mainDeckId, mainDeck);
+            });
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("DeckEditButton")));
+            var edit = RunUntilShown<DeckEdit>();
+            Penguin.View.Common.Card.CardThumbnailLarge[] slots = null;
+            RunUntil(() => (slots = edit.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnailLarge>()).Length == 7);
+
+            // the user taps the first slot, picks the other card in DeckCardSelect and says yes to the swap dialog
+            this.device.Tap(PathOf(slots[0].transform.Find("Button")));
+            var select = RunUntilShown<DeckCardSelect>();
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = select.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 1);
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<SwapDeckCardDialogItem>() != null
+                && (confirm = UnityEngine.Object.FindObjectOfType<SwapDeckCardDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+
+            // the deck's save reached the server: the slot holds the picked card
+            // (the client's return to DeckEdit is not reached yet: its Back meets an open runtime-error dialog)
+            var deckId = (long)this.server.Api.User.Status["main_deck_id"];
+            RunUntil(() => 2L.Equals(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, deckId)["user_card_id_1"]));
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
         /// <summary>From the Card top: lesson, the first card as the base; waits for PowerupCardSelect to list the material.</summary>
         private PowerupCardSelect OpenTheLessonOfTheFirstCard(string baseLevel = "1")
         {

@@ -3,7 +3,8 @@
 // to the base card the exp of each consumed card (m_card_rarity_setting.use_card_exp of its rarity) and of
 // each consumed exp item (m_card_exp_item.card_exp x amount), takes the level of m_card_level that the exp
 // reaches (capped by m_card_rarity_grade_setting.max_level of the card's grade), removes the consumed cards
-// and items, and answers the user_model diff.
+// and items, and answers the user_model diff. /deck/saveDeckCard puts the user card (or none) in the deck's slot
+// (user_card_id_<card_index_id>); with swap_card_index_id the card that stood there moves to that slot.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +19,31 @@ namespace Server
             api.Handlers["/card/levelUpCard"] = req => LevelUp(api, req);
             api.Handlers["/card/setLockStatus"] = req => SetCardField(api, req, "is_lock", req.ContainsKey("locked") && true.Equals(req["locked"]));
             api.Handlers["/card/setCardImageStep"] = req => SetCardField(api, req, "current_card_image_step", JobHandlers.Long(req, "step"));
+            api.Handlers["/deck/saveDeckCard"] = req => SaveDeckCard(api, req);
+        }
+
+        /// <summary>Puts a user card (or none) in a deck's slot; a swap moves the slot's former card to the other slot.</summary>
+        private static Answer SaveDeckCard(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var diff = new UserModelDiff(api.User);
+            var deckId = JobHandlers.Long(req, "deck_id");
+            var slot = "user_card_id_" + JobHandlers.Long(req, "card_index_id");
+            var userCardId = req.ContainsKey("user_card_id") && req["user_card_id"] != null ? (object)JobHandlers.Long(req, "user_card_id") : null;
+            if (userCardId != null && diff.Get(UserModelDiff.Cards, (long)userCardId) == null)
+            {
+                return JobHandlers.Unchanged(api);
+            }
+            var current = diff.Get(UserModelDiff.Decks, deckId);
+            var deck = current == null ? new Dictionary<string, object> { { "deck_id", deckId }, { "name", null } } : new Dictionary<string, object>(current);
+            object former;
+            deck.TryGetValue(slot, out former);
+            deck[slot] = userCardId;
+            if (req.ContainsKey("swap_card_index_id") && req["swap_card_index_id"] != null)
+            {
+                deck["user_card_id_" + JobHandlers.Long(req, "swap_card_index_id")] = former;
+            }
+            diff.Set(UserModelDiff.Decks, deckId, deck);
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
         /// <summary>Sets one field of the user's card (an unknown card changes nothing).</summary>
