@@ -63,14 +63,6 @@ namespace UnityEngine
             }
         }
 
-        public static void RunFrames(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                RunFrame();
-            }
-        }
-
         // The device's back key: Input.GetKeyDown(KeyCode.Escape) is true during the next frame.
         public static void PressEscape()
         {

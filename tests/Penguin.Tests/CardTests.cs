@@ -184,50 +184,19 @@ namespace Penguin.Tests
 
         private void LogInToTheCardScene(long unlockedImageStep, long[] cardMasterIds, Action<UserModelDiff> change)
         {
-            Assert.True(this.device.Start("Intro"));
-            // the title asks a new device to start new or recover: the user closes that and logs in as DMJobTests does
-            Penguin.View.Title.UserDataRecoverySelectDialog select = null;
-            RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.UserDataRecoverySelectDialog>()) != null);
-            var dialog = select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
-            RunUntil(() => dialog.transform.localScale == Vector3.one);
-            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
-            RunUntil(() => dialog == null);
-            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
-            var updated = false;
-            MasterData.Update(GameServer.MasterVersion, () => updated = true);
-            RunUntil(() => updated);
-            var commit = MasterData.UpdateAssetDb(true);
-            if (commit != null)
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, cardMasterIds, diff =>
             {
-                commit();
-            }
-            LoginResponse login = null;
-            DMHttpApi.Login(res => login = res);
-            RunUntil(() => login != null);
-
-            var user = this.server.Api.User;
-            // past the title and the tutorial: a favourite idol, the tutorial's last step
-            user.Status["favorite_idol_id"] = 1L;
-            user.Status["tutorial_step"] = 4L;
-            user.Status["tutorial_end_at"] = 1L;
-            var diff = new UserModelDiff(user);
-            foreach (var id in cardMasterIds)
-            {
-                CardHandlers.GiveCard(diff, id);
-                var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, id));
-                unique["unlocked_card_image_step"] = unlockedImageStep;
-                diff.Set(UserModelDiff.CardUniques, id, unique);
-            }
-            if (change != null)
-            {
-                change(diff);
-            }
-            login = null;
-            DMHttpApi.Login(res => login = res);
-            RunUntil(() => login != null);
-            State.Set(new StateObject(login));
-
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+                foreach (var id in cardMasterIds)
+                {
+                    var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, id));
+                    unique["unlocked_card_image_step"] = unlockedImageStep;
+                    diff.Set(UserModelDiff.CardUniques, id, unique);
+                }
+                if (change != null)
+                {
+                    change(diff);
+                }
+            });
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Card);
             RunUntilShown<CardTop>();
         }

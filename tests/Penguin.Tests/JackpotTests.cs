@@ -51,12 +51,12 @@ namespace Penguin.Tests
             Assert.Equal(new[] { "frame", "frame2" }, calls);
 
             seconds.Pause();
-            EngineHost.RunFrames(10);
+            RunFrames(10);
             Assert.Equal(SchedulerState.Pause, seconds.State);
             seconds.Resume();
-            EngineHost.RunFrames(4);
+            RunFrames(4);
             Assert.DoesNotContain("seconds", calls);
-            EngineHost.RunFrames(2);
+            RunFrames(2);
             Assert.Contains("seconds", calls);
             Assert.Equal(SchedulerState.Done, seconds.State);
             Assert.DoesNotContain("finished", calls);
@@ -67,10 +67,10 @@ namespace Penguin.Tests
         {
             var count = 0;
             var repeating = Scheduler.Schedule(0.05f, () => count++);
-            EngineHost.RunFrames(31);
+            RunFrames(31);
             Assert.Equal(10, count);
             repeating.Finish();
-            EngineHost.RunFrames(10);
+            RunFrames(10);
             Assert.Equal(10, count);
         }
 
@@ -115,6 +115,14 @@ namespace Penguin.Tests
             Assert.Equal(mainThread, doneOn);
             Assert.Equal("reading the pack", error.Message);
             Assert.IsType<InvalidOperationException>(error.InnerException);
+        }
+
+        private static void RunFrames(int count)
+        {
+            for (var i = 0; i < count; i++)
+            {
+                EngineHost.RunFrame();
+            }
         }
     }
 }

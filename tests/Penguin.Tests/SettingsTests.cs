@@ -89,36 +89,8 @@ namespace Penguin.Tests
         /// <summary>Boots to the title, logs a user holding the favourite idol's card in past the tutorial, as CardTests does.</summary>
         private void LogIn()
         {
-            Assert.True(this.device.Start("Intro"));
-            Penguin.View.Title.UserDataRecoverySelectDialog select = null;
-            RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.UserDataRecoverySelectDialog>()) != null);
-            var dialog = select.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
-            RunUntil(() => dialog.transform.localScale == Vector3.one);
-            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
-            RunUntil(() => dialog == null);
-            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
-            var updated = false;
-            MasterData.Update(GameServer.MasterVersion, () => updated = true);
-            RunUntil(() => updated);
-            var commit = MasterData.UpdateAssetDb(true);
-            if (commit != null)
-            {
-                commit();
-            }
-            LoginResponse login = null;
-            DMHttpApi.Login(res => login = res);
-            RunUntil(() => login != null);
-            var user = this.server.Api.User;
-            user.Status["favorite_idol_id"] = 1L;
-            user.Status["tutorial_step"] = 4L;
-            user.Status["tutorial_end_at"] = 1L;
             // the favourite idol's card, as CardTests gives it
-            CardHandlers.GiveCard(new UserModelDiff(user), 1001);
-            login = null;
-            DMHttpApi.Login(res => login = res);
-            RunUntil(() => login != null);
-            State.Set(new StateObject(login));
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, null);
         }
 
         private void RunUntil(Func<bool> done)
