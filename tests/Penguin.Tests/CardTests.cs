@@ -79,6 +79,53 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void ACardGradesUpWithACopyOfItself()
+        {
+            LogInToTheCardScene(1, 1001, 1001);
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("LuckupButton")));
+            var baseSelect = RunUntilShown<GradeupBaseCardSelect>();
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            var gradeup = RunUntilShown<GradeupCardSelect>();
+            RunUntil(() => (cells = gradeup.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 1);
+            var maxLevel = gradeup.transform.Find("MaxLevel").GetComponent<Penguin.Extends.LocalizedText>();
+            Assert.Equal("10", maxLevel.text);
+
+            // the user picks the copy (the preview raises the max level), taps grade up and says yes
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            Assert.Equal("20", maxLevel.text);
+            this.device.Tap(PathOf(gradeup.transform.Find("CardListExecuteButton/ExecuteButton")));
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<GradeupConfirmDialogItem>() != null
+                && (confirm = UnityEngine.Object.FindObjectOfType<GradeupConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserCardById.Count == 1);
+            var diff = new UserModelDiff(this.server.Api.User);
+            var graded = diff.Entries(UserModelDiff.Cards).Single();
+            Assert.Equal(2L, graded.Value["grade"]);
+            Assert.Equal(2, UserDM.UserCardById[(int)graded.Key].Grade);
+            // the grade-up of an UR Vocal card brings three Vocal scores (m_card_gradeup_reward)
+            Assert.Equal(3L, diff.Get(UserModelDiff.ContentUnlockItems, 1)["amount"]);
+            Assert.Equal(3, UserDM.UserContentUnlockItemById[1].Amount);
+
+            // the effect waits for a tap; then the reward shows and the list holds no more copy
+            GradeupEffect effect = null;
+            RunUntil(() => (effect = UnityEngine.Object.FindObjectOfType<GradeupEffect>()) != null && effect.transform.Find("TapButton").GetComponent<Penguin.Extends.SimpleButton>().Clickable);
+            RunUntil(() =>
+            {
+                if (effect != null)
+                {
+                    this.device.Tap(PathOf(effect.transform.Find("TapButton")));
+                }
+                return UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.RewardDialog>() != null;
+            });
+            Assert.Empty(gradeup.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>());
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
         public void ALockedCardCannotBeChosenAsMaterial()
         {
             // the base card (level 2) lists first; the other card is locked

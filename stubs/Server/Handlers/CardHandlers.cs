@@ -5,6 +5,8 @@
 // reaches (capped by m_card_rarity_grade_setting.max_level of the card's grade), removes the consumed cards
 // and items, and answers the user_model diff. /deck/saveDeckCard puts the user card (or none) in the deck's slot
 // (user_card_id_<card_index_id>); with swap_card_index_id the card that stood there moves to that slot.
+// /card/gradeupCard adds to the base card the grades of the consumed cards of the same master card (up to
+// m_card_rarity_setting.max_grade), removes them and gives m_card_gradeup_reward's content unlock items for each.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +22,7 @@ namespace Server
             api.Handlers["/card/setLockStatus"] = req => SetCardField(api, req, "is_lock", req.ContainsKey("locked") && true.Equals(req["locked"]));
             api.Handlers["/card/setCardImageStep"] = req => SetCardField(api, req, "current_card_image_step", JobHandlers.Long(req, "step"));
             api.Handlers["/deck/saveDeckCard"] = req => SaveDeckCard(api, req);
+            api.Handlers["/card/gradeupCard"] = req => Gradeup(api, req);
         }
 
         /// <summary>Puts a user card (or none) in a deck's slot; a swap moves the slot's former card to the other slot.</summary>
@@ -98,6 +101,52 @@ namespace Server
                 });
             }
             return id;
+        }
+
+        private static Answer Gradeup(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var diff = new UserModelDiff(api.User);
+            var baseId = JobHandlers.Long(req, "base_user_card_id");
+            var baseCard = diff.Get(UserModelDiff.Cards, baseId);
+            var consumed = ((List<object>)req["consumed_user_card_ids"]).Select(id => diff.Get(UserModelDiff.Cards, Convert.ToInt64(id))).ToList();
+            if (baseCard == null || consumed.Count == 0 || consumed.Any(c => c == null || c == baseCard || !c["card_master_id"].Equals(baseCard["card_master_id"])))
+            {
+                return JobHandlers.Unchanged(api);
+            }
+            var cardMasterId = (long)baseCard["card_master_id"];
+            var card = MasterTables.Select(
+                "SELECT c.rarity, c.live_attribute, s.max_grade FROM m_card c JOIN m_card_rarity_setting s ON s.rarity = c.rarity WHERE c.id = ?", cardMasterId)[0];
+            var graded = new Dictionary<string, object>(baseCard);
+            graded["grade"] = Math.Min((long)baseCard["grade"] + consumed.Sum(c => (long)c["grade"]), (long)card["max_grade"]);
+            diff.Set(UserModelDiff.Cards, baseId, graded);
+            foreach (var c in consumed)
+            {
+                diff.Delete(UserModelDiff.Cards, (long)c["id"]);
+            }
+            var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, cardMasterId));
+            unique["gradeup_count"] = (long)unique["gradeup_count"] + 1;
+            diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
+            foreach (var reward in MasterTables.Select(
+                "SELECT content_unlock_item_id, amount FROM m_card_gradeup_reward WHERE rarity = ? AND live_attribute = ?", (long)card["rarity"], (long)card["live_attribute"]))
+            {
+                GiveContentUnlockItem(diff, (long)reward["content_unlock_item_id"], (long)reward["amount"] * consumed.Count);
+            }
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
+        }
+
+        /// <summary>Adds (or, with a negative amount, takes) content unlock items; none left removes the entry.</summary>
+        public static void GiveContentUnlockItem(UserModelDiff diff, long itemId, long amount)
+        {
+            var owned = diff.Get(UserModelDiff.ContentUnlockItems, itemId);
+            var left = (owned == null ? 0L : (long)owned["amount"]) + amount;
+            if (left > 0)
+            {
+                diff.Set(UserModelDiff.ContentUnlockItems, itemId, new Dictionary<string, object> { { "content_unlock_item_id", itemId }, { "amount", left } });
+            }
+            else
+            {
+                diff.Delete(UserModelDiff.ContentUnlockItems, itemId);
+            }
         }
 
         private static Answer LevelUp(ApiHandlers api, Dictionary<string, object> req)
