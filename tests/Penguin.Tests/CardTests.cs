@@ -60,9 +60,7 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(material.transform.Find("Button")));
             Assert.NotEqual("1", level.text);
             this.device.Tap(PathOf(powerup.transform.Find("CardListExecuteButton/ExecuteButton")));
-            Penguin.View.Common.Dialog.CommonDialog confirm = null;
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<PowerupConfirmDialogItem>() != null
-                && (confirm = UnityEngine.Object.FindObjectOfType<PowerupConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            var confirm = OpenDialogOf<PowerupConfirmDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
             RunUntil(() => UserDM.UserCardById.Count == 1);
             var serverCards = new UserModelDiff(this.server.Api.User).Entries(UserModelDiff.Cards).ToList();
@@ -97,9 +95,7 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(cells[0].transform.Find("Button")));
             Assert.Equal("20", maxLevel.text);
             this.device.Tap(PathOf(gradeup.transform.Find("CardListExecuteButton/ExecuteButton")));
-            Penguin.View.Common.Dialog.CommonDialog confirm = null;
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<GradeupConfirmDialogItem>() != null
-                && (confirm = UnityEngine.Object.FindObjectOfType<GradeupConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            var confirm = OpenDialogOf<GradeupConfirmDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
             RunUntil(() => UserDM.UserCardById.Count == 1);
             var diff = new UserModelDiff(this.server.Api.User);
@@ -196,16 +192,62 @@ namespace Penguin.Tests
             Penguin.View.Common.Card.CardThumbnail[] cells = null;
             RunUntil(() => (cells = select.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 1);
             this.device.Tap(PathOf(cells[0].transform.Find("Button")));
-            Penguin.View.Common.Dialog.CommonDialog confirm = null;
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<SwapDeckCardDialogItem>() != null
-                && (confirm = UnityEngine.Object.FindObjectOfType<SwapDeckCardDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            var confirm = OpenDialogOf<SwapDeckCardDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
 
-            // the deck's save reached the server: the slot holds the picked card
-            // (the client's return to DeckEdit is not reached yet: its Back meets an open runtime-error dialog)
+            // the deck's save reached the server: the slot holds the picked card; DeckEdit shows again, no error dialog open
             var deckId = (long)this.server.Api.User.Status["main_deck_id"];
             RunUntil(() => 2L.Equals(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, deckId)["user_card_id_1"]));
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Same(edit, RunUntilShown<DeckEdit>());
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            Assert.Equal(2, UserDM.UserDeckById[(int)deckId].UserCardId1);
+        }
+
+        [Fact]
+        public void TheSecondDeckIsRenamedFilledByTheRecommendationAndMadeTheMainDeck()
+        {
+            LogInToTheCardScene(1, 1001, 1002, 2001);
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("DeckEditButton")));
+            var edit = RunUntilShown<DeckEdit>();
+            var name = edit.transform.Find("DeckNameTextFrame/DeckNameText").GetComponent<Penguin.Extends.LocalizedText>();
+            this.device.Tap(PathOf(edit.transform.Find("NextDeckButton")));
+
+            // the name dialog's text is saved as the deck's name
+            this.device.Tap(PathOf(edit.transform.Find("DeckNameChangeButton")));
+            var rename = OpenDialogOf<DeckNameChangeDialogItem>();
+            this.device.Type(PathOf(rename.transform.Find("ItemContainer/DeckNameChangeDialogItem(Clone)/DeckNameField")), "Live team");
+            this.device.Tap(PathOf(rename.transform.Find("YesButton")));
+            RunUntil(() => name.text == "Live team");
+            Assert.Equal("Live team", new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, 2)["name"]);
+
+            // the recommendation puts the three cards in the center slot and its neighbours
+            this.device.Tap(PathOf(edit.transform.Find("RecommendButton")));
+            var recommend = OpenDialogOf<Penguin.View.Common.Dialog.RecommandDialogItem>();
+            this.device.Tap(PathOf(recommend.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserDeckById.ContainsKey(2) && UserDM.UserDeckById[2].UserCardId4 != null);
+            var deck = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, 2);
+            Assert.Equal(new object[] { 1L, 2L, 3L }, new[] { deck["user_card_id_3"], deck["user_card_id_4"], deck["user_card_id_5"] }.OrderBy(id => id));
+            Assert.Null(deck["user_card_id_1"]);
+
+            // the deck, its center filled, becomes the main deck
+            this.device.Tap(PathOf(edit.transform.Find("MainDeckButton")));
+            var saved = OpenDialogOf<Penguin.View.Common.MessageDialogItem>();
+            Assert.Equal("Live team is now the main deck.", saved.GetComponentInChildren<Penguin.View.Common.MessageDialogItem>().GetComponentInChildren<Jigbox.Components.TextView>().Text);
+            Assert.Equal(2L, this.server.Api.User.Status["main_deck_id"]);
+            Assert.Equal(2, UserDM.MainDeckId);
+            this.device.Tap(PathOf(saved.transform.Find("YesButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>Waits for the dialog holding the item to open fully.</summary>
+        private Penguin.View.Common.Dialog.CommonDialog OpenDialogOf<T>() where T : Component
+        {
+            Penguin.View.Common.Dialog.CommonDialog dialog = null;
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null
+                && (dialog = UnityEngine.Object.FindObjectOfType<T>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).transform.localScale == Vector3.one);
+            return dialog;
         }
 
         /// <summary>From the Card top: lesson, the first card as the base; waits for PowerupCardSelect to list the material.</summary>

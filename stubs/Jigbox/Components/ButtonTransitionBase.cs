@@ -1,4 +1,5 @@
-// Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button.
+// Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button; a
+// disabled (or destroyed) button's transition is stopped, so that no tween works on it after.
 using UnityEngine;
 
 namespace Jigbox.Components
@@ -17,6 +18,11 @@ namespace Jigbox.Components
         internal void NoticeDeselect()
         {
             this.OnDeselect();
+        }
+
+        protected virtual void OnDisable()
+        {
+            this.StopTransition();
         }
 
         protected virtual void OnSelect()

@@ -5,6 +5,8 @@
 // reaches (capped by m_card_rarity_grade_setting.max_level of the card's grade), removes the consumed cards
 // and items, and answers the user_model diff. /deck/saveDeckCard puts the user card (or none) in the deck's slot
 // (user_card_id_<card_index_id>); with swap_card_index_id the card that stood there moves to that slot.
+// /deck/saveDeckName names the deck, /deck/saveMainDeck makes it the user's main deck (user_status.main_deck_id), and
+// /deck/saveRecommendDeckCard fills the deck with the given cards in the slots of Constant.RecommendDeckOrder.
 // /card/gradeupCard adds to the base card the grades of the consumed cards of the same master card (up to
 // m_card_rarity_setting.max_grade), removes them and gives m_card_gradeup_reward's content unlock items for each.
 using System;
@@ -23,30 +25,56 @@ namespace Server
             api.Handlers["/card/setCardImageStep"] = req => SetCardField(api, req, "current_card_image_step", JobHandlers.Long(req, "step"));
             api.Handlers["/deck/saveDeckCard"] = req => SaveDeckCard(api, req);
             api.Handlers["/card/gradeupCard"] = req => Gradeup(api, req);
+            api.Handlers["/deck/saveDeckName"] = req => SaveDeck(api, req, deck => deck["name"] = req.ContainsKey("name") ? req["name"] : null);
+            api.Handlers["/deck/saveMainDeck"] = req =>
+            {
+                api.User.Status["main_deck_id"] = JobHandlers.Long(req, "deck_id");
+                return JobHandlers.Unchanged(api);
+            };
+            api.Handlers["/deck/saveRecommendDeckCard"] = req => SaveDeck(api, req, deck =>
+            {
+                var ids = ((List<object>)req["user_card_ids"]).Select(Convert.ToInt64).ToList();
+                for (var i = 0; i < RecommendDeckOrder.Length; i++)
+                {
+                    deck["user_card_id_" + RecommendDeckOrder[i]] = i < ids.Count ? (object)ids[i] : null;
+                }
+            });
+        }
+
+        /// <summary>Constant.RecommendDeckOrder: the slots that the recommended cards fill, the strongest first.</summary>
+        private static readonly long[] RecommendDeckOrder = { 4, 3, 5, 2, 6, 1, 7 };
+
+        /// <summary>Changes the deck of deck_id (a deck not yet saved starts empty).</summary>
+        private static Answer SaveDeck(ApiHandlers api, Dictionary<string, object> req, Action<Dictionary<string, object>> change)
+        {
+            var diff = new UserModelDiff(api.User);
+            var deckId = JobHandlers.Long(req, "deck_id");
+            var current = diff.Get(UserModelDiff.Decks, deckId);
+            var deck = current == null ? new Dictionary<string, object> { { "deck_id", deckId }, { "name", null } } : new Dictionary<string, object>(current);
+            change(deck);
+            diff.Set(UserModelDiff.Decks, deckId, deck);
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
         /// <summary>Puts a user card (or none) in a deck's slot; a swap moves the slot's former card to the other slot.</summary>
         private static Answer SaveDeckCard(ApiHandlers api, Dictionary<string, object> req)
         {
-            var diff = new UserModelDiff(api.User);
-            var deckId = JobHandlers.Long(req, "deck_id");
             var slot = "user_card_id_" + JobHandlers.Long(req, "card_index_id");
             var userCardId = req.ContainsKey("user_card_id") && req["user_card_id"] != null ? (object)JobHandlers.Long(req, "user_card_id") : null;
-            if (userCardId != null && diff.Get(UserModelDiff.Cards, (long)userCardId) == null)
+            if (userCardId != null && new UserModelDiff(api.User).Get(UserModelDiff.Cards, (long)userCardId) == null)
             {
                 return JobHandlers.Unchanged(api);
             }
-            var current = diff.Get(UserModelDiff.Decks, deckId);
-            var deck = current == null ? new Dictionary<string, object> { { "deck_id", deckId }, { "name", null } } : new Dictionary<string, object>(current);
-            object former;
-            deck.TryGetValue(slot, out former);
-            deck[slot] = userCardId;
-            if (req.ContainsKey("swap_card_index_id") && req["swap_card_index_id"] != null)
+            return SaveDeck(api, req, deck =>
             {
-                deck["user_card_id_" + JobHandlers.Long(req, "swap_card_index_id")] = former;
-            }
-            diff.Set(UserModelDiff.Decks, deckId, deck);
-            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
+                object former;
+                deck.TryGetValue(slot, out former);
+                deck[slot] = userCardId;
+                if (req.ContainsKey("swap_card_index_id") && req["swap_card_index_id"] != null)
+                {
+                    deck["user_card_id_" + JobHandlers.Long(req, "swap_card_index_id")] = former;
+                }
+            });
         }
 
         /// <summary>Sets one field of the user's card (an unknown card changes nothing).</summary>

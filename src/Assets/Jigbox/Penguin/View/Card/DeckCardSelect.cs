@@ -98,6 +98,13 @@ namespace Penguin.View.Card
 				return;
 			}
 
+			// 空きスロットには比較するカードがないのでそのまま入れる
+			if (this.deckCard.CardThumbnail == null)
+			{
+				DeckCardDM.SaveDeckCard(this.deckCard, card, this.entryPoint.Back);
+				return;
+			}
+
 			CommonDialog.Open(AssetPath.SwapDeckCardDialogItemPath, SwapDeckCardDialogItem.GetDialogParameter(this.deckCard, card, null), (buttonType, parameter) =>
 			{
 				if (buttonType == CommonDialog.ButtonType.Yes)

@@ -12,7 +12,7 @@ using Penguin.View.Common.Dialog;
 namespace Penguin.View.Card
 {
 	/// <summary>
-	/// デッキ編集 (デッキの切り替え・カードの入れ替え・名前変更・メインデッキ設定)
+	/// デッキ編集 (デッキの切り替え・カードの入れ替え・名前変更・メインデッキ設定・おすすめ編成)
 	/// </summary>
 	public class DeckEdit : SubSceneBase
 	{
@@ -34,6 +34,9 @@ namespace Penguin.View.Card
 		[SerializeField]
 		SimpleButton mainDeckButton = null;
 
+		[SerializeField]
+		SimpleButton recommendButton = null;
+
 		EntryPoint entryPoint;
 
 		GameObject deckGroupPrefab;
@@ -53,6 +56,7 @@ namespace Penguin.View.Card
 			this.nextDeckButton.AddEvent(InputEventType.OnClick, () => this.ShowDeck(this.deckIndex + 1));
 			this.deckNameChangeButton.AddEvent(InputEventType.OnClick, this.OnClickDeckNameChangeButton);
 			this.mainDeckButton.AddEvent(InputEventType.OnClick, this.OnClickMainDeckButton);
+			this.recommendButton.AddEvent(InputEventType.OnClick, () => RecommandDialogItem.OpenDialog(this.deckIndex, deck => this.Reload()));
 		}
 
 		public override IAsyncOperation LoadAssets()
