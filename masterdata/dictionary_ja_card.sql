@@ -4,3 +4,5 @@ INSERT INTO m_dictionary VALUES ('ui_View_Card_DeckEdit_1', 'A deck without a ce
 INSERT INTO m_dictionary VALUES ('ui_View_Card_DeckEdit_2', '{0} is now the main deck.');
 INSERT INTO m_dictionary VALUES ('ui_View_Card_DeckEdit_3', 'Main deck');
 INSERT INTO m_dictionary VALUES ('ui_View_Card_DeckEdit_4', 'Main deck');
+INSERT INTO m_dictionary VALUES ('card_medal_after_amount_preview_1', '{0} (+{1})');
+INSERT INTO m_dictionary VALUES ('card_medal_after_amount_preview_2', '{0}');

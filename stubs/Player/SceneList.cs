@@ -37,21 +37,27 @@ namespace Player
             { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
         };
 
-        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
-        // end of the prefab's path in its scene.
+        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab (or a dialog's
+        // prefab) holds, by the end of the prefab's path in its scene (by its name).
         public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // the medal exchange's confirm dialog item (AssetPath.MedalExchangeConfirmDialogItemPath) holds CardConsumeConfirmDialogItem
+            { "MedalExchangeConfirmDialogItem", "CardConsumeConfirmDialogItem" },
         };
 
-        // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol
-        // scene's IdolSelect holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has).
+        // What the scenes' designers laid under a part that no field names, by the end of the part's path (the root's:
+        // its type): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has).
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            // the Card scene's medal exchange, a sub-scene that no field of its root names
+            // and its row of the three medals (MedalType)
+            { "Penguin.View.Card.EntryPoint", new[] { "MedalExchange:Penguin.View.Card.MedalExchange" }
+                .Concat(Enumerable.Range(0, 3).Select(i => "MedalExchange/MedalItems" + i + ":Penguin.View.Card.MedalExchangeItem")).ToArray() },
         };
 
         private static Assembly penguin;

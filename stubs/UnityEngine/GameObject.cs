@@ -132,8 +132,10 @@ namespace UnityEngine
             {
                 // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base,
                 // ShopItem(Clone) for its ICell), else the kind a field of that type would get (a BaseButton is a
-                // SimpleButton).
-                type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty)) ?? SceneFiller.Concrete(type);
+                // SimpleButton; a script its designer named otherwise, after EngineHost.DesignerName).
+                string prefab = this.name.Replace("(Clone)", string.Empty);
+                string designed = EngineHost.DesignerName == null ? null : EngineHost.DesignerName("/" + prefab);
+                type = SceneFiller.NamedSubtype(type, designed ?? prefab) ?? SceneFiller.Concrete(type);
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
             {

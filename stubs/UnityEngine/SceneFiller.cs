@@ -40,6 +40,7 @@ namespace UnityEngine
             sceneRoot = root;
             root.gameObject.placeholder = true;
             Fill(root, root.gameObject, 0);
+            LayOut(root.gameObject, root.GetType().Assembly, 0);
             FillLists();
         }
 
@@ -253,10 +254,12 @@ namespace UnityEngine
             return made;
         }
 
-        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
+        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren; under the root, asked
+        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas.
         private static void LayOut(GameObject holder, Assembly assembly, int depth)
         {
-            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            string path = holder == sceneRoot.gameObject ? "/" + sceneRoot.GetType().FullName : PathOf(holder.transform);
+            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -273,7 +276,13 @@ namespace UnityEngine
                     }
                     parent = next;
                 }
-                Component c = PlayerLoop.AddComponent(parent.gameObject, assembly.GetType(parts[1], true), true);
+                Type type = assembly.GetType(parts[1], true);
+                if (EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(type))
+                {
+                    parent.gameObject.SetActive(false);
+                    PlayerLoop.AddComponent(parent.gameObject, typeof(Canvas), false);
+                }
+                Component c = PlayerLoop.AddComponent(parent.gameObject, type, true);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);
@@ -305,7 +314,9 @@ namespace UnityEngine
                         }
                     }
                 }
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth; i++)
+                // blanks only where the scene holds none: what a designer laid is the whole array
+                int laid = found.Count;
+                for (int i = laid; i < DesignerLength && laid == 0 && holder != null && depth + 1 < MaxDepth; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)

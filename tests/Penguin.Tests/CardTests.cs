@@ -241,6 +241,41 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        [Fact]
+        public void ACardIsExchangedForMedalsThatBuyInTheMedalShop()
+        {
+            LogInToTheCardScene(1, 1002, 2001);
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("MedalExchangeButton")));
+            var exchange = RunUntilShown<MedalExchange>();
+            Penguin.View.Common.Card.CardThumbnail[] cells = null;
+            RunUntil(() => (cells = exchange.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
+
+            // the R card picked, the preview shows the gold medals it brings; the exchange's confirm sends it
+            this.device.Tap(PathOf(cells[0].transform.Find("Button")));
+            Assert.Equal("2 (+2)", exchange.transform.Find("MedalItems1/AfterValue").GetComponent<Jigbox.Components.TextView>().Text);
+            this.device.Tap(PathOf(exchange.transform.Find("CardListExecuteButton/ExecuteButton")));
+            var confirm = OpenDialogOf<CardConsumeConfirmDialogItem>();
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            var result = OpenDialogOf<MedalExchangeResultDialogItem>();
+            Assert.Equal(2001, UserDM.UserCardById.Values.Single().CardMasterId);
+            Assert.Equal(2L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Medals, 2)["amount"]);
+            Assert.Equal(2, UserDM.UserMedalByType[Penguin.DM.Dbapi.MedalType.Gold].Amount);
+            this.device.Tap(PathOf(result.transform.Find("YesButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+
+            // the medal shop lists the products; one bought for two gold medals brings its item
+            this.device.Tap(PathOf(exchange.transform.Find("MedalShopButton")));
+            Penguin.View.Shop.ShopItem item = null;
+            RunUntil(() => (item = UnityEngine.Object.FindObjectsOfType<Penguin.View.Shop.ShopItem>().FirstOrDefault()) != null);
+            this.device.Tap(PathOf(item.transform.Find("SelectButton")));
+            var purchase = OpenDialogOf<Penguin.View.Shop.ShopPurchaseMultiDialogItem>();
+            this.device.Tap(PathOf(purchase.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserMedalByType[Penguin.DM.Dbapi.MedalType.Gold].Amount == 0);
+            Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.ContentUnlockItems, 1)["amount"]);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
         /// <summary>Waits for the dialog holding the item to open fully.</summary>
         private Penguin.View.Common.Dialog.CommonDialog OpenDialogOf<T>() where T : Component
         {

@@ -10,6 +10,7 @@ namespace Server
         public const string Cards = "user_card_by_id";
         public const string CardUniques = "user_card_unique_by_card_id";
         public const string ContentUnlockItems = "user_content_unlock_item_by_id";
+        public const string Medals = "user_medal_by_type";
         public const string CardExpItems = "user_card_exp_item_by_id";
         public const string Decks = "user_deck_by_id";
         public const string Idols = "user_idol_by_idol_id";
