@@ -26,12 +26,14 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
         private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
         private static Component sceneRoot;
+        private static readonly HashSet<GameObject> laidOut = new HashSet<GameObject>();
         private static readonly List<(object target, FieldInfo field, GameObject holder, int depth)> pendingLists = new List<(object, FieldInfo, GameObject, int)>();
 
         internal static void NewScene()
         {
             sceneObjects = new Dictionary<string, Object>();
             sceneRoot = null;
+            laidOut.Clear();
             pendingLists.Clear();
         }
 
@@ -258,7 +260,7 @@ namespace UnityEngine
         // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas.
         private static void LayOut(GameObject holder, Assembly assembly, int depth)
         {
-            string path = holder == sceneRoot.gameObject ? "/" + sceneRoot.GetType().FullName : PathOf(holder.transform);
+            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + sceneRoot.GetType().FullName : PathOf(holder.transform);
             string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
             foreach (string entry in laid ?? new string[0])
             {
@@ -283,6 +285,7 @@ namespace UnityEngine
                     PlayerLoop.AddComponent(parent.gameObject, typeof(Canvas), false);
                 }
                 Component c = PlayerLoop.AddComponent(parent.gameObject, type, true);
+                laidOut.Add(parent.gameObject);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);
@@ -314,9 +317,9 @@ namespace UnityEngine
                         }
                     }
                 }
-                // blanks only where the scene holds none: what a designer laid is the whole array
-                int laid = found.Count;
-                for (int i = laid; i < DesignerLength && laid == 0 && holder != null && depth + 1 < MaxDepth; i++)
+                // what the designer laid (EngineHost.DesignerChildren) is the whole array
+                bool laid = found.Any(o => o is Component && laidOut.Contains(((Component)o).gameObject));
+                for (int i = found.Count; i < DesignerLength && !laid && holder != null && depth + 1 < MaxDepth; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)

@@ -90,6 +90,26 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheDropRateButtonShowsTheGachasCardsAndRates()
+        {
+            BootAndLogIn(100L);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Gacha);
+            var gacha = RunUntilFound<Penguin.View.Gacha.EntryPoint>();
+            RunUntil(() => gacha.CurrentSubScene != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            var top = gacha.GetComponentInChildren<GachaTop>();
+            this.device.Tap(PathOf(top.transform.Find("DropRateButton")));
+            var rates = RunUntilFound<GachaDropRateDialogItem>();
+            var dialog = rates.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+
+            // the header names the gacha; a cell a card, each of its three cards drawn at a third
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<GachaDropRateDialogHeader>().Any(h => h.transform.Find("GachaNameFrame/GachaName").GetComponent<Penguin.Extends.LocalizedText>().text == "Penguin Gacha"));
+            Assert.Contains("33.333%", UnityEngine.Object.FindObjectsOfType<GachaCardDropRateCell>().Select(c => c.transform.Find("RateText").GetComponent<Jigbox.Components.TextView>().Text));
+            this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
         public void APaidProductInTheShopStaysUnpaidAndTheShopSaysSo()
         {
             BootAndLogIn(0L);
