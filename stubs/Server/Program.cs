@@ -1,7 +1,11 @@
 // Stand-in for the game's server (not the real one): a plain HTTP listener on 127.0.0.1 that speaks the client's
-// protocol. Usage: dotnet run --project stubs/Server -- --port N [--startup-key KEY]
-// It prints the PlayerPrefs settings that point the client at it (SERVER, STARTUP, RSA_PUBLIC_KEY).
+// protocol. Usage: dotnet run --project stubs/Server -- --port N [--startup-key KEY] [--tutorial-complete]
+// With --tutorial-complete a user made by Startup is at the tutorial's last step (Complete: the terms read, idol 1
+// the favourite with her first card, the episode, the live and Home's guided play done), so that the device goes
+// on past the tutorial by hand. It prints the PlayerPrefs settings that point the client at it (SERVER, STARTUP,
+// RSA_PUBLIC_KEY).
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace Server
@@ -25,6 +29,19 @@ namespace Server
             }
 
             var server = new GameServer(port, startupKey);
+            if (Array.IndexOf(args, "--tutorial-complete") >= 0)
+            {
+                var startup = server.Api.Handlers["/login/startup"];
+                server.Api.Handlers["/login/startup"] = req =>
+                {
+                    var answer = startup(req);
+                    server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+                    server.Api.User.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
+                    server.Api.User.Status["tutorial_step"] = 3L;
+                    server.Api.User.Status["tutorial_end_at"] = JobHandlers.Now();
+                    return answer;
+                };
+            }
             server.Start();
             Console.WriteLine("listening on " + server.Url + "/");
             Console.WriteLine("SERVER=" + server.Url);

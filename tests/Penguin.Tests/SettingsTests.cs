@@ -49,11 +49,7 @@ namespace Penguin.Tests
         [Fact]
         public void TheLiveSettingsDialogRaisesTheEasyNoteSpeed()
         {
-            LogIn();
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Settings);
-            Penguin.View.Settings.Settings settings = null;
-            RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
-                && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            var settings = LogInToSettings();
             var before = LiveSettingsDM.GetLiveSettings().EasyNoteAcceleration;
 
             Penguin.View.Settings.LiveSettingsDialogItem item;
@@ -75,15 +71,71 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        [Fact]
+        public void GameSettingsAndTheLiveTimingAreKeptAndShownAgain()
+        {
+            var settings = LogInToSettings();
+
+            // game settings: the BGM volume one step down, applied, and shown again (GameSettingsDM keeps it on the device)
+            var game = TapAndWaitFor<Penguin.View.Settings.GameSettingsDialogItem>(settings.transform.Find("GameSettingsButton"));
+            var bgm = game.transform.Find("BgmVolumeController/ValueLabel").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => bgm.text == Penguin.DM.Dbapi.Constant.VolumeDefault.ToString());
+            this.device.Tap(PathOf(game.transform.Find("BgmVolumeController/MinusButton")));
+            TapAndWaitForNoDialog(game.transform.Find("ApplyButton"));
+            Assert.Equal(Penguin.DM.Dbapi.Constant.VolumeDefault - 1, GameSettingsDM.GetGameSettings().BgmVolume);
+            game = TapAndWaitFor<Penguin.View.Settings.GameSettingsDialogItem>(settings.transform.Find("GameSettingsButton"));
+            bgm = game.transform.Find("BgmVolumeController/ValueLabel").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => bgm.text == (Penguin.DM.Dbapi.Constant.VolumeDefault - 1).ToString());
+            TapAndWaitForNoDialog(game.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.Find("CloseButton"));
+
+            // live timing: the timing dialog of the live settings one step later, its yes and the live settings' apply
+            Penguin.View.Settings.LiveSettingsDialogItem live;
+            OpenTheLiveSettings(settings, out live);
+            var timing = TapAndWaitFor<Penguin.View.Settings.LiveSettingsTimingDialogItem>(live.transform.Find("TimingButton"));
+            this.device.Tap(PathOf(timing.transform.Find("PlusButton")));
+            var timingDialog = timing.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            this.device.Tap(PathOf(timingDialog.transform.Find("YesButton")));
+            RunUntil(() => timing == null);
+            TapAndWaitForNoDialog(live.transform.Find("ApplyButton"));
+            Assert.Equal(1, LiveSettingsDM.GetLiveSettings().NoteTiming);
+            OpenTheLiveSettings(settings, out live);
+            timing = TapAndWaitFor<Penguin.View.Settings.LiveSettingsTimingDialogItem>(live.transform.Find("TimingButton"));
+            Assert.Equal("+1", timing.transform.Find("ProgressText").GetComponent<Jigbox.Components.TextView>().Text);
+        }
+
         /// <summary>Taps the Settings' live settings button; answers the easy speed gauge's value label once the dialog is open.</summary>
         private Penguin.Extends.LocalizedText OpenTheLiveSettings(Penguin.View.Settings.Settings settings, out Penguin.View.Settings.LiveSettingsDialogItem item)
         {
-            this.device.Tap(PathOf(settings.transform.Find("LiveSettingsButton")));
-            Penguin.View.Settings.LiveSettingsDialogItem found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.LiveSettingsDialogItem>()) != null
+            item = TapAndWaitFor<Penguin.View.Settings.LiveSettingsDialogItem>(settings.transform.Find("LiveSettingsButton"));
+            return item.transform.Find("EasySpeedController/ValueLabel").GetComponent<Penguin.Extends.LocalizedText>();
+        }
+
+        /// <summary>Taps the button and answers the dialog item of type T once its dialog is fully open.</summary>
+        private T TapAndWaitFor<T>(Transform button) where T : Component
+        {
+            this.device.Tap(PathOf(button));
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null
                 && found.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.localScale == Vector3.one);
-            item = found;
-            return found.transform.Find("EasySpeedController/ValueLabel").GetComponent<Penguin.Extends.LocalizedText>();
+            return found;
+        }
+
+        /// <summary>Taps the button of the dialog item's CommonDialog and waits until no dialog is open.</summary>
+        private void TapAndWaitForNoDialog(Transform button)
+        {
+            this.device.Tap(PathOf(button));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+        }
+
+        /// <summary>Logs a user past the tutorial in and loads the Settings scene; answers its view once it stands.</summary>
+        private Penguin.View.Settings.Settings LogInToSettings()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Settings);
+            Penguin.View.Settings.Settings settings = null;
+            RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
+                && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            return settings;
         }
 
         /// <summary>Boots to the title, logs a user holding the favourite idol's card in past the tutorial, as CardTests does.</summary>

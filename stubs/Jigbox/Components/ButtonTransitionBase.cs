@@ -1,4 +1,5 @@
-// Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button.
+// Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button; a
+// button put away (disabled, destroyed) stops its transition where it would end.
 using UnityEngine;
 
 namespace Jigbox.Components
@@ -29,6 +30,11 @@ namespace Jigbox.Components
 
         protected virtual void StopTransition()
         {
+        }
+
+        protected virtual void OnDisable()
+        {
+            this.StopTransition();
         }
     }
 }
