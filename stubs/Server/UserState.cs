@@ -35,6 +35,9 @@ namespace Server
         /// <summary>user_model.user_status: every key DeserializeUserStatus reads as mandatory.</summary>
         public Dictionary<string, object> Status { get; private set; }
 
+        /// <summary>The gift codes the user has used (/redeemCode/exchange).</summary>
+        public HashSet<string> RedeemedCodes { get; private set; } = new HashSet<string>();
+
         /// <summary>The presents not yet received (present_items of /present/fetchPresent: id, item, present_route_type, posted_at).</summary>
         public List<Dictionary<string, object>> Presents { get; private set; } = new List<Dictionary<string, object>>();
 

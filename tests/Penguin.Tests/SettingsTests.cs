@@ -103,6 +103,34 @@ namespace Penguin.Tests
             Assert.Equal("+1", timing.transform.Find("ProgressText").GetComponent<Jigbox.Components.TextView>().Text);
         }
 
+        [Fact]
+        public void AGoodRedeemCodeGivesItsCoinsAndAWrongOneShowsTheServersError()
+        {
+            var settings = LogInToSettings();
+            var coins = (long)this.server.Api.User.Status["free_sns_coin"];
+
+            Assert.Contains("Prism x100", Redeem(settings, "PENGUIN2026"));
+            Assert.Equal(coins + 100, (long)this.server.Api.User.Status["free_sns_coin"]);
+            // the server's error code, by its name's text (tag "lt")
+            Assert.Equal(LocaleDM.GetText("lt", "ErrorRedeemCodeHasUsed"), Redeem(settings, "PENGUIN2026"));
+            Assert.Equal(LocaleDM.GetText("lt", "ErrorInvaildRedeemCode"), Redeem(settings, "NOSUCHCODE"));
+            Assert.Equal(coins + 100, (long)this.server.Api.User.Status["free_sns_coin"]);
+        }
+
+        /// <summary>Types the code into the gift exchange panel and sends it; answers the message shown, and closes it.</summary>
+        private string Redeem(Penguin.View.Settings.Settings settings, string code)
+        {
+            var panel = TapAndWaitFor<Penguin.View.Settings.RedeemCodePanel>(settings.transform.Find("GiftExchangeButton"));
+            this.device.Type(PathOf(panel.transform.Find("ActiveInputField")), code);
+            this.device.Tap(PathOf(panel.transform.Find("SureBtn")));
+            Penguin.View.Common.MessageDialogItem message = null;
+            RunUntil(() => (message = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.MessageDialogItem>()) != null
+                && message.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.localScale == Vector3.one);
+            var text = message.transform.Find("PlaneNode/Message").GetComponent<Jigbox.Components.TextView>().Text;
+            TapAndWaitForNoDialog(message.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.Find("YesButton"));
+            return text;
+        }
+
         /// <summary>Taps the Settings' live settings button; answers the easy speed gauge's value label once the dialog is open.</summary>
         private Penguin.Extends.LocalizedText OpenTheLiveSettings(Penguin.View.Settings.Settings settings, out Penguin.View.Settings.LiveSettingsDialogItem item)
         {

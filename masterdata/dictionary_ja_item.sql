@@ -1,0 +1,6 @@
+-- Dictionary texts (ja) of the items, tag "item": keys item.{id}.
+CREATE TABLE m_dictionary (id TEXT NOT NULL PRIMARY KEY, message TEXT NOT NULL);
+INSERT INTO m_dictionary VALUES ('item_name_sns_coin', 'Prism');
+INSERT INTO m_dictionary VALUES ('item_detail_sns_coin', 'Spend it on the gacha and in the shop.');
+INSERT INTO m_dictionary VALUES ('inline_prism', '<prism>');
+INSERT INTO m_dictionary VALUES ('sns_coin_unit', '');

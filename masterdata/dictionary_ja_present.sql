@@ -1,0 +1,4 @@
+-- Dictionary texts (ja) of the present box, tag "present": keys present.{id}.
+CREATE TABLE m_dictionary (id TEXT NOT NULL PRIMARY KEY, message TEXT NOT NULL);
+INSERT INTO m_dictionary VALUES ('m_present_receive_title', 'Received');
+INSERT INTO m_dictionary VALUES ('m_present_receive_page_item', '{0}{1} x{2}{3}');
