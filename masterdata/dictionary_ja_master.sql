@@ -20,6 +20,8 @@ INSERT INTO m_dictionary VALUES ('difficulty_name_4', 'Pro');
 INSERT INTO m_dictionary VALUES ('follower_skill_1', 'Poor to great');
 INSERT INTO m_dictionary VALUES ('gacha_point_description_1', 'Draw a gacha with it.');
 INSERT INTO m_dictionary VALUES ('gacha_point_name_1', 'Gacha point');
+INSERT INTO m_dictionary VALUES ('help_category_name_1', 'Terms of use');
+INSERT INTO m_dictionary VALUES ('help_category_name_2', 'Privacy policy');
 INSERT INTO m_dictionary VALUES ('idol_birthday_1', '4/10');
 INSERT INTO m_dictionary VALUES ('idol_birthday_2', '5/20');
 INSERT INTO m_dictionary VALUES ('idol_blood_1', 'A');
@@ -67,6 +69,8 @@ INSERT INTO m_dictionary VALUES ('love_stage_hint_2', 'Level 3 opens a new voice
 INSERT INTO m_dictionary VALUES ('medal_name_1', 'Silver medal');
 INSERT INTO m_dictionary VALUES ('medal_name_2', 'Gold medal');
 INSERT INTO m_dictionary VALUES ('medal_name_3', 'Premier medal');
+INSERT INTO m_dictionary VALUES ('related_site_name_1', 'Official site');
+INSERT INTO m_dictionary VALUES ('related_site_url_1', 'https://penguin.example/');
 INSERT INTO m_dictionary VALUES ('story_main_1_1_1', 'Prologue');
 INSERT INTO m_dictionary VALUES ('story_main_1_1_2', 'The first stage');
 INSERT INTO m_dictionary VALUES ('story_main_part_1', 'Chapter 1');

@@ -45,6 +45,10 @@ namespace Player
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
+            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
+            { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
+            { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol

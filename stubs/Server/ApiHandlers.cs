@@ -23,6 +23,9 @@ namespace Server
         /// <summary>The terms of use version that Login offers.</summary>
         public const long TermsOfUseVersion = 1;
 
+        /// <summary>The texts of the terms of use and the privacy policy (Login, /help/getDetail).</summary>
+        public const string TermsOfUseText = "The terms of use of the stand-in server.", PrivacyPolicyText = "The privacy policy of the stand-in server.";
+
         /// <summary>Paths that the client signs with the startup key (inside DMHttpApi.SetTemporarySessionKey, or before a user exists).</summary>
         private static readonly HashSet<string> StartupKeyPaths = new HashSet<string> {
             "/login/startup", "/login/loginThirdPlatform", "/system/collectUserSetup", "/user/updateCaution",
@@ -115,8 +118,8 @@ namespace Server
                 { "user_model", this.User.UserModel() },
                 { "linked_info", new Dictionary<string, object> { { "is_platform_linked", false }, { "is_rennoto_id_linked", false }, { "is_twitter_linked", false } } },
                 { "terms_of_use_version", TermsOfUseVersion },
-                { "terms_of_use_text", "Terms of use" },
-                { "privacy_policy_text", "Privacy policy" },
+                { "terms_of_use_text", TermsOfUseText },
+                { "privacy_policy_text", PrivacyPolicyText },
                 { "verify_flag", new Dictionary<string, object> { { "is_close_flag", false }, { "is_verifyed", true }, { "is_verify_opened", false }, { "is_linked", this.User.KcUserName != null } } },
                 { "time_offline", 0L },
                 { "total_time_online", (long)this.User.TotalTimeOnline },

@@ -393,7 +393,7 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name (or, for a variant of a prefab
+        // The concrete subtype of an abstract script type bearing the given name or full name (or, for a variant of a prefab
         // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
         // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
@@ -408,7 +408,7 @@ namespace UnityEngine
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
             Type[] kinds = candidates.Where(t => type.IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            Type exact = kinds.FirstOrDefault(t => t.Name == name);
+            Type exact = kinds.FirstOrDefault(t => t.Name == name || t.FullName == name);
             if (exact != null || type.IsInterface)
             {
                 return exact;

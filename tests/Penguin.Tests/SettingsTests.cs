@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Penguin.DM;
 using Player;
 using SelmeVel;
@@ -117,6 +118,54 @@ namespace Penguin.Tests
             Assert.Equal(coins + 100, (long)this.server.Api.User.Status["free_sns_coin"]);
         }
 
+        [Fact]
+        public void ItemsHelpFaqContactAndRelatedSitesOpenFromTheSettings()
+        {
+            var settings = LogInToSettings(diff => this.server.Api.User.Status["free_sns_coin"] = 250L);
+
+            // the user's items: the sns coins with their amount
+            var items = TapAndWaitFor<Penguin.View.Settings.UserItemListDialogItem>(settings.transform.Find("ItemButton"));
+            var cells = items.transform.Find("ScrollList/Content");
+            RunUntil(() => cells.childCount == 1
+                && cells.GetChild(0).Find("ItemThumbnail/AmountFrame/Amount").GetComponent<Penguin.Extends.LocalizedText>().text == "x250");
+            TapAndWaitForNoDialog(DialogOf(items).Find("CloseButton"));
+
+            // help: the categories of m_help_category, and the terms of use from /help/getDetail
+            var help = TapAndWaitFor<Penguin.View.Settings.HelpListDialogItem>(settings.transform.Find("HelpButton"));
+            var categories = help.transform.Find("ListView/Content");
+            Assert.Equal(new[] { "Terms of use", "Privacy policy" }, Enumerable.Range(0, categories.childCount)
+                .Select(i => categories.GetChild(i).Find("TitleFrame/Title").GetComponent<Penguin.Extends.LocalizedText>().text));
+            var detail = TapAndWaitFor<Penguin.View.Settings.HelpDetailDialogItem>(categories.GetChild(0).Find("Button"));
+            var text = detail.transform.Find("LongTextScrollViewParent/longTextScrollViewPrefab(Clone)/TextParent");
+            Assert.Equal(ApiHandlers.TermsOfUseText, text.GetChild(text.childCount - 1).GetComponent<Jigbox.Components.TextView>().Text);
+            this.device.Tap(PathOf(DialogOf(detail).Find("WhiteCustomButton")));
+            RunUntil(() => detail == null);
+            TapAndWaitForNoDialog(DialogOf(help).Find("WhiteCustomButton"));
+
+            // contact: a mail to the game's support, and the FAQ's answers
+            var contact = TapAndWaitFor<Penguin.View.Settings.ContactDialogItem>(settings.transform.Find("ContactButton"));
+            this.device.Tap(PathOf(contact.transform.Find("GameContactButton")));
+            Assert.Contains(this.lines, l => l.StartsWith("Application.OpenURL mailto:", StringComparison.Ordinal));
+            var faqs = TapAndWaitFor<Penguin.View.Settings.CommonContactDialogItem>(contact.transform.Find("CommonContactButton"));
+            var faq = TapAndWaitFor<Penguin.View.Settings.FaqDialogItem>(faqs.transform.Find("FaqButton2"));
+            Assert.Equal(FaqDM.GetEmbeddedText("FAQ.DialogMessage2"), faq.transform.Find("Description").GetComponent<Jigbox.Components.TextView>().Text);
+            this.device.Tap(PathOf(DialogOf(faq).Find("CloseButton")));
+            RunUntil(() => faq == null);
+            this.device.Tap(PathOf(DialogOf(faqs).Find("CloseButton")));
+            RunUntil(() => faqs == null);
+            TapAndWaitForNoDialog(DialogOf(contact).Find("CloseButton"));
+
+            // related sites: m_related_site's site opens in the browser
+            var sites = TapAndWaitFor<Penguin.View.Settings.RelatedSitesListDialogItem>(settings.transform.Find("SitesButton"));
+            this.device.Tap(PathOf(sites.transform.Find("ListView/Content").GetChild(0).Find("Button")));
+            Assert.Contains("Application.OpenURL https://penguin.example/", this.lines);
+        }
+
+        private static Transform DialogOf(Component item)
+        {
+            return item.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform;
+        }
+
         /// <summary>Types the code into the gift exchange panel and sends it; answers the message shown, and closes it.</summary>
         private string Redeem(Penguin.View.Settings.Settings settings, string code)
         {
@@ -155,22 +204,16 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
         }
 
-        /// <summary>Logs a user past the tutorial in and loads the Settings scene; answers its view once it stands.</summary>
-        private Penguin.View.Settings.Settings LogInToSettings()
+        /// <summary>Logs a user past the tutorial in (holding the favourite idol's card, as CardTests gives it, and the change
+        /// asked for) and loads the Settings scene; answers its view once it stands.</summary>
+        private Penguin.View.Settings.Settings LogInToSettings(Action<UserModelDiff> change = null)
         {
-            LogIn();
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, change);
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Settings);
             Penguin.View.Settings.Settings settings = null;
             RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
                 && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             return settings;
-        }
-
-        /// <summary>Boots to the title, logs a user holding the favourite idol's card in past the tutorial, as CardTests does.</summary>
-        private void LogIn()
-        {
-            // the favourite idol's card, as CardTests gives it
-            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, null);
         }
 
         private void RunUntil(Func<bool> done)

@@ -1,4 +1,4 @@
-// Stand-in server: the paths of the jobs' DMs (gacha, card, story, shop, title, live, home, idol, redeem code), added to ApiHandlers.Handlers; each
+// Stand-in server: the paths of the jobs' DMs (gacha, card, story, shop, title, live, home, idol, settings), added to ApiHandlers.Handlers; each
 // answers from the user's state and the master data, and returns the user_model diff of the call.
 using System;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ namespace Server
             LiveHandlers.Register(api);
             HomeHandlers.Register(api);
             IdolHandlers.Register(api);
-            RedeemCodeHandlers.Register(api);
+            SettingsHandlers.Register(api);
         }
 
         public static long Long(Dictionary<string, object> dict, string key)

@@ -1,15 +1,19 @@
-// Stand-in server: /redeemCode/exchange (RedeemCodeDM). Each of the server's gift codes (Codes) gives its items once
-// to a user (sns coins, to user_status.free_sns_coin); the answer lists the items. A code the server does not know,
-// or one the user has used, is answered with its error code (CommonErrorResponse: ErrorCode.ErrorInvaildRedeemCode,
-// ErrorRedeemCodeHasUsed).
+// Stand-in server: the paths of the Settings scene. /help/getDetail answers the terms of use or the privacy policy
+// (the texts that Login hands on). /redeemCode/exchange (RedeemCodeDM): each of the server's gift codes (Codes)
+// gives its items once to a user (sns coins, to user_status.free_sns_coin) and the answer lists them; a code the
+// server does not know, or one the user has used, is answered with its error code (CommonErrorResponse:
+// ErrorCode.ErrorInvaildRedeemCode, ErrorRedeemCodeHasUsed).
 using System.Collections.Generic;
 
 namespace Server
 {
-    public static class RedeemCodeHandlers
+    public static class SettingsHandlers
     {
         /// <summary>ErrorCode.ErrorInvaildRedeemCode and ErrorRedeemCodeHasUsed.</summary>
         private const long ErrorInvalidCode = 2001, ErrorCodeUsed = 2002;
+
+        /// <summary>HelpCategory.TermsOfUse.</summary>
+        private const long HelpTermsOfUse = 1;
 
         /// <summary>ItemType.SnsCoin.</summary>
         private const long ItemTypeSnsCoin = 2;
@@ -19,6 +23,9 @@ namespace Server
 
         public static void Register(ApiHandlers api)
         {
+            api.Handlers["/help/getDetail"] = req => Answer.Ok(new Dictionary<string, object> {
+                { "detail", JobHandlers.Long(req, "help_category") == HelpTermsOfUse ? ApiHandlers.TermsOfUseText : ApiHandlers.PrivacyPolicyText },
+            });
             api.Handlers["/redeemCode/exchange"] = req => Exchange(api, (string)req["redeem_code"]);
         }
 
