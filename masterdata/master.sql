@@ -483,6 +483,12 @@ CREATE TABLE m_push_notification_setting (id INTEGER NOT NULL, type INTEGER NOT 
 CREATE TABLE m_related_site (id INTEGER NOT NULL, type TEXT NOT NULL, channel_id TEXT NOT NULL, name TEXT NOT NULL, url TEXT NOT NULL, display_priority INTEGER NOT NULL);
 CREATE TABLE m_sale_popup_message (id INTEGER NOT NULL, start_at INTEGER NOT NULL, end_at INTEGER NOT NULL, display_order INTEGER NOT NULL, category INTEGER NOT NULL, message TEXT NOT NULL);
 CREATE TABLE m_settings_history (history_type INTEGER NOT NULL, title TEXT NOT NULL, info TEXT NOT NULL, display_priority INTEGER NOT NULL);
+INSERT INTO m_settings_history VALUES (1, 'master.settings_history_title_1', 'master.settings_history_info_1', 1);
+INSERT INTO m_settings_history VALUES (2, 'master.settings_history_title_2', 'master.settings_history_info_2', 2);
+INSERT INTO m_settings_history VALUES (3, 'master.settings_history_title_3', 'master.settings_history_info_3', 3);
+INSERT INTO m_settings_history VALUES (4, 'master.settings_history_title_4', 'master.settings_history_info_4', 4);
+INSERT INTO m_settings_history VALUES (5, 'master.settings_history_title_5', 'master.settings_history_info_5', 5);
+INSERT INTO m_settings_history VALUES (6, 'master.settings_history_title_6', 'master.settings_history_info_6', 6);
 CREATE TABLE m_settings_item_list (item_type INTEGER NOT NULL, item_id INTEGER NOT NULL, display_priority INTEGER NOT NULL);
 CREATE TABLE m_sorter (filter_sorter_scene INTEGER NOT NULL, sort_cond INTEGER NOT NULL, display_priority INTEGER NOT NULL, is_default INTEGER NOT NULL);
 INSERT INTO m_sorter VALUES (1, 3, 1, 1);

@@ -45,6 +45,8 @@ namespace Player
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
+            { "Shop/ShopLimitItem", "ShopItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol

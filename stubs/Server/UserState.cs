@@ -38,6 +38,10 @@ namespace Server
         /// <summary>The presents not yet received (present_items of /present/fetchPresent: id, item, present_route_type, posted_at).</summary>
         public List<Dictionary<string, object>> Presents { get; private set; } = new List<Dictionary<string, object>>();
 
+        /// <summary>The user's histories, newest last: history_type (HistoryType), created_at, and detail (the shop's and
+        /// other general kinds), card_master_id and reason (CardConsumed), or name and amount (VirtualMoneyConsumed).</summary>
+        public List<Dictionary<string, object>> Histories { get; private set; } = new List<Dictionary<string, object>>();
+
         /// <summary>The user's maps (flat [key, value, ...] arrays, as the client reads them), by user_model key.</summary>
         public Dictionary<string, List<object>> Maps { get; private set; } = NewMaps();
 

@@ -14,7 +14,8 @@ namespace UnityEngine
             string name = path == null ? string.Empty : path.Substring(path.LastIndexOf('/') + 1);
             if (type == null || type == typeof(Object) || type == typeof(GameObject))
             {
-                GameObject prefab = new GameObject(name);
+                // named after the script its designer gave it, where the Player knows (ShopLimitItem holds a ShopItem)
+                GameObject prefab = new GameObject((path == null || EngineHost.DesignerName == null ? null : EngineHost.DesignerName(path)) ?? name);
                 prefab.asset = true;
                 prefab.placeholder = true;
                 return prefab;

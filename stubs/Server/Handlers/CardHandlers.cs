@@ -3,7 +3,7 @@
 // to the base card the exp of each consumed card (m_card_rarity_setting.use_card_exp of its rarity) and of
 // each consumed exp item (m_card_exp_item.card_exp x amount), takes the level of m_card_level that the exp
 // reaches (capped by m_card_rarity_grade_setting.max_level of the card's grade), removes the consumed cards
-// and items, and answers the user_model diff. /deck/saveDeckCard puts the user card (or none) in the deck's slot
+// and items (a consumed card goes into the user's card consumed history), and answers the user_model diff. /deck/saveDeckCard puts the user card (or none) in the deck's slot
 // (user_card_id_<card_index_id>); with swap_card_index_id the card that stood there moves to that slot.
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,9 @@ namespace Server
 {
     public static class CardHandlers
     {
+        /// <summary>CardConsumedHistoryReason.CardLevelUp.</summary>
+        private const long CardConsumedByLevelUp = 1;
+
         public static void Register(ApiHandlers api)
         {
             api.Handlers["/card/fetchLevelUpCampaignList"] = req => Answer.Ok(new Dictionary<string, object> { { "campaigns", new List<object>() } });
@@ -125,6 +128,7 @@ namespace Server
                     "SELECT s.use_card_exp FROM m_card c JOIN m_card_rarity_setting s ON s.rarity = c.rarity WHERE c.id = ?",
                     (long)consumed["card_master_id"])[0]["use_card_exp"];
                 diff.Delete(UserModelDiff.Cards, id);
+                ShopHandlers.AddHistory(api.User, ShopHandlers.HistoryCardConsumed, "card_master_id", consumed["card_master_id"], "reason", CardConsumedByLevelUp);
             }
             foreach (var item in items)
             {

@@ -39,19 +39,10 @@ namespace Server
             {
                 return JobHandlers.Error("gacha.m_gacha_expired_message");
             }
-            var status = api.User.Status;
-            var cost = (long)gacha["cost"];
-            var free = (long)status["free_sns_coin"];
-            var paid = (long)status["apple_sns_coin"] + (long)status["google_sns_coin"];
-            if (free + paid < cost)
+            if (!SpendSnsCoin(api.User.Status, (long)gacha["cost"]))
             {
                 return JobHandlers.Error(NotEnoughCoinErrorKey);
             }
-            var fromFree = Math.Min(free, cost);
-            status["free_sns_coin"] = free - fromFree;
-            var fromApple = Math.Min((long)status["apple_sns_coin"], cost - fromFree);
-            status["apple_sns_coin"] = (long)status["apple_sns_coin"] - fromApple;
-            status["google_sns_coin"] = (long)status["google_sns_coin"] - (cost - fromFree - fromApple);
 
             var diff = new UserModelDiff(api.User);
             var cards = MasterTables.Select("SELECT id, idol_id FROM m_card ORDER BY id");
@@ -67,6 +58,23 @@ namespace Server
                 { "active_gacha", gacha },
                 { "user_model", diff.UserModel() },
             });
+        }
+
+        /// <summary>Spends sns coins, the free ones first; false (nothing spent) when the user has fewer.</summary>
+        public static bool SpendSnsCoin(Dictionary<string, object> status, long cost)
+        {
+            var free = (long)status["free_sns_coin"];
+            var paid = (long)status["apple_sns_coin"] + (long)status["google_sns_coin"];
+            if (free + paid < cost)
+            {
+                return false;
+            }
+            var fromFree = Math.Min(free, cost);
+            status["free_sns_coin"] = free - fromFree;
+            var fromApple = Math.Min((long)status["apple_sns_coin"], cost - fromFree);
+            status["apple_sns_coin"] = (long)status["apple_sns_coin"] - fromApple;
+            status["google_sns_coin"] = (long)status["google_sns_coin"] - (cost - fromFree - fromApple);
+            return true;
         }
 
         private static Dictionary<string, object> Group()

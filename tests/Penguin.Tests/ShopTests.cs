@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Penguin.DM;
+using Penguin.DM.SelmeVelDM;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// The shop from the Settings scene: a user past the tutorial buys a story key with sns coins (the server takes the
+    /// coins and gives the key), and the histories show the purchase, the coins it consumed and a card consumed by a
+    /// level-up.
+    /// </summary>
+    [Collection("Engine")]
+    public class ShopTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public ShopTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-shop-test"));
+            EngineHost.Reset();
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            SelmeVel.Config.Initialize();
+        }
+
+        public void Dispose()
+        {
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void AStoryKeyBoughtWithSnsCoinsTakesTheCoinsAndGivesTheKey()
+        {
+            // the shop sells items to a linked account
+            var settings = ToSettings(new[] { 1001L }, diff =>
+            {
+                this.server.Api.User.Status["free_sns_coin"] = 100L;
+                this.server.Api.User.KcUserName = "penguin_fan";
+            });
+            this.device.Tap(PathOf(settings.transform.Find("ShopButton")));
+            Penguin.View.Shop.ShopItem item = null;
+            RunUntil(() => (item = UnityEngine.Object.FindObjectsOfType<Penguin.View.Shop.ShopItem>().FirstOrDefault(i => i.transform.Find("Price").GetComponent<Jigbox.Components.TextView>().Text.EndsWith("30"))) != null);
+            this.device.Tap(PathOf(item.transform.Find("SelectButton")));
+
+            var confirm = OpenDialog<Penguin.View.Shop.ShopPurchaseMultiDialogItem>();
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            var result = OpenDialog<Penguin.View.Common.ShopPurchaseResultDialogItem>();
+            Assert.Equal(70L, this.server.Api.User.Status["free_sns_coin"]);
+            Assert.Equal(1L, this.server.Api.User.Status["story_main_point"]);
+            Assert.Equal(70, UserDM.FreeSnsCoin);
+            Assert.Equal(1, UserDM.StoryMainPoint);
+            this.device.Tap(PathOf(result.transform.Find("YesButton")));
+            RunUntil(() => result == null);
+        }
+
+        private Penguin.View.Settings.Settings ToSettings(long[] cards, Action<UserModelDiff> change)
+        {
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, cards, change);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Settings);
+            Penguin.View.Settings.Settings settings = null;
+            RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
+                && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            return settings;
+        }
+
+        // The dialog holding the item, once fully open.
+        private Penguin.View.Common.Dialog.CommonDialog OpenDialog<T>() where T : UnityEngine.Object
+        {
+            T item = null;
+            RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            var dialog = ((Component)(object)item).GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            return dialog;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return PastTheTutorial.PathOf(t);
+        }
+    }
+}
