@@ -20,6 +20,9 @@ namespace Server
         /// <summary>CommonErrorResponse error_code of a wrong SMS verify code.</summary>
         public const long ErrorWrongVerifyCode = 1004;
 
+        /// <summary>CommonErrorResponse error_code of an activation code that the server did not give out (or was used).</summary>
+        public const long ErrorActiveCodeNotExist = 1005;
+
         /// <summary>The terms of use version that Login offers.</summary>
         public const long TermsOfUseVersion = 1;
 
@@ -49,15 +52,16 @@ namespace Server
                 { "/kcaccount/getVerifyCode", this.GetVerifyCode },
                 { "/kcaccount/resetPassword", this.ResetPassword },
                 { "/kcaccount/verifyMobile", req => this.CheckCode((string)req["account_name"], (string)req["message_code"]) },
-                { "/kcaccount/verifyUserIdentity", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/kcaccount/verifyUserIdentity", this.VerifyUserIdentity },
                 { "/kcaccount/checkUserIsExist", this.CheckUserIsExist },
-                { "/kcaccount/verifyUserIsActive", req => Answer.Ok(new Dictionary<string, object> { { "is_active", true } }) },
-                { "/kcaccount/activeGame", req => Answer.Ok(new Dictionary<string, object>()) },
+                { "/kcaccount/verifyUserIsActive", req => Answer.Ok(new Dictionary<string, object> { { "is_active", this.User.IsActive } }) },
+                { "/kcaccount/activeGame", this.ActiveGame },
                 { "/user/updateCaution", this.UpdateCaution },
                 { "/home/fetchHomeInfo", this.FetchHomeInfo },
                 { "/keepalive/send", this.KeepAlive },
             };
             JobHandlers.Register(this);
+            this.ActiveCodes.Add(this.random.Next(100000000).ToString("00000000"));
         }
 
         /// <summary>The handlers by path; a part adds the paths of its job here.</summary>
@@ -65,6 +69,15 @@ namespace Server
 
         /// <summary>The SMS verify codes "sent" (printed) by mobile number.</summary>
         public Dictionary<string, string> VerifyCodes { get; private set; } = new Dictionary<string, string>();
+
+        /// <summary>The activation codes given out and not yet used (one is made and printed at start).</summary>
+        public HashSet<string> ActiveCodes { get; private set; } = new HashSet<string>();
+
+        /// <summary>Whether a new user must enter an activation code before playing (UserState.IsActive false).</summary>
+        public bool ActivationRequired { get; set; }
+
+        /// <summary>Whether the identity check is open: a KC account user not yet checked is asked for it.</summary>
+        public bool IdentityCheckOpen { get; set; }
 
         /// <summary>The one user, once Startup (or a third-party login) made it.</summary>
         public UserState User { get; private set; }
@@ -92,7 +105,7 @@ namespace Server
         private Answer Startup(Dictionary<string, object> req)
         {
             string authorizationKey;
-            this.User = new UserState(this.nextUserId++);
+            this.User = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
             this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_id", (long)this.User.UserId },
@@ -117,7 +130,7 @@ namespace Server
                 { "terms_of_use_version", TermsOfUseVersion },
                 { "terms_of_use_text", "Terms of use" },
                 { "privacy_policy_text", "Privacy policy" },
-                { "verify_flag", new Dictionary<string, object> { { "is_close_flag", false }, { "is_verifyed", true }, { "is_verify_opened", false }, { "is_linked", this.User.KcUserName != null } } },
+                { "verify_flag", new Dictionary<string, object> { { "is_close_flag", false }, { "is_verifyed", this.User.IdentityChecked }, { "is_verify_opened", this.IdentityCheckOpen }, { "is_linked", this.User.KcUserName != null } } },
                 { "time_offline", 0L },
                 { "total_time_online", (long)this.User.TotalTimeOnline },
             });
@@ -130,7 +143,7 @@ namespace Server
             var isNew = this.User == null || token == null || token != UserToken(this.User);
             if (isNew)
             {
-                this.User = new UserState(this.nextUserId++);
+                this.User = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
             }
             string authorizationKey;
             this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
@@ -160,7 +173,7 @@ namespace Server
             }
             if (this.User == null)
             {
-                this.User = new UserState(this.nextUserId++);
+                this.User = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
             }
             this.User.KcUserName = name;
             this.User.KcPassword = (string)req["password"];
@@ -226,6 +239,24 @@ namespace Server
                 this.User.KcPassword = (string)req["password"];
             }
             return check;
+        }
+
+        /// <summary>Uses up an activation code given out: the user may play.</summary>
+        private Answer ActiveGame(Dictionary<string, object> req)
+        {
+            if (!this.ActiveCodes.Remove(req["active_code"] as string ?? string.Empty))
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorActiveCodeNotExist } });
+            }
+            this.User.IsActive = true;
+            return Answer.Ok(new Dictionary<string, object>());
+        }
+
+        /// <summary>The user's real name and identity card (checked by the client) are taken: the user is checked.</summary>
+        private Answer VerifyUserIdentity(Dictionary<string, object> req)
+        {
+            this.User.IdentityChecked = true;
+            return Answer.Ok(new Dictionary<string, object>());
         }
 
         private Answer CheckUserIsExist(Dictionary<string, object> req)

@@ -1,6 +1,8 @@
 // Stand-in for the game's server (not the real one): a plain HTTP listener on 127.0.0.1 that speaks the client's
-// protocol. Usage: dotnet run --project stubs/Server -- --port N [--startup-key KEY]
-// It prints the PlayerPrefs settings that point the client at it (SERVER, STARTUP, RSA_PUBLIC_KEY).
+// protocol. Usage: dotnet run --project stubs/Server -- --port N [--startup-key KEY] [--require-activation] [--identity-check]
+// It prints the PlayerPrefs settings that point the client at it (SERVER, STARTUP, RSA_PUBLIC_KEY) and the
+// activation code it gives out. --require-activation: a new user must enter it; --identity-check: the identity
+// check is open.
 using System;
 using System.Threading;
 
@@ -25,11 +27,14 @@ namespace Server
             }
 
             var server = new GameServer(port, startupKey);
+            server.Api.ActivationRequired = Array.IndexOf(args, "--require-activation") >= 0;
+            server.Api.IdentityCheckOpen = Array.IndexOf(args, "--identity-check") >= 0;
             server.Start();
             Console.WriteLine("listening on " + server.Url + "/");
             Console.WriteLine("SERVER=" + server.Url);
             Console.WriteLine("STARTUP=" + startupKey);
             Console.WriteLine("RSA_PUBLIC_KEY=" + ServerKeys.PublicKey);
+            Console.WriteLine("activation code: " + string.Join(", ", server.Api.ActiveCodes));
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

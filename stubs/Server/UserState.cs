@@ -29,6 +29,12 @@ namespace Server
 
         public int TotalTimeOnline { get; set; }
 
+        /// <summary>Whether the user may play (false until an activation code is entered, where the server asks for one).</summary>
+        public bool IsActive { get; set; }
+
+        /// <summary>Whether the user's identity (real name and identity card) was checked.</summary>
+        public bool IdentityChecked { get; set; }
+
         /// <summary>A caution on the user (1 warning, 2 ban, as CautionType): calls are answered 403 until /user/updateCaution.</summary>
         public long? CautionType { get; set; }
 
