@@ -6,6 +6,11 @@ namespace Penguin.DM.Dbapi
     /// </summary>
     public enum ErrorCode
     {
+        ErrorLoginUserNotExist = 1001,
+        ErrorLoginUserOrPassIncorrect = 1002,
+        ErrorRegisterUserExist = 1003,
+        ErrorVerifyCodeError = 1004,
+        ErrorActiveCodeCodeNotExist = 1005,
         ErrorInvaildRedeemCode = 2001,
         ErrorRedeemCodeHasUsed = 2002,
     }
