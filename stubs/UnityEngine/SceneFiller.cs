@@ -305,7 +305,9 @@ namespace UnityEngine
                         }
                     }
                 }
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth; i++)
+                // a scene's list of its sub-scenes holds those it has, no blank ones
+                bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
+                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)

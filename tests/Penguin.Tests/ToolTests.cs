@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Penguin.DM;
+using Player;
+using SelmeVel;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// The developer tools, each started on its own as the Player starts it (--scene NAME) against the stand-in
+    /// server started in this process, and driven by taps.
+    /// </summary>
+    [Collection("Engine")]
+    public class ToolTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public ToolTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-tool-test"));
+            EngineHost.Reset();
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            SelmeVel.Config.Initialize();
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void TheSoundTestPlaysACueAndItsLoopRunsTheAisacSlider()
+        {
+            Assert.True(this.device.Start("SoundTestPlayer"));
+            RunUntil(() => GameObject.Find("/EntryPoint/SoundPlayer") != null);
+            this.device.Execute("type /EntryPoint/SoundPlayer/SoundCueInputField music_0001");
+            this.device.Tap("/EntryPoint/SoundPlayer/SoundPlayButton");
+            Assert.True(Sound.Instance.IsPlaying(SoundCueInfo.SelmeVelCreate("music_0001")));
+            Assert.Equal("music_0001", TextAt("/EntryPoint/SoundPlayer/AisacTargetCueTextFrame/AisacTargetCueText"));
+
+            // the loop option runs the AISAC slider, which writes its value into the value field
+            this.device.Tap("/EntryPoint/SoundPlayer/LoopAisacOption");
+            var value = GameObject.Find("/EntryPoint/SoundPlayer/AisacControllValueInputField").GetComponent<UnityEngine.UI.InputField>();
+            var before = value.text;
+            this.device.Execute("frames 3");
+            Assert.NotEqual(before, value.text);
+        }
+
+        private static string TextAt(string path)
+        {
+            return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+    }
+}
