@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -72,9 +73,28 @@ namespace Player
                     : "scene " + sceneName + " refused: not in the scene list");
                 return false;
             }
+            if (SceneList.AfterLogin.Contains(sceneName) && !this.LogIn())
+            {
+                this.output("scene " + sceneName + " refused: the login did not end");
+                return false;
+            }
             EngineHost.LoadFirstScene(sceneName);
             this.RunFrame();
             return true;
+        }
+
+        // Logs the device's user in through Auth.Login (the project's own login) and runs frames until it ends.
+        private bool LogIn()
+        {
+            bool done = false;
+            SelmeVel.Config.Initialize();
+            Penguin.DM.Auth.Login(() => done = true);
+            for (int i = 0; i < 6000 && !done; i++)
+            {
+                this.RunFrame();
+                System.Threading.Thread.Sleep(1);
+            }
+            return done;
         }
 
         // Runs one command line; false once the device should stop.
@@ -208,7 +228,29 @@ namespace Player
 
         private GameObject FindObject(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = null;
+            // "PATH[N]": the N-th (from 1) active child named as PATH's last part (a list's copies of one prefab)
+            int open = path.LastIndexOf('[');
+            int n;
+            int slash = path.LastIndexOf('/');
+            if (open > slash && slash > 0 && path.EndsWith("]", StringComparison.Ordinal)
+                && int.TryParse(path.Substring(open + 1, path.Length - open - 2), out n))
+            {
+                GameObject parent = GameObject.Find(path.Substring(0, slash));
+                string name = path.Substring(slash + 1, open - slash - 1);
+                foreach (Transform child in parent == null ? new Transform[0] : (IEnumerable<Transform>)parent.transform.Cast<Transform>())
+                {
+                    if (child.gameObject.activeInHierarchy && child.name == name && --n == 0)
+                    {
+                        go = child.gameObject;
+                        break;
+                    }
+                }
+            }
+            else
+            {
+                go = GameObject.Find(path);
+            }
             if (go == null)
             {
                 this.output("no active object at " + path);

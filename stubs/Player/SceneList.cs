@@ -37,6 +37,13 @@ namespace Player
             { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
         };
 
+        // The tools that the game's debug menu opened once the title had logged the user in: the device logs its user
+        // in first (as the title does; a new device starts a user), which brings the master data to the server's version.
+        public static readonly HashSet<string> AfterLogin = new HashSet<string>
+        {
+            "StoryViewer", "SoundManPrepare", "SoundMan", "MotionEventEditor",
+        };
+
         // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
         // end of the prefab's path in its scene.
         public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>

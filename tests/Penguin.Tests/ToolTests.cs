@@ -60,6 +60,33 @@ namespace Penguin.Tests
             Assert.NotEqual(before, value.text);
         }
 
+        [Fact]
+        public void SoundManPlaysThePickedSongWithItsTimeSeekAndLoop()
+        {
+            Assert.True(this.device.Start("SoundManPrepare"));
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.LiveTool.SoundManPrepare.SoundManLiveMusicSelectCell>() != null);
+            this.device.Tap("/EntryPoint/SoundManPrepare/SoundManUIButton");
+            this.device.Tap("/EntryPoint/SoundManPrepare/HardToggle");
+            this.device.Tap("/EntryPoint/SoundManPrepare/CellContainer/cellPrefab(Clone)[2]");
+            Assert.Equal(2, SoundManDM.SelectedLiveId);
+            Assert.Equal(Penguin.DM.Dbapi.LiveDifficulty.Hard, SoundManDM.SelectedLiveDifficulty);
+            this.device.Tap("/EntryPoint/SoundManPrepare/LiveStartButton");
+            Penguin.LiveTool.SoundMan.SoundManPlayer player = null;
+            RunUntil(() => (player = UnityEngine.Object.FindObjectOfType<Penguin.LiveTool.SoundMan.SoundManPlayer>()) != null && player.enabled);
+            // the time display runs with the music, and the missed notes' time lags show on their tracks
+            RunUntil(() => TextAt("/uiPrefab(Clone)/CurrentTimeText") == "4s");
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "TimeLagText" && t.text.StartsWith("-"));
+
+            // the seek bar's release seeks (the blank cue has no length: its bar stands at the start)
+            this.device.Tap("/uiPrefab(Clone)/SeekSlider(Clone)");
+            Assert.True(SoundManDM.DidUseSeek);
+
+            // the loop button opens the A/B loop dialog, whose toggle loops the music
+            this.device.Tap("/uiPrefab(Clone)/Canvas/SoundManShowLoopDialogButton(Clone)");
+            this.device.Tap("/uiPrefab(Clone)/Canvas/SoundManLoopDialog(Clone)/UseLooping");
+            Assert.True(player.IsLooping);
+        }
+
         private static string TextAt(string path)
         {
             return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;

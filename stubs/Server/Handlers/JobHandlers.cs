@@ -1,4 +1,4 @@
-// Stand-in server: the paths of the jobs' DMs (gacha, card, story, shop, title, live, home, idol), added to ApiHandlers.Handlers; each
+// Stand-in server: the paths of the jobs' DMs (gacha, card, story, shop, title, live, home, idol, the tools' debug paths), added to ApiHandlers.Handlers; each
 // answers from the user's state and the master data, and returns the user_model diff of the call.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ namespace Server
             LiveHandlers.Register(api);
             HomeHandlers.Register(api);
             IdolHandlers.Register(api);
+            DebugHandlers.Register(api);
         }
 
         public static long Long(Dictionary<string, object> dict, string key)

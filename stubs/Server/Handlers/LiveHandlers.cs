@@ -45,16 +45,7 @@ namespace Server
             var transactionId = (long)transactions.Count + 1;
             transactions[transactionId] = difficulties[0];
 
-            var notes = new List<object>();
-            var count = (long)difficulties[0]["difficulty_num"];
-            var tracks = (long)difficulties[0]["button_num"];
-            for (var i = 0L; i < count; i++)
-            {
-                notes.Add(new Dictionary<string, object> {
-                    { "tap_time", LeadIn + i * NoteInterval }, { "track_index", i % tracks }, { "long_duration", 0L },
-                    { "is_long_head", false }, { "is_long_tail", false }, { "is_synchro", false }, { "is_slide", false },
-                    { "slide_note_icon_type", 0L }, { "skill_note_type", 0L }, { "note_effect", 0L } });
-            }
+            var notes = Notes(difficulties[0]);
             var tapInfo = new Dictionary<string, object>();
             foreach (var key in new[] { "maxperfect", "perfect", "great", "ok", "miss", "score_up_maxperfect", "score_up_perfect",
                 "score_up_great", "score_up_ok", "score_up_miss", "long_note_hold", "cutin", "full_combo", "poor_to_great_count", "poor_to_perfect_count" })
@@ -67,6 +58,22 @@ namespace Server
             tapInfo["ok"] = 20L;
             return Answer.Ok(new Dictionary<string, object> {
                 { "transaction_id", transactionId }, { "note_info_list", notes }, { "live_tap_info", tapInfo } });
+        }
+
+        /// <summary>The notes of a difficulty's chart (difficulty_num notes over its button_num tracks), after the lead-in.</summary>
+        internal static List<object> Notes(Dictionary<string, object> difficulty)
+        {
+            var notes = new List<object>();
+            var count = (long)difficulty["difficulty_num"];
+            var tracks = (long)difficulty["button_num"];
+            for (var i = 0L; i < count; i++)
+            {
+                notes.Add(new Dictionary<string, object> {
+                    { "tap_time", LeadIn + i * NoteInterval }, { "track_index", i % tracks }, { "long_duration", 0L },
+                    { "is_long_head", false }, { "is_long_tail", false }, { "is_synchro", false }, { "is_slide", false },
+                    { "slide_note_icon_type", 0L }, { "skill_note_type", 0L }, { "note_effect", 0L } });
+            }
+            return notes;
         }
 
         /// <summary>Takes the points from the status as UserDM.GetLivePoint counts them; false when too few.</summary>

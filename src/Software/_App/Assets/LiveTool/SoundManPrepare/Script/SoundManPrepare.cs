@@ -57,6 +57,7 @@ namespace Penguin.LiveTool.SoundManPrepare
                 entryPoint.SaveSpeed();
                 SoundManDM.FetchPerformanceInfo(() =>
             {
+                Penguin.View.Transition.LoadScene(SceneInfo.SoundMan, null);
             });
             });
 

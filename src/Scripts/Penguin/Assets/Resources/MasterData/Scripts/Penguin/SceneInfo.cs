@@ -20,6 +20,9 @@ namespace Penguin
         public static readonly SceneInfo Settings = new SceneInfo("Settings");
         public static readonly SceneInfo SoundTestPlayer = new SceneInfo("SoundTestPlayer");
         public static readonly SceneInfo StoryViewer = new SceneInfo("StoryViewer");
+        public static readonly SceneInfo SoundManPrepare = new SceneInfo("SoundManPrepare");
+        public static readonly SceneInfo SoundMan = new SceneInfo("SoundMan");
+        public static readonly SceneInfo MotionEventEditor = new SceneInfo("MotionEventEditor");
         private static Dictionary<string, SceneInfo> scenes;
 
         private SceneInfo(string name)
