@@ -25,7 +25,6 @@ namespace Penguin.Tests
         {
             Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-tool-test"));
             EngineHost.Reset();
-            Penguin.View.Common.Dialog.Base.CloseAll();
             State.Set((StateObject)null);
             this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
             this.server.Start();
@@ -37,6 +36,7 @@ namespace Penguin.Tests
 
         public void Dispose()
         {
+            Penguin.View.Common.Dialog.Base.CloseAll();
             DMHttpApi.Logout();
             Sqlite.CloseAll();
             this.server.Stop();
