@@ -395,8 +395,8 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name or full name (or, for a variant of a prefab
-        // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
+        // The concrete subtype of an abstract script type bearing the given name or full name (or, for a variant of a
+        // prefab such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
         // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
         {

@@ -13,9 +13,9 @@ using Xunit;
 namespace Penguin.Tests
 {
     /// <summary>
-    /// Live settings: a user past the tutorial goes to the Settings scene, opens the live settings dialog, raises the
-    /// easy note speed with its plus button and applies it; LiveSettingsDM.UpdateLiveSettings keeps it in the device's
-    /// local storage (the project sends live settings to no server), and the dialog opened again shows it.
+    /// Settings: a user past the tutorial goes to the Settings scene and opens its dialogs. The live settings (note speed,
+    /// timing) and the game settings are kept in the device's local storage (the project sends them to no server) and
+    /// shown again; a gift code reaches /redeemCode/exchange; the items, help, contact, FAQ and related sites open.
     /// </summary>
     [Collection("Engine")]
     public class SettingsTests : IDisposable
