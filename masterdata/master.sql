@@ -494,7 +494,7 @@ CREATE TABLE m_sound_event_cue_mapping (sound_event INTEGER NOT NULL, cue TEXT N
 CREATE TABLE m_still_image (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, number INTEGER NOT NULL, still_asset_path TEXT NOT NULL, thumbnail_asset_path TEXT NOT NULL, story_side_id INTEGER NOT NULL);
 CREATE TABLE m_still_image_acquisition_reward (still_image_acquisition_total INTEGER NOT NULL, item_type INTEGER NOT NULL, item_id INTEGER, item_grade INTEGER, item_amount INTEGER NOT NULL);
 CREATE TABLE m_story_main (chapter_no INTEGER NOT NULL, part_no INTEGER NOT NULL, episode_no INTEGER NOT NULL, title TEXT NOT NULL, file_name TEXT NOT NULL, story_main_point INTEGER NOT NULL, is_debug_tool_active INTEGER NOT NULL);
-INSERT INTO m_story_main VALUES (1, 1, 1, 'master.story_main_1_1_1', 'story/main/1_1_1', 1, 0);
+INSERT INTO m_story_main VALUES (1, 1, 1, 'master.story_main_1_1_1', 'story/main/1_1_1', 1, 1);
 INSERT INTO m_story_main VALUES (1, 1, 2, 'master.story_main_1_1_2', 'story/main/1_1_2', 2, 0);
 CREATE TABLE m_story_main_part (id INTEGER NOT NULL, chapter_no INTEGER NOT NULL, part_no INTEGER NOT NULL, live_id INTEGER NOT NULL, clear_difficulty INTEGER NOT NULL, live_display_priority INTEGER NOT NULL, story_name TEXT NOT NULL, summary TEXT NOT NULL, actor TEXT NOT NULL, background_asset_path TEXT NOT NULL);
 INSERT INTO m_story_main_part VALUES (1, 1, 1, 1, 1, 1, 'master.story_main_part_1', 'master.story_main_part_summary_1', 'master.story_main_part_actor_1', 'story/bg/1');

@@ -80,10 +80,32 @@ namespace Player
             }
             EngineHost.LoadFirstScene(sceneName);
             this.RunFrame();
+            if (SceneList.AfterLogin.Contains(sceneName))
+            {
+                this.OpenFromMenu(sceneName);
+            }
             return true;
         }
 
-        // Logs the device's user in through Auth.Login (the project's own login) and runs frames until it ends.
+        // Once Intro has brought the tool up, opens it again as the game's debug menu did, through Transition (so
+        // that the tool is on the scene stack and the scenes it opens come back to it).
+        private void OpenFromMenu(string sceneName)
+        {
+            for (int i = 0; i < 6000 && !(Penguin.View.Intro.Intro.Initialized
+                && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == sceneName); i++)
+            {
+                this.RunFrame();
+            }
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.GetSceneInfo(sceneName));
+            for (int i = 0; i < 6000 && (Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition
+                || Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName != sceneName); i++)
+            {
+                this.RunFrame();
+            }
+        }
+
+        // Logs the device's user in through Auth.Login (the project's own login) and runs frames until it ends; then the
+        // asset database of the master version is taken, as the title's download takes it.
         private bool LogIn()
         {
             bool done = false;
@@ -93,6 +115,12 @@ namespace Player
             {
                 this.RunFrame();
                 System.Threading.Thread.Sleep(1);
+            }
+            // the title's download took the asset database of the new master version
+            Action commit = done ? SelmeVel.MasterData.UpdateAssetDb(true) : null;
+            if (commit != null)
+            {
+                commit();
             }
             return done;
         }
@@ -229,7 +257,8 @@ namespace Player
         private GameObject FindObject(string path)
         {
             GameObject go = null;
-            // "PATH[N]": the N-th (from 1) active child named as PATH's last part (a list's copies of one prefab)
+            // "PATH[N]": the N-th (from 1) active child named as PATH's last part (a list's copies of one prefab), or of
+            // any name when the part is empty ("LIST/[1]": a name holding '/')
             int open = path.LastIndexOf('[');
             int n;
             int slash = path.LastIndexOf('/');
@@ -240,7 +269,7 @@ namespace Player
                 string name = path.Substring(slash + 1, open - slash - 1);
                 foreach (Transform child in parent == null ? new Transform[0] : (IEnumerable<Transform>)parent.transform.Cast<Transform>())
                 {
-                    if (child.gameObject.activeInHierarchy && child.name == name && --n == 0)
+                    if (child.gameObject.activeInHierarchy && (name.Length == 0 || child.name == name) && --n == 0)
                     {
                         go = child.gameObject;
                         break;

@@ -37,6 +37,9 @@ namespace Penguin.Tests
 
         public void Dispose()
         {
+            // no dialog of a tool left on the dialog stacks, and the Story scene no longer the story tool's, for the next test
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            Penguin.View.Story.StorySubScene.IsStoryTool = false;
             DMHttpApi.Logout();
             Sqlite.CloseAll();
             this.server.Stop();
@@ -85,6 +88,36 @@ namespace Penguin.Tests
             this.device.Tap("/uiPrefab(Clone)/Canvas/SoundManShowLoopDialogButton(Clone)");
             this.device.Tap("/uiPrefab(Clone)/Canvas/SoundManLoopDialog(Clone)/UseLooping");
             Assert.True(player.IsLooping);
+        }
+
+        [Fact]
+        public void TheStoryViewerListsTheMainEpisodesAndPlaysOneToItsEnd()
+        {
+            const string List = "/EntryPoint/StoryViewerSubScene/ScriptFileButtonParent";
+            Assert.True(this.device.Start("StoryViewer"));
+            RunUntil(() => Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
+                && UnityEngine.Object.FindObjectOfType<Penguin.StoryTool.View.StoryViewer.StoryViewerSubScene>() != null
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap(List + "/main");
+            this.device.Tap(List + "/1章");
+            Assert.Equal("1章: Part.1: 1話 story/main/1_1_1", GameObject.Find(List).GetComponentInChildren<UnityEngine.UI.Text>().text);
+            this.device.Tap(List + "/[1]");
+
+            // the scenario plays on the story engine, taps go on to its end, and the story comes back to the viewer
+            Jigbox.NovelKit.AdvWindowTextController window = null;
+            RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
+                && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
+            var frame = 0;
+            RunUntil(() =>
+            {
+                var screen = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                if (screen != null && frame++ % 60 == 0)
+                {
+                    this.device.Tap("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                }
+                return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
+                    && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition;
+            });
         }
 
         private static string TextAt(string path)

@@ -1,4 +1,5 @@
-// Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button.
+// Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button; a
+// button destroyed by its own click (a list rebuilt) stops its look with it.
 using UnityEngine;
 
 namespace Jigbox.Components
@@ -29,6 +30,11 @@ namespace Jigbox.Components
 
         protected virtual void StopTransition()
         {
+        }
+
+        private void OnDestroy()
+        {
+            this.StopTransition();
         }
     }
 }
