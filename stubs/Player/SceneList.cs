@@ -35,6 +35,10 @@ namespace Player
             { "SandboxDialogTest", "Penguin.Sandbox.DialogTest.EntryPoint" },
             { "SandboxIdolModel", "Penguin.Sandbox.IdolModel.EntryPoint" },
             { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
+            { "SandboxLoader", "Penguin.Sandbox.Loader.LoaderTest" },
+            { "SandboxMusicList", "Penguin.Sandbox.MusicList.MusicList" },
+            { "SandboxSoundWorkspace", "Penguin.Sandbox.SoundWorkspace.SoundWorkspace" },
+            { "SandboxTrimChan", "Penguin.Sandbox.TrimChan.TrimChan" },
         };
 
         // The tools that the game's debug menu opened once the title had logged the user in: the device logs its user

@@ -243,7 +243,7 @@ namespace UnityEngine
                 {
                     Fill(c, child, depth + 1);
                 }
-                LayOut(child, concrete.Assembly, depth);
+                LayOut(child, concrete, depth);
                 made = c;
             }
             if (shared)
@@ -254,9 +254,11 @@ namespace UnityEngine
         }
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
-        private static void LayOut(GameObject holder, Assembly assembly, int depth)
+        private static void LayOut(GameObject holder, Type script, int depth)
         {
-            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
+            string[] laid = EngineHost.DesignerChildren == null || script.Name != holder.name ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            Assembly assembly = script.Assembly;
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
