@@ -1,5 +1,5 @@
 // Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button; a
-// button destroyed by its own click (a list rebuilt) stops its look with it.
+// button put away (disabled, destroyed) stops its transition where it would end.
 using UnityEngine;
 
 namespace Jigbox.Components
@@ -32,7 +32,7 @@ namespace Jigbox.Components
         {
         }
 
-        private void OnDestroy()
+        protected virtual void OnDisable()
         {
             this.StopTransition();
         }
