@@ -14,8 +14,9 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// Start and log in: the device starts at Intro against the stand-in server started in this process. A new
-    /// user starts new, logs in, agrees to the terms, picks a favourite idol and chooses the download, which starts
-    /// the tutorial's prologue; a returning user taps the title, logs in and the TutorialChecker sends them Home.
+    /// user starts new, logs in, agrees to the terms, picks a favourite idol (not the first) and chooses the
+    /// download, which starts the tutorial's prologue, read by taps on to the tutorial's live; a returning user taps
+    /// the title, logs in and the TutorialChecker sends them Home.
     /// </summary>
     [Collection("Engine")]
     public class TitleTests : IDisposable
@@ -47,7 +48,7 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void ANewUserStartsNewAgreesToTheTermsPicksAnIdolAndChoosesTheDownloadThatStartsThePrologue()
+        public void ANewUserPicksAnIdolReadsThePrologueAndGoesOnToTheTutorialLive()
         {
             Assert.True(this.device.Start("Intro"));
             var select = RunUntilFound<UserDataRecoverySelectDialog>();
@@ -62,11 +63,11 @@ namespace Penguin.Tests
             var idols = RunUntilFound<FavoriteIdolSelect>();
             Assert.True(TitleDM.IsReadLatestTermsOfUse());
 
-            this.device.Tap(PathOf(idols.transform.Find("Cells0")));
+            this.device.Tap(PathOf(idols.transform.Find("Cells2")));
             this.device.Tap(PathOf(idols.transform.Find("YesButton")));
             RunUntil(() => TitleDM.IsSetFavoriteIdol());
             var notify = RunUntilFound<NotifyRecommendDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
-            Assert.Equal(1001, State.Inst.FavoriteIdolCardId);
+            Assert.Equal(3001, State.Inst.FavoriteIdolCardId);
 
             // the download choice (whole or normal), confirmed, starts the tutorial: the prologue's Story scene
             TapWhenOpen(notify, notify.transform.Find("YesButton"));
@@ -79,6 +80,15 @@ namespace Penguin.Tests
             Assert.Equal("Story", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
             Assert.Equal(CheckLightOrHeavyDownload.Instance.ChoiceLight, LocalStorage.GetString(CheckLightOrHeavyDownload.Instance.DownloadChoiceKey, null));
             Assert.Equal((long)Penguin.DM.Dbapi.TutorialStep.BeforeEpisode, this.server.Api.User.Status["tutorial_step"]);
+
+            // the prologue's line, read by taps to its end, goes on to the tutorial's next step: its live
+            Jigbox.NovelKit.AdvWindowTextController window = null;
+            RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
+                && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
+            TapUntil("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager", () => UnityEngine.Object.FindObjectOfType<Penguin.View.LivePerformance.TutorialPlayer>() != null);
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal((long)Penguin.DM.Dbapi.TutorialStep.LiveTutorial, this.server.Api.User.Status["tutorial_step"]);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
         [Fact]
@@ -115,6 +125,20 @@ namespace Penguin.Tests
             RunUntil(() => dialog.transform.localScale == Vector3.one);
             this.device.Tap(PathOf(button));
             RunUntil(() => dialog == null);
+        }
+
+        // Taps the object at the path (while it is there) once a second until done.
+        private void TapUntil(string path, Func<bool> done)
+        {
+            var frame = 0;
+            RunUntil(() =>
+            {
+                if (frame++ % 60 == 0 && GameObject.Find(path) != null)
+                {
+                    this.device.Tap(path);
+                }
+                return done();
+            });
         }
 
         private T RunUntilFound<T>() where T : UnityEngine.Object
