@@ -15,8 +15,8 @@ namespace Penguin.Tests
     /// <summary>
     /// Start and log in: the device starts at Intro against the stand-in server started in this process. A new
     /// user starts new, logs in, agrees to the terms, picks a favourite idol (not the first) and chooses the
-    /// download, which starts the tutorial's prologue, read by taps on to the tutorial's live; a returning user taps
-    /// the title, logs in and the TutorialChecker sends them Home.
+    /// download, which starts the tutorial's prologue, read by taps on to the tutorial's live, played to its end, and
+    /// the title sends them Home; a returning user taps the title, logs in and the TutorialChecker sends them Home.
     /// </summary>
     [Collection("Engine")]
     public class TitleTests : IDisposable
@@ -48,7 +48,7 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void ANewUserPicksAnIdolReadsThePrologueAndGoesOnToTheTutorialLive()
+        public void ANewUserPicksAnIdolReadsThePrologueAndPlaysTheTutorialLiveThroughToHome()
         {
             Assert.True(this.device.Start("Intro"));
             var select = RunUntilFound<UserDataRecoverySelectDialog>();
@@ -86,8 +86,17 @@ namespace Penguin.Tests
             RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
                 && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
             TapUntil("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager", () => UnityEngine.Object.FindObjectOfType<Penguin.View.LivePerformance.TutorialPlayer>() != null);
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
             Assert.Equal((long)Penguin.DM.Dbapi.TutorialStep.LiveTutorial, this.server.Api.User.Status["tutorial_step"]);
+
+            // the live plays its chart to its end untouched and the tutorial is over: the title logs in again, asks
+            // once more for the notices (until Home has been seen) and goes Home, whose guide points at the story
+            notify = RunUntilFound<NotifyRecommendDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            Assert.Equal((long)Penguin.DM.Dbapi.TutorialStep.Finished, this.server.Api.User.Status["tutorial_step"]);
+            Assert.Equal(2, this.server.Api.User.AuthCount);
+            TapWhenOpen(notify, notify.transform.Find("YesButton"));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            RunUntil(() => Penguin.View.Tutorial.MainTutorialManager.Instance.IsPlaying && UnityEngine.Object.FindObjectOfType<Penguin.View.Tutorial.TutorialBarrier>() != null);
+            Assert.Equal("Home", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 

@@ -20,7 +20,7 @@ namespace Server
         private const long NoteInterval = 500L;
 
         /// <summary>Milliseconds before the first note: past the longest time a note takes to come down (2000).</summary>
-        private const long LeadIn = 3000L;
+        internal const long LeadIn = 3000L;
 
         public static void Register(ApiHandlers api)
         {

@@ -3,8 +3,8 @@
 // user_status.favorite_idol_id, gives the idol's first card of m_card and opens its user_idol_by_idol_id entry
 // (that card, the idol's default background), the card leading the user's main deck; /tutorial/nextStep moves
 // user_status.tutorial_step one step on (BeforeEpisode 1 .. Finished 4); /tutorial/startLive answers the notes of
-// the tutorial's live (one a beat on the tracks of its difficulty, as m_live_difficulty and
-// m_live_difficulty_setting give them). A call that cannot be done (unknown idol) changes nothing.
+// the tutorial's live (one a beat after a permanent live's lead-in, on the tracks of its difficulty, as
+// m_live_difficulty and m_live_difficulty_setting give them). A call that cannot be done (unknown idol) changes nothing.
 using System;
 using System.Collections.Generic;
 
@@ -96,7 +96,7 @@ namespace Server
             for (var i = 0L; difficulties.Count > 0 && i < (long)difficulties[0]["difficulty_num"]; i++)
             {
                 notes.Add(new Dictionary<string, object> {
-                    { "tap_time", (i + 1) * NoteInterval }, { "track_index", i % (long)difficulties[0]["button_num"] }, { "long_duration", 0L },
+                    { "tap_time", LiveHandlers.LeadIn + i * NoteInterval }, { "track_index", i % (long)difficulties[0]["button_num"] }, { "long_duration", 0L },
                     { "is_long_head", false }, { "is_long_tail", false }, { "is_synchro", false }, { "is_slide", false },
                     { "slide_note_icon_type", 0L }, { "skill_note_type", 0L }, { "note_effect", 0L } });
             }
