@@ -29,14 +29,27 @@ namespace Server
 
         public int TotalTimeOnline { get; set; }
 
+        /// <summary>Whether the user may play (false until an activation code is entered, where the server asks for one).</summary>
+        public bool IsActive { get; set; }
+
+        /// <summary>Whether the user's identity (real name and identity card) was checked.</summary>
+        public bool IdentityChecked { get; set; }
+
         /// <summary>A caution on the user (1 warning, 2 ban, as CautionType): calls are answered 403 until /user/updateCaution.</summary>
         public long? CautionType { get; set; }
 
         /// <summary>user_model.user_status: every key DeserializeUserStatus reads as mandatory.</summary>
         public Dictionary<string, object> Status { get; private set; }
 
+        /// <summary>The gift codes the user has used (/redeemCode/exchange).</summary>
+        public HashSet<string> RedeemedCodes { get; private set; } = new HashSet<string>();
+
         /// <summary>The presents not yet received (present_items of /present/fetchPresent: id, item, present_route_type, posted_at).</summary>
         public List<Dictionary<string, object>> Presents { get; private set; } = new List<Dictionary<string, object>>();
+
+        /// <summary>The user's histories, newest last: history_type (HistoryType), created_at, and detail (the shop's and
+        /// other general kinds), card_master_id and reason (CardConsumed), or name and amount (VirtualMoneyConsumed).</summary>
+        public List<Dictionary<string, object>> Histories { get; private set; } = new List<Dictionary<string, object>>();
 
         /// <summary>The user's maps (flat [key, value, ...] arrays, as the client reads them), by user_model key.</summary>
         public Dictionary<string, List<object>> Maps { get; private set; } = NewMaps();
