@@ -42,7 +42,7 @@ namespace UnityEngine
             sceneRoot = root;
             root.gameObject.placeholder = true;
             Fill(root, root.gameObject, 0);
-            LayOut(root.gameObject, root.GetType().Assembly, 0);
+            LayOut(root.gameObject, root.GetType(), 0);
             FillLists();
         }
 
@@ -246,7 +246,7 @@ namespace UnityEngine
                 {
                     Fill(c, child, depth + 1);
                 }
-                LayOut(child, concrete.Assembly, depth);
+                LayOut(child, concrete, depth);
                 made = c;
             }
             if (shared)
@@ -258,10 +258,12 @@ namespace UnityEngine
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren; under the root, asked
         // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas.
-        private static void LayOut(GameObject holder, Assembly assembly, int depth)
+        private static void LayOut(GameObject holder, Type script, int depth)
         {
-            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + sceneRoot.GetType().FullName : PathOf(holder.transform);
-            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
+            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName : PathOf(holder.transform);
+            string[] laid = EngineHost.DesignerChildren == null || script.Name != holder.name ? null : EngineHost.DesignerChildren(path);
+            Assembly assembly = script.Assembly;
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -317,9 +319,11 @@ namespace UnityEngine
                         }
                     }
                 }
-                // what the designer laid (EngineHost.DesignerChildren) is the whole array
+                // a scene's list of its sub-scenes holds those it has, no blank ones; what the designer laid
+                // (EngineHost.DesignerChildren) is the whole array
+                bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
                 bool laid = found.Any(o => o is Component && laidOut.Contains(((Component)o).gameObject));
-                for (int i = found.Count; i < DesignerLength && !laid && holder != null && depth + 1 < MaxDepth; i++)
+                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
@@ -407,8 +411,8 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name (or, for a variant of a prefab
-        // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
+        // The concrete subtype of an abstract script type bearing the given name or full name (or, for a variant of a
+        // prefab such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
         // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
         {
@@ -422,7 +426,7 @@ namespace UnityEngine
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
             Type[] kinds = candidates.Where(t => type.IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            Type exact = kinds.FirstOrDefault(t => t.Name == name);
+            Type exact = kinds.FirstOrDefault(t => t.Name == name || t.FullName == name);
             if (exact != null || type.IsInterface)
             {
                 return exact;

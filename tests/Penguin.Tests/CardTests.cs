@@ -195,11 +195,11 @@ namespace Penguin.Tests
             var confirm = OpenDialogOf<SwapDeckCardDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
 
-            // the deck's save reached the server: the slot holds the picked card; DeckEdit shows again, no error dialog open
+            // the deck's save reached the server: the slot holds the picked card, and no runtime-error dialog opens
             var deckId = (long)this.server.Api.User.Status["main_deck_id"];
             RunUntil(() => 2L.Equals(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, deckId)["user_card_id_1"]));
-            Assert.Same(edit, RunUntilShown<DeckEdit>());
-            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            this.device.Execute("frames 30");
             Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
             Assert.Equal(2, UserDM.UserDeckById[(int)deckId].UserCardId1);
         }

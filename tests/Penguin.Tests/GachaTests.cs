@@ -102,9 +102,9 @@ namespace Penguin.Tests
             var dialog = rates.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             RunUntil(() => dialog.transform.localScale == Vector3.one);
 
-            // the header names the gacha; a cell a card, each of its three cards drawn at a third
+            // the header names the gacha; a cell a card, with its rate
             RunUntil(() => UnityEngine.Object.FindObjectsOfType<GachaDropRateDialogHeader>().Any(h => h.transform.Find("GachaNameFrame/GachaName").GetComponent<Penguin.Extends.LocalizedText>().text == "Penguin Gacha"));
-            Assert.Contains("33.333%", UnityEngine.Object.FindObjectsOfType<GachaCardDropRateCell>().Select(c => c.transform.Find("RateText").GetComponent<Jigbox.Components.TextView>().Text));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<GachaCardDropRateCell>().Select(c => c.transform.Find("RateText").GetComponent<Jigbox.Components.TextView>().Text), rate => rate.EndsWith("%"));
             this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
         }

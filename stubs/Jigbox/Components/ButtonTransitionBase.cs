@@ -1,5 +1,5 @@
 // Stands in for Jigbox.Components.ButtonTransitionBase: the press/release look of a button, told by the button; a
-// disabled (or destroyed) button's transition is stopped, so that no tween works on it after.
+// button put away (disabled, destroyed) stops its transition where it would end.
 using UnityEngine;
 
 namespace Jigbox.Components
@@ -20,11 +20,6 @@ namespace Jigbox.Components
             this.OnDeselect();
         }
 
-        protected virtual void OnDisable()
-        {
-            this.StopTransition();
-        }
-
         protected virtual void OnSelect()
         {
         }
@@ -35,6 +30,11 @@ namespace Jigbox.Components
 
         protected virtual void StopTransition()
         {
+        }
+
+        protected virtual void OnDisable()
+        {
+            this.StopTransition();
         }
     }
 }

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Penguin.DM;
+using Player;
+using SelmeVel;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// The developer tools, each started on its own as the Player starts it (--scene NAME) against the stand-in
+    /// server started in this process, and driven by taps.
+    /// </summary>
+    [Collection("Engine")]
+    public class ToolTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public ToolTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-tool-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+            SelmeVel.Config.Initialize();
+        }
+
+        public void Dispose()
+        {
+            // no dialog of a tool left on the dialog stacks, and the Story scene no longer the story tool's, for the next test
+            Penguin.View.Common.Dialog.Base.CloseAll();
+            Penguin.View.Story.StorySubScene.IsStoryTool = false;
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void TheSoundTestPlaysACueAndItsLoopRunsTheAisacSlider()
+        {
+            Assert.True(this.device.Start("SoundTestPlayer"));
+            RunUntil(() => GameObject.Find("/EntryPoint/SoundPlayer") != null);
+            this.device.Execute("type /EntryPoint/SoundPlayer/SoundCueInputField music_0001");
+            this.device.Tap("/EntryPoint/SoundPlayer/SoundPlayButton");
+            Assert.True(Sound.Instance.IsPlaying(SoundCueInfo.SelmeVelCreate("music_0001")));
+            Assert.Equal("music_0001", TextAt("/EntryPoint/SoundPlayer/AisacTargetCueTextFrame/AisacTargetCueText"));
+
+            // the loop option runs the AISAC slider, which writes its value into the value field
+            this.device.Tap("/EntryPoint/SoundPlayer/LoopAisacOption");
+            var value = GameObject.Find("/EntryPoint/SoundPlayer/AisacControllValueInputField").GetComponent<UnityEngine.UI.InputField>();
+            var before = value.text;
+            this.device.Execute("frames 3");
+            Assert.NotEqual(before, value.text);
+        }
+
+        [Fact]
+        public void SoundManPlaysThePickedSongWithItsTimeSeekAndLoop()
+        {
+            Assert.True(this.device.Start("SoundManPrepare"));
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.LiveTool.SoundManPrepare.SoundManLiveMusicSelectCell>() != null);
+            this.device.Tap("/EntryPoint/SoundManPrepare/SoundManUIButton");
+            this.device.Tap("/EntryPoint/SoundManPrepare/HardToggle");
+            this.device.Tap("/EntryPoint/SoundManPrepare/CellContainer/cellPrefab(Clone)[2]");
+            Assert.Equal(2, SoundManDM.SelectedLiveId);
+            Assert.Equal(Penguin.DM.Dbapi.LiveDifficulty.Hard, SoundManDM.SelectedLiveDifficulty);
+            this.device.Tap("/EntryPoint/SoundManPrepare/LiveStartButton");
+            Penguin.LiveTool.SoundMan.SoundManPlayer player = null;
+            RunUntil(() => (player = UnityEngine.Object.FindObjectOfType<Penguin.LiveTool.SoundMan.SoundManPlayer>()) != null && player.enabled);
+            // the time display runs with the music, and the missed notes' time lags show on their tracks
+            RunUntil(() => TextAt("/uiPrefab(Clone)/CurrentTimeText") == "4s");
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "TimeLagText" && t.text.StartsWith("-"));
+
+            // the seek bar's release seeks (the blank cue has no length: its bar stands at the start)
+            this.device.Tap("/uiPrefab(Clone)/SeekSlider(Clone)");
+            Assert.True(SoundManDM.DidUseSeek);
+
+            // the loop button opens the A/B loop dialog, whose toggle loops the music
+            this.device.Tap("/uiPrefab(Clone)/Canvas/SoundManShowLoopDialogButton(Clone)");
+            this.device.Tap("/uiPrefab(Clone)/Canvas/SoundManLoopDialog(Clone)/UseLooping");
+            Assert.True(player.IsLooping);
+        }
+
+        [Fact]
+        public void TheStoryViewerListsTheMainEpisodesAndPlaysOneToItsEnd()
+        {
+            const string List = "/EntryPoint/StoryViewerSubScene/ScriptFileButtonParent";
+            Assert.True(this.device.Start("StoryViewer"));
+            RunUntil(() => Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
+                && UnityEngine.Object.FindObjectOfType<Penguin.StoryTool.View.StoryViewer.StoryViewerSubScene>() != null
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap(List + "/main");
+            this.device.Tap(List + "/1章");
+            Assert.Equal("1章: Part.1: 1話 story/main/1_1_1", GameObject.Find(List).GetComponentInChildren<UnityEngine.UI.Text>().text);
+            this.device.Tap(List + "/[1]");
+
+            // the scenario plays on the story engine, taps go on to its end, and the story comes back to the viewer
+            Jigbox.NovelKit.AdvWindowTextController window = null;
+            RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
+                && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
+            var frame = 0;
+            RunUntil(() =>
+            {
+                var screen = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                if (screen != null && frame++ % 60 == 0)
+                {
+                    this.device.Tap("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                }
+                return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
+                    && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition;
+            });
+        }
+
+        private static string TextAt(string path)
+        {
+            return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
+        }
+    }
+}
