@@ -526,5 +526,6 @@ CREATE TABLE m_voice_motion_condition_card (id INTEGER NOT NULL, card_id INTEGER
 CREATE TABLE m_voice_motion_condition_friendship (id INTEGER NOT NULL, from_idol_id INTEGER NOT NULL, to_idol_id INTEGER NOT NULL, voice_motion_id TEXT NOT NULL, friendship_level INTEGER NOT NULL, priority INTEGER NOT NULL);
 CREATE TABLE m_voice_motion_condition_idol (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, condition_type INTEGER NOT NULL, voice_motion_id TEXT NOT NULL, priority INTEGER NOT NULL, love_level_stage INTEGER NOT NULL);
 INSERT INTO m_voice_motion_condition_idol VALUES (1, 1, 38, 'vm_1_wait', 1, 1);
+INSERT INTO m_voice_motion_condition_idol VALUES (2, 1, 12, 'vm_1_wait', 1, 1);
 CREATE TABLE m_voice_motion_message (voice_motion_id TEXT NOT NULL, message TEXT NOT NULL);
 CREATE TABLE m_voice_motion_pattern (voice_motion_id TEXT NOT NULL, motion_pattern_id TEXT NOT NULL, time_ms INTEGER NOT NULL);

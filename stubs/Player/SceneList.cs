@@ -47,11 +47,17 @@ namespace Player
             { "CardTop", "Top" },
         };
 
-        // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol
-        // scene's IdolSelect holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has).
+        // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
+        // by its asset path): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
+        // thumbnails (as many as masterdata/ has).
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            // the love gauge: one gauge a idol, the touched idol's shown
+            { "LoveGauge/GaugeParent", Enumerable.Range(1, 11).Select(i => "Idol" + i + ":Penguin.View.Common.GaugeImage").ToArray() },
+            // Home's touch effects (Live2DTouchEffect): particles; the love-up effect's last one is for the vertical screen
+            { "Home/Prefabs/04210100", new[] { "Hearts:UnityEngine.ParticleSystem", "VerticalHearts:UnityEngine.ParticleSystem" } },
+            { "Home/Prefabs/04210200", new[] { "Sparkles:UnityEngine.ParticleSystem" } },
         };
 
         private static Assembly penguin;

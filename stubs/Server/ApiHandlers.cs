@@ -66,6 +66,9 @@ namespace Server
         /// <summary>The SMS verify codes "sent" (printed) by mobile number.</summary>
         public Dictionary<string, string> VerifyCodes { get; private set; } = new Dictionary<string, string>();
 
+        /// <summary>A user that Startup makes has read the terms, chosen idol 1 and played the tutorial's story and live: it stands at its last step (Complete).</summary>
+        public bool NewUsersPastTutorial { get; set; }
+
         /// <summary>The one user, once Startup (or a third-party login) made it.</summary>
         public UserState User { get; private set; }
 
@@ -94,6 +97,12 @@ namespace Server
             string authorizationKey;
             this.User = new UserState(this.nextUserId++);
             this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
+            if (this.NewUsersPastTutorial)
+            {
+                this.User.Status["terms_of_use_version"] = TermsOfUseVersion;
+                this.User.Status["tutorial_step"] = 3L;
+                this.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            }
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_id", (long)this.User.UserId },
                 { "authorization_key", authorizationKey },

@@ -25,6 +25,7 @@ namespace Server
             }
 
             var server = new GameServer(port, startupKey);
+            server.Api.NewUsersPastTutorial = Array.IndexOf(args, "--past-tutorial") >= 0;
             server.Start();
             Console.WriteLine("listening on " + server.Url + "/");
             Console.WriteLine("SERVER=" + server.Url);

@@ -17,6 +17,8 @@ namespace UnityEngine
                 GameObject prefab = new GameObject(name);
                 prefab.asset = true;
                 prefab.placeholder = true;
+                // what its designer laid in it, where the Player knows (a touch effect's particles)
+                SceneFiller.LayOut(prefab, path, 0);
                 return prefab;
             }
             if (typeof(Component).IsAssignableFrom(type))

@@ -231,10 +231,12 @@ namespace UnityEngine
             if (concrete == typeof(GameObject))
             {
                 made = child;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else if (typeof(Transform).IsAssignableFrom(concrete))
             {
                 made = child.transform;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else
             {
@@ -243,7 +245,7 @@ namespace UnityEngine
                 {
                     Fill(c, child, depth + 1);
                 }
-                LayOut(child, concrete.Assembly, depth);
+                LayOut(child, PathOf(child.transform), depth);
                 made = c;
             }
             if (shared)
@@ -254,9 +256,10 @@ namespace UnityEngine
         }
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
-        private static void LayOut(GameObject holder, Assembly assembly, int depth)
+        // (A prefab asset's, by its asset path.)
+        internal static void LayOut(GameObject holder, string path, int depth)
         {
-            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            string[] laid = path == null || EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -273,7 +276,8 @@ namespace UnityEngine
                     }
                     parent = next;
                 }
-                Component c = PlayerLoop.AddComponent(parent.gameObject, assembly.GetType(parts[1], true), true);
+                Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[1], false)).First(t => t != null);
+                Component c = PlayerLoop.AddComponent(parent.gameObject, type, true);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);

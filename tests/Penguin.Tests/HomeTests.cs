@@ -61,6 +61,20 @@ namespace Penguin.Tests
             Assert.Equal(new[] { "Home" }, Penguin.View.Transition.GetSubSceneStack(SceneInfo.Home).Select(s => s.Info.SubSceneName).ToArray());
         }
 
+        [Fact]
+        public void TouchingTheIdolSendsLoveAndPlaysTheTouchEffect()
+        {
+            var home = BootToHome();
+            // the blank model has no drawable to hit, so the touch is given as the Live2D view gives it
+            home.OnIdolTouch("Live2DView", play => { });
+            RunUntil(() => UserDM.UserIdolByIdolId[1].Love > 0);
+            Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[1].Love);
+            this.device.Execute("frames 60");
+            Assert.Equal("+" + HomeHandlers.LovePerTap, UnityEngine.Object.FindObjectOfType<Penguin.View.Common.LoveGauge>().transform.Find("ValueFrame/Value").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(GameObject.Find("/EntryPoint/Live2DView/Live2DTouchEffect/04210100(Clone)").activeSelf);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,
         // logs in there and is sent Home.
         private Penguin.View.Home.EntryPoint BootToHome()
