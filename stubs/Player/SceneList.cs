@@ -38,13 +38,16 @@ namespace Player
         };
 
         // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
-        // end of the prefab's path in its scene.
+        // end of the prefab's path in its scene (or the kind of a component asked for, by its object's path and type).
         public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // the present box's list view: a FixedAreaListViewVertical (the kind of component a blank object is asked for)
+            { "PresentBoxDialogItem(Clone)/ScrollList/ListViewVertical", "FixedAreaListViewVertical" },
+            { "PresentBoxDialogItem(Clone)/ScrollList/ItemPrefab", "PresentItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,

@@ -248,7 +248,9 @@ namespace Server
 
         private Answer FetchHomeInfo(Dictionary<string, object> req)
         {
+            var loginBonus = HomeHandlers.GiveLoginBonus(this.User);
             return Answer.Ok(new Dictionary<string, object> {
+                { "login_bonus", loginBonus },
                 { "user_model", new UserModelDiff(this.User).UserModel() },
                 { "present_count", (long)this.User.Presents.Count },
                 { "notice_info_unread_count", 0L },

@@ -38,6 +38,11 @@ namespace Server
         /// <summary>The presents not yet received (present_items of /present/fetchPresent: id, item, present_route_type, posted_at).</summary>
         public List<Dictionary<string, object>> Presents { get; private set; } = new List<Dictionary<string, object>>();
 
+        /// <summary>The days of login bonus given, and the last day (unix days) one was given.</summary>
+        public long LoginBonusDays { get; set; }
+
+        public long LoginBonusGivenOn { get; set; } = -1;
+
         /// <summary>The user's maps (flat [key, value, ...] arrays, as the client reads them), by user_model key.</summary>
         public Dictionary<string, List<object>> Maps { get; private set; } = NewMaps();
 

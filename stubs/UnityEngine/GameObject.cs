@@ -2,6 +2,7 @@
 // active state; its transform is always a RectTransform, so UI code may ask for either.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -137,7 +138,10 @@ namespace UnityEngine
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
             {
-                return SceneFiller.AddBlank(this, type);
+                // of the kind its designer gave it, where the Player knows (the present box's list)
+                string designed = EngineHost.DesignerName == null ? null : EngineHost.DesignerName(SceneFiller.PathOf(this.transform) + "/" + type.Name);
+                Type kind = designed == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetTypes().FirstOrDefault(t => t.Name == designed && type.IsAssignableFrom(t))).FirstOrDefault(t => t != null);
+                return SceneFiller.AddBlank(this, kind ?? type);
             }
             return null;
         }

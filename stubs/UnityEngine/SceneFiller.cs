@@ -346,7 +346,7 @@ namespace UnityEngine
             return part == null ? string.Empty : part.GetInstanceID() + "|";
         }
 
-        private static string PathOf(Transform t)
+        internal static string PathOf(Transform t)
         {
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }

@@ -75,6 +75,22 @@ namespace Penguin.Tests
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
+        [Fact]
+        public void TheDaysLoginBonusIsReceivedFromThePresentBox()
+        {
+            BootToHome();
+            Assert.Single(this.server.Api.User.Presents);
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>().transform.Find("PresentButton")));
+            Penguin.View.Common.Dialog.PresentItem cell = null;
+            RunUntil(() => (cell = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.PresentItem>()) != null);
+            var dialog = cell.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(cell.transform.Find("ReceiveButton")));
+            RunUntil(() => this.server.Api.User.Presents.Count == 0);
+            Assert.Equal(HomeHandlers.LoginBonusCoins, this.server.Api.User.Status["free_sns_coin"]);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,
         // logs in there and is sent Home.
         private Penguin.View.Home.EntryPoint BootToHome()

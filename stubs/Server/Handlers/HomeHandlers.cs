@@ -3,9 +3,11 @@
 // user_status.last_love_sent_at / sent_love_count record the sending (the count starts again once
 // Constant.HomeTapLimitTime has passed since the last sending). /present/fetchPresent lists UserState.Presents;
 // /present/receivePresent hands the asked presents over (sns coins to user_status.free_sns_coin, a card as the
-// gacha gives one) and drops them from the box; an id not in the box is skipped.
+// gacha gives one) and drops them from the box; an id not in the box is skipped. The first /home/fetchHomeInfo of a
+// day gives the daily login bonus (LoginBonusCoins sns coins, into the present box by the login bonus route).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Server
 {
@@ -17,6 +19,12 @@ namespace Server
         /// <summary>Constant.HomeTapLimitTime: the seconds over which sendings are counted.</summary>
         private const long TapLimitTime = 3600;
 
+        /// <summary>The sns coins of a day's login bonus.</summary>
+        public const long LoginBonusCoins = 50;
+
+        /// <summary>PresentRouteType of a login bonus (m_present_route_type_setting).</summary>
+        private const long RouteLoginBonus = 1;
+
         /// <summary>ItemType.Card and ItemType.SnsCoin.</summary>
         private const long ItemTypeCard = 1, ItemTypeSnsCoin = 2;
 
@@ -25,6 +33,26 @@ namespace Server
             api.Handlers["/home/sendLove"] = req => SendLove(api, req);
             api.Handlers["/present/fetchPresent"] = req => Answer.Ok(new Dictionary<string, object> { { "present_items", new List<object>(api.User.Presents) } });
             api.Handlers["/present/receivePresent"] = req => ReceivePresent(api, req);
+        }
+
+        /// <summary>The day's login bonus for fetchHomeInfo's login_bonus, put in the present box; null once given today.</summary>
+        public static Dictionary<string, object> GiveLoginBonus(UserState user)
+        {
+            var today = JobHandlers.Now() / 86400;
+            if (user.LoginBonusGivenOn == today)
+            {
+                return null;
+            }
+            user.LoginBonusGivenOn = today;
+            user.LoginBonusDays++;
+            var item = new Dictionary<string, object> { { "item_type", ItemTypeSnsCoin }, { "amount", LoginBonusCoins } };
+            user.Presents.Add(new Dictionary<string, object> {
+                { "id", user.Presents.Count == 0 ? 1L : user.Presents.ConvertAll(p => JobHandlers.Long(p, "id")).Max() + 1 },
+                { "item", item },
+                { "present_route_type", RouteLoginBonus },
+                { "posted_at", JobHandlers.Now() },
+            });
+            return new Dictionary<string, object> { { "day", user.LoginBonusDays }, { "item", item } };
         }
 
         private static Answer ReceivePresent(ApiHandlers api, Dictionary<string, object> req)
