@@ -91,6 +91,15 @@ namespace Penguin.Tests
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
+        [Fact]
+        public void TheGlobalMenusStoryButtonLeavesHomeForTheStories()
+        {
+            BootToHome();
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Menu.GlobalMenu>().transform.Find("StoryButton")));
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.StorySelect.EntryPoint>() != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Assert.Equal(new[] { "Home", "StorySelect" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
+        }
+
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,
         // logs in there and is sent Home.
         private Penguin.View.Home.EntryPoint BootToHome()
