@@ -245,7 +245,7 @@ namespace UnityEngine
                 {
                     Fill(c, child, depth + 1);
                 }
-                LayOut(child, PathOf(child.transform), depth);
+                LayOut(child, concrete, depth);
                 made = c;
             }
             if (shared)
@@ -256,7 +256,16 @@ namespace UnityEngine
         }
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
-        // (A prefab asset's, by its asset path.)
+        private static void LayOut(GameObject holder, Type script, int depth)
+        {
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
+            if (script.Name == holder.name)
+            {
+                LayOut(holder, PathOf(holder.transform), depth);
+            }
+        }
+
+        // (Under a transform a field names, and in a prefab asset, by its asset path.)
         internal static void LayOut(GameObject holder, string path, int depth)
         {
             string[] laid = path == null || EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
@@ -309,7 +318,9 @@ namespace UnityEngine
                         }
                     }
                 }
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth; i++)
+                // a scene's list of its sub-scenes holds those it has, no blank ones
+                bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
+                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
@@ -397,8 +408,8 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name (or, for a variant of a prefab
-        // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
+        // The concrete subtype of an abstract script type bearing the given name or full name (or, for a variant of a
+        // prefab such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
         // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
         {
@@ -412,7 +423,7 @@ namespace UnityEngine
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
             Type[] kinds = candidates.Where(t => type.IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            Type exact = kinds.FirstOrDefault(t => t.Name == name);
+            Type exact = kinds.FirstOrDefault(t => t.Name == name || t.FullName == name);
             if (exact != null || type.IsInterface)
             {
                 return exact;
