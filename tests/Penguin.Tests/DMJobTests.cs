@@ -113,7 +113,7 @@ namespace Penguin.Tests
             var done = false;
             HomeDM.FetchHomeInfo(() => done = true);
             RunUntil(() => done);
-            Assert.Equal(0, State.Inst.HomeState.PresentCount);
+            Assert.Equal(1, State.Inst.HomeState.PresentCount); // the day's login bonus
         }
 
         [Fact]

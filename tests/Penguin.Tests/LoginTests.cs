@@ -54,7 +54,7 @@ namespace Penguin.Tests
             FetchHomeInfoResponse home = null;
             new SelmeVel.SVAPI.FetchHomeInfo().Send(new FetchHomeInfoRequest(0, null, 0), res => home = res);
             RunUntil(() => home != null);
-            Assert.Equal(0, home.PresentCount);
+            Assert.Equal(1, home.PresentCount); // the day's login bonus
         }
 
         [Fact]
