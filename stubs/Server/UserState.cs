@@ -51,6 +51,7 @@ namespace Server
         public long LoginBonusDays { get; set; }
 
         public long LoginBonusGivenOn { get; set; } = -1;
+
         /// <summary>The user's histories, newest last: history_type (HistoryType), created_at, and detail (the shop's and
         /// other general kinds), card_master_id and reason (CardConsumed), or name and amount (VirtualMoneyConsumed).</summary>
         public List<Dictionary<string, object>> Histories { get; private set; } = new List<Dictionary<string, object>>();
