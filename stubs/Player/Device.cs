@@ -73,6 +73,8 @@ namespace Player
                     : "scene " + sceneName + " refused: not in the scene list");
                 return false;
             }
+            // the client's config read from the device's settings, as at the app's start (a sandbox scene has no Intro)
+            SelmeVel.Config.Initialize();
             if (SceneList.AfterLogin.Contains(sceneName) && !this.LogIn())
             {
                 this.output("scene " + sceneName + " refused: the login did not end");
@@ -109,7 +111,6 @@ namespace Player
         private bool LogIn()
         {
             bool done = false;
-            SelmeVel.Config.Initialize();
             Penguin.DM.Auth.Login(() => done = true);
             for (int i = 0; i < 6000 && !done; i++)
             {
