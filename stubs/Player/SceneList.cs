@@ -58,6 +58,10 @@ namespace Player
             { "CardTop", "Top" },
             // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
             { "Shop/ShopLimitItem", "ShopItem" },
+            // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
+            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
+            { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
+            { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol
