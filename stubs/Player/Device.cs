@@ -73,8 +73,11 @@ namespace Player
                     : "scene " + sceneName + " refused: not in the scene list");
                 return false;
             }
-            // the client's config read from the device's settings, as at the app's start (a sandbox scene has no Intro)
-            SelmeVel.Config.Initialize();
+            // the client's config read from the device's settings, as Intro reads it (a sandbox scene has no Intro)
+            if (!typeof(Penguin.View.EntryPointBase).IsAssignableFrom(EngineHost.SceneResolver(sceneName)) || SceneList.AfterLogin.Contains(sceneName))
+            {
+                SelmeVel.Config.Initialize();
+            }
             if (SceneList.AfterLogin.Contains(sceneName) && !this.LogIn())
             {
                 this.output("scene " + sceneName + " refused: the login did not end");

@@ -11,8 +11,8 @@ using Xunit;
 namespace Penguin.Tests
 {
     /// <summary>
-    /// The developer tools, each started on its own as the Player starts it (--scene NAME) against the stand-in
-    /// server started in this process, and driven by taps.
+    /// The developer tools and sandboxes, each started on its own as the Player starts it (--scene NAME) against the
+    /// stand-in server started in this process, and driven by taps.
     /// </summary>
     [Collection("Engine")]
     public class ToolTests : IDisposable
@@ -117,6 +117,28 @@ namespace Penguin.Tests
                 return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
                     && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition;
             });
+        }
+
+        // the developers' sandboxes, scenes without Intro
+        [Fact]
+        public void TheLoginSandboxsButtonLogsANewUserInAndShowsTheirId()
+        {
+            Assert.True(this.device.Start("Sandbox"));
+            Assert.Equal("-1", TextAt("/EntryPoint/UserIdTextFrame/UserIdText"));
+            this.device.Tap("/EntryPoint/LoginBtton");
+            RunUntil(() => Auth.IsLoggedIn);
+            Assert.Equal(this.server.Api.User.UserId.ToString(), TextAt("/EntryPoint/UserIdTextFrame/UserIdText"));
+        }
+
+        [Fact]
+        public void TheMusicListSandboxListsItsSongsThroughTheListViewsCellProvider()
+        {
+            Assert.True(this.device.Start("SandboxMusicList"));
+            this.device.Execute("frames 3");
+            // the list views lay out their cells (the three songs at least), each showing its song name
+            var cells = UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.MusicList.Cell>();
+            Assert.True(cells.Length >= 3);
+            Assert.All(cells, c => Assert.Equal("楽曲名カタカナ", c.GetComponentInChildren<UnityEngine.UI.Text>().text));
         }
 
         private static string TextAt(string path)
