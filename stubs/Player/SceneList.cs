@@ -47,6 +47,8 @@ namespace Player
             { "CardTop", "Top" },
             // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
             { "Shop/ShopLimitItem", "ShopItem" },
+            // the title's identity check (AssetPath.UserIdVaildPanel) is a UserValidationPanel
+            { "Login/UserIdentityValidation", "UserValidationPanel" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol

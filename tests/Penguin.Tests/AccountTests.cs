@@ -16,7 +16,7 @@ namespace Penguin.Tests
     /// <summary>
     /// The title's account panels: a returning device opens the title's data recovery (LoginPanel), registers a KC
     /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
-    /// old one refused and the new one logging in.
+    /// old one refused and the new one logging in; where the server asks, an activation code and the identity check.
     /// </summary>
     [Collection("Engine")]
     public class AccountTests : IDisposable
@@ -101,6 +101,41 @@ namespace Penguin.Tests
             this.device.Type(PathOf(login.transform.Find("PasswordInputField")), "new-pass-2");
             this.device.Tap(PathOf(login.transform.Find("LoginBtn")));
             RunUntilFound<Penguin.View.Home.EntryPoint>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void AnInactiveUserEntersTheActivationCodeAndThenPassesTheIdentityCheck()
+        {
+            // the server asks new users for an activation code and KC account users for their identity
+            var login = OpenTheLogin();
+            this.server.Api.User.IsActive = false;
+            this.server.Api.IdentityCheckOpen = true;
+            this.device.Tap(PathOf(login.transform.Find("RegisterBtn")));
+            var register = OpenItem<Penguin.View.Title.Login.RegisterPanel>().transform;
+            this.device.Tap(PathOf(register.Find("SelNormal")));
+            var normal = register.Find("AccountReg");
+            this.device.Type(PathOf(normal.Find("UserNameInputField")), "penguin_fan");
+            this.device.Type(PathOf(normal.Find("PasswordInputField")), "secret-1");
+            this.device.Tap(PathOf(normal.Find("RegisterBtn")));
+
+            // logged in, the title asks for an activation code: one the server did not give out is refused
+            var active = OpenItem<Penguin.View.Title.Login.ActivePanel>().transform;
+            this.device.Type(PathOf(active.Find("ActiveInputField")), "00000000x");
+            this.device.Tap(PathOf(active.Find("SureBtn")));
+            var refused = OpenMessage(LocaleDM.GetText("lt", "ErrorActiveCodeCodeNotExist"));
+            this.device.Tap(PathOf(refused.Find("YesButton")));
+            this.device.Type(PathOf(active.Find("ActiveInputField")), this.server.Api.ActiveCodes.Single());
+            this.device.Tap(PathOf(active.Find("SureBtn")));
+
+            // then, the KC account's identity not yet checked, for the real name and identity card
+            var identity = OpenItem<Penguin.View.Title.Login.UserValidationPanel>().transform;
+            Assert.True(this.server.Api.User.IsActive);
+            this.device.Type(PathOf(identity.Find("UserNameInputField")), "张三");
+            this.device.Type(PathOf(identity.Find("IdCardInputField")), "11010519491231002X");
+            this.device.Tap(PathOf(identity.Find("SureBtn")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            Assert.True(this.server.Api.User.IdentityChecked);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
