@@ -490,6 +490,7 @@ INSERT INTO m_settings_history VALUES (4, 'master.settings_history_title_4', 'ma
 INSERT INTO m_settings_history VALUES (5, 'master.settings_history_title_5', 'master.settings_history_info_5', 5);
 INSERT INTO m_settings_history VALUES (6, 'master.settings_history_title_6', 'master.settings_history_info_6', 6);
 CREATE TABLE m_settings_item_list (item_type INTEGER NOT NULL, item_id INTEGER NOT NULL, display_priority INTEGER NOT NULL);
+INSERT INTO m_settings_item_list VALUES (2, 0, 1);
 CREATE TABLE m_sorter (filter_sorter_scene INTEGER NOT NULL, sort_cond INTEGER NOT NULL, display_priority INTEGER NOT NULL, is_default INTEGER NOT NULL);
 INSERT INTO m_sorter VALUES (1, 3, 1, 1);
 INSERT INTO m_sorter VALUES (3, 3, 1, 1);

@@ -49,6 +49,10 @@ namespace Player
             { "Shop/ShopLimitItem", "ShopItem" },
             // the title's identity check (AssetPath.UserIdVaildPanel) is a UserValidationPanel
             { "Login/UserIdentityValidation", "UserValidationPanel" },
+            // a history's lines are Penguin.View.UserItem cells
+            { "HistoryDetailDialogItem(Clone)/ScrollList/ItemPrefab", "UserItem" },
+            // the item list's lines are BillingUserItem cells (the coins' with their history button)
+            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "BillingUserItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol

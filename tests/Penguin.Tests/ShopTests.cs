@@ -15,8 +15,7 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// The shop from the Settings scene: a user past the tutorial buys a story key with sns coins (the server takes the
-    /// coins and gives the key), and the histories show the purchase, the coins it consumed and a card consumed by a
-    /// level-up.
+    /// coins and gives the key); the histories show the shop's purchase, a card consumed and the coins spent.
     /// </summary>
     [Collection("Engine")]
     public class ShopTests : IDisposable
@@ -70,6 +69,57 @@ namespace Penguin.Tests
             Assert.Equal(1, UserDM.StoryMainPoint);
             this.device.Tap(PathOf(result.transform.Find("YesButton")));
             RunUntil(() => result == null);
+        }
+
+        [Fact]
+        public void TheHistoriesShowTheShopsPurchaseTheCardConsumedAndTheCoinsSpent()
+        {
+            var settings = ToSettings(new[] { 1001L }, diff =>
+            {
+                var user = this.server.Api.User;
+                ShopHandlers.AddHistory(user, ShopHandlers.HistoryShop, "detail", "Story key");
+                ShopHandlers.AddHistory(user, ShopHandlers.HistoryCardConsumed, "card_master_id", 1001L, "reason", 1L);
+                ShopHandlers.AddHistory(user, ShopHandlers.HistoryVirtualMoneyConsumed, "name", "Story key", "amount", 30L);
+            });
+
+            // the general history of the shop (/history/fetch) and the cards consumed (/history/fetchCardConsumed)
+            this.device.Tap(PathOf(settings.transform.Find("HistoryButton")));
+            var list = OpenDialog<Penguin.View.Shop.HistoryListDialogItem>();
+            var item = list.GetComponentInChildren<Penguin.View.Shop.HistoryListDialogItem>().transform;
+            Assert.Equal(new[] { "Story key" }, ShownHistory(item.Find("ShopButton")));
+            var card = Penguin.DM.Dbapi.CardMaster.Get(1001);
+            Assert.Contains(card.Name, ShownHistory(item.Find("CardConsumedButton")).Single());
+
+            // the coins' history, from the item list's sns coin (/billing/getVirtualMoneyHistory)
+            this.device.Tap(PathOf(list.transform.Find("WhiteCustomButton")));
+            RunUntil(() => list == null);
+            this.device.Tap(PathOf(settings.transform.Find("ItemButton")));
+            Penguin.View.Item.BillingUserItem coin = null;
+            RunUntil(() => (coin = UnityEngine.Object.FindObjectsOfType<Penguin.View.Item.BillingUserItem>().FirstOrDefault(c => c.gameObject.activeInHierarchy)) != null);
+            var history = OpenDialogAfterTap<Penguin.View.Item.VirtualMoneyHistoryDialogItem>(coin.transform.Find("PopupButton"));
+            RunUntil(() => history.GetComponentsInChildren<Jigbox.Components.TextView>().Any(t => t.Text == "Story key"));
+        }
+
+        // Taps a history kind and answers the details its dialog lists; closes it.
+        private string[] ShownHistory(Transform button)
+        {
+            var dialog = OpenDialogAfterTap<Penguin.View.Shop.HistoryDetailDialogItem>(button);
+            Penguin.View.UserItem[] cells = null;
+            RunUntil(() => (cells = dialog.GetComponentsInChildren<Penguin.View.UserItem>()).Length > 0);
+            var shown = cells.Select(c => c.transform.Find("Detail").GetComponent<Jigbox.Components.TextView>().Text).ToArray();
+            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
+            RunUntil(() => dialog == null);
+            return shown;
+        }
+
+        private Penguin.View.Common.Dialog.CommonDialog OpenDialogAfterTap<T>(Transform button) where T : Component
+        {
+            this.device.Tap(PathOf(button));
+            T item = null;
+            RunUntil(() => (item = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null);
+            var dialog = item.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            return dialog;
         }
 
         private Penguin.View.Settings.Settings ToSettings(long[] cards, Action<UserModelDiff> change)

@@ -102,13 +102,12 @@ namespace Server
             return JobHandlers.Unchanged(api);
         }
 
-        /// <summary>A page (1 the first) of the user's histories of a kind, newest first, each with created_at and the keys given.</summary>
+        /// <summary>A page (0 the first) of the user's histories of a kind, newest first, each with created_at and the keys given.</summary>
         private static Answer FetchHistories(ApiHandlers api, long historyType, long page, params string[] keys)
         {
             var histories = Histories(api.User, historyType);
-            page = Math.Max(page, 1);
             return Answer.Ok(new Dictionary<string, object> {
-                { "history_items", histories.Skip((int)(page - 1) * HistoryPageSize).Take(HistoryPageSize).Select(h => (object)Pick(h, keys.Concat(new[] { "created_at" }).ToArray())).ToList() },
+                { "history_items", histories.Skip((int)page * HistoryPageSize).Take(HistoryPageSize).Select(h => (object)Pick(h, keys.Concat(new[] { "created_at" }).ToArray())).ToList() },
                 { "page", page },
                 { "page_count", (long)Math.Max(1, (histories.Count + HistoryPageSize - 1) / HistoryPageSize) },
             });
