@@ -16,7 +16,8 @@ namespace Penguin.Tests
     /// <summary>
     /// The title's account panels: a returning device opens the title's data recovery (LoginPanel), registers a KC
     /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
-    /// old one refused and the new one logging in; where the server asks, an activation code and the identity check.
+    /// old one refused and the new one logging in; where the server asks, an activation code and the identity check. A
+    /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in.
     /// </summary>
     [Collection("Engine")]
     public class AccountTests : IDisposable
@@ -137,6 +138,29 @@ namespace Penguin.Tests
             RunUntilFound<Penguin.View.Home.EntryPoint>();
             Assert.True(this.server.Api.User.IdentityChecked);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void RecoveryFromTheNewUserChoiceThroughEachServiceEndsInItsRefusedSignIn()
+        {
+            Assert.True(this.device.Start("Intro"));
+            var choice = OpenItem<UserDataRecoverySelectDialog>();
+            this.device.Tap(PathOf(choice.transform.Find("DataRecoveryButton")));
+            var recovery = OpenItem<SupportDataLinkRecoveryDialogItem>().transform;
+
+            // Twitter Kit, the Rennoto ID SDK and the game service never sign in: each says its sign-in failed
+            foreach (var service in new[] {
+                new KeyValuePair<string, string>("Twitter", TitleDM.GetTwitterLoginFailedMessage(TitleDM.GetTwitterString())),
+                new KeyValuePair<string, string>("RennotoIdButton", TitleDM.GetKlabidLoginFailedMessage(TitleDM.GetRennoToIdString())),
+                new KeyValuePair<string, string>("PlatfromButton", TitleDM.GetPlatformLoginFailedMessage(TitleDM.GetGameCenterString())),
+            })
+            {
+                this.device.Tap(PathOf(recovery.Find(service.Key)));
+                var failed = OpenMessage(service.Value);
+                this.device.Tap(PathOf(failed.Find("YesButton")));
+                RunUntil(() => failed == null);
+            }
+            Assert.Null(this.server.Api.User);
         }
 
         /// <summary>
