@@ -11,5 +11,6 @@ namespace Penguin.DM.Dbapi
         ErrorRegisterUserExist = 1003,
         ErrorVerifyCodeError = 1004,
         ErrorActiveCodeCodeNotExist = 1005,
+        ErrorLinkThirdPlatformAccountAlreadyLinked = 1006,
     }
 }

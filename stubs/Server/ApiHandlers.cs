@@ -23,6 +23,9 @@ namespace Server
         /// <summary>CommonErrorResponse error_code of an activation code that the server did not give out (or was used).</summary>
         public const long ErrorActiveCodeNotExist = 1005;
 
+        /// <summary>CommonErrorResponse error_code of a refused third-platform link (the one link error the client names).</summary>
+        public const long ErrorLinkRefused = 1006;
+
         /// <summary>The terms of use version that Login offers.</summary>
         public const long TermsOfUseVersion = 1;
 
@@ -56,6 +59,7 @@ namespace Server
                 { "/kcaccount/checkUserIsExist", this.CheckUserIsExist },
                 { "/kcaccount/verifyUserIsActive", req => Answer.Ok(new Dictionary<string, object> { { "is_active", this.User.IsActive } }) },
                 { "/kcaccount/activeGame", this.ActiveGame },
+                { "/account/linkThirdPlatform", this.LinkThirdPlatform },
                 { "/user/updateCaution", this.UpdateCaution },
                 { "/home/fetchHomeInfo", this.FetchHomeInfo },
                 { "/keepalive/send", this.KeepAlive },
@@ -239,6 +243,17 @@ namespace Server
                 this.User.KcPassword = (string)req["password"];
             }
             return check;
+        }
+
+        /// <summary>Links the user to a third-platform account: only a KC account's user_token names one here (no channel SDK).</summary>
+        private Answer LinkThirdPlatform(Dictionary<string, object> req)
+        {
+            var token = req.ContainsKey("third_platform_token") ? req["third_platform_token"] as string : null;
+            if (string.IsNullOrEmpty(token) || this.User.KcUserName == null || token != UserToken(this.User))
+            {
+                return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorLinkRefused } });
+            }
+            return Answer.Ok(new Dictionary<string, object>());
         }
 
         /// <summary>Uses up an activation code given out: the user may play.</summary>

@@ -17,7 +17,8 @@ namespace Penguin.Tests
     /// The title's account panels: a returning device opens the title's data recovery (LoginPanel), registers a KC
     /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
     /// old one refused and the new one logging in; where the server asks, an activation code and the identity check. A
-    /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in.
+    /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in;
+    /// an account bound from the Settings gets no channel token and the bind fails.
     /// </summary>
     [Collection("Engine")]
     public class AccountTests : IDisposable
@@ -161,6 +162,33 @@ namespace Penguin.Tests
                 RunUntil(() => failed == null);
             }
             Assert.Null(this.server.Api.User);
+        }
+
+        [Fact]
+        public void AnAccountBoundFromTheSettingsGetsNoChannelTokenAndTheBindFails()
+        {
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new[] { 1001L }, null);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Settings);
+            Penguin.View.Settings.Settings settings = null;
+            RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
+                && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap(PathOf(settings.transform.Find("AccountButton")));
+            var bind = OpenItem<Penguin.View.Title.Login.BindPanel>();
+            this.device.Tap(PathOf(bind.transform.Find("RegisterBtn")));
+            var register = OpenItem<Penguin.View.Title.Login.RegisterPanel>().transform;
+            this.device.Tap(PathOf(register.Find("SelNormal")));
+            var normal = register.Find("AccountReg");
+            this.device.Type(PathOf(normal.Find("UserNameInputField")), "penguin_fan");
+            this.device.Type(PathOf(normal.Find("PasswordInputField")), "secret-1");
+            this.device.Tap(PathOf(normal.Find("RegisterBtn")));
+
+            // registered and logged in, the bind sends the channel SDK's token: there is none, and the server refuses it
+            var refused = LocaleDM.GetText("lt", "ErrorLinkThirdPlatformAccountAlreadyLinked");
+            Penguin.View.Title.Login.CommonTips tips = null;
+            RunUntil(() => (tips = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.Login.CommonTips>()) != null
+                && tips.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == refused));
+            Assert.Equal("penguin_fan", this.server.Api.User.KcUserName);
+            Assert.True(bind.gameObject.activeInHierarchy);
         }
 
         /// <summary>
