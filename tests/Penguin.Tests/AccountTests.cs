@@ -18,7 +18,7 @@ namespace Penguin.Tests
     /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
     /// old one refused and the new one logging in; where the server asks, an activation code and the identity check. A
     /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in;
-    /// an account bound from the Settings gets no channel token and the bind fails.
+    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear.
     /// </summary>
     [Collection("Engine")]
     public class AccountTests : IDisposable
@@ -191,11 +191,46 @@ namespace Penguin.Tests
             Assert.True(bind.gameObject.activeInHierarchy);
         }
 
+        [Fact]
+        public void TheTitlesContactOpensAndItsCacheClearStartsTheGameAgainAndDownloadsTheDataAgain()
+        {
+            var title = ToTitle();
+            // the title's contact opens the contact choices; closed, the title stays
+            this.device.Tap(PathOf(title.transform.Find("ContactButton")));
+            var contact = OpenItem<Penguin.View.Settings.ContactDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            this.device.Tap(PathOf(contact.transform.Find("CloseButton")));
+            RunUntil(() => contact == null);
+
+            this.device.Tap(PathOf(title.transform.Find("CacheClearButton")));
+            var confirm = OpenMessage(TitleDM.GetCacheClearMessage());
+            this.device.Tap(PathOf(confirm.Find("YesButton")));
+            var cleared = OpenMessage(TitleDM.GetCacheClearedMessage());
+            Assert.Null(LocalStorage.GetString("MASTERDATA_META", null));
+            this.device.Tap(PathOf(cleared.Find("YesButton")));
+
+            // back at the start (Intro) and the title; its start logs in and downloads the master data again
+            RunUntil(() => title == null);
+            var again = RunUntilFound<Title>();
+            RunUntil(() => again.isActiveAndEnabled && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap(PathOf(again.transform.Find("TapToStartButton")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            Assert.NotNull(LocalStorage.GetString("MASTERDATA_META", null));
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>The title's data recovery, opened on the title of <see cref="ToTitle"/>: the KC account login.</summary>
+        private Penguin.View.Title.Login.LoginPanel OpenTheLogin(string account = null, string password = null)
+        {
+            var title = ToTitle(account, password);
+            this.device.Tap(PathOf(title.transform.Find("DataRecoveryButton")));
+            return OpenItem<Penguin.View.Title.Login.LoginPanel>();
+        }
+
         /// <summary>
         /// A device that made its user and passed the tutorial before (the user holding the KC account given, if any)
-        /// starts at the title and opens its data recovery: the KC account login.
+        /// starts at the title.
         /// </summary>
-        private Penguin.View.Title.Login.LoginPanel OpenTheLogin(string account = null, string password = null)
+        private Title ToTitle(string account = null, string password = null)
         {
             LoginResponse made = null;
             DMHttpApi.Login(res => made = res);
@@ -214,8 +249,7 @@ namespace Penguin.Tests
             Assert.True(this.device.Start("Intro"));
             var title = RunUntilFound<Title>();
             RunUntil(() => title.isActiveAndEnabled && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            this.device.Tap(PathOf(title.transform.Find("DataRecoveryButton")));
-            return OpenItem<Penguin.View.Title.Login.LoginPanel>();
+            return title;
         }
 
         // The dialog item, once its dialog is fully open.
