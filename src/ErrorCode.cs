@@ -2,7 +2,7 @@ namespace Penguin.DM.Dbapi
 {
     /// <summary>
     /// <para>Master data enum: the error codes that the server answers with.</para>
-    /// <para>KcAccount shows each by its name, the "lt" text of that name.</para>
+    /// <para>A code's name is the key of its message (tag "lt", as RedeemCodePanel and KcAccount read it).</para>
     /// </summary>
     public enum ErrorCode
     {
@@ -12,5 +12,7 @@ namespace Penguin.DM.Dbapi
         ErrorVerifyCodeError = 1004,
         ErrorActiveCodeCodeNotExist = 1005,
         ErrorLinkThirdPlatformAccountAlreadyLinked = 1006,
+        ErrorInvaildRedeemCode = 2001,
+        ErrorRedeemCodeHasUsed = 2002,
     }
 }

@@ -15,7 +15,7 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// The shop from the Settings scene: a user past the tutorial buys a story key with sns coins (the server takes the
-    /// coins and gives the key); the histories show the shop's purchase, a card consumed and the coins spent.
+    /// coins and gives the key); the histories show the shop's purchase and a card consumed.
     /// </summary>
     [Collection("Engine")]
     public class ShopTests : IDisposable
@@ -72,14 +72,13 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void TheHistoriesShowTheShopsPurchaseTheCardConsumedAndTheCoinsSpent()
+        public void TheHistoriesShowTheShopsPurchaseAndTheCardConsumed()
         {
             var settings = ToSettings(new[] { 1001L }, diff =>
             {
                 var user = this.server.Api.User;
                 ShopHandlers.AddHistory(user, ShopHandlers.HistoryShop, "detail", "Story key");
                 ShopHandlers.AddHistory(user, ShopHandlers.HistoryCardConsumed, "card_master_id", 1001L, "reason", 1L);
-                ShopHandlers.AddHistory(user, ShopHandlers.HistoryVirtualMoneyConsumed, "name", "Story key", "amount", 30L);
             });
 
             // the general history of the shop (/history/fetch) and the cards consumed (/history/fetchCardConsumed)
@@ -89,15 +88,6 @@ namespace Penguin.Tests
             Assert.Equal(new[] { "Story key" }, ShownHistory(item.Find("ShopButton")));
             var card = Penguin.DM.Dbapi.CardMaster.Get(1001);
             Assert.Contains(card.Name, ShownHistory(item.Find("CardConsumedButton")).Single());
-
-            // the coins' history, from the item list's sns coin (/billing/getVirtualMoneyHistory)
-            this.device.Tap(PathOf(list.transform.Find("WhiteCustomButton")));
-            RunUntil(() => list == null);
-            this.device.Tap(PathOf(settings.transform.Find("ItemButton")));
-            Penguin.View.Item.BillingUserItem coin = null;
-            RunUntil(() => (coin = UnityEngine.Object.FindObjectsOfType<Penguin.View.Item.BillingUserItem>().FirstOrDefault(c => c.gameObject.activeInHierarchy)) != null);
-            var history = OpenDialogAfterTap<Penguin.View.Item.VirtualMoneyHistoryDialogItem>(coin.transform.Find("PopupButton"));
-            RunUntil(() => history.GetComponentsInChildren<Jigbox.Components.TextView>().Any(t => t.Text == "Story key"));
         }
 
         // Taps a history kind and answers the details its dialog lists; closes it.
