@@ -92,10 +92,14 @@ namespace Server
                     {
                         this.Handle(context);
                     }
-                    catch (Exception e)
+                    catch (Exception e) when (this.listener.IsListening)
                     {
                         Console.WriteLine("[server] " + context.Request.RawUrl + ": " + e);
                         Write(context.Response, 500, null);
+                    }
+                    catch (Exception)
+                    {
+                        // stopped while answering: the answer has nowhere to go
                     }
                 }
             }

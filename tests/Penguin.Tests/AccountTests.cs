@@ -113,13 +113,7 @@ namespace Penguin.Tests
             var login = OpenTheLogin();
             this.server.Api.User.IsActive = false;
             this.server.Api.IdentityCheckOpen = true;
-            this.device.Tap(PathOf(login.transform.Find("RegisterBtn")));
-            var register = OpenItem<Penguin.View.Title.Login.RegisterPanel>().transform;
-            this.device.Tap(PathOf(register.Find("SelNormal")));
-            var normal = register.Find("AccountReg");
-            this.device.Type(PathOf(normal.Find("UserNameInputField")), "penguin_fan");
-            this.device.Type(PathOf(normal.Find("PasswordInputField")), "secret-1");
-            this.device.Tap(PathOf(normal.Find("RegisterBtn")));
+            RegisterByName(login.transform.Find("RegisterBtn"));
 
             // logged in, the title asks for an activation code: one the server did not give out is refused
             var active = OpenItem<Penguin.View.Title.Login.ActivePanel>().transform;
@@ -174,13 +168,7 @@ namespace Penguin.Tests
                 && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             this.device.Tap(PathOf(settings.transform.Find("AccountButton")));
             var bind = OpenItem<Penguin.View.Title.Login.BindPanel>();
-            this.device.Tap(PathOf(bind.transform.Find("RegisterBtn")));
-            var register = OpenItem<Penguin.View.Title.Login.RegisterPanel>().transform;
-            this.device.Tap(PathOf(register.Find("SelNormal")));
-            var normal = register.Find("AccountReg");
-            this.device.Type(PathOf(normal.Find("UserNameInputField")), "penguin_fan");
-            this.device.Type(PathOf(normal.Find("PasswordInputField")), "secret-1");
-            this.device.Tap(PathOf(normal.Find("RegisterBtn")));
+            RegisterByName(bind.transform.Find("RegisterBtn"));
 
             // registered and logged in, the bind sends the channel SDK's token: there is none, and the server refuses it
             var refused = LocaleDM.GetText("lt", "ErrorLinkThirdPlatformAccountAlreadyLinked");
@@ -216,6 +204,18 @@ namespace Penguin.Tests
             RunUntilFound<Penguin.View.Home.EntryPoint>();
             Assert.NotNull(LocalStorage.GetString("MASTERDATA_META", null));
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>Taps the panel's register button and registers the KC account penguin_fan (password secret-1) by name.</summary>
+        private void RegisterByName(Transform registerButton)
+        {
+            this.device.Tap(PathOf(registerButton));
+            var register = OpenItem<Penguin.View.Title.Login.RegisterPanel>().transform;
+            this.device.Tap(PathOf(register.Find("SelNormal")));
+            var normal = register.Find("AccountReg");
+            this.device.Type(PathOf(normal.Find("UserNameInputField")), "penguin_fan");
+            this.device.Type(PathOf(normal.Find("PasswordInputField")), "secret-1");
+            this.device.Tap(PathOf(normal.Find("RegisterBtn")));
         }
 
         /// <summary>The title's data recovery, opened on the title of <see cref="ToTitle"/>: the KC account login.</summary>

@@ -45,7 +45,8 @@ namespace Server
             }
 
             var diff = new UserModelDiff(api.User);
-            var cards = MasterTables.Select("SELECT id, idol_id FROM m_card ORDER BY id");
+            // the gacha's line-up: the cards that have a gacha result image
+            var cards = MasterTables.Select("SELECT id, idol_id FROM m_card WHERE id IN (SELECT card_id FROM m_card_image_gacha_result) ORDER BY id");
             var drawn = new List<object>();
             for (var i = 0; i < (long)gacha["draw_count"]; i++)
             {
