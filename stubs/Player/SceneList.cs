@@ -58,6 +58,10 @@ namespace Player
             { "CardTop", "Top" },
             // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
             { "Shop/ShopLimitItem", "ShopItem" },
+            // the title's identity check (AssetPath.UserIdVaildPanel) is a UserValidationPanel
+            { "Login/UserIdentityValidation", "UserValidationPanel" },
+            // a history's lines are Penguin.View.UserItem cells
+            { "HistoryDetailDialogItem(Clone)/ScrollList/ItemPrefab", "UserItem" },
             // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
             { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
             { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
