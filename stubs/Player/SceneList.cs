@@ -49,7 +49,8 @@ namespace Player
         };
 
         // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab (or a dialog's
-        // prefab) holds, by the end of the prefab's path in its scene (by its name).
+        // prefab, by its name) holds, by the end of the prefab's path in its scene (or the kind of a component asked for,
+        // by its object's path and type).
         public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
@@ -58,19 +59,32 @@ namespace Player
             { "CardTop", "Top" },
             // the medal exchange's confirm dialog item (AssetPath.MedalExchangeConfirmDialogItemPath) holds CardConsumeConfirmDialogItem
             { "MedalExchangeConfirmDialogItem", "CardConsumeConfirmDialogItem" },
+            // the present box's list view: a FixedAreaListViewVertical (the kind of component a blank object is asked for)
+            { "PresentBoxDialogItem(Clone)/ScrollList/ListViewVertical", "FixedAreaListViewVertical" },
+            { "PresentBoxDialogItem(Clone)/ScrollList/ItemPrefab", "PresentItem" },
             // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
             { "Shop/ShopLimitItem", "ShopItem" },
+            // the title's identity check (AssetPath.UserIdVaildPanel) is a UserValidationPanel
+            { "Login/UserIdentityValidation", "UserValidationPanel" },
+            // a history's lines are Penguin.View.UserItem cells
+            { "HistoryDetailDialogItem(Clone)/ScrollList/ItemPrefab", "UserItem" },
             // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
             { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
             { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
         };
 
-        // What the scenes' designers laid under a part that no field names, by the end of the part's path (the root's:
-        // its type): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has).
+        // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
+        // by its asset path; under a scene's root, by its type): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
+        // thumbnails (as many as masterdata/ has).
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            // the love gauge: one gauge a idol, the touched idol's shown
+            { "LoveGauge/GaugeParent", Enumerable.Range(1, 11).Select(i => "Idol" + i + ":Penguin.View.Common.GaugeImage").ToArray() },
+            // Home's touch effects (Live2DTouchEffect): particles; the love-up effect's last one is for the vertical screen
+            { "Home/Prefabs/04210100", new[] { "Hearts:UnityEngine.ParticleSystem", "VerticalHearts:UnityEngine.ParticleSystem" } },
+            { "Home/Prefabs/04210200", new[] { "Sparkles:UnityEngine.ParticleSystem" } },
             // the Card scene's medal exchange, a sub-scene that no field of its root names
             // and its row of the three medals (MedalType)
             { "Penguin.View.Card.EntryPoint", new[] { "MedalExchange:Penguin.View.Card.MedalExchange" }

@@ -234,10 +234,12 @@ namespace UnityEngine
             if (concrete == typeof(GameObject))
             {
                 made = child;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else if (typeof(Transform).IsAssignableFrom(concrete))
             {
                 made = child.transform;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else
             {
@@ -262,8 +264,16 @@ namespace UnityEngine
         {
             // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
             string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName : PathOf(holder.transform);
-            string[] laid = EngineHost.DesignerChildren == null || script.Name != holder.name ? null : EngineHost.DesignerChildren(path);
-            Assembly assembly = script.Assembly;
+            if (script.Name == holder.name)
+            {
+                LayOut(holder, path, depth);
+            }
+        }
+
+        // (Under a transform a field names, and in a prefab asset, by its asset path.)
+        internal static void LayOut(GameObject holder, string path, int depth)
+        {
+            string[] laid = path == null || EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -280,7 +290,7 @@ namespace UnityEngine
                     }
                     parent = next;
                 }
-                Type type = assembly.GetType(parts[1], true);
+                Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[1], false)).First(t => t != null);
                 if (EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(type))
                 {
                     parent.gameObject.SetActive(false);
@@ -360,7 +370,7 @@ namespace UnityEngine
             return part == null ? string.Empty : part.GetInstanceID() + "|";
         }
 
-        private static string PathOf(Transform t)
+        internal static string PathOf(Transform t)
         {
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
