@@ -2,6 +2,7 @@
 CREATE TABLE m_dictionary (id TEXT NOT NULL PRIMARY KEY, message TEXT NOT NULL);
 INSERT INTO m_dictionary VALUES ('history_card_level_up', 'Level up');
 INSERT INTO m_dictionary VALUES ('history_card_consumed_detail', '{0}: {1}');
+INSERT INTO m_dictionary VALUES ('history_gacha_detail', '{0}: {1}');
 INSERT INTO m_dictionary VALUES ('history_created_at', '{0}');
 INSERT INTO m_dictionary VALUES ('history_item_unit_text_item_unit', '{0}{1}');
 INSERT INTO m_dictionary VALUES ('history_item_unit_text_item_name_unit', '{0}{1}{2}');

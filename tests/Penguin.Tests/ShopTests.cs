@@ -15,7 +15,7 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// The shop from the Settings scene: a user past the tutorial buys a story key with sns coins (the server takes the
-    /// coins and gives the key); the histories show the shop's purchase and a card consumed.
+    /// coins and gives the key); the histories show the shop's purchase, a card consumed and a gacha draw.
     /// </summary>
     [Collection("Engine")]
     public class ShopTests : IDisposable
@@ -88,6 +88,26 @@ namespace Penguin.Tests
             Assert.Equal(new[] { "Story key" }, ShownHistory(item.Find("ShopButton")));
             var card = Penguin.DM.Dbapi.CardMaster.Get(1001);
             Assert.Contains(card.Name, ShownHistory(item.Find("CardConsumedButton")).Single());
+        }
+
+        [Fact]
+        public void TheGachaHistoryShowsADraw()
+        {
+            object drawn = null;
+            var settings = ToSettings(new[] { 1001L }, diff =>
+            {
+                this.server.Api.User.Status["free_sns_coin"] = GachaHandlers.SingleCost;
+                this.server.Api.Handlers["/gacha/gachaDraw"](new Dictionary<string, object> { { "gacha_id", GachaHandlers.SingleGachaId } });
+                drawn = this.server.Api.User.Histories.Last()["card_master_id"];
+            });
+
+            // the gacha's history (/history/fetchGacha): the gacha's name and the card drawn
+            this.device.Tap(PathOf(settings.transform.Find("HistoryButton")));
+            var list = OpenDialog<Penguin.View.Shop.HistoryListDialogItem>();
+            var item = list.GetComponentInChildren<Penguin.View.Shop.HistoryListDialogItem>().transform;
+            var shown = ShownHistory(item.Find("GachaButton")).Single();
+            Assert.Contains(GachaHandlers.GroupName, shown);
+            Assert.Contains(Penguin.DM.Dbapi.CardMaster.Get(Convert.ToInt32(drawn)).Name, shown);
         }
 
         // Taps a history kind and answers the details its dialog lists; closes it.

@@ -1,6 +1,7 @@
 // Stand-in server: /gacha/fetchGachaList and /gacha/gachaDraw. One gacha group paid with sns coin (single and
 // ten draws) over every card of the master data, each card equally likely (the rates are display strings); a draw takes
-// the cost (free coin first), gives the cards and their uniques, and answers the drawn cards.
+// the cost (free coin first), gives the cards and their uniques, puts them in the user's gacha history and answers
+// the drawn cards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace Server
         public const long TenGachaId = 2;
         public const long SingleCost = 50;
         public const string NotEnoughCoinErrorKey = "gacha.m_gacha_not_enough_sns_coin";
+        public const string GroupName = "Penguin Gacha";
 
         private static readonly Random Random = new Random();
 
@@ -53,6 +55,7 @@ namespace Server
                 var card = cards[Random.Next(cards.Count)];
                 drawn.Add(new Dictionary<string, object> { { "card_id", card["id"] }, { "is_overflow", false } });
                 CardHandlers.GiveCard(diff, (long)card["id"]);
+                ShopHandlers.AddHistory(api.User, ShopHandlers.HistoryGacha, "gacha_name", GroupName, "card_master_id", card["id"]);
             }
             return Answer.Ok(new Dictionary<string, object> {
                 { "card_list", drawn },
@@ -91,7 +94,7 @@ namespace Server
                 { "gacha_pay", new Dictionary<string, object> { { "pay_type", 1L }, { "pay_id", null } } },
                 { "gacha_visual", new Dictionary<string, object> {
                     { "gacha_movie_list", new List<object>() },
-                    { "name", "Penguin Gacha" },
+                    { "name", GroupName },
                     { "tab_on_image_asset_path", "gacha/1/tab_on" },
                     { "tab_off_image_asset_path", "gacha/1/tab_off" },
                     { "main_image_asset_path", "gacha/1/main" },

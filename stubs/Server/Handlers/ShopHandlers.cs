@@ -4,7 +4,7 @@
 // /billing/getPayOrder: an order for a product sold for money, which the channel SDK would then pay (none does here).
 // /shop/purchaseBySnsCoin: a product sold for sns coin, paid from the user's coins (the free ones first), its story
 // keys or live points given; the purchase goes into the user's shop and coins consumed histories. /history/fetch,
-// /history/fetchCardConsumed and /billing/getVirtualMoneyHistory answer those histories, newest first.
+// /history/fetchGacha, /history/fetchCardConsumed and /billing/getVirtualMoneyHistory answer those histories, newest first.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,8 +17,8 @@ namespace Server
         private const long BuyMoney = 1, BuySnsCoin = 2;
         private const long ItemSnsCoin = 2, ItemGachaPoint = 3, ItemLivePoint = 4, ItemStoryMainPoint = 9;
 
-        /// <summary>HistoryType: the shop's purchases, the cards consumed, the sns coins consumed.</summary>
-        public const long HistoryShop = 2, HistoryCardConsumed = 4, HistoryVirtualMoneyConsumed = 6;
+        /// <summary>HistoryType: the gacha's draws, the shop's purchases, the cards consumed, the sns coins consumed.</summary>
+        public const long HistoryGacha = 1, HistoryShop = 2, HistoryCardConsumed = 4, HistoryVirtualMoneyConsumed = 6;
 
         /// <summary>Histories a page (/history/fetch*).</summary>
         private const int HistoryPageSize = 20;
@@ -36,6 +36,7 @@ namespace Server
             api.Handlers["/billing/getPayOrder"] = req => PayOrder(api, req);
             api.Handlers["/shop/purchaseBySnsCoin"] = req => PurchaseBySnsCoin(api, req);
             api.Handlers["/history/fetch"] = req => FetchHistories(api, JobHandlers.Long(req, "history_type"), JobHandlers.Long(req, "page"), "detail");
+            api.Handlers["/history/fetchGacha"] = req => FetchHistories(api, HistoryGacha, JobHandlers.Long(req, "page"), "gacha_name", "card_master_id");
             api.Handlers["/history/fetchCardConsumed"] = req => FetchHistories(api, HistoryCardConsumed, JobHandlers.Long(req, "page"), "card_master_id", "reason");
             api.Handlers["/billing/getVirtualMoneyHistory"] = req => Answer.Ok(new Dictionary<string, object> {
                 { "virtual_money_history", JobHandlers.Long(req, "item_type") != ItemSnsCoin ? new List<object>()
