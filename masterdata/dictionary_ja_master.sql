@@ -8,6 +8,8 @@ INSERT INTO m_dictionary VALUES ('attribute_name_2', 'Cool');
 INSERT INTO m_dictionary VALUES ('attribute_name_3', 'Passion');
 INSERT INTO m_dictionary VALUES ('background_hint_1', 'From the start');
 INSERT INTO m_dictionary VALUES ('background_name_1', 'Lesson room');
+INSERT INTO m_dictionary VALUES ('background_hint_2', 'Read the side story of Starlight Aoi');
+INSERT INTO m_dictionary VALUES ('background_name_2', 'Rooftop');
 INSERT INTO m_dictionary VALUES ('card_name_1001', 'Starlight Aoi');
 INSERT INTO m_dictionary VALUES ('card_special_voice_1001', 'I will shine for you!');
 INSERT INTO m_dictionary VALUES ('card_name_1002', 'Morning Aoi');

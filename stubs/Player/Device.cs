@@ -208,10 +208,35 @@ namespace Player
 
         private GameObject FindObject(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = path.Contains("]") ? FindNth(path) : GameObject.Find(path);
             if (go == null)
             {
                 this.output("no active object at " + path);
+            }
+            return go;
+        }
+
+        // A path whose parts may say "NAME[N]": the N-th (from 1) active child so named (a list's copies of one prefab).
+        private static GameObject FindNth(string path)
+        {
+            int slash = path.IndexOf('/', 1);
+            GameObject go = GameObject.Find(slash < 0 ? path : path.Substring(0, slash));
+            foreach (string part in slash < 0 ? new string[0] : path.Substring(slash + 1).Split('/'))
+            {
+                int open = part.LastIndexOf('[');
+                int n = 1;
+                bool nth = open > 0 && part.EndsWith("]", StringComparison.Ordinal) && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n);
+                string name = nth ? part.Substring(0, open) : part;
+                GameObject next = null;
+                foreach (Transform child in go == null ? new Transform[0] : (System.Collections.IEnumerable)go.transform)
+                {
+                    if (child.gameObject.activeInHierarchy && child.name == name && --n == 0)
+                    {
+                        next = child.gameObject;
+                        break;
+                    }
+                }
+                go = next;
             }
             return go;
         }

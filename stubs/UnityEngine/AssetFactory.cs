@@ -11,7 +11,8 @@ namespace UnityEngine
     {
         internal static Object Blank(Type type, string path)
         {
-            string name = path == null ? string.Empty : path.Substring(path.LastIndexOf('/') + 1);
+            // named after the file, or as the Player's DesignerNames say where the file is named unlike its script
+            string name = path == null ? string.Empty : (EngineHost.DesignerName == null ? null : EngineHost.DesignerName(path)) ?? path.Substring(path.LastIndexOf('/') + 1);
             if (type == null || type == typeof(Object) || type == typeof(GameObject))
             {
                 GameObject prefab = new GameObject(name);

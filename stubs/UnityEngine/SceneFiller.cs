@@ -230,6 +230,7 @@ namespace UnityEngine
             Object made;
             if (concrete == typeof(GameObject))
             {
+                LayOut(child, concrete.Assembly, depth);
                 made = child;
             }
             else if (typeof(Transform).IsAssignableFrom(concrete))
@@ -253,7 +254,8 @@ namespace UnityEngine
             return made;
         }
 
-        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
+        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled; an entry
+        // without a path is a script the designer put on the placeholder itself (a type of the placeholder's or the scene's assembly).
         private static void LayOut(GameObject holder, Assembly assembly, int depth)
         {
             string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
@@ -261,7 +263,7 @@ namespace UnityEngine
             {
                 string[] parts = entry.Split(':');
                 Transform parent = holder.transform;
-                foreach (string name in parts[0].Split('/'))
+                foreach (string name in parts[0].Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Transform next = parent.Find(name);
                     if (next == null)
@@ -273,7 +275,7 @@ namespace UnityEngine
                     }
                     parent = next;
                 }
-                Component c = PlayerLoop.AddComponent(parent.gameObject, assembly.GetType(parts[1], true), true);
+                Component c = PlayerLoop.AddComponent(parent.gameObject, assembly.GetType(parts[1]) ?? sceneRoot.GetType().Assembly.GetType(parts[1], true), true);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);

@@ -72,6 +72,129 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        [Fact]
+        public void TheIdolsTopShowsHerLoveAndWhatTheNextRankNeeds()
+        {
+            // the idol 1 has 160 love, at rank 2 (100 love), the rank 3 at 300
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff =>
+            {
+                var idol = new Dictionary<string, object>(diff.Get(UserModelDiff.Idols, 1));
+                idol["love_level"] = 2L;
+                idol["love"] = 160L;
+                diff.Set(UserModelDiff.Idols, 1, idol);
+            });
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
+            var top = OpenIdolTop("Group1/Idol1");
+            var total = top.transform.Find("TotalLoveLabelFrame/TotalLoveLabel").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => total.text == "Love 160");
+            Assert.Equal("140 love to the next rank", top.transform.Find("NextRankRemainLabelFrame/NextRankRemainLabel").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal(0.3f, top.GetComponentsInChildren<Penguin.View.Common.GaugeImage>().Single(g => g.enabled).Value, 3);
+        }
+
+        [Fact]
+        public void TheUserDressesTheIdolInTheSuitOfAnotherCard()
+        {
+            // the user has opened the suit of the idol 1's second card on its content board
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001, 1002 }, diff => Open(diff, 1002, "has_suit", true));
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
+            var top = OpenIdolTop("Group1/Idol1");
+            this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("SuitButton")));
+            RunUntilShown<IdolSuit>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+
+            // her cards by rarity: the worn one first, then the second card's suit, which the user puts on her
+            var cells = UnityEngine.Object.FindObjectsOfType<IdolSuitCell>().OrderBy(c => c.transform.GetSiblingIndex()).ToList();
+            Assert.True(cells[0].transform.Find("SelectedMark").gameObject.activeSelf);
+            this.device.Tap(PathOf(cells[1].transform.parent) + "/IdolSuitCell(Clone)[2]/CardButton");
+            RunUntil(() => this.server.Api.User.Maps["user_idol_by_idol_id"].OfType<Dictionary<string, object>>().Any(i => 1002L.Equals(i["selected_card_id"]))
+                && UserDM.UserIdolByIdolId[1].SelectedCardId == 1002);
+            // she is shown in it: the model of the card loaded, the guard lifted
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.Idol.EntryPoint>().CurrentIdol.SelectedCardId == 1002 && !Penguin.View.Common.Loading.IsGuarded
+                && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.True(cells[1].transform.Find("SelectedMark").gameObject.activeSelf);
+            Assert.False(cells[0].transform.Find("SelectedMark").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheUserOpensAStillOfASideStoryReadInTheViewer()
+        {
+            // the user has read the first side story of the idol 1's card, which brings its still
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff => diff.Set(UserModelDiff.StorySides, 1, new Dictionary<string, object> { { "read_at", 1L } }));
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
+            var top = OpenIdolTop("Group1/Idol1");
+            this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("StillButton")));
+            var still = RunUntilShown<IdolStill>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal("1/1", still.transform.Find("OwnedCount").GetComponent<Penguin.Extends.LocalizedText>().text);
+
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<StillThumbnail>().transform.Find("Button")));
+            var viewer = RunUntilShown<StillViewer>();
+            RunUntil(() => viewer.transform.Find("StillImage").GetComponent<UnityEngine.UI.RawImage>().texture != null);
+        }
+
+        [Fact]
+        public void TheHeartLinkShowsARankRisenOnceAndTheServerKeepsItSeen()
+        {
+            // the idol 1's heart link with the idol 2 has risen to rank 2 since the user last saw it
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff => diff.Set(UserModelDiff.Friendships, 10002, new Dictionary<string, object> {
+                { "idol_friendship_id", 10002L }, { "friendship", 60L }, { "friendship_level", 2L }, { "before_friendship", 0L }, { "before_friendship_level", 1L } }));
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
+            var top = OpenIdolTop("Group1/Idol1");
+            this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("FriendshipButton")));
+            var heartLink = RunUntilShown<HeartLink>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+
+            // a cell for each other idol; the idol 2's shows her rank risen, and the server has it seen
+            var cells = heartLink.GetComponentsInChildren<HeartLinkCell>();
+            Assert.Equal(10, cells.Length);
+            RunUntil(() => cells[0].HeartLink != null);
+            Assert.Equal(1, cells[0].HeartLink.BeforeRank);
+            Assert.Equal(2, cells[0].HeartLink.Rank);
+            Assert.Equal(2L, this.server.Api.User.Maps[UserModelDiff.Friendships].OfType<Dictionary<string, object>>().Single()["before_friendship_level"]);
+            RunUntil(() => !Penguin.View.Common.Loading.IsGuarded && UserDM.UserIdolFriendshipById[10002].BeforeFriendshipLevel == 2);
+        }
+
+        [Fact]
+        public void TheUserChangesTheIdolsHomeBackgroundToOneAcquired()
+        {
+            // the user has the rooftop background (a side story brings it)
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff => diff.Set(UserModelDiff.BackgroundImages, 2, new Dictionary<string, object> { { "acquired_at", 1L } }));
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
+            var top = OpenIdolTop("Group1/Idol1");
+            this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("BackgroundChangeButton")));
+            var change = RunUntilShown<BackgroundChange>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            var name = change.transform.Find("BackgroundNameFrame/BackgroundName").GetComponent<Penguin.Extends.LocalizedText>();
+            Assert.Equal("Lesson room", name.text);
+
+            // the second thumbnail, confirmed, becomes her background on the server and in the client
+            var list = UnityEngine.Object.FindObjectOfType<BackgroundThumbnail>().transform.parent;
+            this.device.Tap(PathOf(list) + "/BackgroundThumbnail(Clone)[2]/Button");
+            Penguin.View.Common.Dialog.CommonDialog confirm = null;
+            RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && confirm.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserIdolByIdolId[1].SelectedBackgroundImageId == 2 && name.text == "Rooftop");
+            Assert.Equal(2L, this.server.Api.User.Maps["user_idol_by_idol_id"].OfType<Dictionary<string, object>>().Single()["selected_background_image_id"]);
+        }
+
+        /// <summary>Sets a field of the user's unique of a card (what its content board opened).</summary>
+        private static void Open(UserModelDiff diff, long cardMasterId, string field, object value)
+        {
+            var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, cardMasterId));
+            unique[field] = value;
+            diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
+        }
+
+        /// <summary>Taps the idol at the path of IdolSelect's rows and waits for her IdolTop, loaded.</summary>
+        private IdolTop OpenIdolTop(string idol)
+        {
+            var select = RunUntilShown<IdolSelect>();
+            this.device.Tap(PathOf(select.transform.Find(idol + "/Button")));
+            var top = RunUntilShown<IdolTop>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            return top;
+        }
+
         /// <summary>Boots to the title, logs a user past the tutorial holding the given cards (the idol 1 her favourite) in, and loads the Idol scene.</summary>
         private void LogInToTheIdolScene(params long[] cardMasterIds)
         {

@@ -13,6 +13,9 @@ namespace Server
         public const string Decks = "user_deck_by_id";
         public const string Idols = "user_idol_by_idol_id";
         public const string StoryMainParts = "user_story_main_part_by_id";
+        public const string StorySides = "user_story_side_by_id";
+        public const string Friendships = "user_idol_friendship_by_id";
+        public const string BackgroundImages = "user_background_image_by_id";
         public const string LiveDifficultyPermanents = "user_live_difficulty_permanent_by_id";
 
         private readonly UserState user;
