@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -72,9 +73,28 @@ namespace Player
                     : "scene " + sceneName + " refused: not in the scene list");
                 return false;
             }
+            if (SceneList.AfterLogin.Contains(sceneName) && !this.LogIn())
+            {
+                this.output("scene " + sceneName + " refused: the login did not end");
+                return false;
+            }
             EngineHost.LoadFirstScene(sceneName);
             this.RunFrame();
             return true;
+        }
+
+        // Logs the device's user in through Auth.Login (the project's own login) and runs frames until it ends.
+        private bool LogIn()
+        {
+            bool done = false;
+            SelmeVel.Config.Initialize();
+            Penguin.DM.Auth.Login(() => done = true);
+            for (int i = 0; i < 6000 && !done; i++)
+            {
+                this.RunFrame();
+                System.Threading.Thread.Sleep(1);
+            }
+            return done;
         }
 
         // Runs one command line; false once the device should stop.
