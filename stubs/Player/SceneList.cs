@@ -50,6 +50,7 @@ namespace Player
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
+            { "SideStoryEpisode/ListView/ItemPrefab", "SideStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
             // a prefab file named unlike its script (AssetPath.StillThumbnailPath)
@@ -59,12 +60,13 @@ namespace Player
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol
-        // scene's IdolSelect holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has);
+        // scene's IdolSelect (and StorySelect's SideStoryIdol) holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has);
         // its Live2D image fades by a transition of its own (EntryPoint.SuitChangeCoroutine); HeartLink holds a cell for
         // each of the other idols.
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
             { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
             { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
         };

@@ -105,6 +105,53 @@ namespace Penguin.Tests
             Assert.Equal("StorySelect", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
         }
 
+        [Fact]
+        public void AUserReadsASideStoryOfACardToItsEnd()
+        {
+            // the user holds the idol 1's card, whose content board has opened its first side story episode (the
+            // client's config points at this test's server, as LogInPastTheTutorial has it)
+            SelmeVel.Config.Initialize();
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff =>
+            {
+                var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, 1001));
+                unique["story_side_no"] = 1L;
+                diff.Set(UserModelDiff.CardUniques, 1001, unique);
+            });
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
+            RunUntilFound<StorySelectTop>();
+            RunUntilIdle();
+            this.device.Tap("/EntryPoint/StorySelectTop/SideStoryButton");
+            RunUntilFound<SideStoryIdol>();
+            RunUntilIdle();
+            this.device.Tap("/EntryPoint/SideStoryIdol/Group1/Idol1/Button");
+            RunUntilFound<SideStoryCardCell>();
+            RunUntilIdle();
+            this.device.Tap("/EntryPoint/SideStoryCard/ListView/Content/1001/CellButton");
+            var episode = RunUntilFound<SideStoryEpisodeCell>();
+            RunUntilIdle();
+            this.device.Tap(PathOf(episode.transform.Find("CellButton")));
+
+            // the episode plays on the story engine to its end by taps, its read reaches the server and the story
+            // goes back to the card's episodes
+            RunUntilFound<Penguin.View.Story.StorySubScene>();
+            var frame = 0;
+            RunUntil(() =>
+            {
+                var screen = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                if (screen != null && frame++ % 60 == 0)
+                {
+                    this.device.Tap(PathOf(screen.transform));
+                }
+                return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect";
+            });
+            RunUntilFound<SideStoryEpisode>();
+            RunUntilIdle();
+            Assert.True(UserDM.UserStorySideById.ContainsKey(1));
+            Assert.Single(this.server.Api.User.Maps[UserModelDiff.StorySides].OfType<Dictionary<string, object>>());
+            // the episode brought the rooftop background
+            Assert.True(UserDM.UserBackgroundImageById.ContainsKey(2));
+        }
+
         private void OpenEpisodes()
         {
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.StorySelect);
