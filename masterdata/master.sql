@@ -212,10 +212,13 @@ INSERT INTO m_content_unlock_item VALUES (3, 3, 'master.content_unlock_item_name
 CREATE TABLE m_custom_tag (id INTEGER NOT NULL, tag_name TEXT NOT NULL, start_tag TEXT NOT NULL, close_tag TEXT NOT NULL, empty_element_tag_text TEXT NOT NULL);
 INSERT INTO m_custom_tag VALUES (1, 'em', '<color=#ff3366>', '</color>', 'master.custom_tag_em');
 CREATE TABLE m_filter (filter_sorter_scene INTEGER NOT NULL, filter_cond_type INTEGER NOT NULL, display_priority INTEGER NOT NULL);
+INSERT INTO m_filter VALUES (2, 1, 1);
 INSERT INTO m_filter VALUES (7, 1, 1);
 INSERT INTO m_filter VALUES (9, 1, 1);
 INSERT INTO m_filter VALUES (11, 3, 1);
 CREATE TABLE m_filter_card (filter_sorter_scene INTEGER NOT NULL, filter_cond INTEGER NOT NULL, display_priority INTEGER NOT NULL, is_default INTEGER NOT NULL);
+INSERT INTO m_filter_card VALUES (2, 1, 1, 1);
+INSERT INTO m_filter_card VALUES (2, 2, 2, 0);
 INSERT INTO m_filter_card VALUES (7, 1, 1, 1);
 INSERT INTO m_filter_card VALUES (7, 2, 2, 0);
 INSERT INTO m_filter_card VALUES (9, 1, 1, 1);
@@ -588,6 +591,8 @@ CREATE TABLE m_sorter (filter_sorter_scene INTEGER NOT NULL, sort_cond INTEGER N
 INSERT INTO m_sorter VALUES (1, 3, 1, 1);
 INSERT INTO m_sorter VALUES (3, 3, 1, 1);
 INSERT INTO m_sorter VALUES (4, 3, 1, 1);
+INSERT INTO m_sorter VALUES (2, 1, 1, 1);
+INSERT INTO m_sorter VALUES (2, 2, 2, 0);
 INSERT INTO m_sorter VALUES (7, 2, 1, 1);
 INSERT INTO m_sorter VALUES (7, 6, 2, 0);
 INSERT INTO m_sorter VALUES (5, 3, 1, 1);

@@ -223,6 +223,38 @@ namespace Penguin.Tests
             return powerup;
         }
 
+        [Fact]
+        public void TheAlbumShowsTheCollectionAndAHeldCardsDetailZoomedIn()
+        {
+            LogInToTheCardScene(1, 1001);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Album);
+            Penguin.View.Album.AlbumTop top = null;
+            RunUntil(() => (top = UnityEngine.Object.FindObjectOfType<Penguin.View.Album.AlbumTop>()) != null && top.gameObject.activeInHierarchy
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+
+            // the collection: one card held of the master data's cards; the held one opens its detail
+            var total = Penguin.DM.Dbapi.CardMaster.Select(string.Empty).Count();
+            Assert.Equal("1/" + total, top.transform.Find("OwnedFrame/Owned").GetComponent<Penguin.Extends.LocalizedText>().text);
+            this.device.Tap(PathOf(top.transform.Find("TileView/Content")) + "/AlbumThumbnail(Clone)[1]/Button");
+            Penguin.View.Album.AlbumDetailDialogItem detail = null;
+            RunUntil(() => (detail = UnityEngine.Object.FindObjectOfType<Penguin.View.Album.AlbumDetailDialogItem>()) != null && !Penguin.Loader.AssetLoader.IsLoading);
+            // its detail: how many the user holds
+            var amount = detail.transform.Find("CardInfo/AmountLabelFrame/AmountLabel").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => amount.text == "1");
+
+            // a tap on the card zooms it in over a fade
+            var zoom = detail.transform.Find("Zoom");
+            var card = detail.transform.Find("CardContainer/Card(Clone)");
+            this.device.Tap(PathOf(card.Find("Button")));
+            RunUntil(() => zoom.Find("ZoomRect/Target") != null && zoom.Find("Fade").gameObject.activeSelf);
+            this.device.Execute("frames 60");
+            // another tap zooms it out, and the back key closes the detail
+            this.device.Tap(PathOf(card.Find("Button")));
+            RunUntil(() => !zoom.Find("Fade").gameObject.activeSelf);
+            this.device.Execute("back");
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
         /// <summary>Boots to the title, logs a user holding the given cards (their shots unlocked to the step) in, and loads the Card scene.</summary>
         private void LogInToTheCardScene(long unlockedImageStep, params long[] cardMasterIds)
         {
