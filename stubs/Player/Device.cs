@@ -80,10 +80,32 @@ namespace Player
             }
             EngineHost.LoadFirstScene(sceneName);
             this.RunFrame();
+            if (SceneList.AfterLogin.Contains(sceneName))
+            {
+                this.OpenFromMenu(sceneName);
+            }
             return true;
         }
 
-        // Logs the device's user in through Auth.Login (the project's own login) and runs frames until it ends.
+        // Once Intro has brought the tool up, opens it again as the game's debug menu did, through Transition (so
+        // that the tool is on the scene stack and the scenes it opens come back to it).
+        private void OpenFromMenu(string sceneName)
+        {
+            for (int i = 0; i < 6000 && !(Penguin.View.Intro.Intro.Initialized
+                && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == sceneName); i++)
+            {
+                this.RunFrame();
+            }
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.GetSceneInfo(sceneName));
+            for (int i = 0; i < 6000 && (Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition
+                || Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName != sceneName); i++)
+            {
+                this.RunFrame();
+            }
+        }
+
+        // Logs the device's user in through Auth.Login (the project's own login) and runs frames until it ends; then the
+        // asset database of the master version is taken, as the title's download takes it.
         private bool LogIn()
         {
             bool done = false;
@@ -93,6 +115,12 @@ namespace Player
             {
                 this.RunFrame();
                 System.Threading.Thread.Sleep(1);
+            }
+            // the title's download took the asset database of the new master version
+            Action commit = done ? SelmeVel.MasterData.UpdateAssetDb(true) : null;
+            if (commit != null)
+            {
+                commit();
             }
             return done;
         }
@@ -236,7 +264,8 @@ namespace Player
             return go;
         }
 
-        // A path whose parts may say "NAME[N]": the N-th (from 1) active child so named (a list's copies of one prefab).
+        // A path whose parts may say "NAME[N]": the N-th (from 1) active child so named (a list's copies of one prefab), or
+        // of any name when NAME is empty ("LIST/[1]": a name holding '/').
         private static GameObject FindNth(string path)
         {
             int slash = path.IndexOf('/', 1);
@@ -245,12 +274,12 @@ namespace Player
             {
                 int open = part.LastIndexOf('[');
                 int n = 1;
-                bool nth = open > 0 && part.EndsWith("]", StringComparison.Ordinal) && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n);
+                bool nth = open >= 0 && part.EndsWith("]", StringComparison.Ordinal) && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n);
                 string name = nth ? part.Substring(0, open) : part;
                 GameObject next = null;
                 foreach (Transform child in go == null ? new Transform[0] : (System.Collections.IEnumerable)go.transform)
                 {
-                    if (child.gameObject.activeInHierarchy && child.name == name && --n == 0)
+                    if (child.gameObject.activeInHierarchy && (name.Length == 0 || child.name == name) && --n == 0)
                     {
                         next = child.gameObject;
                         break;

@@ -35,6 +35,10 @@ namespace Player
             { "SandboxDialogTest", "Penguin.Sandbox.DialogTest.EntryPoint" },
             { "SandboxIdolModel", "Penguin.Sandbox.IdolModel.EntryPoint" },
             { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
+            { "SandboxLoader", "Penguin.Sandbox.Loader.LoaderTest" },
+            { "SandboxMusicList", "Penguin.Sandbox.MusicList.MusicList" },
+            { "SandboxSoundWorkspace", "Penguin.Sandbox.SoundWorkspace.SoundWorkspace" },
+            { "SandboxTrimChan", "Penguin.Sandbox.TrimChan.TrimChan" },
         };
 
         // The tools that the game's debug menu opened once the title had logged the user in: the device logs its user
@@ -57,6 +61,10 @@ namespace Player
             { "Prefabs/2DGUI/Idol/Still", "StillThumbnail" },
             // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
             { "Shop/ShopLimitItem", "ShopItem" },
+            // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
+            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
+            { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
+            { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol
@@ -82,7 +90,8 @@ namespace Player
         {
             foreach (KeyValuePair<string, string[]> entry in DesignerChildren)
             {
-                if (path == entry.Key || path.EndsWith("/" + entry.Key, StringComparison.Ordinal))
+                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/")))
                 {
                     return entry.Value;
                 }

@@ -230,7 +230,7 @@ namespace UnityEngine
             Object made;
             if (concrete == typeof(GameObject))
             {
-                LayOut(child, concrete.Assembly, depth);
+                LayOut(child, concrete, depth);
                 made = child;
             }
             else if (typeof(Transform).IsAssignableFrom(concrete))
@@ -244,7 +244,7 @@ namespace UnityEngine
                 {
                     Fill(c, child, depth + 1);
                 }
-                LayOut(child, concrete.Assembly, depth);
+                LayOut(child, concrete, depth);
                 made = c;
             }
             if (shared)
@@ -255,10 +255,14 @@ namespace UnityEngine
         }
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled; an entry
-        // without a path is a script the designer put on the placeholder itself (a type of the placeholder's or the scene's assembly).
-        private static void LayOut(GameObject holder, Assembly assembly, int depth)
+        // without a path is a script the designer put on the placeholder itself.
+        private static void LayOut(GameObject holder, Type script, int depth)
         {
-            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown);
+            // another placeholder is asked for by its path after a '/' (the Player names it with its parent)
+            string[] laid = EngineHost.DesignerChildren == null ? null
+                : EngineHost.DesignerChildren((script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform));
+            Assembly assembly = script.Assembly;
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -397,8 +401,8 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name (or, for a variant of a prefab
-        // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
+        // The concrete subtype of an abstract script type bearing the given name or full name (or, for a variant of a
+        // prefab such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
         // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
         {
@@ -412,7 +416,7 @@ namespace UnityEngine
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
             Type[] kinds = candidates.Where(t => type.IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            Type exact = kinds.FirstOrDefault(t => t.Name == name);
+            Type exact = kinds.FirstOrDefault(t => t.Name == name || t.FullName == name);
             if (exact != null || type.IsInterface)
             {
                 return exact;
