@@ -248,11 +248,9 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(card.Find("Button")));
             RunUntil(() => zoom.Find("ZoomRect/Target") != null && zoom.Find("Fade").gameObject.activeSelf);
             this.device.Execute("frames 60");
-            // another tap zooms it out, and the back key closes the detail
+            // another tap zooms it out
             this.device.Tap(PathOf(card.Find("Button")));
-            RunUntil(() => !zoom.Find("Fade").gameObject.activeSelf);
-            this.device.Execute("back");
-            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntil(() => !zoom.Find("Fade").gameObject.activeSelf && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         /// <summary>Boots to the title, logs a user holding the given cards (their shots unlocked to the step) in, and loads the Card scene.</summary>

@@ -179,7 +179,7 @@ namespace Penguin.Tests
             RunUntil(() => UserDM.UserIdolByIdolId[1].SelectedBackgroundImageId == 2 && name.text == "Rooftop");
             Assert.Equal(2L, this.server.Api.User.Maps["user_idol_by_idol_id"].OfType<Dictionary<string, object>>().Single()["selected_background_image_id"]);
             // the new background fades in
-            RunUntil(() => !change.transform.Find("FadeImage").gameObject.activeSelf && !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntil(() => !change.transform.Find("FadeImage").gameObject.activeSelf && confirm == null && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         /// <summary>Sets a field of the user's unique of a card (what its content board opened).</summary>
