@@ -69,16 +69,7 @@ namespace Penguin.Tests
                 && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
 
             // taps on the story go on past its line to its end, and the story goes back to the episodes
-            var frame = 0;
-            RunUntil(() =>
-            {
-                var screen = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
-                if (screen != null && frame++ % 60 == 0)
-                {
-                    this.device.Tap(PathOf(screen.transform));
-                }
-                return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect";
-            });
+            TapToTheEnd();
             RunUntilFound<MainStoryEpisode>();
             RunUntilIdle();
             Assert.Equal(1, UserDM.UserStoryMainPartById.Values.Single().ReadEpisodeNo);
@@ -134,6 +125,18 @@ namespace Penguin.Tests
             // the episode plays on the story engine to its end by taps, its read reaches the server and the story
             // goes back to the card's episodes
             RunUntilFound<Penguin.View.Story.StorySubScene>();
+            TapToTheEnd();
+            RunUntilFound<SideStoryEpisode>();
+            RunUntilIdle();
+            Assert.True(UserDM.UserStorySideById.ContainsKey(1));
+            Assert.Single(this.server.Api.User.Maps[UserModelDiff.StorySides].OfType<Dictionary<string, object>>());
+            // the episode brought the rooftop background
+            Assert.True(UserDM.UserBackgroundImageById.ContainsKey(2));
+        }
+
+        // Taps the story once a second until it ends and goes back to StorySelect.
+        private void TapToTheEnd()
+        {
             var frame = 0;
             RunUntil(() =>
             {
@@ -144,12 +147,6 @@ namespace Penguin.Tests
                 }
                 return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect";
             });
-            RunUntilFound<SideStoryEpisode>();
-            RunUntilIdle();
-            Assert.True(UserDM.UserStorySideById.ContainsKey(1));
-            Assert.Single(this.server.Api.User.Maps[UserModelDiff.StorySides].OfType<Dictionary<string, object>>());
-            // the episode brought the rooftop background
-            Assert.True(UserDM.UserBackgroundImageById.ContainsKey(2));
         }
 
         private void OpenEpisodes()
