@@ -49,7 +49,7 @@ namespace Player
         };
 
         // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
-        // end of the prefab's path in its scene.
+        // end of the prefab's path in its scene (or the kind of a component asked for, by its object's path and type).
         public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
@@ -59,6 +59,9 @@ namespace Player
             { "CardTop", "Top" },
             // a prefab file named unlike its script (AssetPath.StillThumbnailPath)
             { "Prefabs/2DGUI/Idol/Still", "StillThumbnail" },
+            // the present box's list view: a FixedAreaListViewVertical (the kind of component a blank object is asked for)
+            { "PresentBoxDialogItem(Clone)/ScrollList/ListViewVertical", "FixedAreaListViewVertical" },
+            { "PresentBoxDialogItem(Clone)/ScrollList/ItemPrefab", "PresentItem" },
             // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
             { "Shop/ShopLimitItem", "ShopItem" },
             // the title's identity check (AssetPath.UserIdVaildPanel) is a UserValidationPanel
@@ -71,13 +74,18 @@ namespace Player
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
         };
 
-        // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol
-        // scene's IdolSelect (and StorySelect's SideStoryIdol) holds one row a group (IdolGroup) of the group's idols' thumbnails (as many as masterdata/ has);
-        // its Live2D image fades by a transition of its own (EntryPoint.SuitChangeCoroutine); HeartLink holds a cell for
-        // each of the other idols.
+        // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
+        // by its asset path): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
+        // thumbnails (as many as masterdata/ has), as StorySelect's SideStoryIdol does; its Live2D image fades by a transition
+        // of its own (EntryPoint.SuitChangeCoroutine); HeartLink holds a cell for each of the other idols.
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            // the love gauge: one gauge a idol, the touched idol's shown
+            { "LoveGauge/GaugeParent", Enumerable.Range(1, 11).Select(i => "Idol" + i + ":Penguin.View.Common.GaugeImage").ToArray() },
+            // Home's touch effects (Live2DTouchEffect): particles; the love-up effect's last one is for the vertical screen
+            { "Home/Prefabs/04210100", new[] { "Hearts:UnityEngine.ParticleSystem", "VerticalHearts:UnityEngine.ParticleSystem" } },
+            { "Home/Prefabs/04210200", new[] { "Sparkles:UnityEngine.ParticleSystem" } },
             { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
             { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
             { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },

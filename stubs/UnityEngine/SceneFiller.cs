@@ -230,12 +230,13 @@ namespace UnityEngine
             Object made;
             if (concrete == typeof(GameObject))
             {
-                LayOut(child, concrete, depth);
                 made = child;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else if (typeof(Transform).IsAssignableFrom(concrete))
             {
                 made = child.transform;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else
             {
@@ -260,9 +261,13 @@ namespace UnityEngine
         {
             // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown);
             // another placeholder is asked for by its path after a '/' (the Player names it with its parent)
-            string[] laid = EngineHost.DesignerChildren == null ? null
-                : EngineHost.DesignerChildren((script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform));
-            Assembly assembly = script.Assembly;
+            LayOut(holder, (script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform), depth);
+        }
+
+        // (Under a transform a field names, and in a prefab asset, by its asset path.)
+        internal static void LayOut(GameObject holder, string path, int depth)
+        {
+            string[] laid = path == null || EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -279,7 +284,8 @@ namespace UnityEngine
                     }
                     parent = next;
                 }
-                Component c = PlayerLoop.AddComponent(parent.gameObject, assembly.GetType(parts[1]) ?? sceneRoot.GetType().Assembly.GetType(parts[1], true), true);
+                Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[1], false)).First(t => t != null);
+                Component c = PlayerLoop.AddComponent(parent.gameObject, type, true);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);
@@ -350,7 +356,7 @@ namespace UnityEngine
             return part == null ? string.Empty : part.GetInstanceID() + "|";
         }
 
-        private static string PathOf(Transform t)
+        internal static string PathOf(Transform t)
         {
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
