@@ -48,8 +48,9 @@ namespace Player
             "StoryViewer", "SoundManPrepare", "SoundMan", "MotionEventEditor",
         };
 
-        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
-        // end of the prefab's path in its scene (or the kind of a component asked for, by its object's path and type).
+        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab (or a dialog's
+        // prefab, by its name) holds, by the end of the prefab's path in its scene (or the kind of a component asked for,
+        // by its object's path and type).
         public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
@@ -59,6 +60,8 @@ namespace Player
             { "CardTop", "Top" },
             // a prefab file named unlike its script (AssetPath.StillThumbnailPath)
             { "Prefabs/2DGUI/Idol/Still", "StillThumbnail" },
+            // the medal exchange's confirm dialog item (AssetPath.MedalExchangeConfirmDialogItemPath) holds CardConsumeConfirmDialogItem
+            { "MedalExchangeConfirmDialogItem", "CardConsumeConfirmDialogItem" },
             // the present box's list view: a FixedAreaListViewVertical (the kind of component a blank object is asked for)
             { "PresentBoxDialogItem(Clone)/ScrollList/ListViewVertical", "FixedAreaListViewVertical" },
             { "PresentBoxDialogItem(Clone)/ScrollList/ItemPrefab", "PresentItem" },
@@ -75,7 +78,7 @@ namespace Player
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
-        // by its asset path): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
+        // by its asset path; under a scene's root, by its type): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
         // thumbnails (as many as masterdata/ has), as StorySelect's SideStoryIdol does; its Live2D image fades by a transition
         // of its own (EntryPoint.SuitChangeCoroutine); HeartLink holds a cell for each of the other idols.
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
@@ -86,6 +89,10 @@ namespace Player
             // Home's touch effects (Live2DTouchEffect): particles; the love-up effect's last one is for the vertical screen
             { "Home/Prefabs/04210100", new[] { "Hearts:UnityEngine.ParticleSystem", "VerticalHearts:UnityEngine.ParticleSystem" } },
             { "Home/Prefabs/04210200", new[] { "Sparkles:UnityEngine.ParticleSystem" } },
+            // the Card scene's medal exchange, a sub-scene that no field of its root names
+            // and its row of the three medals (MedalType)
+            { "Penguin.View.Card.EntryPoint", new[] { "MedalExchange:Penguin.View.Card.MedalExchange" }
+                .Concat(Enumerable.Range(0, 3).Select(i => "MedalExchange/MedalItems" + i + ":Penguin.View.Card.MedalExchangeItem")).ToArray() },
             { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
             { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
             { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
@@ -102,8 +109,8 @@ namespace Player
         {
             foreach (KeyValuePair<string, string[]> entry in DesignerChildren)
             {
-                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent
-                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/")))
+                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent, a root by its type
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key))
                 {
                     return entry.Value;
                 }

@@ -26,12 +26,14 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
         private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
         private static Component sceneRoot;
+        private static readonly HashSet<GameObject> laidOut = new HashSet<GameObject>();
         private static readonly List<(object target, FieldInfo field, GameObject holder, int depth)> pendingLists = new List<(object, FieldInfo, GameObject, int)>();
 
         internal static void NewScene()
         {
             sceneObjects = new Dictionary<string, Object>();
             sceneRoot = null;
+            laidOut.Clear();
             pendingLists.Clear();
         }
 
@@ -40,6 +42,7 @@ namespace UnityEngine
             sceneRoot = root;
             root.gameObject.placeholder = true;
             Fill(root, root.gameObject, 0);
+            LayOut(root.gameObject, root.GetType(), 0);
             FillLists();
         }
 
@@ -255,13 +258,16 @@ namespace UnityEngine
             return made;
         }
 
-        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled; an entry
-        // without a path is a script the designer put on the placeholder itself.
+        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren; under the root, asked
+        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas;
+        // an entry without a path is a script the designer put on the placeholder itself.
         private static void LayOut(GameObject holder, Type script, int depth)
         {
             // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown);
             // another placeholder is asked for by its path after a '/' (the Player names it with its parent)
-            LayOut(holder, (script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform), depth);
+            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName
+                : (script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform);
+            LayOut(holder, path, depth);
         }
 
         // (Under a transform a field names, and in a prefab asset, by its asset path.)
@@ -285,7 +291,13 @@ namespace UnityEngine
                     parent = next;
                 }
                 Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[1], false)).First(t => t != null);
+                if (EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(type))
+                {
+                    parent.gameObject.SetActive(false);
+                    PlayerLoop.AddComponent(parent.gameObject, typeof(Canvas), false);
+                }
                 Component c = PlayerLoop.AddComponent(parent.gameObject, type, true);
+                laidOut.Add(parent.gameObject);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);
@@ -317,9 +329,11 @@ namespace UnityEngine
                         }
                     }
                 }
-                // a scene's list of its sub-scenes holds those it has, no blank ones
+                // a scene's list of its sub-scenes holds those it has, no blank ones; what the designer laid
+                // (EngineHost.DesignerChildren) is the whole array
                 bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
+                bool laid = found.Any(o => o is Component && laidOut.Contains(((Component)o).gameObject));
+                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
