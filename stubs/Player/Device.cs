@@ -1,5 +1,6 @@
 // The host's part: plays the device. It points the client at the stand-in server, loads the first scene and
-// answers the commands of a person or a script, one a line (frames N, tree, tap PATH, type PATH TEXT, back, quit).
+// answers the commands of a person or a script, one a line (frames N, tree, tap PATH, touch X Y, touch lane N,
+// type PATH TEXT, back, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -108,6 +109,9 @@ namespace Player
                     case "tap":
                         this.Tap(parts.Length > 1 ? trimmed.Substring(4).Trim() : string.Empty);
                         break;
+                    case "touch":
+                        this.Touch(parts.Length > 1 ? trimmed.Substring(5).Trim() : string.Empty);
+                        break;
                     case "type":
                         this.Type(parts.Length > 1 ? parts[1] : string.Empty, parts.Length > 2 ? parts[2] : string.Empty);
                         break;
@@ -119,7 +123,7 @@ namespace Player
                         this.Quit = true;
                         break;
                     default:
-                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, type PATH TEXT, back, quit)");
+                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, touch X Y, touch lane N, type PATH TEXT, back, quit)");
                         break;
                 }
             }
@@ -245,6 +249,41 @@ namespace Player
             {
                 Call(() => h.OnPointerClick(data));
             }
+            this.RunFrame();
+        }
+
+        // A finger on the screen, as the live reads it (Input's touches through NativeInput): at the screen point
+        // "X Y", or at "lane N", the live's note capturer of track N; down during the next frame, lifted the one after.
+        public void Touch(string where)
+        {
+            string[] words = where.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            float x, y;
+            int lane;
+            Vector2 point;
+            if (words.Length == 2 && words[0] == "lane" && int.TryParse(words[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out lane))
+            {
+                Penguin.View.LivePerformance.NoteCapturer capturer = Array.Find(
+                    UnityEngine.Object.FindObjectsOfType<Penguin.View.LivePerformance.NoteCapturer>(), c => c.TrackIndex == lane);
+                if (capturer == null)
+                {
+                    this.output("no lane " + lane + " in the live");
+                    return;
+                }
+                point = capturer.ScreenPoint;
+            }
+            else if (words.Length == 2 && float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                point = new Vector2(x, y);
+            }
+            else
+            {
+                this.output("usage: touch X Y | touch lane N");
+                return;
+            }
+            EngineHost.Touch(point, TouchPhase.Began);
+            this.RunFrame();
+            EngineHost.Touch(point, TouchPhase.Ended);
             this.RunFrame();
         }
 

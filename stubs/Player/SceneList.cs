@@ -54,7 +54,38 @@ namespace Player
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
         };
 
+        // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
+        // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera.
+        public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
+        {
+            { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
+                "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
+            { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
+        };
+
         private static Assembly penguin;
+
+        private static FieldInfo Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        private static void Set(object o, params object[] namesAndValues)
+        {
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+            {
+                Field(o, (string)namesAndValues[i]).SetValue(o, namesAndValues[i + 1]);
+            }
+        }
+
+        private static void ApplyDesignerValues(object o)
+        {
+            Action<object> set;
+            if (DesignerValues.TryGetValue(o.GetType().FullName, out set))
+            {
+                set(o);
+            }
+        }
 
         private static IEnumerable<string> Thumbnails(string row, int count)
         {
@@ -101,6 +132,7 @@ namespace Player
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
             EngineHost.DesignerName = DesignerName;
             EngineHost.DesignerChildren = DesignerChildrenOf;
+            EngineHost.DesignerValues = ApplyDesignerValues;
             return penguin.GetType(typeName, false);
         }
     }

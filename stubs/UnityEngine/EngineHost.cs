@@ -23,6 +23,10 @@ namespace UnityEngine
         // of the placeholder's assembly); null or none: nothing laid there.
         public static Func<string, string[]> DesignerChildren;
 
+        // Sets what a scene's designer gave a script's serialized values (numbers, a camera's projection), once its
+        // references are filled; null: the values stay blank.
+        public static Action<object> DesignerValues;
+
         // Receives each console line of the engine (logs, warnings, errors, exceptions); default: stdout.
         public static Action<string> LogSink = Console.WriteLine;
 
@@ -67,6 +71,12 @@ namespace UnityEngine
         public static void PressEscape()
         {
             Input.PressEscape();
+        }
+
+        // A finger on the screen point during the next frame, in the phase given (began, moved, ended).
+        public static void Touch(Vector2 position, TouchPhase phase)
+        {
+            Input.Touch(position, phase);
         }
 
         // For tests: destroys every object and clears the clock, scenes, settings cache and log listeners.

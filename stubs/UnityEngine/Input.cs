@@ -1,15 +1,19 @@
-// Stands in for Unity's UnityEngine.Input: the device has no keyboard or touches; the host's `back` presses
-// the escape key for one frame.
+// Stands in for Unity's UnityEngine.Input: the device has no keyboard; the host's `back` presses the escape key
+// for one frame, and its `touch` puts a finger on the screen for one frame (the touches of that frame).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class Input
     {
         private static bool escapeRequested;
         private static bool escapeDown;
+        private static List<Touch> touchesRequested = new List<Touch>();
+        private static List<Touch> touches = new List<Touch>();
 
         public static int touchCount
         {
-            get { return 0; }
+            get { return touches.Count; }
         }
 
         public static Vector3 mousePosition
@@ -24,7 +28,11 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index)
         {
-            throw new System.ArgumentException("Index out of bounds.");
+            if (index < 0 || index >= touches.Count)
+            {
+                throw new System.ArgumentException("Index out of bounds.");
+            }
+            return touches[index];
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -57,10 +65,19 @@ namespace UnityEngine
             escapeRequested = true;
         }
 
+        internal static void Touch(Vector2 position, TouchPhase phase)
+        {
+            touchesRequested.Add(new Touch { position = position, phase = phase });
+        }
+
         internal static void BeginFrame()
         {
             escapeDown = escapeRequested;
             escapeRequested = false;
+            List<Touch> current = touches;
+            touches = touchesRequested;
+            touchesRequested = current;
+            touchesRequested.Clear();
         }
     }
 }

@@ -151,6 +151,10 @@ namespace UnityEngine
                     Fill(current, holder, depth + 1);
                 }
             }
+            if (EngineHost.DesignerValues != null)
+            {
+                EngineHost.DesignerValues(target);
+            }
         }
 
         private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth, bool own = false)

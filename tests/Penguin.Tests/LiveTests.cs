@@ -56,13 +56,7 @@ namespace Penguin.Tests
             var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
             Assert.Equal("Prologue", cell.transform.Find("Text").GetComponent<Penguin.Extends.LocalizedText>().text);
 
-            this.device.Tap(PathOf(cell.transform.Find("Button")));
-            var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
-            this.device.Tap(PathOf(supporter.transform.Find("Button")));
-            var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
-            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
-            RunUntilFound<Penguin.View.LivePerformance.Player>();
+            StartTheLive(cell);
 
             var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
@@ -91,6 +85,30 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void NotesTouchedInTimeAreJudgedCountedInTheComboAndSent()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var player = StartTheLive(RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>());
+            RunUntil(() => player.NoteCommands != null && player.NoteCommands.Count == 5);
+            // each note touched on its lane in the frame that reaches its time (a frame is 16 ms; perfect is within 40)
+            foreach (var note in player.NoteCommands.ToList())
+            {
+                RunUntil(() => player.SoundManager.CurrentMusicTime >= note.TapTime - 8);
+                this.device.Execute("touch lane " + note.TrackIndex);
+            }
+            Assert.Equal(5, player.Combo);
+
+            var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
+            var perfect = result.transform.Find("TapCountResultView/JustPerfect/FrontValue").GetComponent<Penguin.Extends.LocalizedText>();
+            RunUntil(() => perfect.text == "5");
+            Assert.Equal("0", result.transform.Find("TapCountResultView/Miss/FrontValue").GetComponent<Penguin.Extends.LocalizedText>().text);
+            var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
+            Assert.Equal(5L, played["max_combo"]);
+            Assert.Equal(1L, played["clear_count"]);
+        }
+
+        [Fact]
         public void AfterAClearTheAutoModePlaysTheLiveItselfAndGoesStraightToTheRewards()
         {
             LogIn(true);
@@ -112,6 +130,18 @@ namespace Penguin.Tests
             var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
             Assert.Equal(2L, played["play_count"]);
             Assert.True((long)played["max_combo"] > 0L);
+        }
+
+        // From the song list's cell: no supporter, the main deck's start, on to the LivePerformance scene's player.
+        private Penguin.View.LivePerformance.Player StartTheLive(Penguin.View.LivePrepare.LiveMusicSelectedCell cell)
+        {
+            this.device.Tap(PathOf(cell.transform.Find("Button")));
+            var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
+            this.device.Tap(PathOf(supporter.transform.Find("Button")));
+            var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+            return RunUntilFound<Penguin.View.LivePerformance.Player>();
         }
 
         // Boots Intro -> Title through the device; at the title's first question the user is logged in as the

@@ -1,13 +1,16 @@
-// Stand-in server: /live/fetchLiveList, /live/fetchLiveSupporters, /live/startPermanent and /live/finishPermanent.
+// Stand-in server: /live/fetchLiveList, /live/fetchLiveSupporters, /live/startPermanent, /live/finishPermanent,
+// /live/stop and /live/recover.
 // The live list holds no campaign lives: the master data has no campaign schedule (the permanent lives come from
 // the master data itself); the supporters are the other players, and the stand-in keeps none (the client adds
 // its own "no supporter" choice). Starting a permanent live spends the asked
 // live points (at least the m_live_difficulty.live_point) from user_status (live_point_full_at / live_point_broken,
 // as UserDM.GetLivePoint reads them) and answers a transaction id, the notes and the tap scores; finishing the
 // transaction records the play in user_live_difficulty_permanent_by_id (a clear when hp is left) and gives the
-// difficulty's reward_user_exp. A start without the points or an unknown transaction is answered with error_key.
+// difficulty's reward_user_exp; a stop ends it as a play not cleared (or cancelled); a recovery takes the coins
+// of a live's restored life. A start without the points or an unknown transaction is answered with error_key.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Server
 {
@@ -16,11 +19,20 @@ namespace Server
         /// <summary>Seconds one live point takes to come back (Constant.LivePointRecoverlyAt).</summary>
         private const long LivePointRecoverlyAt = 180L;
 
+        /// <summary>LiveStatus.Cancel: a live given up from its pause (2, NotCleared: at its life's end).</summary>
+        private const long LiveStatusCancel = 3L;
+
+        /// <summary>Constant.SnsCoinPerLiveRecovery: the coins a live's recovery takes.</summary>
+        private const long SnsCoinPerLiveRecovery = 10L;
+
         /// <summary>Milliseconds between two notes of the answered score.</summary>
         private const long NoteInterval = 500L;
 
         /// <summary>Milliseconds before the first note: past the longest time a note takes to come down (2000).</summary>
         private const long LeadIn = 3000L;
+
+        /// <summary>Tracks a button spans (Player.NumCapturersPerButton): a note on a button is on every fourth track.</summary>
+        private const long TracksPerButton = 4L;
 
         public static void Register(ApiHandlers api)
         {
@@ -29,6 +41,8 @@ namespace Server
             api.Handlers["/live/fetchLiveSupporters"] = req => Answer.Ok(new Dictionary<string, object> { { "supporters", new List<object>() } });
             api.Handlers["/live/startPermanent"] = req => Start(api, transactions, req);
             api.Handlers["/live/finishPermanent"] = req => Finish(api, transactions, req);
+            api.Handlers["/live/stop"] = req => Stop(api, transactions, req);
+            api.Handlers["/live/recover"] = req => Recover(api, transactions, req);
         }
 
         private static Answer Start(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
@@ -51,9 +65,9 @@ namespace Server
             for (var i = 0L; i < count; i++)
             {
                 notes.Add(new Dictionary<string, object> {
-                    { "tap_time", LeadIn + i * NoteInterval }, { "track_index", i % tracks }, { "long_duration", 0L },
+                    { "tap_time", LeadIn + i * NoteInterval }, { "track_index", i % tracks * TracksPerButton }, { "long_duration", 0L },
                     { "is_long_head", false }, { "is_long_tail", false }, { "is_synchro", false }, { "is_slide", false },
-                    { "slide_note_icon_type", 0L }, { "skill_note_type", 0L }, { "note_effect", 0L } });
+                    { "slide_note_icon_type", 0L }, { "skill_note_type", 1L }, { "note_effect", 0L } });
             }
             var tapInfo = new Dictionary<string, object>();
             foreach (var key in new[] { "maxperfect", "perfect", "great", "ok", "miss", "score_up_maxperfect", "score_up_perfect",
@@ -122,29 +136,70 @@ namespace Server
 
             var diff = new UserModelDiff(api.User);
             var id = (long)difficulty["id"];
-            var entry = diff.Get(UserModelDiff.LiveDifficultyPermanents, id);
-            var played = entry == null
-                ? new Dictionary<string, object> {
-                    { "live_difficulty_id", id }, { "max_score", 0L }, { "max_combo", 0L }, { "play_count", 0L }, { "clear_count", 0L },
-                    { "cancel_count", 0L }, { "not_cleared_count", 0L }, { "score_achievement", 0L }, { "combo_achievement", 0L },
-                    { "clear_achievement", 0L }, { "is_full_combo", false }, { "is_perfect_combo", false } }
-                : new Dictionary<string, object>(entry);
+            var played = Played(diff, id);
             played["max_score"] = Math.Max((long)played["max_score"], score);
             played["max_combo"] = Math.Max((long)played["max_combo"], combo);
             played["play_count"] = (long)played["play_count"] + 1L;
-            if (cleared)
-            {
-                played["clear_count"] = (long)played["clear_count"] + 1L;
-            }
-            else
-            {
-                played["not_cleared_count"] = (long)played["not_cleared_count"] + 1L;
-            }
+            played[cleared ? "clear_count" : "not_cleared_count"] = (long)played[cleared ? "clear_count" : "not_cleared_count"] + 1L;
             diff.Set(UserModelDiff.LiveDifficultyPermanents, id, played);
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_model", diff.UserModel() },
                 { "reward", new Dictionary<string, object> { { "user_gain_exp", exp }, { "clear_reward_list", new List<object>() } } },
                 { "can_friend_request", false } });
+        }
+
+        /// <summary>The user's record of a permanent difficulty (a copy to change), or a new one.</summary>
+        private static Dictionary<string, object> Played(UserModelDiff diff, long id)
+        {
+            var entry = diff.Get(UserModelDiff.LiveDifficultyPermanents, id);
+            return entry == null
+                ? new Dictionary<string, object> {
+                    { "live_difficulty_id", id }, { "max_score", 0L }, { "max_combo", 0L }, { "play_count", 0L }, { "clear_count", 0L },
+                    { "cancel_count", 0L }, { "not_cleared_count", 0L }, { "score_achievement", 0L }, { "combo_achievement", 0L },
+                    { "clear_achievement", 0L }, { "is_full_combo", false }, { "is_perfect_combo", false } }
+                : new Dictionary<string, object>(entry);
+        }
+
+        /// <summary>A live given up (LiveStatus 2 not cleared, 3 cancelled): the play is counted as such and its transaction ends.</summary>
+        private static Answer Stop(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
+        {
+            var transactionId = JobHandlers.Long(req, "transaction_id");
+            Dictionary<string, object> difficulty;
+            if (!transactions.TryGetValue(transactionId, out difficulty))
+            {
+                return JobHandlers.Error("live_transaction_not_found");
+            }
+            transactions.Remove(transactionId);
+            var diff = new UserModelDiff(api.User);
+            var played = Played(diff, (long)difficulty["id"]);
+            var counted = JobHandlers.Long(req, "live_status") == LiveStatusCancel ? "cancel_count" : "not_cleared_count";
+            played["play_count"] = (long)played["play_count"] + 1L;
+            played[counted] = (long)played[counted] + 1L;
+            diff.Set(UserModelDiff.LiveDifficultyPermanents, (long)difficulty["id"], played);
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
+        }
+
+        /// <summary>The life of a live in play restored for SnsCoinPerLiveRecovery coins, the free ones first.</summary>
+        private static Answer Recover(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
+        {
+            if (!transactions.ContainsKey(JobHandlers.Long(req, "transaction_id")))
+            {
+                return JobHandlers.Error("live_transaction_not_found");
+            }
+            var status = api.User.Status;
+            var keys = new[] { "free_sns_coin", "google_sns_coin", "apple_sns_coin" };
+            if (keys.Sum(key => (long)status[key]) < SnsCoinPerLiveRecovery)
+            {
+                return JobHandlers.Error("sns_coin_shortage");
+            }
+            var left = SnsCoinPerLiveRecovery;
+            foreach (var key in keys)
+            {
+                var spent = Math.Min(left, (long)status[key]);
+                status[key] = (long)status[key] - spent;
+                left -= spent;
+            }
+            return JobHandlers.Unchanged(api);
         }
     }
 }
