@@ -55,12 +55,14 @@ namespace Player
         };
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
-        // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera.
+        // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
+        // a song's difficulties, toggles of their DifficultyToggle's group.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
+            { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
         };
 
         private static Assembly penguin;
@@ -68,6 +70,13 @@ namespace Player
         private static FieldInfo Field(object o, string name)
         {
             return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        private static void InGroup(GameObject toggle)
+        {
+            GameObject holder = toggle.transform.parent.gameObject;
+            Jigbox.Components.ToggleGroup group = holder.GetComponent<Jigbox.Components.ToggleGroup>() ?? holder.AddComponent<Jigbox.Components.ToggleGroup>();
+            group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
         }
 
         private static void Set(object o, params object[] namesAndValues)
