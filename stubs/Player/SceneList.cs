@@ -35,6 +35,17 @@ namespace Player
             { "SandboxDialogTest", "Penguin.Sandbox.DialogTest.EntryPoint" },
             { "SandboxIdolModel", "Penguin.Sandbox.IdolModel.EntryPoint" },
             { "SandboxShop", "Penguin.Sandbox.Shop.EntryPoint" },
+            { "SandboxLoader", "Penguin.Sandbox.Loader.LoaderTest" },
+            { "SandboxMusicList", "Penguin.Sandbox.MusicList.MusicList" },
+            { "SandboxSoundWorkspace", "Penguin.Sandbox.SoundWorkspace.SoundWorkspace" },
+            { "SandboxTrimChan", "Penguin.Sandbox.TrimChan.TrimChan" },
+        };
+
+        // The tools that the game's debug menu opened once the title had logged the user in: the device logs its user
+        // in first (as the title does; a new device starts a user), which brings the master data to the server's version.
+        public static readonly HashSet<string> AfterLogin = new HashSet<string>
+        {
+            "StoryViewer", "SoundManPrepare", "SoundMan", "MotionEventEditor",
         };
 
         // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
@@ -45,6 +56,12 @@ namespace Player
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // the shop's limited items (AssetPath.ShopLimitItemPath) are ShopItem cells
+            { "Shop/ShopLimitItem", "ShopItem" },
+            // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
+            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
+            { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
+            { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path: the Idol

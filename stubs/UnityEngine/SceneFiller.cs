@@ -247,7 +247,7 @@ namespace UnityEngine
                 {
                     Fill(c, child, depth + 1);
                 }
-                LayOut(child, concrete.Assembly, depth);
+                LayOut(child, concrete, depth);
                 made = c;
             }
             if (shared)
@@ -258,9 +258,11 @@ namespace UnityEngine
         }
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
-        private static void LayOut(GameObject holder, Assembly assembly, int depth)
+        private static void LayOut(GameObject holder, Type script, int depth)
         {
-            string[] laid = EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
+            string[] laid = EngineHost.DesignerChildren == null || script.Name != holder.name ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
+            Assembly assembly = script.Assembly;
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -309,7 +311,9 @@ namespace UnityEngine
                         }
                     }
                 }
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth; i++)
+                // a scene's list of its sub-scenes holds those it has, no blank ones
+                bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
+                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
@@ -397,8 +401,8 @@ namespace UnityEngine
             return shared;
         }
 
-        // The concrete subtype of an abstract script type bearing the given name (or, for a variant of a prefab
-        // such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
+        // The concrete subtype of an abstract script type bearing the given name or full name (or, for a variant of a
+        // prefab such as "ShopDialogItemZHS", the longest name it starts with, or the one name starting with it, as
         // "PrePay" holds PrePayPanel), or null.
         internal static Type NamedSubtype(Type type, string name)
         {
@@ -412,7 +416,7 @@ namespace UnityEngine
                 candidates = e.Types.Where(t => t != null).ToArray();
             }
             Type[] kinds = candidates.Where(t => type.IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            Type exact = kinds.FirstOrDefault(t => t.Name == name);
+            Type exact = kinds.FirstOrDefault(t => t.Name == name || t.FullName == name);
             if (exact != null || type.IsInterface)
             {
                 return exact;
