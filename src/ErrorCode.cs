@@ -11,6 +11,7 @@ namespace Penguin.DM.Dbapi
         ErrorRegisterUserExist = 1003,
         ErrorVerifyCodeError = 1004,
         ErrorActiveCodeCodeNotExist = 1005,
+        ErrorLinkThirdPlatformAccountAlreadyLinked = 1006,
         ErrorInvaildRedeemCode = 2001,
         ErrorRedeemCodeHasUsed = 2002,
     }

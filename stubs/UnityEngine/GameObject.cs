@@ -2,6 +2,7 @@
 // active state; its transform is always a RectTransform, so UI code may ask for either.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -132,12 +133,17 @@ namespace UnityEngine
             {
                 // A prefab holds the script it is named after (CommonDialog(Clone) asked for its dialog Base,
                 // ShopItem(Clone) for its ICell), else the kind a field of that type would get (a BaseButton is a
-                // SimpleButton).
-                type = SceneFiller.NamedSubtype(type, this.name.Replace("(Clone)", string.Empty)) ?? SceneFiller.Concrete(type);
+                // SimpleButton; a script its designer named otherwise, after EngineHost.DesignerName).
+                string prefab = this.name.Replace("(Clone)", string.Empty);
+                string designed = EngineHost.DesignerName == null ? null : EngineHost.DesignerName("/" + prefab);
+                type = SceneFiller.NamedSubtype(type, designed ?? prefab) ?? SceneFiller.Concrete(type);
             }
             if (this.placeholder && type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
             {
-                return SceneFiller.AddBlank(this, type);
+                // of the kind its designer gave it, where the Player knows (the present box's list)
+                string designed = EngineHost.DesignerName == null ? null : EngineHost.DesignerName(SceneFiller.PathOf(this.transform) + "/" + type.Name);
+                Type kind = designed == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetTypes().FirstOrDefault(t => t.Name == designed && type.IsAssignableFrom(t))).FirstOrDefault(t => t != null);
+                return SceneFiller.AddBlank(this, kind ?? type);
             }
             return null;
         }
