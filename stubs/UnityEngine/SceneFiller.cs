@@ -84,6 +84,14 @@ namespace UnityEngine
             {
                 if (SerializedFields.IsEngineType(f.DeclaringType))
                 {
+                    if (target is UI.ScrollRect && f.Name == "m_Content" && holder != null && f.GetValue(target) == null)
+                    {
+                        // a scroll view's designer lays its content rect under it
+                        GameObject content = new GameObject("Content");
+                        content.placeholder = true;
+                        content.transform.SetParent(holder.transform, false);
+                        f.SetValue(target, content.GetComponent<RectTransform>());
+                    }
                     continue;
                 }
                 Type ft = f.FieldType;
