@@ -71,6 +71,13 @@ namespace Player
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
         };
 
+        // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
+        // buttons, one a virtual-money product of masterdata/.
+        public static readonly Dictionary<string, int?> DesignerArrayLengths = new Dictionary<string, int?>
+        {
+            { "Penguin.Sandbox.Shop.EntryPoint.purchaseButton", 2 },
+        };
+
         private static Assembly penguin;
 
         private static IEnumerable<string> Thumbnails(string row, int count)
@@ -118,6 +125,7 @@ namespace Player
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
             EngineHost.DesignerName = DesignerName;
             EngineHost.DesignerChildren = DesignerChildrenOf;
+            EngineHost.DesignerArrayLength = field => DesignerArrayLengths.TryGetValue(field, out int? length) ? length : null;
             return penguin.GetType(typeName, false);
         }
     }

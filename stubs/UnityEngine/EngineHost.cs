@@ -23,6 +23,10 @@ namespace UnityEngine
         // of the placeholder's assembly); null or none: nothing laid there.
         public static Func<string, string[]> DesignerChildren;
 
+        // The elements a scene's designer put in a script's array of components, by "Script.FullName.field": that
+        // many of its own; null: the scene's components of that type, filled up with blank ones.
+        public static Func<string, int?> DesignerArrayLength;
+
         // Receives each console line of the engine (logs, warnings, errors, exceptions); default: stdout.
         public static Action<string> LogSink = Console.WriteLine;
 

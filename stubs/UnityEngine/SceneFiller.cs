@@ -84,14 +84,6 @@ namespace UnityEngine
             {
                 if (SerializedFields.IsEngineType(f.DeclaringType))
                 {
-                    if (target is UI.ScrollRect && f.Name == "m_Content" && holder != null && f.GetValue(target) == null)
-                    {
-                        // a scroll view's designer lays its content rect under it
-                        GameObject content = new GameObject("Content");
-                        content.placeholder = true;
-                        content.transform.SetParent(holder.transform, false);
-                        f.SetValue(target, content.GetComponent<RectTransform>());
-                    }
                     continue;
                 }
                 Type ft = f.FieldType;
@@ -317,7 +309,12 @@ namespace UnityEngine
                 }
                 // a scene's list of its sub-scenes holds those it has, no blank ones
                 bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
+                int? designed = EngineHost.DesignerArrayLength == null ? null : EngineHost.DesignerArrayLength(target.GetType().FullName + "." + f.Name);
+                if (designed != null)
+                {
+                    found.Clear();
+                }
+                for (int i = found.Count; i < (designed ?? DesignerLength) && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)

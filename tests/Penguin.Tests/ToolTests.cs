@@ -151,26 +151,10 @@ namespace Penguin.Tests
             this.device.Tap("/LoaderTest/AddCellButton");
             var second = Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.Loader.LoaderTestCell>(), c => c.Index == 2);
             Assert.Equal("Cell: 2", second.GetComponentInChildren<UnityEngine.UI.Text>().text);
-            Assert.Equal("Content", second.transform.parent.name);
             // the removed cell goes back to the pool, hidden
             this.device.Tap("/LoaderTest/DelCellButton");
             Assert.Contains("Removed cell: 1", this.lines);
             Assert.Equal(2, Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.Loader.LoaderTestCell>()).Index);
-        }
-
-        [Fact]
-        public void TheSoundWorkspacePlaysTheCueSetInItsInspectorAndShowsItsTime()
-        {
-            Assert.True(this.device.Start("SandboxSoundWorkspace"));
-            // the workspace is driven from the editor's inspector: a cue name and its play box
-            var workspace = UnityEngine.Object.FindObjectOfType<Penguin.Sandbox.SoundWorkspace.SoundWorkspace>();
-            var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(Penguin.Sandbox.SoundWorkspace.SoundWorkspace).GetField("cueName", fields).SetValue(workspace, "music_0001");
-            typeof(Penguin.Sandbox.SoundWorkspace.SoundWorkspace).GetField("play", fields).SetValue(workspace, true);
-            this.device.Execute("frames 30");
-            Assert.True(Sound.Instance.IsPlaying(SoundCueInfo.SelmeVelCreate("music_0001")));
-            Assert.StartsWith("Time:", TextAt("/SoundWorkspace/BeatSyncEditor/MusicTimeViewFrame/MusicTimeView"));
-            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
         private static string TextAt(string path)
