@@ -26,12 +26,14 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
         private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
         private static Component sceneRoot;
+        private static readonly HashSet<GameObject> laidOut = new HashSet<GameObject>();
         private static readonly List<(object target, FieldInfo field, GameObject holder, int depth)> pendingLists = new List<(object, FieldInfo, GameObject, int)>();
 
         internal static void NewScene()
         {
             sceneObjects = new Dictionary<string, Object>();
             sceneRoot = null;
+            laidOut.Clear();
             pendingLists.Clear();
         }
 
@@ -40,6 +42,7 @@ namespace UnityEngine
             sceneRoot = root;
             root.gameObject.placeholder = true;
             Fill(root, root.gameObject, 0);
+            LayOut(root.gameObject, root.GetType(), 0);
             FillLists();
         }
 
@@ -231,10 +234,12 @@ namespace UnityEngine
             if (concrete == typeof(GameObject))
             {
                 made = child;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else if (typeof(Transform).IsAssignableFrom(concrete))
             {
                 made = child.transform;
+                LayOut(child, PathOf(child.transform), depth);
             }
             else
             {
@@ -253,12 +258,22 @@ namespace UnityEngine
             return made;
         }
 
-        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
+        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren; under the root, asked
+        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas.
         private static void LayOut(GameObject holder, Type script, int depth)
         {
             // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
-            string[] laid = EngineHost.DesignerChildren == null || script.Name != holder.name ? null : EngineHost.DesignerChildren(PathOf(holder.transform));
-            Assembly assembly = script.Assembly;
+            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName : PathOf(holder.transform);
+            if (script.Name == holder.name)
+            {
+                LayOut(holder, path, depth);
+            }
+        }
+
+        // (Under a transform a field names, and in a prefab asset, by its asset path.)
+        internal static void LayOut(GameObject holder, string path, int depth)
+        {
+            string[] laid = path == null || EngineHost.DesignerChildren == null ? null : EngineHost.DesignerChildren(path);
             foreach (string entry in laid ?? new string[0])
             {
                 string[] parts = entry.Split(':');
@@ -275,7 +290,14 @@ namespace UnityEngine
                     }
                     parent = next;
                 }
-                Component c = PlayerLoop.AddComponent(parent.gameObject, assembly.GetType(parts[1], true), true);
+                Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[1], false)).First(t => t != null);
+                if (EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(type))
+                {
+                    parent.gameObject.SetActive(false);
+                    PlayerLoop.AddComponent(parent.gameObject, typeof(Canvas), false);
+                }
+                Component c = PlayerLoop.AddComponent(parent.gameObject, type, true);
+                laidOut.Add(parent.gameObject);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);
@@ -307,14 +329,16 @@ namespace UnityEngine
                         }
                     }
                 }
-                // a scene's list of its sub-scenes holds those it has, no blank ones
+                // a scene's list of its sub-scenes holds those it has, no blank ones; what the designer laid
+                // (EngineHost.DesignerChildren) is the whole array
                 bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
                 int? designed = EngineHost.DesignerArrayLength == null ? null : EngineHost.DesignerArrayLength(target.GetType().FullName + "." + f.Name);
                 if (designed != null)
                 {
                     found.Clear();
                 }
-                for (int i = found.Count; i < (designed ?? DesignerLength) && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
+                bool laid = found.Any(o => o is Component && laidOut.Contains(((Component)o).gameObject));
+                for (int i = found.Count; i < (designed ?? DesignerLength) && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
@@ -351,7 +375,7 @@ namespace UnityEngine
             return part == null ? string.Empty : part.GetInstanceID() + "|";
         }
 
-        private static string PathOf(Transform t)
+        internal static string PathOf(Transform t)
         {
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }

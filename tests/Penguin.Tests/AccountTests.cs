@@ -16,7 +16,9 @@ namespace Penguin.Tests
     /// <summary>
     /// The title's account panels: a returning device opens the title's data recovery (LoginPanel), registers a KC
     /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
-    /// old one refused and the new one logging in.
+    /// old one refused and the new one logging in; where the server asks, an activation code and the identity check. A
+    /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in;
+    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear.
     /// </summary>
     [Collection("Engine")]
     public class AccountTests : IDisposable
@@ -104,11 +106,131 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        [Fact]
+        public void AnInactiveUserEntersTheActivationCodeAndThenPassesTheIdentityCheck()
+        {
+            // the server asks new users for an activation code and KC account users for their identity
+            var login = OpenTheLogin();
+            this.server.Api.User.IsActive = false;
+            this.server.Api.IdentityCheckOpen = true;
+            RegisterByName(login.transform.Find("RegisterBtn"));
+
+            // logged in, the title asks for an activation code: one the server did not give out is refused
+            var active = OpenItem<Penguin.View.Title.Login.ActivePanel>().transform;
+            this.device.Type(PathOf(active.Find("ActiveInputField")), "00000000x");
+            this.device.Tap(PathOf(active.Find("SureBtn")));
+            var refused = OpenMessage(LocaleDM.GetText("lt", "ErrorActiveCodeCodeNotExist"));
+            this.device.Tap(PathOf(refused.Find("YesButton")));
+            this.device.Type(PathOf(active.Find("ActiveInputField")), this.server.Api.ActiveCodes.Single());
+            this.device.Tap(PathOf(active.Find("SureBtn")));
+
+            // then, the KC account's identity not yet checked, for the real name and identity card
+            var identity = OpenItem<Penguin.View.Title.Login.UserValidationPanel>().transform;
+            Assert.True(this.server.Api.User.IsActive);
+            this.device.Type(PathOf(identity.Find("UserNameInputField")), "张三");
+            this.device.Type(PathOf(identity.Find("IdCardInputField")), "11010519491231002X");
+            this.device.Tap(PathOf(identity.Find("SureBtn")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            Assert.True(this.server.Api.User.IdentityChecked);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void RecoveryFromTheNewUserChoiceThroughEachServiceEndsInItsRefusedSignIn()
+        {
+            Assert.True(this.device.Start("Intro"));
+            var choice = OpenItem<UserDataRecoverySelectDialog>();
+            this.device.Tap(PathOf(choice.transform.Find("DataRecoveryButton")));
+            var recovery = OpenItem<SupportDataLinkRecoveryDialogItem>().transform;
+
+            // Twitter Kit, the Rennoto ID SDK and the game service never sign in: each says its sign-in failed
+            foreach (var service in new[] {
+                new KeyValuePair<string, string>("Twitter", TitleDM.GetTwitterLoginFailedMessage(TitleDM.GetTwitterString())),
+                new KeyValuePair<string, string>("RennotoIdButton", TitleDM.GetKlabidLoginFailedMessage(TitleDM.GetRennoToIdString())),
+                new KeyValuePair<string, string>("PlatfromButton", TitleDM.GetPlatformLoginFailedMessage(TitleDM.GetGameCenterString())),
+            })
+            {
+                this.device.Tap(PathOf(recovery.Find(service.Key)));
+                var failed = OpenMessage(service.Value);
+                this.device.Tap(PathOf(failed.Find("YesButton")));
+                RunUntil(() => failed == null);
+            }
+            Assert.Null(this.server.Api.User);
+        }
+
+        [Fact]
+        public void AnAccountBoundFromTheSettingsGetsNoChannelTokenAndTheBindFails()
+        {
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new[] { 1001L }, null);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Settings);
+            Penguin.View.Settings.Settings settings = null;
+            RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
+                && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap(PathOf(settings.transform.Find("AccountButton")));
+            var bind = OpenItem<Penguin.View.Title.Login.BindPanel>();
+            RegisterByName(bind.transform.Find("RegisterBtn"));
+
+            // registered and logged in, the bind sends the channel SDK's token: there is none, and the server refuses it
+            var refused = LocaleDM.GetText("lt", "ErrorLinkThirdPlatformAccountAlreadyLinked");
+            Penguin.View.Title.Login.CommonTips tips = null;
+            RunUntil(() => (tips = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.Login.CommonTips>()) != null
+                && tips.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == refused));
+            Assert.Equal("penguin_fan", this.server.Api.User.KcUserName);
+            Assert.True(bind.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheTitlesContactOpensAndItsCacheClearStartsTheGameAgainAndDownloadsTheDataAgain()
+        {
+            var title = ToTitle();
+            // the title's contact opens the contact choices; closed, the title stays
+            this.device.Tap(PathOf(title.transform.Find("ContactButton")));
+            var contact = OpenItem<Penguin.View.Settings.ContactDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            this.device.Tap(PathOf(contact.transform.Find("CloseButton")));
+            RunUntil(() => contact == null);
+
+            this.device.Tap(PathOf(title.transform.Find("CacheClearButton")));
+            var confirm = OpenMessage(TitleDM.GetCacheClearMessage());
+            this.device.Tap(PathOf(confirm.Find("YesButton")));
+            var cleared = OpenMessage(TitleDM.GetCacheClearedMessage());
+            Assert.Null(LocalStorage.GetString("MASTERDATA_META", null));
+            this.device.Tap(PathOf(cleared.Find("YesButton")));
+
+            // back at the start (Intro) and the title; its start logs in and downloads the master data again
+            RunUntil(() => title == null);
+            var again = RunUntilFound<Title>();
+            RunUntil(() => again.isActiveAndEnabled && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap(PathOf(again.transform.Find("TapToStartButton")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            Assert.NotNull(LocalStorage.GetString("MASTERDATA_META", null));
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>Taps the panel's register button and registers the KC account penguin_fan (password secret-1) by name.</summary>
+        private void RegisterByName(Transform registerButton)
+        {
+            this.device.Tap(PathOf(registerButton));
+            var register = OpenItem<Penguin.View.Title.Login.RegisterPanel>().transform;
+            this.device.Tap(PathOf(register.Find("SelNormal")));
+            var normal = register.Find("AccountReg");
+            this.device.Type(PathOf(normal.Find("UserNameInputField")), "penguin_fan");
+            this.device.Type(PathOf(normal.Find("PasswordInputField")), "secret-1");
+            this.device.Tap(PathOf(normal.Find("RegisterBtn")));
+        }
+
+        /// <summary>The title's data recovery, opened on the title of <see cref="ToTitle"/>: the KC account login.</summary>
+        private Penguin.View.Title.Login.LoginPanel OpenTheLogin(string account = null, string password = null)
+        {
+            var title = ToTitle(account, password);
+            this.device.Tap(PathOf(title.transform.Find("DataRecoveryButton")));
+            return OpenItem<Penguin.View.Title.Login.LoginPanel>();
+        }
+
         /// <summary>
         /// A device that made its user and passed the tutorial before (the user holding the KC account given, if any)
-        /// starts at the title and opens its data recovery: the KC account login.
+        /// starts at the title.
         /// </summary>
-        private Penguin.View.Title.Login.LoginPanel OpenTheLogin(string account = null, string password = null)
+        private Title ToTitle(string account = null, string password = null)
         {
             LoginResponse made = null;
             DMHttpApi.Login(res => made = res);
@@ -127,8 +249,7 @@ namespace Penguin.Tests
             Assert.True(this.device.Start("Intro"));
             var title = RunUntilFound<Title>();
             RunUntil(() => title.isActiveAndEnabled && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            this.device.Tap(PathOf(title.transform.Find("DataRecoveryButton")));
-            return OpenItem<Penguin.View.Title.Login.LoginPanel>();
+            return title;
         }
 
         // The dialog item, once its dialog is fully open.
