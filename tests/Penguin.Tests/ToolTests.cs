@@ -142,6 +142,22 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheShopSandboxPutsTheFetchedProductsOnItsPurchaseButtons()
+        {
+            // a device whose title's download took the asset database
+            var loggedIn = false;
+            Auth.Login(() => loggedIn = true);
+            RunUntil(() => loggedIn);
+            SelmeVel.MasterData.UpdateAssetDb(true)?.Invoke();
+            Assert.True(this.device.Start("SandboxShop"));
+            RunUntil(() => TextAt("/EntryPoint/SnsCoinFrame/SnsCoin") == "所持仮想通貨: 0");
+            this.device.Tap("/EntryPoint/ProductListButton");
+            RunUntil(() => this.lines.Contains("[EntryPoint] 取得したよ"));
+            Assert.Equal("shop.sns_coin_60", TextAt("/EntryPoint/PurchaseButton0"));
+            Assert.Equal("shop.sns_coin_300", TextAt("/EntryPoint/PurchaseButton1"));
+        }
+
+        [Fact]
         public void TheLoaderSandboxPoolsItsLoadedCellPrefabAndSpawnsCellsFromThePool()
         {
             Assert.True(this.device.Start("SandboxLoader"));
