@@ -152,7 +152,8 @@ namespace Penguin.Tests
             Assert.True(this.device.Start("SandboxShop"));
             RunUntil(() => TextAt("/EntryPoint/SnsCoinFrame/SnsCoin") == "所持仮想通貨: 0");
             this.device.Tap("/EntryPoint/ProductListButton");
-            RunUntil(() => this.lines.Contains("[EntryPoint] 取得したよ"));
+            RunUntil(() => this.lines.Exists(l => l.Contains("\"product_list\"")));
+            this.device.Execute("frames 2");
             Assert.Equal("shop.sns_coin_60", TextAt("/EntryPoint/PurchaseButton0"));
             Assert.Equal("shop.sns_coin_300", TextAt("/EntryPoint/PurchaseButton1"));
         }
