@@ -260,33 +260,36 @@ namespace Player
 
         private GameObject FindObject(string path)
         {
-            GameObject go = null;
-            // "PATH[N]": the N-th (from 1) active child named as PATH's last part (a list's copies of one prefab), or of
-            // any name when the part is empty ("LIST/[1]": a name holding '/')
-            int open = path.LastIndexOf('[');
-            int n;
-            int slash = path.LastIndexOf('/');
-            if (open > slash && slash > 0 && path.EndsWith("]", StringComparison.Ordinal)
-                && int.TryParse(path.Substring(open + 1, path.Length - open - 2), out n))
-            {
-                GameObject parent = GameObject.Find(path.Substring(0, slash));
-                string name = path.Substring(slash + 1, open - slash - 1);
-                foreach (Transform child in parent == null ? new Transform[0] : (IEnumerable<Transform>)parent.transform.Cast<Transform>())
-                {
-                    if (child.gameObject.activeInHierarchy && (name.Length == 0 || child.name == name) && --n == 0)
-                    {
-                        go = child.gameObject;
-                        break;
-                    }
-                }
-            }
-            else
-            {
-                go = GameObject.Find(path);
-            }
+            GameObject go = path.Contains("]") ? FindNth(path) : GameObject.Find(path);
             if (go == null)
             {
                 this.output("no active object at " + path);
+            }
+            return go;
+        }
+
+        // A path whose parts may say "NAME[N]": the N-th (from 1) active child so named (a list's copies of one prefab), or
+        // of any name when NAME is empty ("LIST/[1]": a name holding '/').
+        private static GameObject FindNth(string path)
+        {
+            int slash = path.IndexOf('/', 1);
+            GameObject go = GameObject.Find(slash < 0 ? path : path.Substring(0, slash));
+            foreach (string part in slash < 0 ? new string[0] : path.Substring(slash + 1).Split('/'))
+            {
+                int open = part.LastIndexOf('[');
+                int n = 1;
+                bool nth = open >= 0 && part.EndsWith("]", StringComparison.Ordinal) && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n);
+                string name = nth ? part.Substring(0, open) : part;
+                GameObject next = null;
+                foreach (Transform child in go == null ? new Transform[0] : (System.Collections.IEnumerable)go.transform)
+                {
+                    if (child.gameObject.activeInHierarchy && (name.Length == 0 || child.name == name) && --n == 0)
+                    {
+                        next = child.gameObject;
+                        break;
+                    }
+                }
+                go = next;
             }
             return go;
         }

@@ -55,8 +55,11 @@ namespace Player
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
+            { "SideStoryEpisode/ListView/ItemPrefab", "SideStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // a prefab file named unlike its script (AssetPath.StillThumbnailPath)
+            { "Prefabs/2DGUI/Idol/Still", "StillThumbnail" },
             // the medal exchange's confirm dialog item (AssetPath.MedalExchangeConfirmDialogItemPath) holds CardConsumeConfirmDialogItem
             { "MedalExchangeConfirmDialogItem", "CardConsumeConfirmDialogItem" },
             // the present box's list view: a FixedAreaListViewVertical (the kind of component a blank object is asked for)
@@ -76,7 +79,8 @@ namespace Player
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
         // by its asset path; under a scene's root, by its type): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
-        // thumbnails (as many as masterdata/ has).
+        // thumbnails (as many as masterdata/ has), as StorySelect's SideStoryIdol does; its Live2D image fades by a transition
+        // of its own (EntryPoint.SuitChangeCoroutine); HeartLink holds a cell for each of the other idols.
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
@@ -89,6 +93,9 @@ namespace Player
             // and its row of the three medals (MedalType)
             { "Penguin.View.Card.EntryPoint", new[] { "MedalExchange:Penguin.View.Card.MedalExchange" }
                 .Concat(Enumerable.Range(0, 3).Select(i => "MedalExchange/MedalItems" + i + ":Penguin.View.Card.MedalExchangeItem")).ToArray() },
+            { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
+            { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
@@ -109,7 +116,8 @@ namespace Player
         {
             foreach (KeyValuePair<string, string[]> entry in DesignerChildren)
             {
-                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal))
+                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent, a root by its type
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key))
                 {
                     return entry.Value;
                 }

@@ -259,15 +259,15 @@ namespace UnityEngine
         }
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren; under the root, asked
-        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas.
+        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas;
+        // an entry without a path is a script the designer put on the placeholder itself.
         private static void LayOut(GameObject holder, Type script, int depth)
         {
-            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
-            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName : PathOf(holder.transform);
-            if (script.Name == holder.name)
-            {
-                LayOut(holder, path, depth);
-            }
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown);
+            // another placeholder is asked for by its path after a '/' (the Player names it with its parent)
+            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName
+                : (script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform);
+            LayOut(holder, path, depth);
         }
 
         // (Under a transform a field names, and in a prefab asset, by its asset path.)
@@ -278,7 +278,7 @@ namespace UnityEngine
             {
                 string[] parts = entry.Split(':');
                 Transform parent = holder.transform;
-                foreach (string name in parts[0].Split('/'))
+                foreach (string name in parts[0].Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Transform next = parent.Find(name);
                     if (next == null)
