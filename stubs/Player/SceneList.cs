@@ -109,6 +109,13 @@ namespace Player
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
         };
 
+        // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
+        // buttons, one a virtual-money product of masterdata/.
+        public static readonly Dictionary<string, int?> DesignerArrayLengths = new Dictionary<string, int?>
+        {
+            { "Penguin.Sandbox.Shop.EntryPoint.purchaseButton", 2 },
+        };
+
         private static Assembly penguin;
 
         private static FieldInfo Field(object o, string name)
@@ -187,6 +194,7 @@ namespace Player
             EngineHost.DesignerName = DesignerName;
             EngineHost.DesignerChildren = DesignerChildrenOf;
             EngineHost.DesignerValues = ApplyDesignerValues;
+            EngineHost.DesignerArrayLength = field => DesignerArrayLengths.TryGetValue(field, out int? length) ? length : null;
             return penguin.GetType(typeName, false);
         }
     }

@@ -336,8 +336,13 @@ namespace UnityEngine
                 // a scene's list of its sub-scenes holds those it has, no blank ones; what the designer laid
                 // (EngineHost.DesignerChildren) is the whole array
                 bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
+                int? designed = EngineHost.DesignerArrayLength == null ? null : EngineHost.DesignerArrayLength(target.GetType().FullName + "." + f.Name);
+                if (designed != null)
+                {
+                    found.Clear();
+                }
                 bool laid = found.Any(o => o is Component && laidOut.Contains(((Component)o).gameObject));
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
+                for (int i = found.Count; i < (designed ?? DesignerLength) && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)
