@@ -1,5 +1,6 @@
 // The host's part: plays the device. It points the client at the stand-in server, loads the first scene and
-// answers the commands of a person or a script, one a line (frames N, tree, tap PATH, type PATH TEXT, back, quit).
+// answers the commands of a person or a script, one a line (frames N, tree, tap PATH, touch X Y, touch lane N,
+// type PATH TEXT, back, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -160,6 +161,9 @@ namespace Player
                     case "tap":
                         this.Tap(parts.Length > 1 ? trimmed.Substring(4).Trim() : string.Empty);
                         break;
+                    case "touch":
+                        this.Touch(parts.Length > 1 ? trimmed.Substring(5).Trim() : string.Empty);
+                        break;
                     case "type":
                         this.Type(parts.Length > 1 ? parts[1] : string.Empty, parts.Length > 2 ? parts[2] : string.Empty);
                         break;
@@ -171,7 +175,7 @@ namespace Player
                         this.Quit = true;
                         break;
                     default:
-                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, type PATH TEXT, back, quit)");
+                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, touch X Y, touch lane N, type PATH TEXT, back, quit)");
                         break;
                 }
             }
@@ -260,33 +264,36 @@ namespace Player
 
         private GameObject FindObject(string path)
         {
-            GameObject go = null;
-            // "PATH[N]": the N-th (from 1) active child named as PATH's last part (a list's copies of one prefab), or of
-            // any name when the part is empty ("LIST/[1]": a name holding '/')
-            int open = path.LastIndexOf('[');
-            int n;
-            int slash = path.LastIndexOf('/');
-            if (open > slash && slash > 0 && path.EndsWith("]", StringComparison.Ordinal)
-                && int.TryParse(path.Substring(open + 1, path.Length - open - 2), out n))
-            {
-                GameObject parent = GameObject.Find(path.Substring(0, slash));
-                string name = path.Substring(slash + 1, open - slash - 1);
-                foreach (Transform child in parent == null ? new Transform[0] : (IEnumerable<Transform>)parent.transform.Cast<Transform>())
-                {
-                    if (child.gameObject.activeInHierarchy && (name.Length == 0 || child.name == name) && --n == 0)
-                    {
-                        go = child.gameObject;
-                        break;
-                    }
-                }
-            }
-            else
-            {
-                go = GameObject.Find(path);
-            }
+            GameObject go = path.Contains("]") ? FindNth(path) : GameObject.Find(path);
             if (go == null)
             {
                 this.output("no active object at " + path);
+            }
+            return go;
+        }
+
+        // A path whose parts may say "NAME[N]": the N-th (from 1) active child so named (a list's copies of one prefab), or
+        // of any name when NAME is empty ("LIST/[1]": a name holding '/').
+        private static GameObject FindNth(string path)
+        {
+            int slash = path.IndexOf('/', 1);
+            GameObject go = GameObject.Find(slash < 0 ? path : path.Substring(0, slash));
+            foreach (string part in slash < 0 ? new string[0] : path.Substring(slash + 1).Split('/'))
+            {
+                int open = part.LastIndexOf('[');
+                int n = 1;
+                bool nth = open >= 0 && part.EndsWith("]", StringComparison.Ordinal) && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n);
+                string name = nth ? part.Substring(0, open) : part;
+                GameObject next = null;
+                foreach (Transform child in go == null ? new Transform[0] : (System.Collections.IEnumerable)go.transform)
+                {
+                    if (child.gameObject.activeInHierarchy && (name.Length == 0 || child.name == name) && --n == 0)
+                    {
+                        next = child.gameObject;
+                        break;
+                    }
+                }
+                go = next;
             }
             return go;
         }
@@ -320,6 +327,41 @@ namespace Player
             {
                 Call(() => h.OnPointerClick(data));
             }
+            this.RunFrame();
+        }
+
+        // A finger on the screen, as the live reads it (Input's touches through NativeInput): at the screen point
+        // "X Y", or at "lane N", the live's note capturer of track N; down during the next frame, lifted the one after.
+        public void Touch(string where)
+        {
+            string[] words = where.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            float x, y;
+            int lane;
+            Vector2 point;
+            if (words.Length == 2 && words[0] == "lane" && int.TryParse(words[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out lane))
+            {
+                Penguin.View.LivePerformance.NoteCapturer capturer = Array.Find(
+                    UnityEngine.Object.FindObjectsOfType<Penguin.View.LivePerformance.NoteCapturer>(), c => c.TrackIndex == lane);
+                if (capturer == null)
+                {
+                    this.output("no lane " + lane + " in the live");
+                    return;
+                }
+                point = capturer.ScreenPoint;
+            }
+            else if (words.Length == 2 && float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                point = new Vector2(x, y);
+            }
+            else
+            {
+                this.output("usage: touch X Y | touch lane N");
+                return;
+            }
+            EngineHost.Touch(point, TouchPhase.Began);
+            this.RunFrame();
+            EngineHost.Touch(point, TouchPhase.Ended);
             this.RunFrame();
         }
 

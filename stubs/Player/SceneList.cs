@@ -55,8 +55,11 @@ namespace Player
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
+            { "SideStoryEpisode/ListView/ItemPrefab", "SideStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // a prefab file named unlike its script (AssetPath.StillThumbnailPath)
+            { "Prefabs/2DGUI/Idol/Still", "StillThumbnail" },
             // the medal exchange's confirm dialog item (AssetPath.MedalExchangeConfirmDialogItemPath) holds CardConsumeConfirmDialogItem
             { "MedalExchangeConfirmDialogItem", "CardConsumeConfirmDialogItem" },
             // the present box's list view: a FixedAreaListViewVertical (the kind of component a blank object is asked for)
@@ -76,7 +79,8 @@ namespace Player
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
         // by its asset path; under a scene's root, by its type): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
-        // thumbnails (as many as masterdata/ has).
+        // thumbnails (as many as masterdata/ has), as StorySelect's SideStoryIdol does; its Live2D image fades by a transition
+        // of its own (EntryPoint.SuitChangeCoroutine); HeartLink holds a cell for each of the other idols.
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
@@ -89,9 +93,59 @@ namespace Player
             // and its row of the three medals (MedalType)
             { "Penguin.View.Card.EntryPoint", new[] { "MedalExchange:Penguin.View.Card.MedalExchange" }
                 .Concat(Enumerable.Range(0, 3).Select(i => "MedalExchange/MedalItems" + i + ":Penguin.View.Card.MedalExchangeItem")).ToArray() },
+            { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
+            { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
+        };
+
+        // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
+        // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
+        // a song's difficulties, toggles of their DifficultyToggle's group.
+        public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
+        {
+            { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
+                "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
+            { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
+            { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
+        };
+
+        // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
+        // buttons, one a virtual-money product of masterdata/.
+        public static readonly Dictionary<string, int?> DesignerArrayLengths = new Dictionary<string, int?>
+        {
+            { "Penguin.Sandbox.Shop.EntryPoint.purchaseButton", 2 },
         };
 
         private static Assembly penguin;
+
+        private static FieldInfo Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        private static void InGroup(GameObject toggle)
+        {
+            GameObject holder = toggle.transform.parent.gameObject;
+            Jigbox.Components.ToggleGroup group = holder.GetComponent<Jigbox.Components.ToggleGroup>() ?? holder.AddComponent<Jigbox.Components.ToggleGroup>();
+            group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
+        }
+
+        private static void Set(object o, params object[] namesAndValues)
+        {
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+            {
+                Field(o, (string)namesAndValues[i]).SetValue(o, namesAndValues[i + 1]);
+            }
+        }
+
+        private static void ApplyDesignerValues(object o)
+        {
+            Action<object> set;
+            if (DesignerValues.TryGetValue(o.GetType().FullName, out set))
+            {
+                set(o);
+            }
+        }
 
         private static IEnumerable<string> Thumbnails(string row, int count)
         {
@@ -102,7 +156,8 @@ namespace Player
         {
             foreach (KeyValuePair<string, string[]> entry in DesignerChildren)
             {
-                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal))
+                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent, a root by its type
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key))
                 {
                     return entry.Value;
                 }
@@ -138,6 +193,8 @@ namespace Player
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
             EngineHost.DesignerName = DesignerName;
             EngineHost.DesignerChildren = DesignerChildrenOf;
+            EngineHost.DesignerValues = ApplyDesignerValues;
+            EngineHost.DesignerArrayLength = field => DesignerArrayLengths.TryGetValue(field, out int? length) ? length : null;
             return penguin.GetType(typeName, false);
         }
     }

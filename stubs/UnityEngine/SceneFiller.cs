@@ -154,6 +154,10 @@ namespace UnityEngine
                     Fill(current, holder, depth + 1);
                 }
             }
+            if (EngineHost.DesignerValues != null)
+            {
+                EngineHost.DesignerValues(target);
+            }
         }
 
         private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth, bool own = false)
@@ -259,15 +263,15 @@ namespace UnityEngine
         }
 
         // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren; under the root, asked
-        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas.
+        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas;
+        // an entry without a path is a script the designer put on the placeholder itself.
         private static void LayOut(GameObject holder, Type script, int depth)
         {
-            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
-            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName : PathOf(holder.transform);
-            if (script.Name == holder.name)
-            {
-                LayOut(holder, path, depth);
-            }
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown);
+            // another placeholder is asked for by its path after a '/' (the Player names it with its parent)
+            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName
+                : (script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform);
+            LayOut(holder, path, depth);
         }
 
         // (Under a transform a field names, and in a prefab asset, by its asset path.)
@@ -278,7 +282,7 @@ namespace UnityEngine
             {
                 string[] parts = entry.Split(':');
                 Transform parent = holder.transform;
-                foreach (string name in parts[0].Split('/'))
+                foreach (string name in parts[0].Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Transform next = parent.Find(name);
                     if (next == null)
@@ -332,8 +336,13 @@ namespace UnityEngine
                 // a scene's list of its sub-scenes holds those it has, no blank ones; what the designer laid
                 // (EngineHost.DesignerChildren) is the whole array
                 bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
+                int? designed = EngineHost.DesignerArrayLength == null ? null : EngineHost.DesignerArrayLength(target.GetType().FullName + "." + f.Name);
+                if (designed != null)
+                {
+                    found.Clear();
+                }
                 bool laid = found.Any(o => o is Component && laidOut.Contains(((Component)o).gameObject));
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
+                for (int i = found.Count; i < (designed ?? DesignerLength) && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)

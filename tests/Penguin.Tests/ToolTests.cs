@@ -141,6 +141,39 @@ namespace Penguin.Tests
             Assert.All(cells, c => Assert.Equal("楽曲名カタカナ", c.GetComponentInChildren<UnityEngine.UI.Text>().text));
         }
 
+        [Fact]
+        public void TheShopSandboxPutsTheFetchedProductsOnItsPurchaseButtons()
+        {
+            // a device whose title's download took the asset database
+            var loggedIn = false;
+            Auth.Login(() => loggedIn = true);
+            RunUntil(() => loggedIn);
+            SelmeVel.MasterData.UpdateAssetDb(true)?.Invoke();
+            Assert.True(this.device.Start("SandboxShop"));
+            RunUntil(() => TextAt("/EntryPoint/SnsCoinFrame/SnsCoin") == "所持仮想通貨: 0");
+            this.device.Tap("/EntryPoint/ProductListButton");
+            RunUntil(() => this.lines.Exists(l => l.Contains("\"product_list\"")));
+            this.device.Execute("frames 2");
+            Assert.Equal("shop.sns_coin_60", TextAt("/EntryPoint/PurchaseButton0"));
+            Assert.Equal("shop.sns_coin_300", TextAt("/EntryPoint/PurchaseButton1"));
+        }
+
+        [Fact]
+        public void TheLoaderSandboxPoolsItsLoadedCellPrefabAndSpawnsCellsFromThePool()
+        {
+            Assert.True(this.device.Start("SandboxLoader"));
+            RunUntil(() => this.lines.Contains("--All assets loaded--"));
+            this.device.Tap("/LoaderTest/AddPoolButton");
+            this.device.Tap("/LoaderTest/AddCellButton");
+            this.device.Tap("/LoaderTest/AddCellButton");
+            var second = Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.Loader.LoaderTestCell>(), c => c.Index == 2);
+            Assert.Equal("Cell: 2", second.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            // the removed cell goes back to the pool, hidden
+            this.device.Tap("/LoaderTest/DelCellButton");
+            Assert.Contains("Removed cell: 1", this.lines);
+            Assert.Equal(2, Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.Loader.LoaderTestCell>()).Index);
+        }
+
         private static string TextAt(string path)
         {
             return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
