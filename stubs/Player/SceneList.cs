@@ -69,6 +69,8 @@ namespace Player
             { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
             { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
+            // the notice list's cells
+            { "NoticeDialogItem(Clone)/ScrollRect/ItemPrefab", "NoticeDialogItemContent" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,

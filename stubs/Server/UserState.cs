@@ -52,6 +52,9 @@ namespace Server
 
         public long LoginBonusGivenOn { get; set; } = -1;
 
+        /// <summary>When the user last fetched the notice list (0: never); later notices are unread.</summary>
+        public long NoticesFetchedAt { get; set; }
+
         /// <summary>The user's histories, newest last: history_type (HistoryType), created_at, and detail (the shop's and
         /// other general kinds), card_master_id and reason (CardConsumed), or name and amount (VirtualMoneyConsumed).</summary>
         public List<Dictionary<string, object>> Histories { get; private set; } = new List<Dictionary<string, object>>();

@@ -100,6 +100,27 @@ namespace Penguin.Tests
             Assert.Equal(new[] { "Home", "StorySelect" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
         }
 
+        [Fact]
+        public void TheNoticesListShowsTheUnreadNoticeAndOpensItsDetail()
+        {
+            BootToHome();
+            var subMenu = UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>();
+            Assert.Equal("1", subMenu.GetComponentsInChildren<Penguin.Extends.LocalizedText>(true).First(t => t.name == "UnreadCount").text);
+            this.device.Tap(PathOf(subMenu.transform.Find("NoticeButton")));
+            Penguin.View.Notice.NoticeDialogItemContent cell = null;
+            RunUntil(() => (cell = UnityEngine.Object.FindObjectOfType<Penguin.View.Notice.NoticeDialogItemContent>()) != null);
+            Assert.Equal("Welcome", cell.transform.Find("TitleText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d$", cell.transform.Find("DateText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal(0, NoticeHandlers.Unread(this.server.Api.User, 1));
+            RunUntil(() => cell.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(cell.transform.Find("ContentButton")));
+            Penguin.View.Notice.NoticeDetailDialogItem detail = null;
+            RunUntil(() => (detail = UnityEngine.Object.FindObjectOfType<Penguin.View.Notice.NoticeDetailDialogItem>()) != null);
+            this.device.Execute("frames 30");
+            Assert.Equal("Welcome", detail.transform.Find("TitleText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,
         // logs in there and is sent Home.
         private Penguin.View.Home.EntryPoint BootToHome()

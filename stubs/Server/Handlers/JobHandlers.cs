@@ -22,6 +22,7 @@ namespace Server
             TitleHandlers.Register(api);
             LiveHandlers.Register(api);
             HomeHandlers.Register(api);
+            NoticeHandlers.Register(api);
             IdolHandlers.Register(api);
             SettingsHandlers.Register(api);
             DebugHandlers.Register(api);
