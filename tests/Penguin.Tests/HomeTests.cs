@@ -92,12 +92,19 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void TheGlobalMenusStoryButtonLeavesHomeForTheStories()
+        public void EachGlobalMenuButtonMovesToItsSceneAndTheHomeButtonBack()
         {
             BootToHome();
-            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Menu.GlobalMenu>().transform.Find("StoryButton")));
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.StorySelect.EntryPoint>() != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            Assert.Equal(new[] { "Home", "StorySelect" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
+            foreach (var button in new[] { "StoryButton:StorySelect", "LiveButton:LivePrepare", "GachaButton:GachaTicket", "CardButton:Card", "IdolButton:Idol", "SettingsButton:Settings" })
+            {
+                this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Menu.GlobalMenu>().transform.Find(button.Split(':')[0])));
+                RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition
+                    && Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName).SequenceEqual(new[] { "Home", button.Split(':')[1] }));
+                this.device.Execute("back");
+                RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition
+                    && Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName).SequenceEqual(new[] { "Home" }));
+            }
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
         [Fact]
