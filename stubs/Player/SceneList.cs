@@ -48,14 +48,20 @@ namespace Player
             "StoryViewer", "SoundManPrepare", "SoundMan", "MotionEventEditor",
         };
 
-        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab holds, by the
-        // end of the prefab's path in its scene (or the kind of a component asked for, by its object's path and type).
+        // What the scenes' designers chose and the code cannot tell: the script a list's cell prefab (or a dialog's
+        // prefab, by its name) holds, by the end of the prefab's path in its scene (or the kind of a component asked for,
+        // by its object's path and type).
         public static readonly Dictionary<string, string> DesignerNames = new Dictionary<string, string>
         {
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
+            { "SideStoryEpisode/ListView/ItemPrefab", "SideStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
+            // a prefab file named unlike its script (AssetPath.StillThumbnailPath)
+            { "Prefabs/2DGUI/Idol/Still", "StillThumbnail" },
+            // the medal exchange's confirm dialog item (AssetPath.MedalExchangeConfirmDialogItemPath) holds CardConsumeConfirmDialogItem
+            { "MedalExchangeConfirmDialogItem", "CardConsumeConfirmDialogItem" },
             // the present box's list view: a FixedAreaListViewVertical (the kind of component a blank object is asked for)
             { "PresentBoxDialogItem(Clone)/ScrollList/ListViewVertical", "FixedAreaListViewVertical" },
             { "PresentBoxDialogItem(Clone)/ScrollList/ItemPrefab", "PresentItem" },
@@ -74,8 +80,9 @@ namespace Player
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
-        // by its asset path): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
-        // thumbnails (as many as masterdata/ has).
+        // by its asset path; under a scene's root, by its type): the Idol scene's IdolSelect holds one row a group (IdolGroup) of the group's idols'
+        // thumbnails (as many as masterdata/ has), as StorySelect's SideStoryIdol does; its Live2D image fades by a transition
+        // of its own (EntryPoint.SuitChangeCoroutine); HeartLink holds a cell for each of the other idols.
         public static readonly Dictionary<string, string[]> DesignerChildren = new Dictionary<string, string[]>
         {
             { "IdolSelect", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
@@ -84,9 +91,56 @@ namespace Player
             // Home's touch effects (Live2DTouchEffect): particles; the love-up effect's last one is for the vertical screen
             { "Home/Prefabs/04210100", new[] { "Hearts:UnityEngine.ParticleSystem", "VerticalHearts:UnityEngine.ParticleSystem" } },
             { "Home/Prefabs/04210200", new[] { "Sparkles:UnityEngine.ParticleSystem" } },
+            // the Card scene's medal exchange, a sub-scene that no field of its root names
+            // and its row of the three medals (MedalType)
+            { "Penguin.View.Card.EntryPoint", new[] { "MedalExchange:Penguin.View.Card.MedalExchange" }
+                .Concat(Enumerable.Range(0, 3).Select(i => "MedalExchange/MedalItems" + i + ":Penguin.View.Card.MedalExchangeItem")).ToArray() },
+            { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
+            { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
+            { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
+        };
+
+        // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
+        // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
+        // a song's difficulties, toggles of their DifficultyToggle's group.
+        public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
+        {
+            { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
+                "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
+            { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
+            { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
         };
 
         private static Assembly penguin;
+
+        private static FieldInfo Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        private static void InGroup(GameObject toggle)
+        {
+            GameObject holder = toggle.transform.parent.gameObject;
+            Jigbox.Components.ToggleGroup group = holder.GetComponent<Jigbox.Components.ToggleGroup>() ?? holder.AddComponent<Jigbox.Components.ToggleGroup>();
+            group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
+        }
+
+        private static void Set(object o, params object[] namesAndValues)
+        {
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+            {
+                Field(o, (string)namesAndValues[i]).SetValue(o, namesAndValues[i + 1]);
+            }
+        }
+
+        private static void ApplyDesignerValues(object o)
+        {
+            Action<object> set;
+            if (DesignerValues.TryGetValue(o.GetType().FullName, out set))
+            {
+                set(o);
+            }
+        }
 
         private static IEnumerable<string> Thumbnails(string row, int count)
         {
@@ -97,7 +151,8 @@ namespace Player
         {
             foreach (KeyValuePair<string, string[]> entry in DesignerChildren)
             {
-                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal))
+                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent, a root by its type
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key))
                 {
                     return entry.Value;
                 }
@@ -133,6 +188,7 @@ namespace Player
             EngineHost.InactiveInScene = penguin.GetType("Penguin.View.SubSceneBase", false);
             EngineHost.DesignerName = DesignerName;
             EngineHost.DesignerChildren = DesignerChildrenOf;
+            EngineHost.DesignerValues = ApplyDesignerValues;
             return penguin.GetType(typeName, false);
         }
     }

@@ -26,12 +26,14 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Type> concreteTypes = new Dictionary<Type, Type>();
         private static Dictionary<string, Object> sceneObjects = new Dictionary<string, Object>();
         private static Component sceneRoot;
+        private static readonly HashSet<GameObject> laidOut = new HashSet<GameObject>();
         private static readonly List<(object target, FieldInfo field, GameObject holder, int depth)> pendingLists = new List<(object, FieldInfo, GameObject, int)>();
 
         internal static void NewScene()
         {
             sceneObjects = new Dictionary<string, Object>();
             sceneRoot = null;
+            laidOut.Clear();
             pendingLists.Clear();
         }
 
@@ -40,6 +42,7 @@ namespace UnityEngine
             sceneRoot = root;
             root.gameObject.placeholder = true;
             Fill(root, root.gameObject, 0);
+            LayOut(root.gameObject, root.GetType(), 0);
             FillLists();
         }
 
@@ -151,6 +154,10 @@ namespace UnityEngine
                     Fill(current, holder, depth + 1);
                 }
             }
+            if (EngineHost.DesignerValues != null)
+            {
+                EngineHost.DesignerValues(target);
+            }
         }
 
         private static Object MakeReference(Type type, string fieldName, GameObject holder, int depth, bool own = false)
@@ -255,14 +262,16 @@ namespace UnityEngine
             return made;
         }
 
-        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren), each filled.
+        // The objects the scene's designer laid under a placeholder (EngineHost.DesignerChildren; under the root, asked
+        // by the root's type, e.g. "/Penguin.View.Card.EntryPoint"), each filled; a sub-scene saved inactive on its canvas;
+        // an entry without a path is a script the designer put on the placeholder itself.
         private static void LayOut(GameObject holder, Type script, int depth)
         {
-            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown)
-            if (script.Name == holder.name)
-            {
-                LayOut(holder, PathOf(holder.transform), depth);
-            }
+            // under the part whose script it is named after (the Idol scene's IdolSelect, not another scene's dropdown);
+            // another placeholder is asked for by its path after a '/' (the Player names it with its parent)
+            string path = sceneRoot != null && holder == sceneRoot.gameObject ? "/" + script.FullName
+                : (script.Name == holder.name ? string.Empty : "/") + PathOf(holder.transform);
+            LayOut(holder, path, depth);
         }
 
         // (Under a transform a field names, and in a prefab asset, by its asset path.)
@@ -273,7 +282,7 @@ namespace UnityEngine
             {
                 string[] parts = entry.Split(':');
                 Transform parent = holder.transform;
-                foreach (string name in parts[0].Split('/'))
+                foreach (string name in parts[0].Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Transform next = parent.Find(name);
                     if (next == null)
@@ -286,7 +295,13 @@ namespace UnityEngine
                     parent = next;
                 }
                 Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[1], false)).First(t => t != null);
+                if (EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(type))
+                {
+                    parent.gameObject.SetActive(false);
+                    PlayerLoop.AddComponent(parent.gameObject, typeof(Canvas), false);
+                }
                 Component c = PlayerLoop.AddComponent(parent.gameObject, type, true);
+                laidOut.Add(parent.gameObject);
                 if (depth + 1 < MaxDepth)
                 {
                     Fill(c, parent.gameObject, depth + 1);
@@ -318,9 +333,11 @@ namespace UnityEngine
                         }
                     }
                 }
-                // a scene's list of its sub-scenes holds those it has, no blank ones
+                // a scene's list of its sub-scenes holds those it has, no blank ones; what the designer laid
+                // (EngineHost.DesignerChildren) is the whole array
                 bool subScenes = EngineHost.InactiveInScene != null && EngineHost.InactiveInScene.IsAssignableFrom(element);
-                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes; i++)
+                bool laid = found.Any(o => o is Component && laidOut.Contains(((Component)o).gameObject));
+                for (int i = found.Count; i < DesignerLength && holder != null && depth + 1 < MaxDepth && !subScenes && !laid; i++)
                 {
                     Object blank = MakeReference(element, f.Name + i, holder, depth, true);
                     if (blank == null)

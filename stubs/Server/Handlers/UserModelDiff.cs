@@ -10,10 +10,14 @@ namespace Server
         public const string Cards = "user_card_by_id";
         public const string CardUniques = "user_card_unique_by_card_id";
         public const string ContentUnlockItems = "user_content_unlock_item_by_id";
+        public const string Medals = "user_medal_by_type";
         public const string CardExpItems = "user_card_exp_item_by_id";
         public const string Decks = "user_deck_by_id";
         public const string Idols = "user_idol_by_idol_id";
         public const string StoryMainParts = "user_story_main_part_by_id";
+        public const string StorySides = "user_story_side_by_id";
+        public const string Friendships = "user_idol_friendship_by_id";
+        public const string BackgroundImages = "user_background_image_by_id";
         public const string LiveDifficultyPermanents = "user_live_difficulty_permanent_by_id";
 
         private readonly UserState user;
