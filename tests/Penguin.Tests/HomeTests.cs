@@ -92,7 +92,7 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void EachGlobalMenuButtonMovesToItsSceneAndTheHomeButtonBack()
+        public void EachGlobalMenuButtonMovesToItsSceneAndTheBackKeyReturnsHome()
         {
             BootToHome();
             foreach (var button in new[] { "StoryButton:StorySelect", "LiveButton:LivePrepare", "GachaButton:GachaTicket", "CardButton:Card", "IdolButton:Idol", "SettingsButton:Settings" })
