@@ -92,12 +92,40 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void TheGlobalMenusStoryButtonLeavesHomeForTheStories()
+        public void EachGlobalMenuButtonMovesToItsSceneAndTheBackKeyReturnsHome()
         {
             BootToHome();
-            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Menu.GlobalMenu>().transform.Find("StoryButton")));
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.StorySelect.EntryPoint>() != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            Assert.Equal(new[] { "Home", "StorySelect" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
+            foreach (var button in new[] { "StoryButton:StorySelect", "LiveButton:LivePrepare", "GachaButton:GachaTicket", "CardButton:Card", "IdolButton:Idol", "SettingsButton:Settings" })
+            {
+                this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Menu.GlobalMenu>().transform.Find(button.Split(':')[0])));
+                RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition
+                    && Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName).SequenceEqual(new[] { "Home", button.Split(':')[1] }));
+                this.device.Execute("back");
+                RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition
+                    && Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName).SequenceEqual(new[] { "Home" }));
+            }
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void TheNoticesListShowsTheUnreadNoticeAndOpensItsDetail()
+        {
+            BootToHome();
+            var subMenu = UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>();
+            Assert.Equal("1", subMenu.GetComponentsInChildren<Penguin.Extends.LocalizedText>(true).First(t => t.name == "UnreadCount").text);
+            this.device.Tap(PathOf(subMenu.transform.Find("NoticeButton")));
+            Penguin.View.Notice.NoticeDialogItemContent cell = null;
+            RunUntil(() => (cell = UnityEngine.Object.FindObjectOfType<Penguin.View.Notice.NoticeDialogItemContent>()) != null);
+            Assert.Equal("Welcome", cell.transform.Find("TitleText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d$", cell.transform.Find("DateText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal(0, NoticeHandlers.Unread(this.server.Api.User, 1));
+            RunUntil(() => cell.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(cell.transform.Find("ContentButton")));
+            Penguin.View.Notice.NoticeDetailDialogItem detail = null;
+            RunUntil(() => (detail = UnityEngine.Object.FindObjectOfType<Penguin.View.Notice.NoticeDetailDialogItem>()) != null);
+            this.device.Execute("frames 30");
+            Assert.Equal("Welcome", detail.transform.Find("TitleText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,
