@@ -7,6 +7,7 @@ using SelmeVel;
 using Server;
 using UnityEngine;
 using Xunit;
+using static Penguin.Tests.PastTheTutorial;
 
 namespace Penguin.Tests
 {
@@ -75,11 +76,6 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(dialog.transform.Find("NoButton")));
             RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>() == null && !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
             Assert.Equal(new[] { Penguin.View.Common.Dialog.CommonDialog.ButtonType.No }, results);
-        }
-
-        private static string PathOf(Transform t)
-        {
-            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
         }
 
         private void LoadAndReach(Penguin.SceneInfo scene, Func<UnityEngine.Object> entryPoint)

@@ -11,6 +11,7 @@ using SelmeVel.Structure;
 using Server;
 using UnityEngine;
 using Xunit;
+using static Penguin.Tests.PastTheTutorial;
 
 namespace Penguin.Tests
 {
@@ -198,11 +199,6 @@ namespace Penguin.Tests
                 System.Threading.Thread.Sleep(2);
             }
             Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
-        }
-
-        private static string PathOf(Transform t)
-        {
-            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
         }
     }
 }

@@ -10,6 +10,7 @@ using SelmeVel.Structure;
 using Server;
 using UnityEngine;
 using Xunit;
+using static Penguin.Tests.PastTheTutorial;
 
 namespace Penguin.Tests
 {
@@ -171,11 +172,6 @@ namespace Penguin.Tests
                 System.Threading.Thread.Sleep(2);
             }
             Assert.True(done(), "not within 6000 frames: " + string.Join(" | ", this.lines.GetRange(Math.Max(0, this.lines.Count - 12), Math.Min(12, this.lines.Count))));
-        }
-
-        private static string PathOf(Transform t)
-        {
-            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
         }
     }
 }

@@ -10,6 +10,7 @@ using SelmeVel.Structure;
 using Server;
 using UnityEngine;
 using Xunit;
+using static Penguin.Tests.PastTheTutorial;
 
 namespace Penguin.Tests
 {
@@ -216,11 +217,6 @@ namespace Penguin.Tests
                 System.Threading.Thread.Sleep(2);
             }
             Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
-        }
-
-        private static string PathOf(Transform t)
-        {
-            return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
         }
     }
 }
