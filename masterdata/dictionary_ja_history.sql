@@ -6,3 +6,7 @@ INSERT INTO m_dictionary VALUES ('history_gacha_detail', '{0}: {1}');
 INSERT INTO m_dictionary VALUES ('history_created_at', '{0}');
 INSERT INTO m_dictionary VALUES ('history_item_unit_text_item_unit', '{0}{1}');
 INSERT INTO m_dictionary VALUES ('history_item_unit_text_item_name_unit', '{0}{1}{2}');
+INSERT INTO m_dictionary VALUES ('history_item_unit_text_free_item', 'Free {0}');
+INSERT INTO m_dictionary VALUES ('history_item_unit_text_billing_item', 'Paid {0}');
+INSERT INTO m_dictionary VALUES ('history_item_unit_text_billing_item_balance', 'Paid {0} left');
+INSERT INTO m_dictionary VALUES ('history_info', '{0} {1} spent.');

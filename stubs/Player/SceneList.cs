@@ -72,7 +72,7 @@ namespace Player
             // a history's lines are Penguin.View.UserItem cells
             { "HistoryDetailDialogItem(Clone)/ScrollList/ItemPrefab", "UserItem" },
             // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
-            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
+            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "BillingUserItem" },
             { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
             // the notice list's cells

@@ -5,10 +5,12 @@
 // verify is answered 401; an unknown path 404; the other statuses of net.md come from the settings below
 // (503 maintenance, 410 forced update, 403 the user's caution until /user/updateCaution, NextStatus once).
 // Master data: a GET of /static/{mv}/{name} is answered by the partial method ServeStatic, which the master
-// part writes in its own file; the master version every answer carries is GameServer.MasterVersion.
+// part writes in its own file; the master version every answer carries is GameServer.MasterVersion. A GET of
+// /pack/{name} (the address /asset/getPackUrl gives) answers the blank asset pack.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -30,6 +32,10 @@ namespace Server
             this.Url = "http://127.0.0.1:" + port;
             this.Keys = new ServerKeys(startupKey);
             this.Api = new ApiHandlers(this.Keys);
+            // the asset packs' addresses (PackageManager's download): each pack under /pack/ of this server
+            this.Api.Handlers["/asset/getPackUrl"] = req => Answer.Ok(new Dictionary<string, object> {
+                { "url_list", ((List<object>)req["pack_names"]).Select(name => (object)(this.Url + "/pack/" + name)).ToList() },
+            });
             this.listener.Prefixes.Add(this.Url + "/");
         }
 
@@ -120,6 +126,12 @@ namespace Server
                     this.ServeStatic(parts[0], parts[1], ref file);
                 }
                 Write(context.Response, file == null ? 404 : 200, file);
+                return;
+            }
+            if (request.HttpMethod == "GET" && path.StartsWith("/pack/"))
+            {
+                // a pack of the asset database: blank, as the server holds no art
+                Write(context.Response, 200, null);
                 return;
             }
 

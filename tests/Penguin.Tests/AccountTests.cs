@@ -206,6 +206,38 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        [Fact]
+        public void OnADeviceWithAssetBundlesTheDownloadChoiceGetsThePacksAddressesAndDownloadsThem()
+        {
+            // a device downloading asset packs, whose user stands at the tutorial's start (terms read, idol 1 the favourite)
+            PlayerPrefs.SetInt("ENABLE_ASSET_BUNDLE", 1);
+            SelmeVel.Config.Initialize();
+            LoginResponse made = null;
+            DMHttpApi.Login(res => made = res);
+            RunUntil(() => made != null);
+            DMHttpApi.Logout();
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            this.server.Api.User.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
+            var pack = Penguin.Loader.PathResolver.ResolveFullPath(Penguin.Loader.PackageManager.GetPackPath("main_1"));
+            if (File.Exists(pack))
+            {
+                File.Delete(pack);
+            }
+
+            // the notices' question, then the download choice (normal, confirmed): the main package's pack is fetched
+            // from the address /asset/getPackUrl gives, and the tutorial starts
+            Assert.True(this.device.Start("Intro"));
+            var notify = OpenItem<NotifyRecommendDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            this.device.Tap(PathOf(notify.transform.Find("YesButton")));
+            var choice = OpenMessage(Penguin.DM.SelmeVelDM.EmbeddedTextDM.GetEmbeddedText("Download_Select_Dialog"));
+            this.device.Tap(PathOf(choice.Find("NoButton")));
+            var confirm = OpenMessage(Penguin.DM.SelmeVelDM.EmbeddedTextDM.GetEmbeddedText("Download_Hint_Dialog_Normal"));
+            this.device.Tap(PathOf(confirm.Find("YesButton")));
+            RunUntilFound<Penguin.View.Story.EntryPoint>();
+            Assert.True(File.Exists(pack));
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
         /// <summary>Taps the panel's register button and registers the KC account penguin_fan (password secret-1) by name.</summary>
         private void RegisterByName(Transform registerButton)
         {

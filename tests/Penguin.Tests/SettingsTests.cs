@@ -128,7 +128,7 @@ namespace Penguin.Tests
             var items = TapAndWaitFor<Penguin.View.Settings.UserItemListDialogItem>(settings.transform.Find("ItemButton"));
             var cells = items.transform.Find("ScrollList/Content");
             RunUntil(() => cells.childCount == 1
-                && cells.GetChild(0).Find("ItemThumbnail/AmountFrame/Amount").GetComponent<Penguin.Extends.LocalizedText>().text == "x250");
+                && cells.GetChild(0).Find("ThumbnailContainer/ItemThumbnail(Clone)/AmountFrame/Amount").GetComponent<Penguin.Extends.LocalizedText>().text == "x250");
             TapAndWaitForNoDialog(DialogOf(items).Find("CloseButton"));
 
             // help: the categories of m_help_category, and the terms of use from /help/getDetail

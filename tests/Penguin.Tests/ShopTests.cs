@@ -110,6 +110,29 @@ namespace Penguin.Tests
             Assert.Contains(Penguin.DM.Dbapi.CardMaster.Get(Convert.ToInt32(drawn)).Name, shown);
         }
 
+        [Fact]
+        public void TheItemListsCoinsOpenTheirHistoryOfTheCoinsSpent()
+        {
+            var settings = ToSettings(new[] { 1001L }, diff =>
+            {
+                this.server.Api.User.Status["free_sns_coin"] = 70L;
+                ShopHandlers.AddHistory(this.server.Api.User, ShopHandlers.HistoryVirtualMoneyConsumed, "name", "Story key", "amount", 30L);
+            });
+
+            // the item list's coins (a billing item's cell) open the coins' history (/billing/getVirtualMoneyHistory)
+            this.device.Tap(PathOf(settings.transform.Find("ItemButton")));
+            Penguin.View.Item.BillingUserItem coins = null;
+            RunUntil(() => (coins = UnityEngine.Object.FindObjectOfType<Penguin.View.Item.BillingUserItem>()) != null);
+            var dialog = OpenDialogAfterTap<Penguin.View.Item.VirtualMoneyHistoryDialogItem>(coins.transform.Find("PopupButton"));
+            Penguin.View.Item.SnsCoinHistoryItem line = null;
+            RunUntil(() => (line = UnityEngine.Object.FindObjectOfType<Penguin.View.Item.SnsCoinHistoryItem>()) != null
+                && line.transform.Find("ItemName").GetComponent<Jigbox.Components.TextView>().Text == "Story key");
+            Assert.Equal("70", UnityEngine.Object.FindObjectOfType<Penguin.View.Item.VirtualMoneyHistoryDialogItem>()
+                .transform.Find("FreeSnsCoin").GetComponent<Jigbox.Components.TextView>().Text);
+            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
+            RunUntil(() => dialog == null);
+        }
+
         // Taps a history kind and answers the details its dialog lists; closes it.
         private string[] ShownHistory(Transform button)
         {
