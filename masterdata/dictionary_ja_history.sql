@@ -10,3 +10,4 @@ INSERT INTO m_dictionary VALUES ('history_item_unit_text_free_item', 'Free {0}')
 INSERT INTO m_dictionary VALUES ('history_item_unit_text_billing_item', 'Paid {0}');
 INSERT INTO m_dictionary VALUES ('history_item_unit_text_billing_item_balance', 'Paid {0} left');
 INSERT INTO m_dictionary VALUES ('history_info', '{0} {1} spent.');
+INSERT INTO m_dictionary VALUES ('history_historyempty_message', 'No history yet.');
