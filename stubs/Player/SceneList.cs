@@ -71,7 +71,8 @@ namespace Player
             { "Login/UserIdentityValidation", "UserValidationPanel" },
             // a history's lines are Penguin.View.UserItem cells
             { "HistoryDetailDialogItem(Clone)/ScrollList/ItemPrefab", "UserItem" },
-            // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
+            // the Settings scene's lists: items (BillingUserItem, the list's cell that tells paid coins from free and opens
+            // their history), help, related sites
             { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "BillingUserItem" },
             { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },

@@ -18,7 +18,8 @@ namespace Penguin.Tests
     /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
     /// old one refused and the new one logging in; where the server asks, an activation code and the identity check. A
     /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in;
-    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear.
+    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear;
+    /// on a device with asset bundles, the download choice fetches the asset packs from the addresses the server gives.
     /// </summary>
     [Collection("Engine")]
     public class AccountTests : IDisposable

@@ -15,7 +15,8 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// The shop from the Settings scene: a user past the tutorial buys a story key with sns coins (the server takes the
-    /// coins and gives the key); the histories show the shop's purchase, a card consumed and a gacha draw.
+    /// coins and gives the key); the histories show the shop's purchase, a card consumed and a gacha draw, and the item
+    /// list's coins their history of the coins spent.
     /// </summary>
     [Collection("Engine")]
     public class ShopTests : IDisposable
