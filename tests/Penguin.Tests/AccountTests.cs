@@ -10,6 +10,7 @@ using SelmeVel.Structure;
 using Server;
 using UnityEngine;
 using Xunit;
+using static Penguin.Tests.PastTheTutorial;
 
 namespace Penguin.Tests
 {
@@ -21,34 +22,13 @@ namespace Penguin.Tests
     /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear.
     /// </summary>
     [Collection("Engine")]
-    public class AccountTests : IDisposable
+    public class AccountTests : EngineTest
     {
         private const string Mobile = "13800138000";
 
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public AccountTests()
+            : base("penguin-account-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-account-test"));
-            EngineHost.Reset();
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -271,28 +251,6 @@ namespace Penguin.Tests
             var dialog = message.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             RunUntil(() => dialog.transform.localScale == Vector3.one);
             return dialog.transform;
-        }
-
-        private T RunUntilFound<T>() where T : UnityEngine.Object
-        {
-            T found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
-            return found;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
-        }
-
-        private static string PathOf(Transform t)
-        {
-            return PastTheTutorial.PathOf(t);
         }
     }
 }

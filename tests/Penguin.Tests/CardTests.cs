@@ -20,33 +20,11 @@ namespace Penguin.Tests
     /// cards logs in (as DMJobTests does) and goes to the Card scene; from its top the user levels a card up.
     /// </summary>
     [Collection("Engine")]
-    public class CardTests : IDisposable
+    public class CardTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public CardTests()
+            : base("penguin-card-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-card-test"));
-            EngineHost.Reset();
-            // a fresh start, as Intro's restart has it: no dialog of an earlier test left on the dialog stacks
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            // the config read from this device's settings, as at a first start (a restarted Intro keeps an earlier test's)
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -199,7 +177,7 @@ namespace Penguin.Tests
             // the deck's save reached the server: the slot holds the picked card, and no runtime-error dialog opens
             var deckId = (long)this.server.Api.User.Status["main_deck_id"];
             RunUntil(() => 2L.Equals(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, deckId)["user_card_id_1"]));
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntilIdle();
             this.device.Execute("frames 30");
             Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
             Assert.Equal(2, UserDM.UserDeckById[(int)deckId].UserCardId1);
@@ -354,24 +332,6 @@ namespace Penguin.Tests
             });
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Card);
             RunUntilShown<CardTop>();
-        }
-
-        private T RunUntilShown<T>() where T : Penguin.View.SubSceneBase
-        {
-            T found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy
-                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            return found;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
     }
 }

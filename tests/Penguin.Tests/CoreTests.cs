@@ -16,29 +16,11 @@ namespace Penguin.Tests
     /// Transition and a common dialog.
     /// </summary>
     [Collection("Engine")]
-    public class CoreTests : IDisposable
+    public class CoreTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public CoreTests()
+            : base("penguin-core-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-core-test"));
-            EngineHost.Reset();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -93,16 +75,6 @@ namespace Penguin.Tests
             RunUntil(() => (title = UnityEngine.Object.FindObjectOfType<Penguin.View.Title.EntryPoint>()) != null
                 && title.SubSceneController != null && title.SubSceneController.GetActiveSubScene() != null);
             return title;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
     }
 }

@@ -22,31 +22,11 @@ namespace Penguin.Tests
     /// unpaid and the shop says the purchase failed.
     /// </summary>
     [Collection("Engine")]
-    public class GachaTests : IDisposable
+    public class GachaTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public GachaTests()
+            : base("penguin-gacha-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-gacha-test"));
-            EngineHost.Reset();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            // the app reads the server settings at its first start; Intro starts once a process
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -81,7 +61,7 @@ namespace Penguin.Tests
                 return gacha.CurrentSubScene.Info == Penguin.SubSceneInfo.GachaResult;
             });
             var card = RunUntilFound<Penguin.View.Common.Card.Card>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntilIdle();
 
             // the drawn card is shown with its rarity and its idol's name
             var drawn = Penguin.DM.Dbapi.CardMaster.Get(UserDM.UserCardById.Values.Single().CardMasterId);
@@ -182,23 +162,6 @@ namespace Penguin.Tests
             this.server.Api.User.Status["free_sns_coin"] = freeSnsCoin;
             State.Set(new StateObject(login));
             State.Inst.UserModel.UserStatus.TutorialEndAt = 1L;
-        }
-
-        private T RunUntilFound<T>() where T : UnityEngine.Object
-        {
-            T found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
-            return found;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
     }
 }

@@ -20,29 +20,11 @@ namespace Penguin.Tests
     /// Transition's sub-scene stack.
     /// </summary>
     [Collection("Engine")]
-    public class HomeTests : IDisposable
+    public class HomeTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public HomeTests()
+            : base("penguin-home-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-home-test"));
-            EngineHost.Reset();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -162,16 +144,6 @@ namespace Penguin.Tests
                 && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             Assert.Equal(new[] { "Home" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
             return home;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 6000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 6000 frames: " + string.Join(" | ", this.lines.GetRange(Math.Max(0, this.lines.Count - 12), Math.Min(12, this.lines.Count))));
         }
     }
 }

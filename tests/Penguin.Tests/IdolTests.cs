@@ -21,33 +21,11 @@ namespace Penguin.Tests
     /// tutorial who has two idols logs in (as IdolTests does) and goes to the Idol scene to change the favourite idol.
     /// </summary>
     [Collection("Engine")]
-    public class IdolTests : IDisposable
+    public class IdolTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public IdolTests()
+            : base("penguin-idol-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-idol-test"));
-            EngineHost.Reset();
-            // a fresh start, as Intro's restart has it: no dialog of an earlier test left on the dialog stacks
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            // the config read from this device's settings, as at a first start (a restarted Intro keeps an earlier test's)
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -206,24 +184,6 @@ namespace Penguin.Tests
         {
             PastTheTutorial.LogIn(this.device, this.server, RunUntil, cardMasterIds, null);
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
-        }
-
-        private T RunUntilShown<T>() where T : Penguin.View.SubSceneBase
-        {
-            T found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy
-                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            return found;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
     }
 }

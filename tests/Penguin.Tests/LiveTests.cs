@@ -21,31 +21,11 @@ namespace Penguin.Tests
     /// song and the judgements, and its next buttons lead through the user's rewards to the deck cards' experience.
     /// </summary>
     [Collection("Engine")]
-    public class LiveTests : IDisposable
+    public class LiveTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public LiveTests()
+            : base("penguin-live-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-live-test"));
-            EngineHost.Reset();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            // the device's settings as a fresh start reads them (Intro only restarts once it has initialised)
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -60,7 +40,7 @@ namespace Penguin.Tests
             StartTheLive(cell);
 
             var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntilIdle();
             Assert.Equal("Prologue", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
             // the judgements count up to the five notes missed
             var miss = result.transform.Find("TapCountResultView/Miss/FrontValue").GetComponent<Penguin.Extends.LocalizedText>();
@@ -81,7 +61,7 @@ namespace Penguin.Tests
             this.device.Execute("frames 300");
             this.device.Tap(PathOf(next.transform));
             var experience = RunUntilFound<Penguin.View.LiveResult.CardExperience>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntilIdle();
             Assert.Equal(7, experience.GetComponentsInChildren<Penguin.View.LiveResult.Card>().Length);
         }
 
@@ -126,7 +106,7 @@ namespace Penguin.Tests
             RunUntilFound<Penguin.View.LivePerformance.AutoPlayer>();
             Assert.True(LiveLogicDM.IsAuto);
             RunUntilFound<Penguin.View.LiveResult.UserReward>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntilIdle();
             Assert.Null(UnityEngine.Object.FindObjectOfType<Penguin.View.LiveResult.LiveResult>());
             var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
             Assert.Equal(2L, played["play_count"]);
@@ -200,23 +180,6 @@ namespace Penguin.Tests
             DMHttpApi.Login(res => login = res);
             RunUntil(() => login != null);
             State.Set(new StateObject(login));
-        }
-
-        private T RunUntilFound<T>() where T : UnityEngine.Object
-        {
-            T found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
-            return found;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
         }
     }
 }

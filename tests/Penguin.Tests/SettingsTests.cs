@@ -19,33 +19,11 @@ namespace Penguin.Tests
     /// shown again; a gift code reaches /redeemCode/exchange; the items, help, contact, FAQ and related sites open.
     /// </summary>
     [Collection("Engine")]
-    public class SettingsTests : IDisposable
+    public class SettingsTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public SettingsTests()
+            : base("penguin-settings-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-settings-test"));
-            EngineHost.Reset();
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
-            // the raised speed is left to no later test
-            PlayerPrefs.DeleteAll();
         }
 
         [Fact]
@@ -215,16 +193,6 @@ namespace Penguin.Tests
             RunUntil(() => (settings = UnityEngine.Object.FindObjectOfType<Penguin.View.Settings.Settings>()) != null
                 && settings.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             return settings;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
     }
 }

@@ -10,6 +10,7 @@ using SelmeVel.Structure;
 using Server;
 using UnityEngine;
 using Xunit;
+using static Penguin.Tests.PastTheTutorial;
 
 namespace Penguin.Tests
 {
@@ -18,32 +19,11 @@ namespace Penguin.Tests
     /// coins and gives the key); the histories show the shop's purchase, a card consumed and a gacha draw.
     /// </summary>
     [Collection("Engine")]
-    public class ShopTests : IDisposable
+    public class ShopTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public ShopTests()
+            : base("penguin-shop-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-shop-test"));
-            EngineHost.Reset();
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -150,21 +130,6 @@ namespace Penguin.Tests
             var dialog = ((Component)(object)item).GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             RunUntil(() => dialog.transform.localScale == Vector3.one);
             return dialog;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
-        }
-
-        private static string PathOf(Transform t)
-        {
-            return PastTheTutorial.PathOf(t);
         }
     }
 }

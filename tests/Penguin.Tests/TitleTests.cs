@@ -20,32 +20,11 @@ namespace Penguin.Tests
     /// the title sends them Home; a returning user taps the title, logs in and the TutorialChecker sends them Home.
     /// </summary>
     [Collection("Engine")]
-    public class TitleTests : IDisposable
+    public class TitleTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public TitleTests()
+            : base("penguin-title-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-title-test"));
-            EngineHost.Reset();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            // a fresh device: Intro of an earlier test in this process restarts without reading the settings again
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -77,7 +56,7 @@ namespace Penguin.Tests
             var confirm = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             TapWhenOpen(confirm, confirm.transform.Find("YesButton"));
             RunUntilFound<Penguin.View.Story.EntryPoint>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntilIdle();
             Assert.Equal("Story", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
             Assert.Equal(CheckLightOrHeavyDownload.Instance.ChoiceLight, LocalStorage.GetString(CheckLightOrHeavyDownload.Instance.DownloadChoiceKey, null));
             Assert.Equal((long)Penguin.DM.Dbapi.TutorialStep.BeforeEpisode, this.server.Api.User.Status["tutorial_step"]);
@@ -149,23 +128,6 @@ namespace Penguin.Tests
                 }
                 return done();
             });
-        }
-
-        private T RunUntilFound<T>() where T : UnityEngine.Object
-        {
-            T found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
-            return found;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
     }
 }

@@ -15,33 +15,11 @@ namespace Penguin.Tests
     /// stand-in server started in this process, and driven by taps.
     /// </summary>
     [Collection("Engine")]
-    public class ToolTests : IDisposable
+    public class ToolTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public ToolTests()
+            : base("penguin-tool-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-tool-test"));
-            EngineHost.Reset();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-            SelmeVel.Config.Initialize();
-        }
-
-        public void Dispose()
-        {
-            // no dialog of a tool left on the dialog stacks, and the Story scene no longer the story tool's, for the next test
-            Penguin.View.Common.Dialog.Base.CloseAll();
-            Penguin.View.Story.StorySubScene.IsStoryTool = false;
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -177,16 +155,6 @@ namespace Penguin.Tests
         private static string TextAt(string path)
         {
             return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines));
         }
     }
 }
