@@ -115,7 +115,6 @@ namespace Penguin.Tests
         // logs in there and is sent Home.
         private Penguin.View.Home.EntryPoint BootToHome()
         {
-            SelmeVel.Config.Initialize();
             Jackpot.MainThreadDispatcher.Initialize();
             ServerConfig.ServerMasterDataEndpoint = this.server.Url;
             var updated = false;

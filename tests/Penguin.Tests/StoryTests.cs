@@ -31,7 +31,7 @@ namespace Penguin.Tests
         [Fact]
         public void AUserSpendsAKeyOnAnEpisodeAndReadsItToItsEnd()
         {
-            LogInPastTheTutorial(1);
+            LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff => this.server.Api.User.Status["story_main_point"] = 1L);
             OpenEpisodes();
             Assert.Equal("Chapter 1", GameObject.Find("/EntryPoint/MainStoryEpisode/TitleText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("1", GameObject.Find("/EntryPoint/MainStoryEpisode/KeyCountLabel").GetComponent<UnityEngine.UI.Text>().text);
@@ -62,7 +62,7 @@ namespace Penguin.Tests
         [Fact]
         public void WithoutAKeyTheUnlockIsRefusedAndNothingReachesTheServer()
         {
-            LogInPastTheTutorial(0);
+            LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, null);
             OpenEpisodes();
             this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
             Penguin.View.Common.Dialog.CommonDialog confirm = null;
@@ -82,10 +82,8 @@ namespace Penguin.Tests
         [Fact]
         public void AUserReadsASideStoryOfACardToItsEnd()
         {
-            // the user holds the idol 1's card, whose content board has opened its first side story episode (the
-            // client's config points at this test's server, as LogInPastTheTutorial has it)
-            SelmeVel.Config.Initialize();
-            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff =>
+            // the user holds the idol 1's card, whose content board has opened its first side story episode
+            LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff =>
             {
                 var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, 1001));
                 unique["story_side_no"] = 1L;
@@ -143,45 +141,6 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(part.transform.Find("CellButton")));
             RunUntilFound<MainStoryEpisode>();
             RunUntilIdle();
-        }
-
-        // Boots Intro -> Title through the device, then logs the user in as DMJobTests does; the server's user is
-        // past the tutorial and holds the given keys.
-        private void LogInPastTheTutorial(long keys)
-        {
-            // as DMJobTests: the client's config points at this test's server (Intro's restart keeps the last one)
-            SelmeVel.Config.Initialize();
-            Assert.True(this.device.Start("Intro"));
-            // the title asks a new device to start new or recover: the user closes the question
-            var select = RunUntilFound<Penguin.View.Title.UserDataRecoverySelectDialog>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
-            RunUntil(() => select.transform.localScale == Vector3.one);
-            this.device.Tap(PathOf(select.transform.Find("CloseButton")));
-            RunUntil(() => select == null);
-            ServerConfig.ServerMasterDataEndpoint = this.server.Url;
-            var updated = false;
-            MasterData.Update(GameServer.MasterVersion, () => updated = true);
-            RunUntil(() => updated);
-            var commit = MasterData.UpdateAssetDb(true);
-            if (commit != null)
-            {
-                commit();
-            }
-            LoginResponse login = null;
-            DMHttpApi.Login(res => login = res);
-            RunUntil(() => login != null);
-            State.Set(new StateObject(login));
-            // the title's favourite idol (the story select shows the idol), then a tutorial already done
-            var chosen = false;
-            TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
-            RunUntil(() => chosen);
-            this.server.Api.User.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
-            this.server.Api.User.Status["tutorial_end_at"] = 1L;
-            this.server.Api.User.Status["story_main_point"] = keys;
-            DMHttpApi.Logout();
-            login = null;
-            DMHttpApi.Login(res => login = res);
-            RunUntil(() => login != null);
-            State.Set(new StateObject(login));
         }
     }
 }
