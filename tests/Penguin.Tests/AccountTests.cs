@@ -216,7 +216,7 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(confirm.Find("YesButton")));
             RunUntilFound<Penguin.View.Story.EntryPoint>();
             Assert.True(File.Exists(pack));
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            RunUntilIdle();
         }
 
         /// <summary>Taps the panel's register button and registers the KC account penguin_fan (password secret-1) by name.</summary>
