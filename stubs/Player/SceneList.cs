@@ -77,6 +77,8 @@ namespace Player
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
             // the notice list's cells
             { "NoticeDialogItem(Clone)/ScrollRect/ItemPrefab", "NoticeDialogItemContent" },
+            // the friend dialog's cells
+            { "FriendDialogItem(Clone)/ScrollList/ItemPrefab", "FriendItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
@@ -98,17 +100,20 @@ namespace Player
             { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
             { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
             { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
+            // the friend dialog's tabs: the friends, the applications received and sent, the search
+            { "FriendDialogItem(Clone)/TabGroup", new[] { "FriendListTab", "ReceivedTab", "SentTab", "SearchTab" }.Select(t => t + ":Jigbox.Components.BasicToggle").ToArray() },
         };
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
-        // a song's difficulties, toggles of their DifficultyToggle's group.
+        // a song's difficulties, toggles of their DifficultyToggle's group; the friend dialog's tabs.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
+            { "Penguin.View.Friend.FriendDialogItem", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "tabGroup").GetValue(o), (MonoBehaviour)o, "OnActiveTabChanged") },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
@@ -130,6 +135,18 @@ namespace Player
             GameObject holder = toggle.transform.parent.gameObject;
             Jigbox.Components.ToggleGroup group = holder.GetComponent<Jigbox.Components.ToggleGroup>() ?? holder.AddComponent<Jigbox.Components.ToggleGroup>();
             group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
+        }
+
+        // A tab group: its toggles, the first on, and the handler its designer named for a change of tab.
+        private static void Tabs(Jigbox.Components.ToggleGroup group, MonoBehaviour handler, string method)
+        {
+            Jigbox.Components.BasicToggle[] toggles = group.GetComponentsInChildren<Jigbox.Components.BasicToggle>(true);
+            toggles[0].IsOn = true;
+            foreach (Jigbox.Components.BasicToggle toggle in toggles)
+            {
+                group.Add(toggle);
+            }
+            group.OnActiveToggleChangedDelegates.Add(handler, method);
         }
 
         private static void Set(object o, params object[] namesAndValues)

@@ -1,8 +1,9 @@
-// Stand-in for the game server's API (not the real server): one handler a path, answering from the one
-// user's state in memory. Here: what the boot needs (startup and login key exchange, CollectUserSetup,
+// Stand-in for the game server's API (not the real server): one handler a path, answering from the state in
+// memory of the calling user (each device's user; the users the server made are kept, for the friends to find). Here: what the boot needs (startup and login key exchange, CollectUserSetup,
 // the kcaccount paths, fetchHomeInfo, keepalive, noop). Later parts add the paths of their jobs to Handlers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Server
 {
@@ -86,12 +87,22 @@ namespace Server
         /// <summary>Whether the identity check is open: a KC account user not yet checked is asked for it.</summary>
         public bool IdentityCheckOpen { get; set; }
 
-        /// <summary>The one user, once Startup (or a third-party login) made it.</summary>
-        public UserState User { get; private set; }
+        /// <summary>The user of the call being answered (the caller u=, else the one Startup or a third-party login last made).</summary>
+        public UserState User { get; set; }
 
-        /// <summary>The key that signs a call on <paramref name="path"/> from user u=<paramref name="userId"/>; null if there is none.</summary>
+        /// <summary>Every user the server made, by id.</summary>
+        public Dictionary<int, UserState> Users { get; private set; } = new Dictionary<int, UserState>();
+
+        /// <summary>The key that signs a call on <paramref name="path"/> from user u=<paramref name="userId"/>; null if there is none.
+        /// A known user's call is answered as that user.</summary>
         public byte[] KeyFor(string path, string userId)
         {
+            int id;
+            UserState caller;
+            if (int.TryParse(userId, out id) && this.Users.TryGetValue(id, out caller))
+            {
+                this.User = caller;
+            }
             if (StartupKeyPaths.Contains(path))
             {
                 return this.keys.StartupKey;
@@ -103,6 +114,14 @@ namespace Server
             return path == "/login/login" ? this.User.CommonKey : this.User.SessionKey;
         }
 
+        /// <summary>Makes a new user (at the start of the tutorial) and keeps it.</summary>
+        public UserState NewUser()
+        {
+            var user = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
+            this.Users[user.UserId] = user;
+            return user;
+        }
+
         public Answer Handle(string path, Dictionary<string, object> request)
         {
             Func<Dictionary<string, object>, Answer> handler;
@@ -112,7 +131,7 @@ namespace Server
         private Answer Startup(Dictionary<string, object> req)
         {
             string authorizationKey;
-            this.User = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
+            this.User = this.NewUser();
             this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_id", (long)this.User.UserId },
@@ -128,6 +147,7 @@ namespace Server
                 return Answer.Other(new Dictionary<string, object> { { "authorization_count", (long)this.User.AuthCount } });
             }
             this.User.AuthCount = (int)authCount;
+            this.User.LastPlayedAt = JobHandlers.Now();
             string sessionKey;
             this.User.SessionKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out sessionKey);
             return Answer.Ok(new Dictionary<string, object> {
@@ -150,7 +170,7 @@ namespace Server
             var isNew = this.User == null || token == null || token != UserToken(this.User);
             if (isNew)
             {
-                this.User = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
+                this.User = this.NewUser();
             }
             string authorizationKey;
             this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
@@ -180,7 +200,7 @@ namespace Server
             }
             if (this.User == null)
             {
-                this.User = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
+                this.User = this.NewUser();
             }
             this.User.KcUserName = name;
             this.User.KcPassword = (string)req["password"];
@@ -296,7 +316,7 @@ namespace Server
                 { "notice_info_unread_count", NoticeHandlers.Unread(this.User, 1) },
                 { "notice_update_unread_count", NoticeHandlers.Unread(this.User, 2) },
                 { "notice_bug_unread_count", NoticeHandlers.Unread(this.User, 3) },
-                { "friend_approval_pendding_count", 0L },
+                { "friend_approval_pendding_count", (long)FriendHandlers.Applicants(this).Count() },
                 { "is_new_gacha", false },
                 { "is_level_up_campaign", false },
                 { "top_banner_list", new List<object>() },

@@ -1,5 +1,5 @@
-// Stand-in for the game server's user store (not the real server): one user, kept in memory, with the keys
-// of the login exchange, the KC account that points at it, and the user_model the client reads.
+// Stand-in for the game server's user store (not the real server): a user, kept in memory, with the keys
+// of the login exchange, the KC account that points at it, the user_model the client reads and the friends.
 using System.Collections.Generic;
 
 namespace Server
@@ -58,6 +58,14 @@ namespace Server
         /// <summary>The user's histories, newest last: history_type (HistoryType), created_at, and detail (the shop's and
         /// other general kinds), card_master_id and reason (CardConsumed), or name and amount (VirtualMoneyConsumed).</summary>
         public List<Dictionary<string, object>> Histories { get; private set; } = new List<Dictionary<string, object>>();
+
+        /// <summary>When the user last logged in (unix seconds).</summary>
+        public long LastPlayedAt { get; set; }
+
+        /// <summary>The ids of the user's friends, and of the users the user applied to (not yet approved).</summary>
+        public HashSet<int> Friends { get; private set; } = new HashSet<int>();
+
+        public HashSet<int> FriendApplications { get; private set; } = new HashSet<int>();
 
         /// <summary>The user's maps (flat [key, value, ...] arrays, as the client reads them), by user_model key.</summary>
         public Dictionary<string, List<object>> Maps { get; private set; } = NewMaps();

@@ -3,7 +3,7 @@
 // would fill them: a blank placeholder object under the holder, named after the field (or as the Player's
 // DesignerName says; a label in a frame of its own), holding a new component of the field's type, filled the
 // same way (depth-limited). Within a scene, fields of the same type and name of the root and its parts meet at
-// the same object (what lies within a part is its own); each copy of a blank prefab has its own, and a field named for a prefab holds a blank prefab
+// the same object (what lies within a part is its own), and a reference to the script of an object above is that script; each copy of a blank prefab has its own, and a field named for a prefab holds a blank prefab
 // asset. Arrays and lists of components get the scene's components of that element type (a sub-scene's: its own),
 // and those the scene leaves short (a designer's GameObject[] of frames, a prefab's own texts) are filled up with
 // blank placeholders to DesignerLength elements, each with its own references, as are arrays of assets and an
@@ -205,6 +205,15 @@ namespace UnityEngine
             if (inScene && sceneRoot != null && type.Assembly != typeof(Object).Assembly && type.IsInstanceOfType(sceneRoot))
             {
                 return sceneRoot;
+            }
+            // A reference to the script of an object above the holder (a dialog's part naming its dialog) is that script.
+            for (Transform t = type.Assembly != typeof(Object).Assembly ? holder.transform.parent : null; t != null; t = t.parent)
+            {
+                Component owner = t.gameObject.components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+                if (owner != null)
+                {
+                    return owner;
+                }
             }
             if (shared && sceneObjects.TryGetValue(key, out existing) && existing != null)
             {

@@ -1,4 +1,4 @@
-// Stand-in server: the paths of the jobs' DMs (gacha, card, medal, story, shop, title, live, home, idol, settings, the tools' debug paths), added to ApiHandlers.Handlers; each
+// Stand-in server: the paths of the jobs' DMs (gacha, card, medal, story, shop, title, live, home, notice, friend, idol, settings, the tools' debug paths), added to ApiHandlers.Handlers; each
 // answers from the user's state and the master data, and returns the user_model diff of the call.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ namespace Server
             LiveHandlers.Register(api);
             HomeHandlers.Register(api);
             NoticeHandlers.Register(api);
+            FriendHandlers.Register(api);
             IdolHandlers.Register(api);
             MedalHandlers.Register(api);
             SettingsHandlers.Register(api);

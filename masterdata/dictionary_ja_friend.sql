@@ -1,0 +1,28 @@
+-- Dictionary texts (ja) of the friends, tag "friend" (FriendDM, FriendDialogItem; the server's error keys).
+CREATE TABLE m_dictionary (id TEXT NOT NULL PRIMARY KEY, message TEXT NOT NULL);
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_title', 'フレンド');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_dialog_title', 'フレンド');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_request_confirmation', 'フレンド申請しますか？');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_request_done', 'フレンド申請しました');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_request_friend_max', 'フレンド数が上限に達しています');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_approval_confirmation', 'フレンド申請を承認しますか？');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_approval_done', 'フレンドになりました');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_cancel_confirmation', 'フレンド申請を取り消しますか？');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_cancel_done', 'フレンド申請を取り消しました');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_reject_confirmation', 'フレンドを解除しますか？');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_reject_done', 'フレンドを解除しました');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_refuse_all_confirmation', 'フレンド申請をすべて拒否しますか？');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_user_id_copy_title', 'ユーザーID');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_user_id_copy_message', 'ユーザーIDをコピーしました');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_error', 'できませんでした');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_14', '承認');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_15', '取消');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_16', '申請');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_17', '解除');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_18', '{0}/{1}');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_19', '申請');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_20', '承認待ちのフレンド申請はありません');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_21', '申請中のユーザーはいません');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_22', 'フレンドはいません');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_23', '検索できませんでした');
+INSERT INTO m_dictionary VALUES ('ui_View_Friend_FriendDialogItem_24', 'ユーザーが見つかりませんでした');
