@@ -111,12 +111,13 @@ namespace Penguin.Tests
             return me;
         }
 
-        /// <summary>Another user, made by the server and past the tutorial's pick of an idol, with a name.</summary>
+        /// <summary>Another user, made by the server and past the tutorial's pick of an idol, with a name, who played just now.</summary>
         private UserState Other(string name)
         {
             var other = this.server.Api.NewUser();
             As(other, "/tutorial/setInitialFavoriteIdol", "idol_id", 1);
             other.Status["name"] = name;
+            other.LastPlayedAt = JobHandlers.Now();
             return other;
         }
 
