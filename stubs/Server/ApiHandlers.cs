@@ -1,6 +1,7 @@
-// Stand-in for the game server's API (not the real server): one handler a path, answering from the state in
-// memory of the calling user (each device's user; the users the server made are kept, for the friends to find). Here: what the boot needs (startup and login key exchange, CollectUserSetup,
-// the kcaccount paths, fetchHomeInfo, keepalive, noop). Later parts add the paths of their jobs to Handlers.
+// Stand-in for the game server's API (not the real server): one handler a path, answering from the calling user's
+// state in memory (each device's user; every user the server made is kept, for the friends to find). Here: what the
+// boot needs (startup and login key exchange, CollectUserSetup, the kcaccount paths, fetchHomeInfo, keepalive, noop).
+// Later parts add the paths of their jobs to Handlers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
