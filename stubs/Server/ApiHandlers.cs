@@ -164,15 +164,13 @@ namespace Server
             });
         }
 
-        /// <summary>Third-party login with the user_token of /kcaccount/login: the account's user, or a new one.</summary>
+        /// <summary>Third-party login with the user_token of /kcaccount/login: the account's user (of any device), or a new one.</summary>
         private Answer LoginThirdPlatform(Dictionary<string, object> req)
         {
             var token = req.ContainsKey("third_platform_token") ? req["third_platform_token"] as string : null;
-            var isNew = this.User == null || token == null || token != UserToken(this.User);
-            if (isNew)
-            {
-                this.User = this.NewUser();
-            }
+            var user = this.Users.Values.FirstOrDefault(u => token != null && token == UserToken(u));
+            var isNew = user == null;
+            this.User = isNew ? this.NewUser() : user;
             string authorizationKey;
             this.User.CommonKey = ServerKeys.NewKey(this.keys.OpenMask((string)req["mask"]), out authorizationKey);
             return Answer.Ok(new Dictionary<string, object> {
@@ -187,7 +185,7 @@ namespace Server
         private Answer RegisterKcAccount(Dictionary<string, object> req)
         {
             var name = (string)req["user_name"];
-            if (this.User != null && this.User.KcUserName == name)
+            if (this.AccountUser(name) != null)
             {
                 return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorNameTaken } });
             }
@@ -210,15 +208,22 @@ namespace Server
 
         private Answer LoginKcAccount(Dictionary<string, object> req)
         {
-            if (this.User == null || this.User.KcUserName != (string)req["user_name"])
+            var user = this.AccountUser((string)req["user_name"]);
+            if (user == null)
             {
                 return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorAccountNotFound } });
             }
-            if (this.User.KcPassword != (string)req["password"])
+            if (user.KcPassword != (string)req["password"])
             {
                 return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorWrongPassword } });
             }
-            return Answer.Ok(new Dictionary<string, object> { { "user_token", UserToken(this.User) } });
+            return Answer.Ok(new Dictionary<string, object> { { "user_token", UserToken(user) } });
+        }
+
+        /// <summary>The user holding the KC account of that name, whichever device made it; null if none does.</summary>
+        private UserState AccountUser(string name)
+        {
+            return name == null ? null : this.Users.Values.FirstOrDefault(u => u.KcUserName == name);
         }
 
         /// <summary>The user agreed to a warning: the caution is lifted (a ban stays).</summary>
@@ -257,14 +262,15 @@ namespace Server
         private Answer ResetPassword(Dictionary<string, object> req)
         {
             var name = (string)req["account_name"];
-            if (this.User == null || this.User.KcUserName != name)
+            var user = this.AccountUser(name);
+            if (user == null)
             {
                 return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorAccountNotFound } });
             }
             var check = this.CheckCode(name, req["verify_code"] as string);
             if (check.ResultType == 0)
             {
-                this.User.KcPassword = (string)req["password"];
+                user.KcPassword = (string)req["password"];
             }
             return check;
         }
@@ -300,7 +306,7 @@ namespace Server
 
         private Answer CheckUserIsExist(Dictionary<string, object> req)
         {
-            if (this.User == null || this.User.KcUserName != (string)req["account_name"])
+            if (this.AccountUser((string)req["account_name"]) == null)
             {
                 return Answer.Other(new Dictionary<string, object> { { "error_code", ErrorAccountNotFound } });
             }

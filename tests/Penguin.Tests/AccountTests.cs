@@ -88,6 +88,23 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheTitlesRecoveryLogsInToTheUserOfAnotherDeviceThroughItsAccount()
+        {
+            // another device's user holds the KC account; this device has a user of its own
+            var other = this.server.Api.NewUser();
+            PastTheTutorialHolding(other, "penguin_fan", "secret-1");
+            var login = OpenTheLogin();
+            Assert.NotEqual(other.UserId, UserKey.GetID());
+
+            this.device.Type(PathOf(login.transform.Find("UserNameInputField")), "penguin_fan");
+            this.device.Type(PathOf(login.transform.Find("PasswordInputField")), "secret-1");
+            this.device.Tap(PathOf(login.transform.Find("LoginBtn")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            Assert.Equal(other.UserId, UserKey.GetID());
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
         public void AnInactiveUserEntersTheActivationCodeAndThenPassesTheIdentityCheck()
         {
             // the server asks new users for an activation code and KC account users for their identity
@@ -249,13 +266,7 @@ namespace Penguin.Tests
             DMHttpApi.Login(res => made = res);
             RunUntil(() => made != null);
             DMHttpApi.Logout();
-            var user = this.server.Api.User;
-            user.KcUserName = account;
-            user.KcPassword = password;
-            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
-            user.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
-            user.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
-            user.Status["tutorial_end_at"] = 1L;
+            PastTheTutorialHolding(this.server.Api.User, account, password);
             TitleDM.SaveTutorialFlag();
             PeLocalStorage.FirstHomeViewed = 1;
 
@@ -263,6 +274,18 @@ namespace Penguin.Tests
             var title = RunUntilFound<Title>();
             RunUntil(() => title.isActiveAndEnabled && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             return title;
+        }
+
+        /// <summary>Puts the server's user past the tutorial (idol 1 the favourite), holding the KC account given.</summary>
+        private void PastTheTutorialHolding(UserState user, string account, string password)
+        {
+            user.KcUserName = account;
+            user.KcPassword = password;
+            this.server.Api.User = user;
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            user.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
+            user.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
+            user.Status["tutorial_end_at"] = 1L;
         }
 
         // The dialog item, once its dialog is fully open.
