@@ -109,6 +109,8 @@ namespace Player
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
+            // the dialog sandbox's buttons, each wired to its Click method
+            { "Penguin.Sandbox.DialogTest.EntryPoint", o => Buttons(o, "ClickNormalButton", "ClickMultipleNormalButton", "ClickSystemButton", "ClickCloseAllButton") },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
@@ -130,6 +132,18 @@ namespace Player
             GameObject holder = toggle.transform.parent.gameObject;
             Jigbox.Components.ToggleGroup group = holder.GetComponent<Jigbox.Components.ToggleGroup>() ?? holder.AddComponent<Jigbox.Components.ToggleGroup>();
             group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
+        }
+
+        // A button for each of the script's methods, named after it less its "Click", whose click calls it.
+        private static void Buttons(object o, params string[] methods)
+        {
+            foreach (string method in methods)
+            {
+                GameObject button = new GameObject(method.Substring("Click".Length));
+                button.transform.SetParent(((Component)o).transform, false);
+                MethodInfo call = o.GetType().GetMethod(method);
+                button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => call.Invoke(o, null));
+            }
         }
 
         private static void Set(object o, params object[] namesAndValues)

@@ -174,6 +174,33 @@ namespace Penguin.Tests
             Assert.Equal(2, Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.Loader.LoaderTestCell>()).Index);
         }
 
+        [Fact]
+        public void TheDialogSandboxsButtonsOpenItsDialogsOneAfterAnotherAndCloseThemAll()
+        {
+            Assert.True(this.device.Start("SandboxDialogTest"));
+            // three suspended dialogs: the next opens as the shown one closes
+            this.device.Tap("/EntryPoint/MultipleNormalButton");
+            RunUntil(() => DialogText() == "test : 0");
+            this.device.Tap(Dialogs + "/Dialog/TestDialog(Clone)/CloseButton");
+            RunUntil(() => DialogText() == "test : 1");
+            this.device.Tap("/EntryPoint/SystemButton");
+            RunUntil(() => GameObject.Find(Dialogs + "/SystemDialog/TestDialogSmall(Clone)") != null);
+            this.device.Tap("/EntryPoint/CloseAllButton");
+            this.device.Execute("frames 1");
+            Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            Assert.Null(GameObject.Find(Dialogs + "/SystemDialog/TestDialogSmall(Clone)"));
+        }
+
+        private const string Dialogs = "/Penguin.View.Common.Canvas.ForefrontCanvas/ForefrontCanvas";
+
+        // the shown dialog's text, once its open animation has ended (a close before that is not played)
+        private static string DialogText()
+        {
+            var dialog = GameObject.Find(Dialogs + "/Dialog/TestDialog(Clone)");
+            return dialog == null || dialog.transform.localScale != Vector3.one ? null
+                : dialog.transform.Find("Inputfield").GetComponent<UnityEngine.UI.InputField>().text;
+        }
+
         private static string TextAt(string path)
         {
             return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
