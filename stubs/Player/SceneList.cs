@@ -110,6 +110,8 @@ namespace Player
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
             // the dialog sandbox's buttons, each wired to its Click method
+            // the trimming sandbox's scene: the gacha result's trims (masterdata/real/)
+            { "Penguin.Sandbox.TrimChan.TrimChan", o => Set(o, "masterDataFilename", "m_card_image_gacha_result.tsv") },
             { "Penguin.Sandbox.DialogTest.EntryPoint", o => Buttons(o, "ClickNormalButton", "ClickMultipleNormalButton", "ClickSystemButton", "ClickCloseAllButton") },
         };
 

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.Application: the data folders (persistentDataPath from PENGUIN_DATA or
-// ~/.penguin), the platform (a Linux player), the log event, OpenURL (printed) and Quit (at the end of the frame
+// ~/.penguin; dataPath the editor's project Assets), the platform (a Linux player), the log event, OpenURL (printed) and Quit (at the end of the frame
 // scripts get OnApplicationQuit and the host stops).
 using System;
 using System.IO;
@@ -30,9 +30,22 @@ namespace UnityEngine
             }
         }
 
+        // As the editor answers it: the project's Assets folder (src/Assets, above the program), beside which the
+        // editor tools find the repository's masterdata/; else a folder beside the program.
         public static string dataPath
         {
-            get { return Path.Combine(AppContext.BaseDirectory, "Data"); }
+            get
+            {
+                for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                {
+                    string assets = Path.Combine(dir.FullName, "src", "Assets");
+                    if (Directory.Exists(assets))
+                    {
+                        return assets;
+                    }
+                }
+                return Path.Combine(AppContext.BaseDirectory, "Data");
+            }
         }
 
         public static RuntimePlatform platform

@@ -191,6 +191,17 @@ namespace Penguin.Tests
             Assert.Null(GameObject.Find(Dialogs + "/SystemDialog/TestDialogSmall(Clone)"));
         }
 
+        [Fact]
+        public void TheTrimmingSandboxPlacesTheCardsIdolAsItsTrimFileSays()
+        {
+            // the designer's card (Otoya's N, step 1): masterdata/dev/m_card_image.tsv's row and masterdata/real/'s trim
+            Assert.True(this.device.Start("SandboxTrimChan"));
+            this.device.Execute("frames 3");
+            var idol = GameObject.Find("/TrimChan/IdolTransform").transform;
+            Assert.Equal(new Vector3(1.2f, 1.2f, 1f), idol.localScale);
+            RunUntil(() => GameObject.Find("/TrimChan/IdolImage").GetComponent<UnityEngine.UI.RawImage>().texture != null);
+        }
+
         private const string Dialogs = "/Penguin.View.Common.Canvas.ForefrontCanvas/ForefrontCanvas";
 
         // the shown dialog's text, once its open animation has ended (a close before that is not played)
