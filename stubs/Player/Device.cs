@@ -1,6 +1,6 @@
 // The host's part: plays the device. It points the client at the stand-in server, loads the first scene and
 // answers the commands of a person or a script, one a line (frames N, tree, tap PATH, touch X Y, touch lane N,
-// type PATH TEXT, back, quit).
+// type PATH TEXT, back, key NAME (a key of the editor's keyboard, e.g. Return), quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -168,14 +168,18 @@ namespace Player
                         this.Type(parts.Length > 1 ? parts[1] : string.Empty, parts.Length > 2 ? parts[2] : string.Empty);
                         break;
                     case "back":
-                        EngineHost.PressEscape();
+                        EngineHost.PressKey(KeyCode.Escape);
+                        this.RunFrame();
+                        break;
+                    case "key":
+                        EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts.Length > 1 ? parts[1] : "None"));
                         this.RunFrame();
                         break;
                     case "quit":
                         this.Quit = true;
                         break;
                     default:
-                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, touch X Y, touch lane N, type PATH TEXT, back, quit)");
+                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, touch X Y, touch lane N, type PATH TEXT, back, key NAME, quit)");
                         break;
                 }
             }

@@ -110,6 +110,10 @@ namespace Player
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
             // the dialog sandbox's buttons, each wired to its Click method
+            // the sound workspace's scene plays a story BGM at its start; its beat editor scrolls its cells in its content and
+            // has the buttons of its public methods
+            { "Penguin.Sandbox.SoundWorkspace.SoundWorkspace", o => Set(o, "cueName", "bgm_0001", "play", true) },
+            { "Penguin.Sandbox.SoundWorkspace.BeatSyncEditor", o => Buttons(ScrollContent(o), "Compress", "CheckOffAll") },
             // the trimming sandbox's scene: the gacha result's trims (masterdata/real/)
             { "Penguin.Sandbox.TrimChan.TrimChan", o => Set(o, "masterDataFilename", "m_card_image_gacha_result.tsv") },
             { "Penguin.Sandbox.DialogTest.EntryPoint", o => Buttons(o, "ClickNormalButton", "ClickMultipleNormalButton", "ClickSystemButton", "ClickCloseAllButton") },
@@ -136,12 +140,23 @@ namespace Player
             group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
         }
 
-        // A button for each of the script's methods, named after it less its "Click", whose click calls it.
+        // A scroll rect on the script's object whose content is a child of it.
+        private static object ScrollContent(object o)
+        {
+            GameObject holder = ((Component)o).gameObject;
+            UnityEngine.UI.ScrollRect scroll = holder.GetComponent<UnityEngine.UI.ScrollRect>() ?? holder.AddComponent<UnityEngine.UI.ScrollRect>();
+            GameObject content = new GameObject("Content");
+            content.transform.SetParent(holder.transform, false);
+            scroll.content = content.AddComponent<RectTransform>();
+            return o;
+        }
+
+        // A button for each of the script's methods, named after it (less its "Click"; "Button" added), whose click calls it.
         private static void Buttons(object o, params string[] methods)
         {
             foreach (string method in methods)
             {
-                GameObject button = new GameObject(method.Substring("Click".Length));
+                GameObject button = new GameObject(method.StartsWith("Click", StringComparison.Ordinal) ? method.Substring("Click".Length) : method + "Button");
                 button.transform.SetParent(((Component)o).transform, false);
                 MethodInfo call = o.GetType().GetMethod(method);
                 button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => call.Invoke(o, null));

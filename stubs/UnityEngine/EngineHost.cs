@@ -71,10 +71,10 @@ namespace UnityEngine
             }
         }
 
-        // The device's back key: Input.GetKeyDown(KeyCode.Escape) is true during the next frame.
-        public static void PressEscape()
+        // A key (the device's back key is Escape): Input.GetKeyDown(key) is true during the next frame.
+        public static void PressKey(KeyCode key)
         {
-            Input.PressEscape();
+            Input.PressKey(key);
         }
 
         // A finger on the screen point during the next frame, in the phase given (began, moved, ended).

@@ -1,13 +1,13 @@
 // Stands in for Unity's UnityEngine.Input: the device has no keyboard; the host's `back` presses the escape key
-// for one frame, and its `touch` puts a finger on the screen for one frame (the touches of that frame).
+// for one frame (its `key NAME` the key named, as an editor's keyboard), and its `touch` puts a finger on the screen for one frame (the touches of that frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        private static bool escapeRequested;
-        private static bool escapeDown;
+        private static KeyCode keyRequested;
+        private static KeyCode keyDown;
         private static List<Touch> touchesRequested = new List<Touch>();
         private static List<Touch> touches = new List<Touch>();
 
@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return key == KeyCode.Escape && escapeDown;
+            return key != KeyCode.None && key == keyDown;
         }
 
         public static bool GetKeyUp(KeyCode key)
@@ -60,9 +60,9 @@ namespace UnityEngine
             return false;
         }
 
-        internal static void PressEscape()
+        internal static void PressKey(KeyCode key)
         {
-            escapeRequested = true;
+            keyRequested = key;
         }
 
         internal static void Touch(Vector2 position, TouchPhase phase)
@@ -72,8 +72,8 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            escapeDown = escapeRequested;
-            escapeRequested = false;
+            keyDown = keyRequested;
+            keyRequested = KeyCode.None;
             List<Touch> current = touches;
             touches = touchesRequested;
             touchesRequested = current;

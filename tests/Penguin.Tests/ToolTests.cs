@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Penguin.DM;
 using Player;
 using SelmeVel;
@@ -189,6 +190,30 @@ namespace Penguin.Tests
             this.device.Execute("frames 1");
             Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
             Assert.Null(GameObject.Find(Dialogs + "/SystemDialog/TestDialogSmall(Clone)"));
+        }
+
+        [Fact]
+        public void TheSoundWorkspaceMarksBeatsOfItsPlayingCueWithTheReturnKeyAndCompressesTheChecked()
+        {
+            const string Cells = "/SoundWorkspace/BeatSyncEditor/Content/cellPrefab(Clone)";
+            Assert.True(this.device.Start("SandboxSoundWorkspace"));
+            // each Return marks a beat at the music's time, a cell each
+            for (var i = 0; i < 3; i++)
+            {
+                this.device.Execute("frames 30");
+                this.device.Execute("key Return");
+            }
+            this.device.Execute("frames 1");
+            var cells = UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.SoundWorkspace.BeatSyncEditorCell>().OrderBy(c => c.BeatOrder).ToArray();
+            Assert.Equal(3, cells.Length);
+            Assert.True(cells[1].TimeMsec > cells[0].TimeMsec && cells[0].TimeMsec > 0);
+
+            // the first two, checked, compress into one of two beats (the last, still measured, stays unchecked)
+            this.device.Tap(Cells + "[1]/CompressToggle");
+            this.device.Tap(Cells + "[2]/CompressToggle");
+            this.device.Tap("/SoundWorkspace/BeatSyncEditor/CompressButton");
+            this.device.Execute("frames 1");
+            Assert.Equal(new[] { 2, 1 }, UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.SoundWorkspace.BeatSyncEditorCell>().OrderBy(c => c.BeatOrder).Select(c => c.BeatCount));
         }
 
         [Fact]
