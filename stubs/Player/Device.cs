@@ -369,7 +369,7 @@ namespace Player
             this.RunFrame();
         }
 
-        // Types into the InputField at the path: sets its text (onValueChanged), then a frame.
+        // Types into the InputField at the path: sets its text (onValueChanged), or picks a Dropdown's option N; then a frame.
         public void Type(string path, string text)
         {
             GameObject go = this.FindObject(path);
@@ -377,13 +377,25 @@ namespace Player
             {
                 return;
             }
-            InputField field = go.GetComponent<InputField>();
-            if (field == null)
+            Dropdown dropdown = go.GetComponents<Dropdown>().FirstOrDefault();
+            InputField field = dropdown == null ? go.GetComponent<InputField>() : null;
+            if (field == null && dropdown == null)
             {
-                this.output("no InputField at " + path);
+                this.output("no InputField or Dropdown at " + path);
                 return;
             }
-            Call(() => field.text = text);
+            // a dropdown's option by its index
+            Call(() =>
+            {
+                if (field != null)
+                {
+                    field.text = text;
+                }
+                else
+                {
+                    dropdown.value = int.Parse(text, CultureInfo.InvariantCulture);
+                }
+            });
             this.RunFrame();
         }
 

@@ -217,6 +217,30 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheMotionEventEditorShowsTheFavouriteIdolsModelAndThePickedIdolsSuit()
+        {
+            // a user whose favourite idol is idol 1 (the debug menu opened after the title's login)
+            var loggedIn = false;
+            Auth.Login(() => loggedIn = true);
+            RunUntil(() => loggedIn);
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            Assert.True(this.device.Start("MotionEventEditor"));
+            RunUntil(() => ModelShown("idol1_suit1"));
+
+            // the second idol of the dropdown (idol 2) and the button: the scene again, with her suit's model
+            this.device.Execute("type /EntryPoint/IdolSelect 1");
+            this.device.Tap("/EntryPoint/Button");
+            RunUntil(() => ModelShown("idol2_suit1"));
+        }
+
+        // the suit's model, made and put on the tool's Live2D root
+        private static bool ModelShown(string suit)
+        {
+            return Array.Exists(UnityEngine.Object.FindObjectsOfType<Penguin.View.Live2D.IdolModel>(),
+                m => m.name == suit && m.Initialized && m.transform.parent != null && m.transform.parent.name == "Live2dRoot");
+        }
+
+        [Fact]
         public void TheTrimmingSandboxPlacesTheCardsIdolAsItsTrimFileSays()
         {
             // the designer's card (Otoya's N, step 1): masterdata/dev/m_card_image.tsv's row and masterdata/real/'s trim

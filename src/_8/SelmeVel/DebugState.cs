@@ -46,12 +46,6 @@ namespace SelmeVel
             }
         }
 
-        public Suit MoeSuit {
-            get {
-                return null;
-            }
-            set {
-            }
-        }
+        public Suit MoeSuit { get; set; }
     }
 }
