@@ -233,13 +233,6 @@ namespace Penguin.Tests
             RunUntil(() => ModelShown("idol2_suit1"));
         }
 
-        // the suit's model, made and put on the tool's Live2D root
-        private static bool ModelShown(string suit)
-        {
-            return Array.Exists(UnityEngine.Object.FindObjectsOfType<Penguin.View.Live2D.IdolModel>(),
-                m => m.name == suit && m.Initialized && m.transform.parent != null && m.transform.parent.name == "Live2dRoot");
-        }
-
         [Fact]
         public void TheTrimmingSandboxPlacesTheCardsIdolAsItsTrimFileSays()
         {
@@ -259,6 +252,13 @@ namespace Penguin.Tests
             var dialog = GameObject.Find(Dialogs + "/Dialog/TestDialog(Clone)");
             return dialog == null || dialog.transform.localScale != Vector3.one ? null
                 : dialog.transform.Find("Inputfield").GetComponent<UnityEngine.UI.InputField>().text;
+        }
+
+        // the suit's model, made and put on the tool's Live2D root
+        private static bool ModelShown(string suit)
+        {
+            return Array.Exists(UnityEngine.Object.FindObjectsOfType<Penguin.View.Live2D.IdolModel>(),
+                m => m.name == suit && m.Initialized && m.transform.parent != null && m.transform.parent.name == "Live2dRoot");
         }
 
         private static string TextAt(string path)
