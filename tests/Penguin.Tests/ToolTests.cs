@@ -209,6 +209,8 @@ namespace Penguin.Tests
             this.device.Execute("type /EntryPoint/IdolSelect 1");
             this.device.Tap("/EntryPoint/Button");
             RunUntil(() => ModelShown("idol2_suit1"));
+            // her motions loaded (no load left for the next test)
+            RunUntilIdle();
         }
 
         [Fact]
