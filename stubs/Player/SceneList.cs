@@ -77,6 +77,8 @@ namespace Player
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
             // the notice list's cells
             { "NoticeDialogItem(Clone)/ScrollRect/ItemPrefab", "NoticeDialogItemContent" },
+            // the friend dialog's cells
+            { "FriendDialogItem(Clone)/ScrollList/ItemPrefab", "FriendItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
@@ -98,17 +100,21 @@ namespace Player
             { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
             { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
             { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
+            // the friend dialog's tabs: the friends, the applications received and sent, the search
+            { "FriendDialogItem(Clone)/TabGroup", new[] { "FriendListTab", "ReceivedTab", "SentTab", "SearchTab" }.Select(t => t + ":Jigbox.Components.BasicToggle").ToArray() },
         };
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
-        // a song's difficulties, toggles of their DifficultyToggle's group; the sandboxes' values, and buttons wired to their methods.
+        // a song's difficulties, toggles of their DifficultyToggle's group; the friend dialog's tabs; the sandboxes' values,
+        // and buttons wired to their methods.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
+            { "Penguin.View.Friend.FriendDialogItem", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "tabGroup").GetValue(o), (MonoBehaviour)o, "OnActiveTabChanged") },
             // the sound workspace's scene plays a story BGM at its start; its beat editor scrolls its cells in its content and
             // has the buttons of its public methods
             { "Penguin.Sandbox.SoundWorkspace.SoundWorkspace", o => Set(o, "cueName", "bgm_0001", "play", true) },
@@ -161,6 +167,18 @@ namespace Player
                 MethodInfo call = o.GetType().GetMethod(method);
                 button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => call.Invoke(o, null));
             }
+        }
+
+        // A tab group: its toggles, the first on, and the handler its designer named for a change of tab.
+        private static void Tabs(Jigbox.Components.ToggleGroup group, MonoBehaviour handler, string method)
+        {
+            Jigbox.Components.BasicToggle[] toggles = group.GetComponentsInChildren<Jigbox.Components.BasicToggle>(true);
+            toggles[0].IsOn = true;
+            foreach (Jigbox.Components.BasicToggle toggle in toggles)
+            {
+                group.Add(toggle);
+            }
+            group.OnActiveToggleChangedDelegates.Add(handler, method);
         }
 
         private static void Set(object o, params object[] namesAndValues)
