@@ -102,13 +102,15 @@ namespace Player
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
-        // a song's difficulties, toggles of their DifficultyToggle's group.
+        // a song's difficulties, toggles of their DifficultyToggle's group; the profile's message field, the one its
+        // profile tab shows.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
+            { "Penguin.View.Common.Dialog.UserDetailDialogItem", o => Set(o, "messageField", Field(Field(o, "profile").GetValue(o), "messageInputField").GetValue(Field(o, "profile").GetValue(o))) },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase

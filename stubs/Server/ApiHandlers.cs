@@ -86,6 +86,9 @@ namespace Server
         /// <summary>Whether the identity check is open: a KC account user not yet checked is asked for it.</summary>
         public bool IdentityCheckOpen { get; set; }
 
+        /// <summary>The appeal notices that Home shows on entering from the title: appeal_notice_id, title, content, banner_path.</summary>
+        public List<Dictionary<string, object>> AppealNotices { get; private set; } = new List<Dictionary<string, object>>();
+
         /// <summary>The one user, once Startup (or a third-party login) made it.</summary>
         public UserState User { get; private set; }
 
@@ -304,7 +307,7 @@ namespace Server
                 { "live_event_list", new List<object>() },
                 { "special_login_bonus_list", new List<object>() },
                 { "idol_birthday_bonus", new List<object>() },
-                { "appeal_notices", new List<object>() },
+                { "appeal_notices", this.AppealNotices },
                 { "mainte_idol_ids", new List<object>() },
                 { "voice_condition_period", new List<object>() },
                 { "voice_condition_idol_birthday", new List<object>() },

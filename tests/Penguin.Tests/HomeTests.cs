@@ -129,9 +129,149 @@ namespace Penguin.Tests
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
+        [Fact]
+        public void EnteringFromTheTitleShowsTheAppealNoticeThenTheLoginBonus()
+        {
+            this.server.Api.AppealNotices.Add(new Dictionary<string, object> { { "appeal_notice_id", 1L }, { "title", "Spring" }, { "content", "Spring campaign" } });
+            EnterHome();
+            var appeal = RunUntilFound<Penguin.View.Notice.NoticeAppealDialogItem>();
+            this.device.Execute("frames 60");
+            Assert.Equal("Spring", appeal.transform.Find("TitleText").GetComponent<Jigbox.Components.TextView>().Text);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Penguin.View.InfoTrigger.DailyLoginBonusRewardDialogItem>());
+            this.device.Tap(PathOf(appeal.transform.Find("CloseButton")));
+            Assert.Equal("ログインボーナス x" + HomeHandlers.LoginBonusCoins, CloseInfoTrigger<Penguin.View.InfoTrigger.DailyLoginBonusRewardDialogItem>());
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void TheMissionListShowsTheMissionsAndAClearedOnesRewardGoesToThePresentBox()
+        {
+            var home = BootToHome();
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>().transform.Find("MissionButton")));
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Penguin.View.Home.MissionListCell>().Length == 2 && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            Assert.Equal(new[] { "EASYのライブを1回クリアする", "アイドルの親愛度をLv2にする" }, UnityEngine.Object.FindObjectsOfType<Penguin.View.Home.MissionListCell>()
+                .Select(c => c.transform.Find("DetailText").GetComponent<Jigbox.Components.TextView>().Text).ToArray());
+            this.device.Execute("back");
+            RunUntil(() => home.SubSceneController.GetActiveSubScene().name == SubSceneInfo.Home.SubSceneName && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+
+            // a touch that brings the idol's love to the next level clears the love level mission
+            new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Idols, 1)["love"] = 90L;
+            home.OnIdolTouch("Live2DView", play => { });
+            Assert.Equal("ミッション「アイドルの親愛度をLv2にする」達成！ 報酬 <prism>x20 をプレゼントボックスに送りました", CloseInfoTrigger<Penguin.View.InfoTrigger.OptionalTutorialClearDialogItem>());
+            Assert.Equal(20L, ((Dictionary<string, object>)this.server.Api.User.Presents.Last()["item"])["amount"]);
+            Assert.True(MissionDM.IsClearMission(Penguin.DM.Dbapi.MissionMaster.Select("WHERE id = 2").Single()));
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void TheProfileShowsTheUserAndKeepsANewBirthdayNameAndComment()
+        {
+            BootToHome();
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Menu.GlobalMenu>().transform.Find("SettingsButton")));
+            RunUntil(() => GameObject.Find("/EntryPoint/Settings/ProfileButton") != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            this.device.Tap("/EntryPoint/Settings/ProfileButton");
+            var detail = RunUntilFound<Penguin.View.Common.Dialog.UserDetailDialogItem>();
+            var profile = detail.transform.Find("Profile");
+            RunUntil(() => profile.Find("UserIdFrame/UserId").GetComponent<Penguin.Extends.LocalizedText>().text == this.server.Api.User.UserId.ToString());
+            Assert.Equal("未設定", profile.Find("BirthDayFrame/BirthDay").GetComponent<Penguin.Extends.LocalizedText>().text);
+
+            this.device.Tap(PathOf(profile.Find("BirthDaySettingButton")));
+            var birthday = RunUntilFound<Penguin.View.BirthDayInputDialogItem>();
+            this.device.Execute("frames 60");
+            this.device.Execute("type " + PathOf(birthday.transform.Find("MonthField")) + " 4");
+            this.device.Execute("type " + PathOf(birthday.transform.Find("DayField")) + " 15");
+            this.device.Tap(PathOf(birthday.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.Find("YesButton")));
+            RunUntil(() => profile.Find("BirthDayFrame/BirthDay").GetComponent<Penguin.Extends.LocalizedText>().text == "4月15日");
+            Assert.Equal(15L, this.server.Api.User.Status["birth_day"]);
+            CloseMessage();
+
+            this.device.Execute("type " + PathOf(detail.transform.Find("PlayerNameField")) + " Mika");
+            this.device.Execute("type " + PathOf(profile.Find("MessageInputField")) + " Hello");
+            this.device.Execute("back");
+            RunUntil(() => this.server.Api.User.Status.ContainsKey("name"));
+            Assert.Equal("Mika", this.server.Api.User.Status["name"]);
+            Assert.Equal("Hello", this.server.Api.User.Status["message"]);
+            CloseMessage();
+            RunUntil(() => detail == null);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void AUserWhoReadASideStoryIsAskedForAReviewAndTheAnswerReachesTheServer()
+        {
+            var home = BootToHome(diff => diff.Set(UserModelDiff.StorySides, 1, new Dictionary<string, object> { { "read_at", 1L } }));
+            // the touch's answer is the first that asks for the pop-ups since the side story was read
+            home.OnIdolTouch("Live2DView", play => { });
+            var review = RunUntilFound<Penguin.View.InfoTrigger.ReviewInductionDialogItem>();
+            var dialog = review.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(dialog.transform.Find("NoButton")));
+            RunUntil(() => dialog == null);
+            Assert.Equal(false, this.server.Api.User.Status["is_reviewed"]);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void RefreshingTheSnsCoinsBringsTheServersCoins()
+        {
+            BootToHome();
+            // as a channel's payment adds coins on the server
+            this.server.Api.User.Status["free_sns_coin"] = 300L;
+            HomeDM.RefreshGold();
+            RunUntil(() => UserDM.FreeSnsCoin == 300);
+        }
+
+        [Fact]
+        public void AUserInTheMainPlayGuidePressesLiveAndIsGivenTheGuidedSong()
+        {
+            BootToHome(diff => this.server.Api.User.Status["tutorial_end_at"] = 0L);
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Menu.GlobalMenu>().transform.Find("LiveButton")));
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            this.device.Execute("frames 60");
+            Assert.Equal(new[] { "Home", "LivePrepare" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
+            Assert.Equal(Penguin.DM.Dbapi.Constant.TutorialMainPlayLiveId, LiveSelectDM.LoadLiveIdentifer().Live.LiveId);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        // Closes the message dialog that is open.
+        private void CloseMessage()
+        {
+            var message = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => message.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(message.transform.Find("YesButton")));
+            RunUntil(() => message == null);
+        }
+
+        // A returning user past the tutorial, entered Home from the title, closes the day's login bonus pop-up.
+        private Penguin.View.Home.EntryPoint BootToHome(Action<UserModelDiff> change = null)
+        {
+            var home = EnterHome(change);
+            CloseInfoTrigger<Penguin.View.InfoTrigger.DailyLoginBonusRewardDialogItem>();
+            return home;
+        }
+
+        // Waits for the info pop-up of the given item, taps it away and answers its message.
+        private string CloseInfoTrigger<T>() where T : Component
+        {
+            var item = RunUntilFound<T>();
+            var dialog = item.GetComponentInParent<Penguin.View.Common.Dialog.InfoTriggerDialog>();
+            this.device.Execute("frames 120");
+            var message = item.transform.Find("MessageFrame/Message").GetComponent<Jigbox.Components.TextView>().Text;
+            this.device.Tap(PathOf(dialog.transform.Find("TapScreenButton")));
+            RunUntil(() => dialog == null);
+            return message;
+        }
+
+        private T RunUntilFound<T>() where T : UnityEngine.Object
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            return found;
+        }
+
         // A returning user past the tutorial (favourite idol 1, Home seen before on this device) boots Intro -> Title,
-        // logs in there and is sent Home.
-        private Penguin.View.Home.EntryPoint BootToHome()
+        // logs in there and is sent Home; the server's user is changed as asked first.
+        private Penguin.View.Home.EntryPoint EnterHome(Action<UserModelDiff> change = null)
         {
             SelmeVel.Config.Initialize();
             Jackpot.MainThreadDispatcher.Initialize();
@@ -154,6 +294,10 @@ namespace Penguin.Tests
             user.Status["tutorial_end_at"] = JobHandlers.Now();
             this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
             PeLocalStorage.FirstHomeViewed = 1;
+            if (change != null)
+            {
+                change(new UserModelDiff(user));
+            }
 
             Assert.True(this.device.Start("Intro"));
             Penguin.View.Home.EntryPoint home = null;

@@ -5,6 +5,9 @@
 // /present/receivePresent hands the asked presents over (sns coins to user_status.free_sns_coin, a card as the
 // gacha gives one) and drops them from the box; an id not in the box is skipped. The first /home/fetchHomeInfo of a
 // day gives the daily login bonus (LoginBonusCoins sns coins, into the present box by the login bonus route).
+// Missions (m_mission): a sending that brings the favourite idol's love_level to a LoveLevel mission's condition
+// (or, in LiveHandlers, an easy live cleared as many times as an EasyLiveCClear one's) clears its stage
+// (user_mission_by_mission) and puts its reward into the present box by the mission route.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,8 +25,11 @@ namespace Server
         /// <summary>The sns coins of a day's login bonus.</summary>
         public const long LoginBonusCoins = 50;
 
-        /// <summary>PresentRouteType of a login bonus (m_present_route_type_setting).</summary>
-        private const long RouteLoginBonus = 1;
+        /// <summary>PresentRouteType of a login bonus and of a mission's reward (m_present_route_type_setting).</summary>
+        private const long RouteLoginBonus = 3, RouteMission = 10;
+
+        /// <summary>Dbapi.Mission.LoveLevel and EasyLiveCClear.</summary>
+        public const long MissionLoveLevel = 4, MissionEasyLiveClear = 6;
 
         /// <summary>ItemType.Card and ItemType.SnsCoin.</summary>
         private const long ItemTypeCard = 1, ItemTypeSnsCoin = 2;
@@ -46,13 +52,34 @@ namespace Server
             user.LoginBonusGivenOn = today;
             user.LoginBonusDays++;
             var item = new Dictionary<string, object> { { "item_type", ItemTypeSnsCoin }, { "amount", LoginBonusCoins } };
+            AddPresent(user, item, RouteLoginBonus, null);
+            return new Dictionary<string, object> { { "day", user.LoginBonusDays }, { "item", item } };
+        }
+
+        private static void AddPresent(UserState user, Dictionary<string, object> item, long route, string paramClient)
+        {
             user.Presents.Add(new Dictionary<string, object> {
                 { "id", user.Presents.Count == 0 ? 1L : user.Presents.ConvertAll(p => JobHandlers.Long(p, "id")).Max() + 1 },
                 { "item", item },
-                { "present_route_type", RouteLoginBonus },
+                { "present_route_type", route },
+                { "param_client", paramClient },
                 { "posted_at", JobHandlers.Now() },
             });
-            return new Dictionary<string, object> { { "day", user.LoginBonusDays }, { "item", item } };
+        }
+
+        /// <summary>Clears the stages of a mission (Dbapi.Mission) whose condition <paramref name="reached"/> meets, each reward into the present box.</summary>
+        public static void ClearMissions(UserState user, UserModelDiff diff, long mission, long reached)
+        {
+            var done = diff.Get(UserModelDiff.Missions, mission);
+            var stage = done == null ? 0L : JobHandlers.Long(done, "stage");
+            foreach (var row in MasterTables.Select("SELECT * FROM m_mission WHERE mission = ? AND stage > ? AND condition <= ? ORDER BY stage", mission, stage, reached))
+            {
+                stage = JobHandlers.Long(row, "stage");
+                AddPresent(user, new Dictionary<string, object> {
+                    { "item_type", row["reward_item_type"] }, { "item_id", row["reward_item_id"] }, { "amount", row["reward_item_amount"] },
+                }, RouteMission, row["id"].ToString());
+                diff.Set(UserModelDiff.Missions, mission, new Dictionary<string, object> { { "mission", mission }, { "stage", stage } });
+            }
         }
 
         private static Answer ReceivePresent(ApiHandlers api, Dictionary<string, object> req)
@@ -103,6 +130,7 @@ namespace Server
                 changed["love_level"] = levels[0]["love_level"];
             }
             diff.Set(UserModelDiff.Idols, idolId, changed);
+            ClearMissions(api.User, diff, MissionLoveLevel, JobHandlers.Long(changed, "love_level"));
 
             var now = JobHandlers.Now();
             var sent = now - JobHandlers.Long(api.User.Status, "last_love_sent_at") <= TapLimitTime ? JobHandlers.Long(api.User.Status, "sent_love_count") : 0L;

@@ -22,6 +22,7 @@ namespace Server
             TitleHandlers.Register(api);
             LiveHandlers.Register(api);
             HomeHandlers.Register(api);
+            ProfileHandlers.Register(api);
             NoticeHandlers.Register(api);
             IdolHandlers.Register(api);
             MedalHandlers.Register(api);

@@ -23,7 +23,7 @@ namespace Server
         /// <summary>Constant.MaxDeckCardNum and DeckLeaderCardIndexId: the slots of a deck and the leader's.</summary>
         private const int DeckCardNum = 7;
 
-        private const int DeckLeaderSlot = 4;
+        internal const int DeckLeaderSlot = 4;
 
         /// <summary>Milliseconds between two notes of the tutorial's score.</summary>
         private const long NoteInterval = 500L;
