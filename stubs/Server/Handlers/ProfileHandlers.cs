@@ -1,8 +1,9 @@
 // Stand-in server: the profile paths (UserDetailDM, SettingsDM, InfoTriggerDM, HomeDM). /user/getUserDetail answers
-// the user's detail from its state (another user id is unknown: the stand-in keeps no other players): name, message,
+// the asked user's detail from the state of that user (an id the server did not make is unknown): name, message,
 // level, the main deck's leader card, each idol's love level, the heart links and the lives cleared (by live and by
-// difficulty). /user/setProfile keeps the name and message, /user/setBirthday the birth month and day, /user/sendAppReview the review's answer (user_status.is_reviewed); an
-// answer with a user_model carries the status. /home/refreshSnsCoin answers the status (its sns coins).
+// difficulty). /user/setProfile keeps the name and message, /user/setBirthday the birth month and day,
+// /user/sendAppReview the review's answer (user_status.is_reviewed); an answer with a user_model carries the status.
+// /home/refreshSnsCoin answers the status (its sns coins).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -12,8 +13,17 @@ namespace Server
     {
         public static void Register(ApiHandlers api)
         {
-            api.Handlers["/user/getUserDetail"] = req => JobHandlers.Long(req, "user_id") == api.User.UserId ? Answer.Ok(Detail(api.User)) : null;
-            api.Handlers["/user/setProfile"] = req => SetProfile(api, req);
+            api.Handlers["/user/getUserDetail"] = req =>
+            {
+                UserState asked;
+                return api.Users.TryGetValue((int)JobHandlers.Long(req, "user_id"), out asked) ? Answer.Ok(Detail(asked)) : null;
+            };
+            api.Handlers["/user/setProfile"] = req =>
+            {
+                api.User.Status["name"] = req.ContainsKey("name") ? req["name"] : null;
+                api.User.Status["message"] = req.ContainsKey("message") ? req["message"] : null;
+                return JobHandlers.Unchanged(api);
+            };
             api.Handlers["/user/setBirthday"] = req =>
             {
                 api.User.Status["birth_month"] = JobHandlers.Long(req, "month");
@@ -26,13 +36,6 @@ namespace Server
                 return Answer.Ok(new Dictionary<string, object> { { "store_url", null } });
             };
             api.Handlers["/home/refreshSnsCoin"] = req => JobHandlers.Unchanged(api);
-        }
-
-        private static Answer SetProfile(ApiHandlers api, Dictionary<string, object> req)
-        {
-            api.User.Status["name"] = req.ContainsKey("name") ? req["name"] : null;
-            api.User.Status["message"] = req.ContainsKey("message") ? req["message"] : null;
-            return JobHandlers.Unchanged(api);
         }
 
         private static Dictionary<string, object> Detail(UserState user)
