@@ -112,10 +112,8 @@ INSERT INTO m_dictionary VALUES ('present_route_3_base', 'ログインボーナ�
 INSERT INTO m_dictionary VALUES ('present_route_3_default', 'ログインボーナス');
 INSERT INTO m_dictionary VALUES ('present_route_10_base', 'ミッション「{0}」の報酬');
 INSERT INTO m_dictionary VALUES ('present_route_10_default', 'ミッションの報酬');
-INSERT INTO m_dictionary VALUES ('mission_title_1', 'EASYのライブを{0}回クリアしよう');
-INSERT INTO m_dictionary VALUES ('mission_detail_1', 'EASYのライブを{0}回クリアする');
-INSERT INTO m_dictionary VALUES ('mission_title_2', '親愛度をLv{0}にしよう');
-INSERT INTO m_dictionary VALUES ('mission_detail_2', 'アイドルの親愛度をLv{0}にする');
+INSERT INTO m_dictionary VALUES ('mission_title_1', '親愛度をLv{0}にしよう');
+INSERT INTO m_dictionary VALUES ('mission_detail_1', 'アイドルの親愛度をLv{0}にする');
 INSERT INTO m_dictionary VALUES ('settings_history_title_1', 'Gacha history');
 INSERT INTO m_dictionary VALUES ('settings_history_info_1', 'The last {display_days} days.');
 INSERT INTO m_dictionary VALUES ('settings_history_title_2', 'Shop history');

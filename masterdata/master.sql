@@ -711,8 +711,7 @@ INSERT INTO m_medal_type_setting VALUES (1, 'master.medal_name_1', 1, 'item/meda
 INSERT INTO m_medal_type_setting VALUES (2, 'master.medal_name_2', 2, 'item/medal/2', '<medal2>');
 INSERT INTO m_medal_type_setting VALUES (3, 'master.medal_name_3', 3, 'item/medal/3', '<medal3>');
 CREATE TABLE m_mission (id INTEGER, mission INTEGER NOT NULL, stage INTEGER NOT NULL, mission_type INTEGER NOT NULL, display_priority INTEGER NOT NULL, condition INTEGER, title TEXT NOT NULL, detail TEXT NOT NULL, reward_item_type INTEGER NOT NULL, reward_item_id INTEGER, reward_item_grade INTEGER, reward_item_amount INTEGER NOT NULL);
-INSERT INTO m_mission VALUES (1, 6, 1, 1, 1, 1, 'master.mission_title_1', 'master.mission_detail_1', 2, NULL, NULL, 10);
-INSERT INTO m_mission VALUES (2, 4, 1, 1, 2, 2, 'master.mission_title_2', 'master.mission_detail_2', 2, NULL, NULL, 20);
+INSERT INTO m_mission VALUES (1, 4, 1, 1, 1, 2, 'master.mission_title_1', 'master.mission_detail_1', 2, NULL, NULL, 20);
 CREATE TABLE m_motion (id INTEGER NOT NULL, motion_pattern_id TEXT NOT NULL, order_no INTEGER NOT NULL, time_ms INTEGER NOT NULL, fade_time_ms INTEGER NOT NULL, path TEXT NOT NULL, is_loop INTEGER NOT NULL, is_fit_previous INTEGER NOT NULL, type INTEGER NOT NULL);
 CREATE TABLE m_motion_pattern (id TEXT NOT NULL, description TEXT NOT NULL);
 CREATE TABLE m_motion_without_blink (motion_path TEXT NOT NULL);

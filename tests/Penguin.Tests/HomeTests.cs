@@ -126,13 +126,13 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void TheMissionListShowsTheMissionsAndAClearedOnesRewardGoesToThePresentBox()
+        public void TheMissionListShowsTheMissionAndItsClearPutsTheRewardInThePresentBox()
         {
             var home = BootToHome();
             this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>().transform.Find("MissionButton")));
-            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Penguin.View.Home.MissionListCell>().Length == 2 && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            Assert.Equal(new[] { "EASYのライブを1回クリアする", "アイドルの親愛度をLv2にする" }, UnityEngine.Object.FindObjectsOfType<Penguin.View.Home.MissionListCell>()
-                .Select(c => c.transform.Find("DetailText").GetComponent<Jigbox.Components.TextView>().Text).ToArray());
+            var cell = RunUntilFound<Penguin.View.Home.MissionListCell>();
+            RunUntilIdle();
+            Assert.Equal("アイドルの親愛度をLv2にする", cell.transform.Find("DetailText").GetComponent<Jigbox.Components.TextView>().Text);
             this.device.Execute("back");
             RunUntil(() => home.SubSceneController.GetActiveSubScene().name == SubSceneInfo.Home.SubSceneName && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
 
@@ -141,7 +141,7 @@ namespace Penguin.Tests
             home.OnIdolTouch("Live2DView", play => { });
             Assert.Equal("ミッション「アイドルの親愛度をLv2にする」達成！ 報酬 <prism>x20 をプレゼントボックスに送りました", CloseInfoTrigger<Penguin.View.InfoTrigger.OptionalTutorialClearDialogItem>());
             Assert.Equal(20L, ((Dictionary<string, object>)this.server.Api.User.Presents.Last()["item"])["amount"]);
-            Assert.True(MissionDM.IsClearMission(Penguin.DM.Dbapi.MissionMaster.Select("WHERE id = 2").Single()));
+            Assert.True(MissionDM.IsClearMission(Penguin.DM.Dbapi.MissionMaster.Select("WHERE id = 1").Single()));
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 

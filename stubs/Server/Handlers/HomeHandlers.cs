@@ -6,8 +6,7 @@
 // gacha gives one) and drops them from the box; an id not in the box is skipped. The first /home/fetchHomeInfo of a
 // day gives the daily login bonus (LoginBonusCoins sns coins, into the present box by the login bonus route).
 // Missions (m_mission): a sending that brings the favourite idol's love_level to a LoveLevel mission's condition
-// (or, in LiveHandlers, an easy live cleared as many times as an EasyLiveCClear one's) clears its stage
-// (user_mission_by_mission) and puts its reward into the present box by the mission route.
+// clears its stage (user_mission_by_mission) and puts its reward into the present box by the mission route.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,8 +27,8 @@ namespace Server
         /// <summary>PresentRouteType of a login bonus and of a mission's reward (m_present_route_type_setting).</summary>
         private const long RouteLoginBonus = 3, RouteMission = 10;
 
-        /// <summary>Dbapi.Mission.LoveLevel and EasyLiveCClear.</summary>
-        public const long MissionLoveLevel = 4, MissionEasyLiveClear = 6;
+        /// <summary>Dbapi.Mission.LoveLevel.</summary>
+        private const long MissionLoveLevel = 4;
 
         /// <summary>ItemType.Card and ItemType.SnsCoin.</summary>
         private const long ItemTypeCard = 1, ItemTypeSnsCoin = 2;
@@ -68,7 +67,7 @@ namespace Server
         }
 
         /// <summary>Clears the stages of a mission (Dbapi.Mission) whose condition <paramref name="reached"/> meets, each reward into the present box.</summary>
-        public static void ClearMissions(UserState user, UserModelDiff diff, long mission, long reached)
+        private static void ClearMissions(UserState user, UserModelDiff diff, long mission, long reached)
         {
             var done = diff.Get(UserModelDiff.Missions, mission);
             var stage = done == null ? 0L : JobHandlers.Long(done, "stage");

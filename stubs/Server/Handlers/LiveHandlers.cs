@@ -48,7 +48,7 @@ namespace Server
         private static Answer Start(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
         {
             var difficulties = MasterTables.Select(
-                "SELECT d.id, d.difficulty, d.live_point, d.difficulty_num, s.button_num FROM m_live_difficulty d " +
+                "SELECT d.id, d.live_point, d.difficulty_num, s.button_num FROM m_live_difficulty d " +
                 "JOIN m_live_difficulty_setting s ON s.difficulty = d.difficulty WHERE d.live_id = ? AND d.difficulty = ?",
                 JobHandlers.Long(req, "live_id"), JobHandlers.Long(req, "live_difficulty"));
             var consume = JobHandlers.Long(req, "consume_live_point");
@@ -149,10 +149,6 @@ namespace Server
             played["play_count"] = (long)played["play_count"] + 1L;
             played[cleared ? "clear_count" : "not_cleared_count"] = (long)played[cleared ? "clear_count" : "not_cleared_count"] + 1L;
             diff.Set(UserModelDiff.LiveDifficultyPermanents, id, played);
-            if ((long)difficulty["difficulty"] == 1L)
-            {
-                HomeHandlers.ClearMissions(api.User, diff, HomeHandlers.MissionEasyLiveClear, (long)played["clear_count"]);
-            }
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_model", diff.UserModel() },
                 { "reward", new Dictionary<string, object> { { "user_gain_exp", exp }, { "clear_reward_list", new List<object>() } } },
