@@ -107,7 +107,7 @@ namespace Player
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
         // a song's difficulties, toggles of their DifficultyToggle's group; the friend dialog's tabs; the profile's message
-        // field, the one its profile tab shows.
+        // field, the one its profile tab shows; the sandboxes' values, and buttons wired to their methods.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
@@ -116,6 +116,14 @@ namespace Player
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
             { "Penguin.View.Friend.FriendDialogItem", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "tabGroup").GetValue(o), (MonoBehaviour)o, "OnActiveTabChanged") },
             { "Penguin.View.Common.Dialog.UserDetailDialogItem", o => Set(o, "messageField", Field(Field(o, "profile").GetValue(o), "messageInputField").GetValue(Field(o, "profile").GetValue(o))) },
+            // the sound workspace's scene plays a story BGM at its start; its beat editor scrolls its cells in its content and
+            // has the buttons of its public methods
+            { "Penguin.Sandbox.SoundWorkspace.SoundWorkspace", o => Set(o, "cueName", "bgm_0001", "play", true) },
+            { "Penguin.Sandbox.SoundWorkspace.BeatSyncEditor", o => Buttons(ScrollContent(o), "Compress", "CheckOffAll") },
+            // the trimming sandbox's scene: the gacha result's trims (masterdata/real/)
+            { "Penguin.Sandbox.TrimChan.TrimChan", o => Set(o, "masterDataFilename", "m_card_image_gacha_result.tsv") },
+            // the dialog sandbox's buttons, each wired to its Click method
+            { "Penguin.Sandbox.DialogTest.EntryPoint", o => Buttons(o, "ClickNormalButton", "ClickMultipleNormalButton", "ClickSystemButton", "ClickCloseAllButton") },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
@@ -137,6 +145,29 @@ namespace Player
             GameObject holder = toggle.transform.parent.gameObject;
             Jigbox.Components.ToggleGroup group = holder.GetComponent<Jigbox.Components.ToggleGroup>() ?? holder.AddComponent<Jigbox.Components.ToggleGroup>();
             group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
+        }
+
+        // A scroll rect on the script's object whose content is a child of it.
+        private static object ScrollContent(object o)
+        {
+            GameObject holder = ((Component)o).gameObject;
+            UnityEngine.UI.ScrollRect scroll = holder.GetComponent<UnityEngine.UI.ScrollRect>() ?? holder.AddComponent<UnityEngine.UI.ScrollRect>();
+            GameObject content = new GameObject("Content");
+            content.transform.SetParent(holder.transform, false);
+            scroll.content = content.AddComponent<RectTransform>();
+            return o;
+        }
+
+        // A button for each of the script's methods, named after it (less its "Click"; "Button" added), whose click calls it.
+        private static void Buttons(object o, params string[] methods)
+        {
+            foreach (string method in methods)
+            {
+                GameObject button = new GameObject(method.StartsWith("Click", StringComparison.Ordinal) ? method.Substring("Click".Length) : method + "Button");
+                button.transform.SetParent(((Component)o).transform, false);
+                MethodInfo call = o.GetType().GetMethod(method);
+                button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => call.Invoke(o, null));
+            }
         }
 
         // A tab group: its toggles, the first on, and the handler its designer named for a change of tab.

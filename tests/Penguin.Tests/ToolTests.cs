@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Penguin.DM;
 using Player;
 using SelmeVel;
@@ -150,6 +151,94 @@ namespace Penguin.Tests
             this.device.Tap("/LoaderTest/DelCellButton");
             Assert.Contains("Removed cell: 1", this.lines);
             Assert.Equal(2, Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.Loader.LoaderTestCell>()).Index);
+        }
+
+        [Fact]
+        public void TheDialogSandboxsButtonsOpenItsDialogsOneAfterAnotherAndCloseThemAll()
+        {
+            Assert.True(this.device.Start("SandboxDialogTest"));
+            // three suspended dialogs: the next opens as the shown one closes
+            this.device.Tap("/EntryPoint/MultipleNormalButton");
+            RunUntil(() => DialogText() == "test : 0");
+            this.device.Tap(Dialogs + "/Dialog/TestDialog(Clone)/CloseButton");
+            RunUntil(() => DialogText() == "test : 1");
+            this.device.Tap("/EntryPoint/SystemButton");
+            RunUntil(() => GameObject.Find(Dialogs + "/SystemDialog/TestDialogSmall(Clone)") != null);
+            this.device.Tap("/EntryPoint/CloseAllButton");
+            this.device.Execute("frames 1");
+            Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            Assert.Null(GameObject.Find(Dialogs + "/SystemDialog/TestDialogSmall(Clone)"));
+        }
+
+        [Fact]
+        public void TheSoundWorkspaceMarksBeatsOfItsPlayingCueWithTheReturnKeyAndCompressesTheChecked()
+        {
+            const string Cells = "/SoundWorkspace/BeatSyncEditor/Content/cellPrefab(Clone)";
+            Assert.True(this.device.Start("SandboxSoundWorkspace"));
+            // each Return marks a beat at the music's time, a cell each
+            for (var i = 0; i < 3; i++)
+            {
+                this.device.Execute("frames 30");
+                this.device.Execute("key Return");
+            }
+            this.device.Execute("frames 1");
+            var cells = UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.SoundWorkspace.BeatSyncEditorCell>().OrderBy(c => c.BeatOrder).ToArray();
+            Assert.Equal(3, cells.Length);
+            Assert.True(cells[1].TimeMsec > cells[0].TimeMsec && cells[0].TimeMsec > 0);
+
+            // the first two, checked, compress into one of two beats (the last, still measured, stays unchecked)
+            this.device.Tap(Cells + "[1]/CompressToggle");
+            this.device.Tap(Cells + "[2]/CompressToggle");
+            this.device.Tap("/SoundWorkspace/BeatSyncEditor/CompressButton");
+            this.device.Execute("frames 1");
+            Assert.Equal(new[] { 2, 1 }, UnityEngine.Object.FindObjectsOfType<Penguin.Sandbox.SoundWorkspace.BeatSyncEditorCell>().OrderBy(c => c.BeatOrder).Select(c => c.BeatCount));
+        }
+
+        [Fact]
+        public void TheMotionEventEditorShowsTheFavouriteIdolsModelAndThePickedIdolsSuit()
+        {
+            // a user whose favourite idol is idol 1 (the debug menu opened after the title's login)
+            var loggedIn = false;
+            Auth.Login(() => loggedIn = true);
+            RunUntil(() => loggedIn);
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            Assert.True(this.device.Start("MotionEventEditor"));
+            RunUntil(() => ModelShown("idol1_suit1"));
+
+            // the second idol of the dropdown (idol 2) and the button: the scene again, with her suit's model
+            this.device.Execute("type /EntryPoint/IdolSelect 1");
+            this.device.Tap("/EntryPoint/Button");
+            RunUntil(() => ModelShown("idol2_suit1"));
+            // her motions loaded (no load left for the next test)
+            RunUntilIdle();
+        }
+
+        [Fact]
+        public void TheTrimmingSandboxPlacesTheCardsIdolAsItsTrimFileSays()
+        {
+            // the designer's card (Otoya's N, step 1): masterdata/dev/m_card_image.tsv's row and masterdata/real/'s trim
+            Assert.True(this.device.Start("SandboxTrimChan"));
+            this.device.Execute("frames 3");
+            var idol = GameObject.Find("/TrimChan/IdolTransform").transform;
+            Assert.Equal(new Vector3(1.2f, 1.2f, 1f), idol.localScale);
+            RunUntil(() => GameObject.Find("/TrimChan/IdolImage").GetComponent<UnityEngine.UI.RawImage>().texture != null);
+        }
+
+        private const string Dialogs = "/Penguin.View.Common.Canvas.ForefrontCanvas/ForefrontCanvas";
+
+        // the shown dialog's text, once its open animation has ended (a close before that is not played)
+        private static string DialogText()
+        {
+            var dialog = GameObject.Find(Dialogs + "/Dialog/TestDialog(Clone)");
+            return dialog == null || dialog.transform.localScale != Vector3.one ? null
+                : dialog.transform.Find("Inputfield").GetComponent<UnityEngine.UI.InputField>().text;
+        }
+
+        // the suit's model, made and put on the tool's Live2D root
+        private static bool ModelShown(string suit)
+        {
+            return Array.Exists(UnityEngine.Object.FindObjectsOfType<Penguin.View.Live2D.IdolModel>(),
+                m => m.name == suit && m.Initialized && m.transform.parent != null && m.transform.parent.name == "Live2dRoot");
         }
 
         private static string TextAt(string path)
