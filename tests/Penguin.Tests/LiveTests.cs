@@ -132,6 +132,27 @@ namespace Penguin.Tests
             Assert.True((long)played["max_combo"] > 0L);
         }
 
+        [Fact]
+        public void TheSongsRankingShowsTheUserFirstWithTheBestScore()
+        {
+            LogIn(true);
+            var diff = new UserModelDiff(this.server.Api.User);
+            var played = diff.Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
+            played["max_score"] = 12345L;
+            diff.Set(UserModelDiff.LiveDifficultyPermanents, 10011L, played);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var select = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var button = select.GetComponentsInChildren<Penguin.Extends.SimpleButton>().First(b => b.name == "RankingButton");
+            this.device.Tap(PathOf(button.transform));
+
+            // the stand-in's one user, first with the difficulty's best score
+            var ranking = RunUntilFound<Penguin.View.Common.UserRanking.UserRanking>();
+            var score = ranking.GetComponentsInChildren<Penguin.Extends.LocalizedText>().First(t => t.name == "UserScore");
+            RunUntil(() => score.text == "12345");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.View.Common.UserRanking.UserRanking>());
+        }
+
         // From the song list's cell: no supporter, the main deck's start, on to the LivePerformance scene's player.
         private Penguin.View.LivePerformance.Player StartTheLive(Penguin.View.LivePrepare.LiveMusicSelectedCell cell)
         {

@@ -1,5 +1,5 @@
 // Stand-in server: /live/fetchLiveList, /live/fetchLiveSupporters, /live/startPermanent, /live/finishPermanent,
-// /live/stop and /live/recover.
+// /live/stop, /live/recover and /live/fetchLiveRanking.
 // The live list holds no campaign lives: the master data has no campaign schedule (the permanent lives come from
 // the master data itself); the supporters are the other players, and the stand-in keeps none (the client adds
 // its own "no supporter" choice). Starting a permanent live spends the asked
@@ -7,7 +7,8 @@
 // as UserDM.GetLivePoint reads them) and answers a transaction id, the notes and the tap scores; finishing the
 // transaction records the play in user_live_difficulty_permanent_by_id (a clear when hp is left) and gives the
 // difficulty's reward_user_exp; a stop ends it as a play not cleared (or cancelled); a recovery takes the coins
-// of a live's restored life. A start without the points or an unknown transaction is answered with error_key.
+// of a live's restored life. A difficulty's ranking holds the user alone (the stand-in keeps no other players): first
+// with the best score once the difficulty is played, out of it (no rank) before. A start without the points or an unknown transaction is answered with error_key.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +44,7 @@ namespace Server
             api.Handlers["/live/finishPermanent"] = req => Finish(api, transactions, req);
             api.Handlers["/live/stop"] = req => Stop(api, transactions, req);
             api.Handlers["/live/recover"] = req => Recover(api, transactions, req);
+            api.Handlers["/live/fetchLiveRanking"] = req => Ranking(api, req);
         }
 
         private static Answer Start(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
@@ -207,6 +209,32 @@ namespace Server
                 left -= spent;
             }
             return JobHandlers.Unchanged(api);
+        }
+
+        /// <summary>The ranking of a difficulty (FetchLiveRankingResponse): the user, first once the difficulty is played.</summary>
+        private static Answer Ranking(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var diff = new UserModelDiff(api.User);
+            var played = diff.Get(UserModelDiff.LiveDifficultyPermanents, JobHandlers.Long(req, "live_difficulty_id"));
+            var mine = new Dictionary<string, object> { { "ranking", null }, { "score", null } };
+            var users = new List<object>();
+            if (played != null)
+            {
+                mine["ranking"] = 1L;
+                mine["score"] = played["max_score"];
+                var deck = diff.Get(UserModelDiff.Decks, (long)api.User.Status["main_deck_id"]);
+                var card = diff.Get(UserModelDiff.Cards, Convert.ToInt64(deck["user_card_id_4"]));
+                var idolId = MasterTables.Select("SELECT idol_id FROM m_card WHERE id = ?", (long)card["card_master_id"])[0]["idol_id"];
+                object name;
+                api.User.Status.TryGetValue("name", out name);
+                users.Add(new Dictionary<string, object> {
+                    { "user_id", (long)api.User.UserId }, { "name", name }, { "level", api.User.Status["level"] },
+                    { "main_deck_leader_card_idol_love_level", diff.Get(UserModelDiff.Idols, (long)idolId)["love_level"] },
+                    { "main_deck_leader_card_id", card["card_master_id"] }, { "main_deck_leader_card_level", card["level"] },
+                    { "main_deck_leader_card_image_step", card["current_card_image_step"] },
+                    { "main_deck_leader_card_grade", card["grade"] }, { "ranking", 1L }, { "score", played["max_score"] } });
+            }
+            return Answer.Ok(new Dictionary<string, object> { { "ranking_users", users }, { "my_ranking", mine } });
         }
     }
 }
