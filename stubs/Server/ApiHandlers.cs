@@ -300,7 +300,7 @@ namespace Server
                 { "is_new_gacha", false },
                 { "is_level_up_campaign", false },
                 { "top_banner_list", new List<object>() },
-                { "live_campaign_list", new List<object>() },
+                { "live_campaign_list", LiveHandlers.Campaigns },
                 { "live_event_list", new List<object>() },
                 { "special_login_bonus_list", new List<object>() },
                 { "idol_birthday_bonus", new List<object>() },

@@ -110,6 +110,27 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void MissesRunTheLifeOutAndTheUserGivesUp()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            // the normal difficulty: ten notes, each miss taking a tenth of the life
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.LivePrepare.DifficultyToggle>().transform.Find("DifficultyElements1")));
+            StartTheLive(cell);
+
+            var gameOver = RunUntilFound<Penguin.View.LivePerformance.LiveCommonDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            Assert.Equal(0, LiveLogicDM.HP);
+            RunUntil(() => gameOver.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(gameOver.transform.Find("NoButton")));
+            Dictionary<string, object> played = null;
+            RunUntil(() => (played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10012L)) != null);
+            RunUntilFound<Penguin.View.LivePrepare.EntryPoint>();
+            Assert.Equal(1L, played["not_cleared_count"]);
+            Assert.Equal(0L, played["clear_count"]);
+        }
+
+        [Fact]
         public void AfterAClearTheAutoModePlaysTheLiveItselfAndGoesStraightToTheRewards()
         {
             LogIn(true);

@@ -1,11 +1,12 @@
 // Stand-in server: /live/fetchLiveList, /live/fetchLiveSupporters, /live/startPermanent, /live/finishPermanent,
-// /live/stop, /live/recover and /live/fetchLiveRanking.
-// The live list holds no campaign lives: the master data has no campaign schedule (the permanent lives come from
-// the master data itself); the supporters are the other players, and the stand-in keeps none (the client adds
-// its own "no supporter" choice). Starting a permanent live spends the asked
+// /live/startCampaign, /live/finishCampaign, /live/stop, /live/recover and /live/fetchLiveRanking.
+// The live list holds the server's Campaigns (the permanent lives come from the master data itself; a campaign's
+// schedule is the server's): one to start with, the live 2 for a week. The supporters are the other players, and
+// the stand-in keeps none (the client adds its own "no supporter" choice). Starting a permanent or campaign live spends the asked
 // live points (at least the m_live_difficulty.live_point) from user_status (live_point_full_at / live_point_broken,
 // as UserDM.GetLivePoint reads them) and answers a transaction id, the notes and the tap scores; finishing the
-// transaction records the play in user_live_difficulty_permanent_by_id (a clear when hp is left) and gives the
+// transaction records the play in the user's map of its kind, user_live_difficulty_permanent_by_id or
+// user_live_difficulty_campaign_by_id (a clear when hp is left) and gives the
 // difficulty's reward_user_exp; a stop ends it as a play not cleared (or cancelled); a recovery takes the coins
 // of a live's restored life. A difficulty's ranking holds the user alone (the stand-in keeps no other players): first
 // with the best score once the difficulty is played, out of it (no rank) before. A start without the points or an unknown transaction is answered with error_key.
@@ -35,19 +36,30 @@ namespace Server
         /// <summary>Tracks a button spans (Player.NumCapturersPerButton): a note on a button is on every fourth track.</summary>
         private const long TracksPerButton = 4L;
 
+        /// <summary>The lives on campaign (LiveCampaign): live_id, end_at, remaining_play_count, display_priority, bonus_type.</summary>
+        public static readonly List<object> Campaigns = new List<object> {
+            new Dictionary<string, object> {
+                { "live_id", 2L }, { "end_at", JobHandlers.Now() + 7L * 24L * 3600L }, { "remaining_play_count", null },
+                { "display_priority", 1L }, { "bonus_type", null },
+            },
+        };
+
         public static void Register(ApiHandlers api)
         {
             var transactions = new Dictionary<long, Dictionary<string, object>>();
-            api.Handlers["/live/fetchLiveList"] = req => Answer.Ok(new Dictionary<string, object> { { "live_campaign_list", new List<object>() } });
+            api.Handlers["/live/fetchLiveList"] = req => Answer.Ok(new Dictionary<string, object> { { "live_campaign_list", Campaigns } });
             api.Handlers["/live/fetchLiveSupporters"] = req => Answer.Ok(new Dictionary<string, object> { { "supporters", new List<object>() } });
-            api.Handlers["/live/startPermanent"] = req => Start(api, transactions, req);
+            api.Handlers["/live/startPermanent"] = req => Start(api, transactions, req, UserModelDiff.LiveDifficultyPermanents);
             api.Handlers["/live/finishPermanent"] = req => Finish(api, transactions, req);
+            api.Handlers["/live/startCampaign"] = req => Start(api, transactions, req, UserModelDiff.LiveDifficultyCampaigns);
+            api.Handlers["/live/finishCampaign"] = req => Finish(api, transactions, req);
             api.Handlers["/live/stop"] = req => Stop(api, transactions, req);
             api.Handlers["/live/recover"] = req => Recover(api, transactions, req);
             api.Handlers["/live/fetchLiveRanking"] = req => Ranking(api, req);
         }
 
-        private static Answer Start(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
+        /// <summary>A live's start: the transaction keeps its difficulty and the user's map (kind) that its end records in.</summary>
+        private static Answer Start(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req, string kind)
         {
             var difficulties = MasterTables.Select(
                 "SELECT d.id, d.live_point, d.difficulty_num, s.button_num FROM m_live_difficulty d " +
@@ -59,6 +71,7 @@ namespace Server
                 return JobHandlers.Error("live_point_shortage");
             }
             var transactionId = (long)transactions.Count + 1;
+            difficulties[0]["kind"] = kind;
             transactions[transactionId] = difficulties[0];
 
             var notes = Notes(difficulties[0]);
@@ -145,22 +158,23 @@ namespace Server
 
             var diff = new UserModelDiff(api.User);
             var id = (long)difficulty["id"];
-            var played = Played(diff, id);
+            var played = Played(diff, difficulty);
             played["max_score"] = Math.Max((long)played["max_score"], score);
             played["max_combo"] = Math.Max((long)played["max_combo"], combo);
             played["play_count"] = (long)played["play_count"] + 1L;
             played[cleared ? "clear_count" : "not_cleared_count"] = (long)played[cleared ? "clear_count" : "not_cleared_count"] + 1L;
-            diff.Set(UserModelDiff.LiveDifficultyPermanents, id, played);
+            diff.Set((string)difficulty["kind"], id, played);
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_model", diff.UserModel() },
                 { "reward", new Dictionary<string, object> { { "user_gain_exp", exp }, { "clear_reward_list", new List<object>() } } },
                 { "can_friend_request", false } });
         }
 
-        /// <summary>The user's record of a permanent difficulty (a copy to change), or a new one.</summary>
-        private static Dictionary<string, object> Played(UserModelDiff diff, long id)
+        /// <summary>The user's record of a transaction's difficulty in its kind's map (a copy to change), or a new one.</summary>
+        private static Dictionary<string, object> Played(UserModelDiff diff, Dictionary<string, object> difficulty)
         {
-            var entry = diff.Get(UserModelDiff.LiveDifficultyPermanents, id);
+            var id = (long)difficulty["id"];
+            var entry = diff.Get((string)difficulty["kind"], id);
             return entry == null
                 ? new Dictionary<string, object> {
                     { "live_difficulty_id", id }, { "max_score", 0L }, { "max_combo", 0L }, { "play_count", 0L }, { "clear_count", 0L },
@@ -180,11 +194,11 @@ namespace Server
             }
             transactions.Remove(transactionId);
             var diff = new UserModelDiff(api.User);
-            var played = Played(diff, (long)difficulty["id"]);
+            var played = Played(diff, difficulty);
             var counted = JobHandlers.Long(req, "live_status") == LiveStatusCancel ? "cancel_count" : "not_cleared_count";
             played["play_count"] = (long)played["play_count"] + 1L;
             played[counted] = (long)played[counted] + 1L;
-            diff.Set(UserModelDiff.LiveDifficultyPermanents, (long)difficulty["id"], played);
+            diff.Set((string)difficulty["kind"], (long)difficulty["id"], played);
             return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
