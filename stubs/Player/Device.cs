@@ -94,29 +94,26 @@ namespace Player
             return true;
         }
 
-        // A device's start is a new process: the project's static state that outlives the engine's objects (the asset
-        // loads in flight, whose coroutines an engine reset ended; the dialog stacks, the loading overlay, the story
-        // tool's mark) starts again as a new process has it: counts and flags naught, lists empty, no objects.
+        // A device's start is a new process: the asset loader's counts and queues of loads in flight (whose coroutines an
+        // engine reset ended, and which Intro's restart waits for) start again as a new process has them: naught, empty.
         private static void StartFresh()
         {
             Type loader = typeof(Penguin.Loader.AssetLoader);
-            foreach (Type type in loader.GetNestedTypes(BindingFlags.NonPublic).Concat(new[] { loader,
-                typeof(Penguin.View.Common.Dialog.Base), typeof(Penguin.View.Common.Loading) }).Where(t => !t.IsGenericTypeDefinition))
+            foreach (Type type in loader.GetNestedTypes(BindingFlags.NonPublic).Concat(new[] { loader }).Where(t => !t.IsGenericTypeDefinition))
             {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => !f.IsLiteral))
                 {
                     object value = field.GetValue(null);
                     if (value is System.Collections.ICollection)
                     {
                         value.GetType().GetMethod("Clear").Invoke(value, null);
                     }
-                    else if (!field.IsInitOnly && (field.FieldType.IsValueType || value is UnityEngine.Object))
+                    else if (field.FieldType.IsValueType && !field.IsInitOnly)
                     {
-                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                        field.SetValue(null, Activator.CreateInstance(field.FieldType));
                     }
                 }
             }
-            Penguin.View.Story.StorySubScene.IsStoryTool = false;
         }
 
         // Once Intro has brought the tool up, opens it again as the game's debug menu did, through Transition (so

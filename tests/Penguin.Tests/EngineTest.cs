@@ -39,6 +39,12 @@ namespace Penguin.Tests
 
         public void Dispose()
         {
+            // the asset loads in flight end first (as Intro's restart waits for them): an engine reset would leave them
+            // counted and their paths' loaders waiting for ever
+            for (var i = 0; i < 6000 && Penguin.Loader.AssetLoader.IsLoading; i++)
+            {
+                this.device.Execute("frames 1");
+            }
             // no dialog left on the dialog stacks, and the Story scene no longer the story tool's, for the next test
             Penguin.View.Common.Dialog.Base.CloseAll();
             Penguin.View.Story.StorySubScene.IsStoryTool = false;
