@@ -102,13 +102,15 @@ namespace Player
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
-        // a song's difficulties, toggles of their DifficultyToggle's group.
+        // a song's difficulties, toggles of their DifficultyToggle's group; the song list's category tabs.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
+            // the song list's category tabs (LiveCategory's permanent and campaign lives), toggles of its CategoryToggle's group
+            { "Penguin.View.LivePrepare.LiveMusicSelect", o => Tabs((Component)Field(o, "categoryToggle").GetValue(o), "Permanent", "Campaign") },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
@@ -130,6 +132,16 @@ namespace Player
             GameObject holder = toggle.transform.parent.gameObject;
             Jigbox.Components.ToggleGroup group = holder.GetComponent<Jigbox.Components.ToggleGroup>() ?? holder.AddComponent<Jigbox.Components.ToggleGroup>();
             group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
+        }
+
+        private static void Tabs(Component group, params string[] names)
+        {
+            foreach (string name in names)
+            {
+                GameObject tab = new GameObject(name);
+                tab.transform.SetParent(group.transform, false);
+                InGroup(tab);
+            }
         }
 
         private static void Set(object o, params object[] namesAndValues)

@@ -41,6 +41,9 @@ namespace Server
                     server.Api.User.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
                     server.Api.User.Status["tutorial_step"] = 3L;
                     server.Api.User.Status["tutorial_end_at"] = JobHandlers.Now();
+                    // the main-play guide's gacha: a ten draw, free (the cards a live's deck needs)
+                    server.Api.User.Status["free_sns_coin"] = GachaHandlers.SingleCost * 10L;
+                    server.Api.Handle("/gacha/gachaDraw", new Dictionary<string, object> { { "gacha_id", GachaHandlers.TenGachaId } });
                     return answer;
                 };
             }

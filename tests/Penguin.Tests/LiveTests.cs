@@ -155,6 +155,27 @@ namespace Penguin.Tests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.View.Common.UserRanking.UserRanking>());
         }
 
+        [Fact]
+        public void TheCampaignTabListsTheServersCampaignLiveWhichIsPlayedAndFinishedAsACampaign()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            var select = cell.GetComponentInParent<Penguin.View.LivePrepare.LiveMusicSelect>();
+            this.device.Tap(PathOf(select.transform.Find("CategoryToggle/Campaign")));
+            RunUntil(() => (cell = select.GetComponentsInChildren<Penguin.View.LivePrepare.LiveMusicSelectedCell>()
+                .FirstOrDefault(c => c.transform.Find("Text").GetComponent<Penguin.Extends.LocalizedText>().text == "Crimson Beat")) != null);
+
+            StartTheLive(cell);
+            var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
+            RunUntilIdle();
+            Assert.Equal("Crimson Beat", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
+            // the play is the campaign difficulty's, not a permanent one's
+            var diff = new UserModelDiff(this.server.Api.User);
+            Assert.Equal(1L, diff.Get(UserModelDiff.LiveDifficultyCampaigns, 21L)["play_count"]);
+            Assert.Null(diff.Get(UserModelDiff.LiveDifficultyPermanents, 21L));
+        }
+
         // From the song list's cell: no supporter, the main deck's start, on to the LivePerformance scene's player.
         private Penguin.View.LivePerformance.Player StartTheLive(Penguin.View.LivePrepare.LiveMusicSelectedCell cell)
         {
