@@ -2,14 +2,15 @@
 // /live/startCampaign, /live/finishCampaign, /live/stop, /live/recover and /live/fetchLiveRanking.
 // The live list holds the server's Campaigns (the permanent lives come from the master data itself; a campaign's
 // schedule is the server's): one to start with, the live 2 for a week. The supporters are the other players, and
-// the stand-in keeps none (the client adds its own "no supporter" choice). Starting a permanent or campaign live spends the asked
-// live points (at least the m_live_difficulty.live_point) from user_status (live_point_full_at / live_point_broken,
-// as UserDM.GetLivePoint reads them) and answers a transaction id, the notes and the tap scores; finishing the
-// transaction records the play in the user's map of its kind, user_live_difficulty_permanent_by_id or
-// user_live_difficulty_campaign_by_id (a clear when hp is left) and gives the
-// difficulty's reward_user_exp; a stop ends it as a play not cleared (or cancelled); a recovery takes the coins
-// of a live's restored life. A difficulty's ranking holds the user alone (the stand-in keeps no other players): first
-// with the best score once the difficulty is played, out of it (no rank) before. A start without the points or an unknown transaction is answered with error_key.
+// the stand-in keeps none (the client adds its own "no supporter" choice). Starting a permanent or campaign live
+// spends the asked live points (at least the m_live_difficulty.live_point) from user_status (live_point_full_at /
+// live_point_broken, as UserDM.GetLivePoint reads them) and answers a transaction id, the notes and the tap scores;
+// finishing the transaction records the play in the user's map of its kind, user_live_difficulty_permanent_by_id or
+// user_live_difficulty_campaign_by_id (a clear when hp is left) and gives the difficulty's reward_user_exp; a stop
+// ends it as a play not cleared (or cancelled); a recovery takes the coins of a live's restored life. A difficulty's
+// ranking holds the user alone (the stand-in keeps no other players): first with the best score once the difficulty
+// is played, out of it (no rank) before. A start without the points or an unknown transaction is answered with
+// error_key.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -229,7 +230,8 @@ namespace Server
         private static Answer Ranking(ApiHandlers api, Dictionary<string, object> req)
         {
             var diff = new UserModelDiff(api.User);
-            var played = diff.Get(UserModelDiff.LiveDifficultyPermanents, JobHandlers.Long(req, "live_difficulty_id"));
+            var id = JobHandlers.Long(req, "live_difficulty_id");
+            var played = diff.Get(UserModelDiff.LiveDifficultyPermanents, id) ?? diff.Get(UserModelDiff.LiveDifficultyCampaigns, id);
             var mine = new Dictionary<string, object> { { "ranking", null }, { "score", null } };
             var users = new List<object>();
             if (played != null)
