@@ -77,6 +77,8 @@ namespace Player
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
             // the notice list's cells
             { "NoticeDialogItem(Clone)/ScrollRect/ItemPrefab", "NoticeDialogItemContent" },
+            // the friend dialog's cells
+            { "FriendDialogItem(Clone)/ScrollList/ItemPrefab", "FriendItem" },
         };
 
         // What the scenes' designers laid under a part that no field names, by the end of the part's path (or in a prefab,
@@ -98,19 +100,33 @@ namespace Player
             { "SideStoryIdol", Thumbnails("Group1", 6).Concat(Thumbnails("Group2", 5)).ToArray() },
             { "EntryPoint/Live2dImage", new[] { ":Penguin.View.Common.SubSceneUITransition" } },
             { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
+            // the friend dialog's tabs: the friends, the applications received and sent, the search
+            { "FriendDialogItem(Clone)/TabGroup", new[] { "FriendListTab", "ReceivedTab", "SentTab", "SearchTab" }.Select(t => t + ":Jigbox.Components.BasicToggle").ToArray() },
+            // the song list's category tabs
+            { "LiveMusicSelect/CategoryToggle", new[] { "Permanent:Jigbox.Components.BasicToggle", "Campaign:Jigbox.Components.BasicToggle" } },
         };
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
-        // a song's difficulties, toggles of their DifficultyToggle's group; the song list's category tabs.
+        // a song's difficulties, toggles of their DifficultyToggle's group; the song list's category tabs; the friend
+        // dialog's tabs; the sandboxes' values, and buttons wired to their methods.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
-            // the song list's category tabs (LiveCategory's permanent and campaign lives), toggles of its CategoryToggle's group
-            { "Penguin.View.LivePrepare.LiveMusicSelect", o => Tabs((Component)Field(o, "categoryToggle").GetValue(o), "Permanent", "Campaign") },
+            // the song list's category tabs (LiveCategory's permanent and campaign lives), whose changes its script follows
+            { "Penguin.View.LivePrepare.LiveMusicSelect", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "categoryToggle").GetValue(o)) },
+            { "Penguin.View.Friend.FriendDialogItem", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "tabGroup").GetValue(o), (MonoBehaviour)o, "OnActiveTabChanged") },
+            // the sound workspace's scene plays a story BGM at its start; its beat editor scrolls its cells in its content and
+            // has the buttons of its public methods
+            { "Penguin.Sandbox.SoundWorkspace.SoundWorkspace", o => Set(o, "cueName", "bgm_0001", "play", true) },
+            { "Penguin.Sandbox.SoundWorkspace.BeatSyncEditor", o => Buttons(ScrollContent(o), "Compress", "CheckOffAll") },
+            // the trimming sandbox's scene: the gacha result's trims (masterdata/real/)
+            { "Penguin.Sandbox.TrimChan.TrimChan", o => Set(o, "masterDataFilename", "m_card_image_gacha_result.tsv") },
+            // the dialog sandbox's buttons, each wired to its Click method
+            { "Penguin.Sandbox.DialogTest.EntryPoint", o => Buttons(o, "ClickNormalButton", "ClickMultipleNormalButton", "ClickSystemButton", "ClickCloseAllButton") },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
@@ -134,13 +150,42 @@ namespace Player
             group.Add(toggle.AddComponent<Jigbox.Components.BasicToggle>());
         }
 
-        private static void Tabs(Component group, params string[] names)
+        // A scroll rect on the script's object whose content is a child of it.
+        private static object ScrollContent(object o)
         {
-            foreach (string name in names)
+            GameObject holder = ((Component)o).gameObject;
+            UnityEngine.UI.ScrollRect scroll = holder.GetComponent<UnityEngine.UI.ScrollRect>() ?? holder.AddComponent<UnityEngine.UI.ScrollRect>();
+            GameObject content = new GameObject("Content");
+            content.transform.SetParent(holder.transform, false);
+            scroll.content = content.AddComponent<RectTransform>();
+            return o;
+        }
+
+        // A button for each of the script's methods, named after it (less its "Click"; "Button" added), whose click calls it.
+        private static void Buttons(object o, params string[] methods)
+        {
+            foreach (string method in methods)
             {
-                GameObject tab = new GameObject(name);
-                tab.transform.SetParent(group.transform, false);
-                InGroup(tab);
+                GameObject button = new GameObject(method.StartsWith("Click", StringComparison.Ordinal) ? method.Substring("Click".Length) : method + "Button");
+                button.transform.SetParent(((Component)o).transform, false);
+                MethodInfo call = o.GetType().GetMethod(method);
+                button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => call.Invoke(o, null));
+            }
+        }
+
+        // A tab group: its toggles, the first on, and the handler its designer named for a change of tab (none: its
+        // script adds its own).
+        private static void Tabs(Jigbox.Components.ToggleGroup group, MonoBehaviour handler = null, string method = null)
+        {
+            Jigbox.Components.BasicToggle[] toggles = group.GetComponentsInChildren<Jigbox.Components.BasicToggle>(true);
+            toggles[0].IsOn = true;
+            foreach (Jigbox.Components.BasicToggle toggle in toggles)
+            {
+                group.Add(toggle);
+            }
+            if (handler != null)
+            {
+                group.OnActiveToggleChangedDelegates.Add(handler, method);
             }
         }
 
