@@ -84,6 +84,7 @@ namespace Player
                 this.output("scene " + sceneName + " refused: the login did not end");
                 return false;
             }
+            StartFresh();
             EngineHost.LoadFirstScene(sceneName);
             this.RunFrame();
             if (SceneList.AfterLogin.Contains(sceneName))
@@ -91,6 +92,28 @@ namespace Player
                 this.OpenFromMenu(sceneName);
             }
             return true;
+        }
+
+        // A device's start is a new process: the asset loader's counts and queues of loads in flight (whose coroutines an
+        // engine reset ended, and which Intro's restart waits for) start again as a new process has them: naught, empty.
+        private static void StartFresh()
+        {
+            Type loader = typeof(Penguin.Loader.AssetLoader);
+            foreach (Type type in loader.GetNestedTypes(BindingFlags.NonPublic).Concat(new[] { loader }).Where(t => !t.IsGenericTypeDefinition))
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => !f.IsLiteral))
+                {
+                    object value = field.GetValue(null);
+                    if (value is System.Collections.ICollection)
+                    {
+                        value.GetType().GetMethod("Clear").Invoke(value, null);
+                    }
+                    else if (field.FieldType.IsValueType && !field.IsInitOnly)
+                    {
+                        field.SetValue(null, Activator.CreateInstance(field.FieldType));
+                    }
+                }
+            }
         }
 
         // Once Intro has brought the tool up, opens it again as the game's debug menu did, through Transition (so

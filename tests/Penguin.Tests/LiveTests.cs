@@ -90,6 +90,27 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void MissesRunTheLifeOutAndTheUserGivesUp()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            // the normal difficulty: ten notes, each miss taking a tenth of the life
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.LivePrepare.DifficultyToggle>().transform.Find("DifficultyElements1")));
+            StartTheLive(cell);
+
+            var gameOver = RunUntilFound<Penguin.View.LivePerformance.LiveCommonDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            Assert.Equal(0, LiveLogicDM.HP);
+            RunUntil(() => gameOver.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(gameOver.transform.Find("NoButton")));
+            Dictionary<string, object> played = null;
+            RunUntil(() => (played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10012L)) != null);
+            RunUntilFound<Penguin.View.LivePrepare.EntryPoint>();
+            Assert.Equal(1L, played["not_cleared_count"]);
+            Assert.Equal(0L, played["clear_count"]);
+        }
+
+        [Fact]
         public void AfterAClearTheAutoModePlaysTheLiveItselfAndGoesStraightToTheRewards()
         {
             LogIn(true);
@@ -111,6 +132,48 @@ namespace Penguin.Tests
             var played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
             Assert.Equal(2L, played["play_count"]);
             Assert.True((long)played["max_combo"] > 0L);
+        }
+
+        [Fact]
+        public void TheSongsRankingShowsTheUserFirstWithTheBestScore()
+        {
+            LogIn(true);
+            var diff = new UserModelDiff(this.server.Api.User);
+            var played = diff.Get(UserModelDiff.LiveDifficultyPermanents, 10011L);
+            played["max_score"] = 12345L;
+            diff.Set(UserModelDiff.LiveDifficultyPermanents, 10011L, played);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var select = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var button = select.GetComponentsInChildren<Penguin.Extends.SimpleButton>().First(b => b.name == "RankingButton");
+            this.device.Tap(PathOf(button.transform));
+
+            // the stand-in's one user, first with the difficulty's best score
+            var ranking = RunUntilFound<Penguin.View.Common.UserRanking.UserRanking>();
+            var score = ranking.GetComponentsInChildren<Penguin.Extends.LocalizedText>().First(t => t.name == "UserScore");
+            RunUntil(() => score.text == "12345");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.View.Common.UserRanking.UserRanking>());
+        }
+
+        [Fact]
+        public void TheCampaignTabListsTheServersCampaignLiveWhichIsPlayedAndFinishedAsACampaign()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            var select = cell.GetComponentInParent<Penguin.View.LivePrepare.LiveMusicSelect>();
+            this.device.Tap(PathOf(select.transform.Find("CategoryToggle/Campaign")));
+            RunUntil(() => (cell = select.GetComponentsInChildren<Penguin.View.LivePrepare.LiveMusicSelectedCell>()
+                .FirstOrDefault(c => c.transform.Find("Text").GetComponent<Penguin.Extends.LocalizedText>().text == "Crimson Beat")) != null);
+
+            StartTheLive(cell);
+            var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
+            RunUntilIdle();
+            Assert.Equal("Crimson Beat", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
+            // the play is the campaign difficulty's, not a permanent one's
+            var diff = new UserModelDiff(this.server.Api.User);
+            Assert.Equal(1L, diff.Get(UserModelDiff.LiveDifficultyCampaigns, 21L)["play_count"]);
+            Assert.Null(diff.Get(UserModelDiff.LiveDifficultyPermanents, 21L));
         }
 
         // From the song list's cell: no supporter, the main deck's start, on to the LivePerformance scene's player.
