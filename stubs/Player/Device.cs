@@ -386,10 +386,22 @@ namespace Player
                 this.output("usage: touch X Y | touch lane N");
                 return;
             }
+            Camera camera;
+            GameObject hit = EngineHost.Raycast(point, out camera);
             EngineHost.Touch(point, TouchPhase.Began);
             this.RunFrame();
             EngineHost.Touch(point, TouchPhase.Ended);
             this.RunFrame();
+            // the collider under the finger is clicked, as the event system's physics raycaster finds it
+            if (hit != null)
+            {
+                PointerEventData data = new PointerEventData(EventSystem.current) { position = point, enterEventCamera = camera };
+                foreach (IPointerClickHandler h in hit.GetComponents<IPointerClickHandler>())
+                {
+                    Call(() => h.OnPointerClick(data));
+                }
+                this.RunFrame();
+            }
         }
 
         // Types into the InputField at the path: sets its text (onValueChanged), or picks a Dropdown's option N; then a frame.

@@ -128,6 +128,12 @@ namespace Player
             { "Penguin.Sandbox.SoundWorkspace.BeatSyncEditor", o => Buttons(ScrollContent(o), "Compress", "CheckOffAll") },
             // the trimming sandbox's scene: the gacha result's trims (masterdata/real/)
             { "Penguin.Sandbox.TrimChan.TrimChan", o => Set(o, "masterDataFilename", "m_card_image_gacha_result.tsv") },
+            // an idol's Live2D model (the Cubism core stand-in's moc): its hit parts (Suit.ColliderPartNames), a rectangle each
+            // on a figure two units tall standing on its origin
+            { "Live2D.Cubism.Core.CubismMoc", o => ((Live2D.Cubism.Core.CubismMoc)o).Bytes = System.Text.Encoding.ASCII.GetBytes("MOC3"
+                + "D_REF_PT_HEAD -0.2 1.8 0.2 2\nD_REF_PT_FACE -0.2 1.5 0.2 1.8\nD_REF_PT_NECK -0.1 1.4 0.1 1.5\n"
+                + "D_REF_PT_ARM_R -0.4 0.9 -0.25 1.4\nD_REF_PT_ARM_L 0.25 0.9 0.4 1.4\nD_REF_PT_HAND_R -0.45 0.75 -0.25 0.9\n"
+                + "D_REF_PT_HAND_L 0.25 0.75 0.45 0.9\nD_REF_PT_HIP -0.25 0.8 0.25 1\nD_REF_PT_LEG_R -0.2 0 0 0.8\nD_REF_PT_LEG_L 0 0 0.2 0.8\n") },
             // the dialog sandbox's buttons, each wired to its Click method
             { "Penguin.Sandbox.DialogTest.EntryPoint", o => Buttons(o, "ClickNormalButton", "ClickMultipleNormalButton", "ClickSystemButton", "ClickCloseAllButton") },
         };

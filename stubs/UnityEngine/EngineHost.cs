@@ -83,6 +83,39 @@ namespace UnityEngine
             Input.Touch(position, phase);
         }
 
+        // The object whose box collider a camera sees at the screen point (as a PhysicsRaycaster on every camera casts):
+        // of the cameras drawn last first, the nearest box in its culling mask that the camera's ray crosses.
+        public static GameObject Raycast(Vector2 point, out Camera camera)
+        {
+            Camera[] cameras = Camera.allCameras;
+            for (int i = cameras.Length - 1; i >= 0; i--)
+            {
+                GameObject hit = null;
+                float nearest = float.MaxValue;
+                foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+                {
+                    float distance = cameras[i].transform.InverseTransformPoint(box.transform.position).z;
+                    if (!box.enabled || (cameras[i].cullingMask & (1 << box.gameObject.layer)) == 0 || distance >= nearest)
+                    {
+                        continue;
+                    }
+                    Vector3 local = box.transform.InverseTransformPoint(cameras[i].ScreenToWorldPoint(new Vector3(point.x, point.y, distance))) - box.center;
+                    if (Mathf.Abs(local.x) <= box.size.x / 2f && Mathf.Abs(local.y) <= box.size.y / 2f)
+                    {
+                        hit = box.gameObject;
+                        nearest = distance;
+                    }
+                }
+                if (hit != null)
+                {
+                    camera = cameras[i];
+                    return hit;
+                }
+            }
+            camera = null;
+            return null;
+        }
+
         // For tests: destroys every object and clears the clock, scenes, settings cache and log listeners.
         public static void Reset()
         {

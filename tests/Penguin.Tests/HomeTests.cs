@@ -48,8 +48,8 @@ namespace Penguin.Tests
         public void TouchingTheIdolSendsLoveAndPlaysTheTouchEffect()
         {
             var home = BootToHome();
-            // the blank model has no drawable to hit, so the touch is given as the Live2D view gives it
-            home.OnIdolTouch("Live2DView", play => { });
+            // the idol's face, on the screen's middle line (the Player's model: a figure two units tall on the origin)
+            this.device.Execute("touch 640 479");
             RunUntil(() => UserDM.UserIdolByIdolId[1].Love > 0);
             Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[1].Love);
             this.device.Execute("frames 60");
@@ -129,19 +129,17 @@ namespace Penguin.Tests
         public void TheMissionListShowsTheMissionAndItsClearPutsTheRewardInThePresentBox()
         {
             var home = BootToHome();
+            // a touch that brings the idol's love to the next level clears the love level mission
+            new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Idols, 1)["love"] = 90L;
+            this.device.Execute("touch 640 479");
+            Assert.Equal("ミッション「アイドルの親愛度をLv2にする」達成！ 報酬 <prism>x20 をプレゼントボックスに送りました", CloseInfoTrigger<Penguin.View.InfoTrigger.OptionalTutorialClearDialogItem>());
+            Assert.Equal(20L, ((Dictionary<string, object>)this.server.Api.User.Presents.Last()["item"])["amount"]);
+            Assert.True(MissionDM.IsClearMission(Penguin.DM.Dbapi.MissionMaster.Select("WHERE id = 1").Single()));
+
             this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.Home.SubMenu>().transform.Find("MissionButton")));
             var cell = RunUntilFound<Penguin.View.Home.MissionListCell>();
             RunUntilIdle();
             Assert.Equal("アイドルの親愛度をLv2にする", cell.transform.Find("DetailText").GetComponent<Jigbox.Components.TextView>().Text);
-            this.device.Execute("back");
-            RunUntil(() => home.SubSceneController.GetActiveSubScene().name == SubSceneInfo.Home.SubSceneName && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-
-            // a touch that brings the idol's love to the next level clears the love level mission
-            new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Idols, 1)["love"] = 90L;
-            home.OnIdolTouch("Live2DView", play => { });
-            Assert.Equal("ミッション「アイドルの親愛度をLv2にする」達成！ 報酬 <prism>x20 をプレゼントボックスに送りました", CloseInfoTrigger<Penguin.View.InfoTrigger.OptionalTutorialClearDialogItem>());
-            Assert.Equal(20L, ((Dictionary<string, object>)this.server.Api.User.Presents.Last()["item"])["amount"]);
-            Assert.True(MissionDM.IsClearMission(Penguin.DM.Dbapi.MissionMaster.Select("WHERE id = 1").Single()));
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
@@ -183,7 +181,7 @@ namespace Penguin.Tests
         {
             var home = BootToHome(diff => diff.Set(UserModelDiff.StorySides, 1, new Dictionary<string, object> { { "read_at", 1L } }));
             // the touch's answer is the first that asks for the pop-ups since the side story was read
-            home.OnIdolTouch("Live2DView", play => { });
+            this.device.Execute("touch 640 479");
             var review = RunUntilFound<Penguin.View.InfoTrigger.ReviewInductionDialogItem>();
             var dialog = review.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             RunUntil(() => dialog.transform.localScale == Vector3.one);

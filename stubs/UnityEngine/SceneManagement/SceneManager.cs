@@ -81,10 +81,14 @@ namespace UnityEngine.SceneManagement
             PlayerLoop.BeginDeferred();
             try
             {
-                // the camera every scene holds (Unity's "Main Camera": every layer, drawn first)
+                // the camera every scene holds (Unity's "Main Camera" of a 2D scene: every layer, drawn first, orthographic,
+                // ten units before the scene's origin)
                 GameObject camera = new GameObject("Main Camera");
                 camera.tag = "MainCamera";
-                camera.AddComponent<Camera>().depth = -1f;
+                camera.transform.position = new Vector3(0f, 0f, -10f);
+                Camera main = camera.AddComponent<Camera>();
+                main.depth = -1f;
+                main.orthographic = true;
                 GameObject root = new GameObject(rootName);
                 Component component = root.AddComponent(rootType);
                 SceneFiller.FillScene(component);
