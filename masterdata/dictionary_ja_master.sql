@@ -126,3 +126,5 @@ INSERT INTO m_dictionary VALUES ('content_unlock_item_description_3', 'Unlocks a
 INSERT INTO m_dictionary VALUES ('content_unlock_item_tag_1', '<unlock1>');
 INSERT INTO m_dictionary VALUES ('content_unlock_item_tag_2', '<unlock2>');
 INSERT INTO m_dictionary VALUES ('content_unlock_item_tag_3', '<unlock3>');
+INSERT INTO m_dictionary VALUES ('content_flow_group_name_1_1', 'Costume');
+INSERT INTO m_dictionary VALUES ('content_flow_group_name_1_2', 'Side story');

@@ -203,6 +203,7 @@ namespace Penguin.Tests
             this.device.Execute("frames 30");
             Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
             Assert.Equal(2, UserDM.UserDeckById[(int)deckId].UserCardId1);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         [Fact]
@@ -275,6 +276,35 @@ namespace Penguin.Tests
             RunUntil(() => UserDM.UserMedalByType[Penguin.DM.Dbapi.MedalType.Gold].Amount == 0);
             Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.ContentUnlockItems, 1)["amount"]);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void AContentBoardCellIsUnlockedWithTheItemsItNeeds()
+        {
+            // the user holds the one Vocal score that the first cell of the card's board (its costume) needs
+            LogInToTheCardScene(1, new long[] { 1001 }, user => CardHandlers.GiveContentUnlockItem(user, 1, 1));
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("ContentBoardButton")));
+            var select = RunUntilShown<ContentBoardSelect>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            this.device.Tap(PathOf(select.transform.Find("LayoutGroup/1001/Button")));
+            ContentBoardDialogItem board = null;
+            RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<ContentBoardDialogItem>()) != null && !Penguin.Loader.AssetLoader.IsLoading);
+            var name = board.transform.Find("ContentName").GetComponent<Jigbox.Components.TextView>();
+            RunUntil(() => name.Text.EndsWith(": Costume"));
+
+            // the items' unlock, confirmed, reaches the server: the costume is the user's, the score spent
+            this.device.Tap(PathOf(board.transform.Find("ConsumeItemButton")));
+            var confirm = OpenDialogOf<Penguin.View.Common.MessageDialogItem>();
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserCardUniqueByCardId[1001].HasSuit);
+            var diff = new UserModelDiff(this.server.Api.User);
+            Assert.Equal(1L, diff.Get(UserModelDiff.CardUniques, 1001)["content_flow_stage"]);
+            Assert.Null(diff.Get(UserModelDiff.ContentUnlockItems, 1));
+            // the board goes on to its next cell, the side story
+            RunUntil(() => name.Text.EndsWith(": Side story") && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         /// <summary>Waits for the dialog holding the item to open fully.</summary>

@@ -9,6 +9,10 @@
 // /deck/saveRecommendDeckCard fills the deck with the given cards in the slots of Constant.RecommendDeckOrder.
 // /card/gradeupCard adds to the base card the grades of the consumed cards of the same master card (up to
 // m_card_rarity_setting.max_grade), removes them and gives m_card_gradeup_reward's content unlock items for each.
+// /content/unlock opens a card's content board up to the stage (content_flow_stage), the stages between paid together
+// with their m_card_content_flow_restriction items (uses_items) or their use_sns_coin (free coins first), and gives
+// each opened content: the suit (has_suit), the next side story (story_side_no), the other shot
+// (unlocked_card_image_step), the next ability and home voice stages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +32,7 @@ namespace Server
             api.Handlers["/card/setCardImageStep"] = req => SetCardField(api, req, "current_card_image_step", JobHandlers.Long(req, "step"));
             api.Handlers["/deck/saveDeckCard"] = req => SaveDeckCard(api, req);
             api.Handlers["/card/gradeupCard"] = req => Gradeup(api, req);
+            api.Handlers["/content/unlock"] = req => UnlockContent(api, req);
             api.Handlers["/deck/saveDeckName"] = req => SaveDeck(api, req, deck => deck["name"] = req.ContainsKey("name") ? req["name"] : null);
             api.Handlers["/deck/saveMainDeck"] = req =>
             {
@@ -178,6 +183,71 @@ namespace Server
             {
                 diff.Delete(UserModelDiff.ContentUnlockItems, itemId);
             }
+        }
+
+        private static Answer UnlockContent(ApiHandlers api, Dictionary<string, object> req)
+        {
+            var diff = new UserModelDiff(api.User);
+            var cardId = JobHandlers.Long(req, "card_id");
+            var stage = JobHandlers.Long(req, "stage");
+            var unique = diff.Get(UserModelDiff.CardUniques, cardId);
+            if (unique == null)
+            {
+                return JobHandlers.Unchanged(api);
+            }
+            var flowId = (long)MasterTables.Select("SELECT content_flow_id FROM m_card WHERE id = ?", cardId)[0]["content_flow_id"];
+            var current = (long)unique["content_flow_stage"];
+            var groups = MasterTables.Select("SELECT use_sns_coin FROM m_card_content_flow_group WHERE flow_id = ? AND stage > ? AND stage <= ?", flowId, current, stage);
+            var items = MasterTables.Select(
+                "SELECT content_unlock_item_id, SUM(amount) AS amount FROM m_card_content_flow_restriction WHERE flow_id = ? AND stage > ? AND stage <= ? GROUP BY content_unlock_item_id",
+                flowId, current, stage);
+            if (groups.Count == 0)
+            {
+                return JobHandlers.Unchanged(api);
+            }
+            if (true.Equals(req["uses_items"]))
+            {
+                if (items.Any(i => diff.Get(UserModelDiff.ContentUnlockItems, (long)i["content_unlock_item_id"]) == null
+                    || (long)diff.Get(UserModelDiff.ContentUnlockItems, (long)i["content_unlock_item_id"])["amount"] < (long)i["amount"]))
+                {
+                    return JobHandlers.Unchanged(api);
+                }
+                foreach (var item in items)
+                {
+                    GiveContentUnlockItem(diff, (long)item["content_unlock_item_id"], -(long)item["amount"]);
+                }
+            }
+            else if (groups.Any(g => g["use_sns_coin"] == null) || !GachaHandlers.SpendSnsCoin(api.User.Status, groups.Sum(g => (long)g["use_sns_coin"])))
+            {
+                return JobHandlers.Unchanged(api);
+            }
+
+            unique = new Dictionary<string, object>(unique);
+            unique["content_flow_stage"] = stage;
+            foreach (var content in MasterTables.Select("SELECT content_type FROM m_card_content_flow WHERE id = ? AND stage > ? AND stage <= ?", flowId, current, stage))
+            {
+                // ContentType: 1 Ability, 2 CardImage, 3 Suit, 4 SideStory, 5 HomeVoiceMotionSet
+                switch ((long)content["content_type"])
+                {
+                    case 1:
+                        unique["add_ability_stage"] = (long)unique["add_ability_stage"] + 1;
+                        break;
+                    case 2:
+                        unique["unlocked_card_image_step"] = 2L;
+                        break;
+                    case 3:
+                        unique["has_suit"] = true;
+                        break;
+                    case 4:
+                        unique["story_side_no"] = (long)unique["story_side_no"] + 1;
+                        break;
+                    case 5:
+                        unique["voice_condition_stage"] = (long)unique["voice_condition_stage"] + 1;
+                        break;
+                }
+            }
+            diff.Set(UserModelDiff.CardUniques, cardId, unique);
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
         private static Answer LevelUp(ApiHandlers api, Dictionary<string, object> req)
