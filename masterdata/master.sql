@@ -404,7 +404,11 @@ INSERT INTO m_idol_love_level_stage VALUES (2, 3, 2, 'master.love_stage_hint_2',
 CREATE TABLE m_idol_voice_motion_position (idol_id INTEGER NOT NULL, offset_x INTEGER NOT NULL, offset_y INTEGER NOT NULL, offset_scale INTEGER NOT NULL, ui_offset_x INTEGER NOT NULL, ui_offset_y INTEGER NOT NULL, ui_offset_scale INTEGER NOT NULL);
 INSERT INTO m_idol_voice_motion_position VALUES (1, 0, 0, 10000, 0, 0, 10000);
 CREATE TABLE m_info_trigger_scene (scene TEXT NOT NULL, sub_scene TEXT NOT NULL, info_trigger INTEGER NOT NULL, display_priority INTEGER NOT NULL, is_single_push INTEGER NOT NULL);
+INSERT INTO m_info_trigger_scene VALUES ('Card', 'ContentBoardSelect', 23, 1, 0);
+INSERT INTO m_info_trigger_scene VALUES ('Card', 'ContentBoardSelect', 21, 2, 0);
 CREATE TABLE m_info_trigger_setting (info_trigger INTEGER NOT NULL);
+INSERT INTO m_info_trigger_setting VALUES (21);
+INSERT INTO m_info_trigger_setting VALUES (23);
 CREATE TABLE m_live (id INTEGER NOT NULL, name TEXT NOT NULL, attribute INTEGER NOT NULL, card_ability_type INTEGER, live_info_id INTEGER, cue_name TEXT, preview_cue_name TEXT NOT NULL, jacket_image_asset_path TEXT NOT NULL, singer TEXT NOT NULL, lyrics_by TEXT NOT NULL, music_by TEXT NOT NULL, arranged_by TEXT NOT NULL, effect_timeline_asset_path TEXT NOT NULL, before_live_effect_parameter_asset_path TEXT NOT NULL, help_live_info_order INTEGER, help_live_info_display_start_at INTEGER);
 INSERT INTO m_live VALUES (1, 'master.live_name_1', 1, NULL, 1, 'music_0001', 'music_0001_preview', 'live/1/jacket', 'master.live_singer_1', 'master.live_lyrics_1', 'master.live_music_1', 'master.live_arranged_1', 'live/1/timeline', 'live/1/before', NULL, NULL);
 INSERT INTO m_live VALUES (2, 'master.live_name_2', 3, NULL, 2, 'music_0002', 'music_0002_preview', 'live/2/jacket', 'master.live_singer_2', 'master.live_lyrics_2', 'master.live_music_2', 'master.live_arranged_2', 'live/2/timeline', 'live/2/before', NULL, NULL);

@@ -301,7 +301,16 @@ namespace Penguin.Tests
             var diff = new UserModelDiff(this.server.Api.User);
             Assert.Equal(1L, diff.Get(UserModelDiff.CardUniques, 1001)["content_flow_stage"]);
             Assert.Null(diff.Get(UserModelDiff.ContentUnlockItems, 1));
-            // the board goes on to its next cell, the side story
+            // the costume's unlock shows; closed, the board goes on to its next cell, the side story
+            Penguin.View.InfoTrigger.SuitUnlockDialogItem unlocked = null;
+            RunUntil(() => (unlocked = UnityEngine.Object.FindObjectOfType<Penguin.View.InfoTrigger.SuitUnlockDialogItem>()) != null);
+            Assert.Equal("A new costume is unlocked!", unlocked.GetComponentInChildren<Jigbox.Components.TextView>().Text);
+            var dialog = unlocked.GetComponentInParent<Penguin.View.Common.Dialog.Base>();
+            // its buttons show once its effect has played (hidden at its setup, when the tap animator is made), and it
+            // takes a close once its open animation (a second) has ended
+            RunUntil(() => dialog.transform.Find("TapScreenAnimatorRoot").childCount > 0 && dialog.transform.Find("ButtonPattern2").gameObject.activeSelf);
+            this.device.Execute("frames 90");
+            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
             RunUntil(() => name.Text.EndsWith(": Side story") && !Penguin.View.Common.Loading.IsGuarded);
             this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
