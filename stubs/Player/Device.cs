@@ -1,6 +1,6 @@
 // The host's part: plays the device. It points the client at the stand-in server, loads the first scene and
 // answers the commands of a person or a script, one a line (frames N, tree, tap PATH, touch X Y, touch lane N,
-// type PATH TEXT, back, quit).
+// type PATH TEXT, back, key NAME (a key of the editor's keyboard, e.g. Return), quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -168,14 +168,18 @@ namespace Player
                         this.Type(parts.Length > 1 ? parts[1] : string.Empty, parts.Length > 2 ? parts[2] : string.Empty);
                         break;
                     case "back":
-                        EngineHost.PressEscape();
+                        EngineHost.PressKey(KeyCode.Escape);
+                        this.RunFrame();
+                        break;
+                    case "key":
+                        EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts.Length > 1 ? parts[1] : "None"));
                         this.RunFrame();
                         break;
                     case "quit":
                         this.Quit = true;
                         break;
                     default:
-                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, touch X Y, touch lane N, type PATH TEXT, back, quit)");
+                        this.output("unknown command: " + parts[0] + " (frames N, tree, tap PATH, touch X Y, touch lane N, type PATH TEXT, back, key NAME, quit)");
                         break;
                 }
             }
@@ -365,7 +369,7 @@ namespace Player
             this.RunFrame();
         }
 
-        // Types into the InputField at the path: sets its text (onValueChanged), then a frame.
+        // Types into the InputField at the path: sets its text (onValueChanged), or picks a Dropdown's option N; then a frame.
         public void Type(string path, string text)
         {
             GameObject go = this.FindObject(path);
@@ -373,13 +377,25 @@ namespace Player
             {
                 return;
             }
-            InputField field = go.GetComponent<InputField>();
-            if (field == null)
+            Dropdown dropdown = go.GetComponents<Dropdown>().FirstOrDefault();
+            InputField field = dropdown == null ? go.GetComponent<InputField>() : null;
+            if (field == null && dropdown == null)
             {
-                this.output("no InputField at " + path);
+                this.output("no InputField or Dropdown at " + path);
                 return;
             }
-            Call(() => field.text = text);
+            // a dropdown's option by its index
+            Call(() =>
+            {
+                if (field != null)
+                {
+                    field.text = text;
+                }
+                else
+                {
+                    dropdown.value = int.Parse(text, CultureInfo.InvariantCulture);
+                }
+            });
             this.RunFrame();
         }
 
