@@ -260,16 +260,8 @@ namespace Penguin.Tests
         public void AContentBoardCellIsUnlockedWithTheItemsItNeeds()
         {
             // the user holds the one Vocal score that the first cell of the card's board (its costume) needs
-            LogInToTheCardScene(1, new long[] { 1001 }, user => CardHandlers.GiveContentUnlockItem(user, 1, 1));
-            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
-            this.device.Tap(PathOf(top.transform.Find("ContentBoardButton")));
-            var select = RunUntilShown<ContentBoardSelect>();
-            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
-            this.device.Tap(PathOf(select.transform.Find("LayoutGroup/1001/Button")));
-            ContentBoardDialogItem board = null;
-            RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<ContentBoardDialogItem>()) != null && !Penguin.Loader.AssetLoader.IsLoading);
+            var board = OpenTheBoardOfTheCard(1);
             var name = board.transform.Find("ContentName").GetComponent<Jigbox.Components.TextView>();
-            RunUntil(() => name.Text.EndsWith(": Costume"));
 
             // the items' unlock, confirmed, reaches the server: the costume is the user's, the score spent
             this.device.Tap(PathOf(board.transform.Find("ConsumeItemButton")));
@@ -292,6 +284,38 @@ namespace Penguin.Tests
             RunUntil(() => name.Text.EndsWith(": Side story") && !Penguin.View.Common.Loading.IsGuarded);
             this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void WithoutTheItemsACellIsNotUnlockedAndNothingReachesTheServer()
+        {
+            // the user holds no Vocal score: the items' unlock of the costume says which are short
+            var board = OpenTheBoardOfTheCard(0);
+            this.device.Tap(PathOf(board.transform.Find("ConsumeItemButton")));
+            var message = OpenDialogOf<Penguin.View.Common.MessageDialogItem>();
+            Assert.StartsWith("Not enough items:", message.GetComponentInChildren<Penguin.View.Common.MessageDialogItem>().GetComponentInChildren<Jigbox.Components.TextView>().Text);
+            this.device.Tap(PathOf(message.transform.Find("YesButton")));
+            // its only button closes it; no unlock was sent
+            RunUntil(() => message == null);
+            Assert.DoesNotContain(this.lines, line => line.Contains("\"uses_items\""));
+            Assert.Equal(0, UserDM.UserCardUniqueByCardId[1001].ContentFlowStage);
+            this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>Logs a user holding the card 1001 and Vocal scores in and opens the card's board from the Card top.</summary>
+        private ContentBoardDialogItem OpenTheBoardOfTheCard(long scores)
+        {
+            LogInToTheCardScene(1, new long[] { 1001 }, user => CardHandlers.GiveContentUnlockItem(user, 1, scores));
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("ContentBoardButton")));
+            var select = RunUntilShown<ContentBoardSelect>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            this.device.Tap(PathOf(select.transform.Find("LayoutGroup/1001/Button")));
+            ContentBoardDialogItem board = null;
+            RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<ContentBoardDialogItem>()) != null && !Penguin.Loader.AssetLoader.IsLoading
+                && board.transform.Find("ContentName").GetComponent<Jigbox.Components.TextView>().Text.EndsWith(": Costume"));
+            return board;
         }
 
         /// <summary>Waits for the dialog holding the item to open fully.</summary>
