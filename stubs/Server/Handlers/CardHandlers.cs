@@ -11,8 +11,7 @@
 // m_card_rarity_setting.max_grade), removes them and gives m_card_gradeup_reward's content unlock items for each.
 // /content/unlock opens a card's content board up to the stage (content_flow_stage), the stages between paid together
 // with their m_card_content_flow_restriction items (uses_items) or their use_sns_coin (free coins first), and gives
-// each opened content: the suit (has_suit), the next side story (story_side_no), the other shot
-// (unlocked_card_image_step), the next ability and home voice stages.
+// each opened content: the suit (has_suit), the next side story (story_side_no).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -226,24 +225,14 @@ namespace Server
             unique["content_flow_stage"] = stage;
             foreach (var content in MasterTables.Select("SELECT content_type FROM m_card_content_flow WHERE id = ? AND stage > ? AND stage <= ?", flowId, current, stage))
             {
-                // ContentType: 1 Ability, 2 CardImage, 3 Suit, 4 SideStory, 5 HomeVoiceMotionSet
-                switch ((long)content["content_type"])
+                // ContentType.Suit 3, ContentType.SideStory 4 (the contents that m_card_content_flow holds)
+                if ((long)content["content_type"] == 3)
                 {
-                    case 1:
-                        unique["add_ability_stage"] = (long)unique["add_ability_stage"] + 1;
-                        break;
-                    case 2:
-                        unique["unlocked_card_image_step"] = 2L;
-                        break;
-                    case 3:
-                        unique["has_suit"] = true;
-                        break;
-                    case 4:
-                        unique["story_side_no"] = (long)unique["story_side_no"] + 1;
-                        break;
-                    case 5:
-                        unique["voice_condition_stage"] = (long)unique["voice_condition_stage"] + 1;
-                        break;
+                    unique["has_suit"] = true;
+                }
+                else if ((long)content["content_type"] == 4)
+                {
+                    unique["story_side_no"] = (long)unique["story_side_no"] + 1;
                 }
             }
             diff.Set(UserModelDiff.CardUniques, cardId, unique);
