@@ -106,8 +106,8 @@ namespace Player
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
-        // a song's difficulties, toggles of their DifficultyToggle's group; the friend dialog's tabs; the sandboxes' values,
-        // and buttons wired to their methods.
+        // a song's difficulties, toggles of their DifficultyToggle's group; the friend dialog's tabs; the profile's message
+        // field, the one its profile tab shows; the sandboxes' values, and buttons wired to their methods.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
@@ -115,6 +115,7 @@ namespace Player
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
             { "Penguin.View.Friend.FriendDialogItem", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "tabGroup").GetValue(o), (MonoBehaviour)o, "OnActiveTabChanged") },
+            { "Penguin.View.Common.Dialog.UserDetailDialogItem", o => Set(o, "messageField", Field(Field(o, "profile").GetValue(o), "messageInputField").GetValue(Field(o, "profile").GetValue(o))) },
             // the sound workspace's scene plays a story BGM at its start; its beat editor scrolls its cells in its content and
             // has the buttons of its public methods
             { "Penguin.Sandbox.SoundWorkspace.SoundWorkspace", o => Set(o, "cueName", "bgm_0001", "play", true) },
