@@ -5,3 +5,6 @@ INSERT INTO m_dictionary VALUES ('ui_View_InfoTrigger_ReviewInduction_1', 'い�
 INSERT INTO m_dictionary VALUES ('ui_View_InfoTrigger_ReviewInduction_2', 'レビューする');
 INSERT INTO m_dictionary VALUES ('ui_View_InfoTrigger_ReviewInduction_3', 'あとで');
 INSERT INTO m_dictionary VALUES ('ui_View_InfoTrigger_ReviewInduction_4', 'レビューのお願い');
+INSERT INTO m_dictionary VALUES ('ui_View_InfoTrigger_SuitUnLock', 'A new costume is unlocked!');
+INSERT INTO m_dictionary VALUES ('ui_View_InfoTrigger_SideStoryUnLock', 'Side story {1} of {0} is unlocked!');
+INSERT INTO m_dictionary VALUES ('ui_View_InfoTrigger_SideStoryUnLock_OneEpisodeOnly', 'The side story of {0} is unlocked!');

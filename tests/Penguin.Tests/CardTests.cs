@@ -181,6 +181,7 @@ namespace Penguin.Tests
             this.device.Execute("frames 30");
             Assert.False(Penguin.View.Common.Dialog.Base.ExistAnyDialog());
             Assert.Equal(2, UserDM.UserDeckById[(int)deckId].UserCardId1);
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         [Fact]
@@ -253,6 +254,68 @@ namespace Penguin.Tests
             RunUntil(() => UserDM.UserMedalByType[Penguin.DM.Dbapi.MedalType.Gold].Amount == 0);
             Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.ContentUnlockItems, 1)["amount"]);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void AContentBoardCellIsUnlockedWithTheItemsItNeeds()
+        {
+            // the user holds the one Vocal score that the first cell of the card's board (its costume) needs
+            var board = OpenTheBoardOfTheCard(1);
+            var name = board.transform.Find("ContentName").GetComponent<Jigbox.Components.TextView>();
+
+            // the items' unlock, confirmed, reaches the server: the costume is the user's, the score spent
+            this.device.Tap(PathOf(board.transform.Find("ConsumeItemButton")));
+            var confirm = OpenDialogOf<Penguin.View.Common.MessageDialogItem>();
+            this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
+            RunUntil(() => UserDM.UserCardUniqueByCardId[1001].HasSuit);
+            var diff = new UserModelDiff(this.server.Api.User);
+            Assert.Equal(1L, diff.Get(UserModelDiff.CardUniques, 1001)["content_flow_stage"]);
+            Assert.Null(diff.Get(UserModelDiff.ContentUnlockItems, 1));
+            // the costume's unlock shows; closed, the board goes on to its next cell, the side story
+            Penguin.View.InfoTrigger.SuitUnlockDialogItem unlocked = null;
+            RunUntil(() => (unlocked = UnityEngine.Object.FindObjectOfType<Penguin.View.InfoTrigger.SuitUnlockDialogItem>()) != null);
+            Assert.Equal("A new costume is unlocked!", unlocked.GetComponentInChildren<Jigbox.Components.TextView>().Text);
+            var dialog = unlocked.GetComponentInParent<Penguin.View.Common.Dialog.Base>();
+            // its buttons show once its effect has played (hidden at its setup, when the tap animator is made), and it
+            // takes a close once its open animation (a second) has ended
+            RunUntil(() => dialog.transform.Find("TapScreenAnimatorRoot").childCount > 0 && dialog.transform.Find("ButtonPattern2").gameObject.activeSelf);
+            this.device.Execute("frames 90");
+            this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
+            RunUntil(() => name.Text.EndsWith(": Side story") && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void WithoutTheItemsACellIsNotUnlockedAndNothingReachesTheServer()
+        {
+            // the user holds no Vocal score: the items' unlock of the costume says which are short
+            var board = OpenTheBoardOfTheCard(0);
+            this.device.Tap(PathOf(board.transform.Find("ConsumeItemButton")));
+            var message = OpenDialogOf<Penguin.View.Common.MessageDialogItem>();
+            Assert.StartsWith("Not enough items:", message.GetComponentInChildren<Penguin.View.Common.MessageDialogItem>().GetComponentInChildren<Jigbox.Components.TextView>().Text);
+            this.device.Tap(PathOf(message.transform.Find("YesButton")));
+            // its only button closes it; no unlock was sent
+            RunUntil(() => message == null);
+            Assert.DoesNotContain(this.lines, line => line.Contains("\"uses_items\""));
+            Assert.Equal(0, UserDM.UserCardUniqueByCardId[1001].ContentFlowStage);
+            this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        /// <summary>Logs a user holding the card 1001 and Vocal scores in and opens the card's board from the Card top.</summary>
+        private ContentBoardDialogItem OpenTheBoardOfTheCard(long scores)
+        {
+            LogInToTheCardScene(1, new long[] { 1001 }, user => CardHandlers.GiveContentUnlockItem(user, 1, scores));
+            var top = UnityEngine.Object.FindObjectOfType<CardTop>();
+            this.device.Tap(PathOf(top.transform.Find("ContentBoardButton")));
+            var select = RunUntilShown<ContentBoardSelect>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            this.device.Tap(PathOf(select.transform.Find("LayoutGroup/1001/Button")));
+            ContentBoardDialogItem board = null;
+            RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<ContentBoardDialogItem>()) != null && !Penguin.Loader.AssetLoader.IsLoading
+                && board.transform.Find("ContentName").GetComponent<Jigbox.Components.TextView>().Text.EndsWith(": Costume"));
+            return board;
         }
 
         /// <summary>Waits for the dialog holding the item to open fully.</summary>
