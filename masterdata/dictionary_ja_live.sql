@@ -12,3 +12,14 @@ INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManag
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_18', 'Buy {0}?');
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_19', 'Buy');
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_20', 'Cancel');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_LivePoint', '{0} LP');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_LiveEvent_Bonus', 'Event points +{0}%');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_LiveEventMusicSelect_1', 'Retire');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_LiveEventMusicSelect_2', 'Retire from the event? Your points stay; the lives start again from the first.');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_LiveEventRanking_1', 'Event ranking');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_LiveEventReward_1', 'Point rewards');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_LiveEventReward_2', 'Rewards for the event points');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_EventGatekeeper_1', 'The event has ended.');
+INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_EventGatekeeper_2', 'Event ended');
+INSERT INTO m_dictionary VALUES ('live_achievemet_message', '{0}{1} x{2}{3}\n');
+INSERT INTO m_dictionary VALUES ('live_achievement_present_box', 'The rewards are in the present box.');

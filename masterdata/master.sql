@@ -839,3 +839,23 @@ INSERT INTO m_voice_motion_condition_idol VALUES (110, 10, 12, 'vm_10_wait', 1, 
 INSERT INTO m_voice_motion_condition_idol VALUES (111, 11, 12, 'vm_11_wait', 1, 1);
 CREATE TABLE m_voice_motion_message (voice_motion_id TEXT NOT NULL, message TEXT NOT NULL);
 CREATE TABLE m_voice_motion_pattern (voice_motion_id TEXT NOT NULL, motion_pattern_id TEXT NOT NULL, time_ms INTEGER NOT NULL);
+-- The stand-in server's one live event (a marathon), read by the server alone (stubs/Server/Handlers/EventHandlers.cs):
+-- its times, its lives in order, the event points a clear gives on each difficulty, the point rewards (an item into
+-- the present box, or an episode of its story), the ranking rewards and the story's episodes.
+CREATE TABLE m_event_marathon (id INTEGER NOT NULL, title TEXT NOT NULL, background_asset_path TEXT NOT NULL, banner_asset_path TEXT NOT NULL, bgm_cue_name TEXT NOT NULL, open_at INTEGER NOT NULL, close_at INTEGER NOT NULL, end_at INTEGER NOT NULL);
+INSERT INTO m_event_marathon VALUES (1, 'Star Marathon', 'event/1/background', 'event/1/banner', 'bgm_0101', 1700000000, 4102444800, 4103049600);
+CREATE TABLE m_event_marathon_live (event_marathon_id INTEGER NOT NULL, live_no INTEGER NOT NULL, live_id INTEGER NOT NULL);
+INSERT INTO m_event_marathon_live VALUES (1, 1, 2);
+CREATE TABLE m_event_marathon_clear_bonus (event_marathon_id INTEGER NOT NULL, difficulty INTEGER NOT NULL, point INTEGER NOT NULL);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 1, 100);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 2, 200);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 3, 300);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 4, 400);
+CREATE TABLE m_event_marathon_point_reward (event_marathon_id INTEGER NOT NULL, point_count INTEGER NOT NULL, item_type INTEGER, item_id INTEGER, amount INTEGER, episode_no INTEGER);
+INSERT INTO m_event_marathon_point_reward VALUES (1, 100, NULL, NULL, NULL, 1);
+INSERT INTO m_event_marathon_point_reward VALUES (1, 300, 2, NULL, 30, NULL);
+CREATE TABLE m_event_marathon_ranking_reward (event_marathon_id INTEGER NOT NULL, reward_range INTEGER NOT NULL, border_ranking INTEGER NOT NULL, item_type INTEGER NOT NULL, item_id INTEGER, amount INTEGER NOT NULL);
+INSERT INTO m_event_marathon_ranking_reward VALUES (1, 1, 10, 2, NULL, 100);
+INSERT INTO m_event_marathon_ranking_reward VALUES (1, 2, 0, 2, NULL, 10);
+CREATE TABLE m_story_event (unique_id INTEGER NOT NULL, event_marathon_id INTEGER NOT NULL, episode_no INTEGER NOT NULL, title TEXT NOT NULL, file_name TEXT NOT NULL, story_event_point INTEGER NOT NULL);
+INSERT INTO m_story_event VALUES (1, 1, 1, 'Before the Start', 'story/event/1_1', 1);

@@ -56,6 +56,7 @@ namespace Player
             { "MainStoryChapter/ListView/ItemPrefab", "MainStoryPartCell" },
             { "MainStoryEpisode/ListView/ItemPrefab", "MainStoryEpisodeCell" },
             { "SideStoryEpisode/ListView/ItemPrefab", "SideStoryEpisodeCell" },
+            { "EventStoryEpisode/ListView/ItemPrefab", "EventStoryEpisodeCell" },
             // the Card scene's top (SubSceneInfo.CardTop is "Top", its script CardTop)
             { "CardTop", "Top" },
             // a prefab file named unlike its script (AssetPath.StillThumbnailPath)

@@ -1,10 +1,11 @@
 // Stand-in for the game's server (not the real one): a plain HTTP listener on 127.0.0.1 that speaks the client's
 // protocol. Usage: dotnet run --project stubs/Server -- --port N [--startup-key KEY] [--tutorial-complete]
-// [--require-activation] [--identity-check]
+// [--require-activation] [--identity-check] [--free-sns-coin N]
 // With --tutorial-complete a user made by Startup is at the tutorial's last step (Complete: the terms read, idol 1
 // the favourite with her first card, the episode, the live and Home's guided play done), so that the device goes
 // on past the tutorial by hand. --require-activation: a new user must enter the activation code it gives out;
-// --identity-check: the identity check is open. It prints the PlayerPrefs settings that point the client at it
+// --identity-check: the identity check is open; --free-sns-coin N: a user made by Startup holds N free sns coins (500
+// draw the gacha's ten, and so a full deck for a live by hand). It prints the PlayerPrefs settings that point the client at it
 // (SERVER, STARTUP, RSA_PUBLIC_KEY) and the activation code.
 using System;
 using System.Collections.Generic;
@@ -41,6 +42,17 @@ namespace Server
                     server.Api.User.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
                     server.Api.User.Status["tutorial_step"] = 3L;
                     server.Api.User.Status["tutorial_end_at"] = JobHandlers.Now();
+                    return answer;
+                };
+            }
+            var coin = Array.IndexOf(args, "--free-sns-coin");
+            if (coin >= 0)
+            {
+                var startup = server.Api.Handlers["/login/startup"];
+                server.Api.Handlers["/login/startup"] = req =>
+                {
+                    var answer = startup(req);
+                    server.Api.User.Status["free_sns_coin"] = long.Parse(args[coin + 1]);
                     return answer;
                 };
             }

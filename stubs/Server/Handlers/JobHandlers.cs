@@ -27,6 +27,7 @@ namespace Server
             MedalHandlers.Register(api);
             SettingsHandlers.Register(api);
             DebugHandlers.Register(api);
+            EventHandlers.Register(api);
         }
 
         public static long Long(Dictionary<string, object> dict, string key)

@@ -8,6 +8,8 @@
 // transaction records the play in user_live_difficulty_permanent_by_id (a clear when hp is left) and gives the
 // difficulty's reward_user_exp; a stop ends it as a play not cleared (or cancelled); a recovery takes the coins
 // of a live's restored life. A start without the points or an unknown transaction is answered with error_key.
+// The live event's lives go the same way (/live/startEventMarathon, /live/finishEventMarathon, /live/stopEventMarathon),
+// recorded in user_live_difficulty_event_marathon_by_id; a clear goes on in EventHandlers.Cleared.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +45,9 @@ namespace Server
             api.Handlers["/live/finishPermanent"] = req => Finish(api, transactions, req);
             api.Handlers["/live/stop"] = req => Stop(api, transactions, req);
             api.Handlers["/live/recover"] = req => Recover(api, transactions, req);
+            api.Handlers["/live/startEventMarathon"] = req => Start(api, transactions, req);
+            api.Handlers["/live/finishEventMarathon"] = req => Finish(api, transactions, req, UserModelDiff.LiveDifficultyEventMarathons, EventHandlers.Cleared);
+            api.Handlers["/live/stopEventMarathon"] = req => Stop(api, transactions, req, UserModelDiff.LiveDifficultyEventMarathons);
         }
 
         private static Answer Start(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
@@ -124,7 +129,8 @@ namespace Server
             return true;
         }
 
-        private static Answer Finish(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
+        private static Answer Finish(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req,
+            string records = UserModelDiff.LiveDifficultyPermanents, Action<UserModelDiff, UserState> onClear = null)
         {
             var transactionId = JobHandlers.Long(req, "transaction_id");
             Dictionary<string, object> difficulty;
@@ -143,22 +149,26 @@ namespace Server
 
             var diff = new UserModelDiff(api.User);
             var id = (long)difficulty["id"];
-            var played = Played(diff, id);
+            var played = Played(diff, records, id);
             played["max_score"] = Math.Max((long)played["max_score"], score);
             played["max_combo"] = Math.Max((long)played["max_combo"], combo);
             played["play_count"] = (long)played["play_count"] + 1L;
             played[cleared ? "clear_count" : "not_cleared_count"] = (long)played[cleared ? "clear_count" : "not_cleared_count"] + 1L;
-            diff.Set(UserModelDiff.LiveDifficultyPermanents, id, played);
+            diff.Set(records, id, played);
+            if (cleared && onClear != null)
+            {
+                onClear(diff, api.User);
+            }
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_model", diff.UserModel() },
                 { "reward", new Dictionary<string, object> { { "user_gain_exp", exp }, { "clear_reward_list", new List<object>() } } },
                 { "can_friend_request", false } });
         }
 
-        /// <summary>The user's record of a permanent difficulty (a copy to change), or a new one.</summary>
-        private static Dictionary<string, object> Played(UserModelDiff diff, long id)
+        /// <summary>The user's record of a difficulty in the records asked for (a copy to change), or a new one.</summary>
+        private static Dictionary<string, object> Played(UserModelDiff diff, string records, long id)
         {
-            var entry = diff.Get(UserModelDiff.LiveDifficultyPermanents, id);
+            var entry = diff.Get(records, id);
             return entry == null
                 ? new Dictionary<string, object> {
                     { "live_difficulty_id", id }, { "max_score", 0L }, { "max_combo", 0L }, { "play_count", 0L }, { "clear_count", 0L },
@@ -168,7 +178,8 @@ namespace Server
         }
 
         /// <summary>A live given up (LiveStatus 2 not cleared, 3 cancelled): the play is counted as such and its transaction ends.</summary>
-        private static Answer Stop(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req)
+        private static Answer Stop(ApiHandlers api, Dictionary<long, Dictionary<string, object>> transactions, Dictionary<string, object> req,
+            string records = UserModelDiff.LiveDifficultyPermanents)
         {
             var transactionId = JobHandlers.Long(req, "transaction_id");
             Dictionary<string, object> difficulty;
@@ -178,11 +189,11 @@ namespace Server
             }
             transactions.Remove(transactionId);
             var diff = new UserModelDiff(api.User);
-            var played = Played(diff, (long)difficulty["id"]);
+            var played = Played(diff, records, (long)difficulty["id"]);
             var counted = JobHandlers.Long(req, "live_status") == LiveStatusCancel ? "cancel_count" : "not_cleared_count";
             played["play_count"] = (long)played["play_count"] + 1L;
             played[counted] = (long)played[counted] + 1L;
-            diff.Set(UserModelDiff.LiveDifficultyPermanents, (long)difficulty["id"], played);
+            diff.Set(records, (long)difficulty["id"], played);
             return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 

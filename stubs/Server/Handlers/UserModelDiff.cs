@@ -19,6 +19,9 @@ namespace Server
         public const string Friendships = "user_idol_friendship_by_id";
         public const string BackgroundImages = "user_background_image_by_id";
         public const string LiveDifficultyPermanents = "user_live_difficulty_permanent_by_id";
+        public const string LiveDifficultyEventMarathons = "user_live_difficulty_event_marathon_by_id";
+        public const string EventMarathons = "user_event_marathon_by_id";
+        public const string StoryEventMarathons = "user_story_event_marathon_by_id";
 
         private readonly UserState user;
         private readonly Dictionary<string, List<object>> changed = new Dictionary<string, List<object>>();

@@ -1,0 +1,25 @@
+-- Dictionary texts (ja) of the live event (a marathon), tag "event_marathon" (LiveEventDM).
+CREATE TABLE m_dictionary (id TEXT NOT NULL PRIMARY KEY, message TEXT NOT NULL);
+INSERT INTO m_dictionary VALUES ('ui_View_Event_Marathon_EntryPoint_1', 'Live event');
+INSERT INTO m_dictionary VALUES ('ui_View_Event_Marathon_EntryPoint_2', 'Marathon');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_top_description', 'Clear the lives for event points');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_difficlulty_select_title', 'Choose a difficulty');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_out_of_ranking', 'Not ranked');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_live_event_user_info_1', 'Rank {0}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_live_event_user_info_2', '{0} x{1}{2}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_user_info_from_music_select_1', 'Rank {0}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_user_info_from_music_select_2', '{0} pt');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_user_info_from_music_select_3', '{0} pt to the next reward');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_point_reward_story_name', 'Story {0}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_current_prize_range', 'Reward range {0}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_event_time_left_1', 'A month or more left');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_event_time_left_2', '{0} days left');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_event_time_left_3', '{0} hours left');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_event_time_left_4', '{0} minutes left');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_ranking_user_1', 'Rank {0}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_ranking_reward_info_1', 'Ranks {0} to {1}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_ranking_reward_info_2', 'Everyone else with points');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_ranking_reward_info_3', 'Rank {0}: {1} pt');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_ranking_reward_info_4', 'Range {0}');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_ranking_result_text', 'Up to date');
+INSERT INTO m_dictionary VALUES ('ui_event_marathon_remaining_time_text', 'Refresh in {0} min');

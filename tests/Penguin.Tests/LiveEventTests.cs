@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Penguin.DM.SelmeVelDM;
+using Player;
+using SelmeVel;
+using SelmeVel.Structure;
+using Server;
+using UnityEngine;
+using Xunit;
+using static Penguin.Tests.PastTheTutorial;
+
+namespace Penguin.Tests
+{
+    /// <summary>
+    /// The live event (a marathon): Home's banner leads a user past the tutorial to the event's top; the start, a
+    /// difficulty and the entry lead to the event's live, played with no supporter and the main deck to its result,
+    /// whose clear gives the event's points (and the story episode they reach).
+    /// </summary>
+    [Collection("Engine")]
+    public class LiveEventTests : IDisposable
+    {
+        private readonly GameServer server;
+        private readonly List<string> lines = new List<string>();
+        private readonly Device device;
+
+        public LiveEventTests()
+        {
+            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-live-event-test"));
+            EngineHost.Reset();
+            State.Set((StateObject)null);
+            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
+            this.server.Start();
+            PlayerPrefs.DeleteAll();
+            this.device = new Device(this.lines.Add) { RealTime = false };
+            this.device.Configure(this.server.Url);
+        }
+
+        public void Dispose()
+        {
+            DMHttpApi.Logout();
+            Sqlite.CloseAll();
+            this.server.Stop();
+        }
+
+        [Fact]
+        public void HomesBannerLeadsToTheEventWhoseLiveIsEnteredPlayedAndGivesItsPoints()
+        {
+            var top = EnterTheEventFromHome();
+            Assert.Equal("Not ranked", top.transform.Find("ScoreBoard/RankTextFrame/RankText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            this.device.Tap(PathOf(top.transform.Find("ScoreBoard/StartButton")));
+            var difficulty = RunUntilFound<Penguin.View.LiveEvent.LiveEventDifficultySelectDialogItem>();
+            var dialog = difficulty.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
+
+            var select = RunUntilFound<Penguin.View.LiveEvent.LiveEventMusicSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L)["status"]);
+            Assert.Equal("Crimson Beat", select.transform.Find("LiveInfo/LiveNameFrame/LiveName").GetComponent<Penguin.Extends.LocalizedText>().text);
+            this.device.Tap(PathOf(select.transform.Find("StartButton")));
+            var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
+            this.device.Tap(PathOf(supporter.transform.Find("Button")));
+            var deck = RunUntilFound<Penguin.View.LiveEvent.LiveEventDeckSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+
+            RunUntilFound<Penguin.View.LivePerformance.Player>();
+            var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal("Crimson Beat", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal(1, State.Inst.UserModel.UserLiveDifficultyEventMarathonById[21].PlayCount);
+            Assert.Equal(100, UserDM.UserEventMarathonById[1].Point);
+            Assert.False(UserDM.UserStoryEventMarathonById[1].ReadAt.HasValue);
+        }
+
+        [Fact]
+        public void TheRankingShowsTheRewardRangesAndIsFetchedAgainOnceTenMinutesHavePassed()
+        {
+            var select = ToTheMusicSelect();
+            this.device.Tap(PathOf(select.transform.Find("RankingButton")));
+            var ranking = RunUntilFound<Penguin.View.LiveEvent.LiveEventRanking>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var rows = ranking.transform.Find("RankingReward/Container");
+            Assert.Equal("Ranks 1 to 10 Rank 10: 100 pt", rows.GetChild(0).GetComponent<Penguin.Extends.LocalizedText>().text);
+
+            // another play's points reach the server; ten minutes on, the refresh button fetches the ranking again
+            var entry = new Dictionary<string, object>(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L));
+            entry["point"] = 300L;
+            new UserModelDiff(this.server.Api.User).Set(UserModelDiff.EventMarathons, 1L, entry);
+            State.Inst.LiveEventMarathonRankingUpdatedAt -= Penguin.DM.Dbapi.Constant.LiveEventMarathonRankingUpdateInterval;
+            this.device.Tap(PathOf(ranking.transform.Find("RefreshButton")));
+            RunUntil(() => rows.GetChild(0).GetComponent<Penguin.Extends.LocalizedText>().text == "Ranks 1 to 10 Rank 10: 300 pt");
+            Assert.Equal(300, State.Inst.LiveEventMarathon.RankingUserList.Single().Point);
+        }
+
+        [Fact]
+        public void TheRewardsListThePointRewardsWithThoseReached()
+        {
+            var select = ToTheMusicSelect();
+            this.device.Tap(PathOf(select.transform.Find("RewardButton")));
+            var reward = RunUntilFound<Penguin.View.LiveEvent.LiveEventReward>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var cells = reward.GetComponentsInChildren<Penguin.View.LiveEvent.RewardCell>();
+            Assert.Equal(new[] { "Story 1", "Prism" }, cells.Select(c => c.transform.Find("NameTextFrame/NameText").GetComponent<Penguin.Extends.LocalizedText>().text).ToArray());
+            Assert.Equal(new[] { true, false }, cells.Select(c => c.transform.Find("Completed").gameObject.activeSelf).ToArray());
+            Assert.Equal("100", reward.transform.Find("OwnedPointTextFrame/OwnedPointText").GetComponent<Penguin.Extends.LocalizedText>().text);
+        }
+
+        [Fact]
+        public void RetiringLeavesTheEventForItsTopAndTheNextStartAsksTheDifficultyAgain()
+        {
+            var select = ToTheMusicSelect();
+            this.device.Tap(PathOf(select.transform.Find("EventEndButton")));
+            var dialog = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
+            var top = RunUntilFound<Penguin.View.LiveEvent.LiveEventTop>();
+            RunUntil(() => top.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            Assert.Equal(2L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L)["status"]);
+            Assert.Equal("100", top.transform.Find("ScoreBoard/EventPointTextFrame/EventPointText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            this.device.Tap(PathOf(top.transform.Find("ScoreBoard/StartButton")));
+            RunUntilFound<Penguin.View.LiveEvent.LiveEventDifficultySelectDialogItem>();
+        }
+
+        [Fact]
+        public void TheEpisodeTheEventsPointsOpenedIsReadFromTheEventStories()
+        {
+            EnterTheEventFromHome(true);
+            this.device.Execute("back");
+            RunUntilFound<Penguin.View.Home.BannerItem>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap("/EntryPoint/Home/GlobalMenu/StoryButton");
+            RunUntilFound<Penguin.View.StorySelect.StorySelectTop>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap("/EntryPoint/StorySelectTop/EventStoryButton");
+            var chapter = RunUntilFound<Penguin.View.StorySelect.EventStoryChapterCell>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            Assert.Equal("Star Marathon", chapter.transform.Find("TitleFrame/Title").GetComponent<Penguin.Extends.LocalizedText>().text);
+            this.device.Tap(PathOf(chapter.transform.Find("CellButton")));
+            var episode = RunUntilFound<Penguin.View.StorySelect.EventStoryEpisodeCell>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(episode.transform.Find("CellButton")));
+
+            // the episode plays on the story engine to its end by taps and its read reaches the server
+            RunUntilFound<Penguin.View.Story.StorySubScene>();
+            var frame = 0;
+            RunUntil(() =>
+            {
+                var screen = GameObject.Find("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager");
+                if (screen != null && ++frame % 60 == 0)
+                {
+                    this.device.Tap(PathOf(screen.transform));
+                }
+                return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect";
+            });
+            RunUntilFound<Penguin.View.StorySelect.EventStoryEpisode>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            Assert.True(UserDM.UserStoryEventMarathonById[1].ReadAt.HasValue);
+            Assert.NotNull(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.StoryEventMarathons, 1L)["read_at"]);
+        }
+
+        // An entered user (a clear of the easy difficulty: 100 points and the first story episode) from Home's banner
+        // through the event's top to its song.
+        private Penguin.View.LiveEvent.LiveEventMusicSelect ToTheMusicSelect()
+        {
+            var top = EnterTheEventFromHome(true);
+            this.device.Tap(PathOf(top.transform.Find("ScoreBoard/StartButton")));
+            var select = RunUntilFound<Penguin.View.LiveEvent.LiveEventMusicSelect>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            return select;
+        }
+
+        // A user past the tutorial holding seven cards, all in the main deck (the leader idol 1's), goes Home and taps
+        // the event's banner: the LiveEvent scene's top. An entered user has cleared the easy difficulty once.
+        private Penguin.View.LiveEvent.LiveEventTop EnterTheEventFromHome(bool entered = false)
+        {
+            var cards = new long[] { 2001, 3001, 4001, 1001, 5001, 6001, 7001 };
+            LogIn(this.device, this.server, RunUntil, cards, diff =>
+            {
+                var deck = new Dictionary<string, object> { { "deck_id", 1L }, { "name", "Deck 1" } };
+                for (var slot = 1; slot <= cards.Length; slot++)
+                {
+                    deck["user_card_id_" + slot] = (long)slot;
+                }
+                diff.Set(UserModelDiff.Decks, 1L, deck);
+                if (entered)
+                {
+                    diff.Set(UserModelDiff.EventMarathons, 1L, new Dictionary<string, object> {
+                        { "event_marathon_id", 1L }, { "point", 100L }, { "status", 1L }, { "difficulty", 1L }, { "current_live_clear_no", 0L },
+                        { "max_live_clear_no", 1L }, { "current_mission_id", null }, { "current_mission_count", 0L }, { "clear_count", 1L },
+                        { "event_point_bonus", 0L } });
+                    diff.Set(UserModelDiff.StoryEventMarathons, 1L, new Dictionary<string, object> { { "read_at", null } });
+                }
+            });
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Home);
+            var banner = RunUntilFound<Penguin.View.Home.BannerItem>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            this.device.Tap(PathOf(banner.transform.Find("Button")));
+            var top = RunUntilFound<Penguin.View.LiveEvent.LiveEventTop>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            return top;
+        }
+
+        private T RunUntilFound<T>() where T : UnityEngine.Object
+        {
+            T found = null;
+            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            return found;
+        }
+
+        private void RunUntil(Func<bool> done)
+        {
+            for (var i = 0; i < 3000 && !done(); i++)
+            {
+                this.device.Execute("frames 1");
+                System.Threading.Thread.Sleep(2);
+            }
+            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
+        }
+    }
+}
