@@ -13,3 +13,5 @@ INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpiso
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_8', 'Open the episode');
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_10', 'Reach its event points to open it.');
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisodeCell_1', 'Episode {0}');
+INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_6', 'Not enough event keys.');
+INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_13', 'Cannot open');

@@ -37,6 +37,12 @@ namespace Penguin.View.LiveEvent
 			this.nextRewardText.text = userInfo.NextRewardText;
 			this.timeLeftText.text = GetLiveEventTimeLeft();
 			this.onClickStart = onClickStart;
+		}
+		#endregion
+
+		#region OverrideMethod
+		protected override void OnAwake()
+		{
 			this.startButton.AddEvent(Jigbox.Components.InputEventType.OnClick, OnClickStartButton);
 		}
 		#endregion

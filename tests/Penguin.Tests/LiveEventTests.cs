@@ -120,8 +120,11 @@ namespace Penguin.Tests
             RunUntil(() => top.gameObject.activeInHierarchy && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
             Assert.Equal(2L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L)["status"]);
             Assert.Equal("100", top.transform.Find("ScoreBoard/EventPointTextFrame/EventPointText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            // the top shown again asks once (its start button answers the tap once)
             this.device.Tap(PathOf(top.transform.Find("ScoreBoard/StartButton")));
             RunUntilFound<Penguin.View.LiveEvent.LiveEventDifficultySelectDialogItem>();
+            this.device.Execute("frames 60");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Penguin.View.LiveEvent.LiveEventDifficultySelectDialogItem>());
         }
 
         [Fact]
@@ -159,6 +162,27 @@ namespace Penguin.Tests
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
             Assert.True(UserDM.UserStoryEventMarathonById[1].ReadAt.HasValue);
             Assert.NotNull(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.StoryEventMarathons, 1L)["read_at"]);
+        }
+
+        [Fact]
+        public void AnEpisodeIsOpenedForItsEventKeys()
+        {
+            // the episodes of an open event come with its points; once it has closed they are opened with event keys
+            // (StorySelectEventDM, as EventStoryEpisode asks it): the stand-in's one event stays open, so the DM is asked
+            EnterTheEventFromHome();
+            var episode = Penguin.DM.StorySelectEventDM.GetEventStoryEpisodeList(1).Single();
+            string error = null;
+            var opened = false;
+            Penguin.DM.StorySelectEventDM.UnlockStoryEpisode(episode, () => opened = true, e => error = e);
+            Assert.Equal("Not enough event keys.", error);
+            this.server.Api.User.Status["story_event_point"] = 1L;
+            var fetched = false;
+            Penguin.DM.HomeDM.FetchHomeInfo(() => fetched = true);
+            RunUntil(() => fetched);
+            Penguin.DM.StorySelectEventDM.UnlockStoryEpisode(episode, () => opened = true, e => error = e);
+            RunUntil(() => opened);
+            Assert.Equal(0, UserDM.StoryEventPoint);
+            Assert.False(UserDM.UserStoryEventMarathonById[1].ReadAt.HasValue);
         }
 
         // An entered user (a clear of the easy difficulty: 100 points and the first story episode) from Home's banner
