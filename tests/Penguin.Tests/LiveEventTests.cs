@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Penguin.DM.SelmeVelDM;
 using Player;
@@ -19,29 +18,11 @@ namespace Penguin.Tests
     /// whose clear gives the event's points (and the story episode they reach).
     /// </summary>
     [Collection("Engine")]
-    public class LiveEventTests : IDisposable
+    public class LiveEventTests : EngineTest
     {
-        private readonly GameServer server;
-        private readonly List<string> lines = new List<string>();
-        private readonly Device device;
-
         public LiveEventTests()
+            : base("penguin-live-event-test")
         {
-            Environment.SetEnvironmentVariable("PENGUIN_DATA", Path.Combine(Path.GetTempPath(), "penguin-live-event-test"));
-            EngineHost.Reset();
-            State.Set((StateObject)null);
-            this.server = new GameServer(GameServer.FreePort(), ServerKeys.DefaultStartupKey);
-            this.server.Start();
-            PlayerPrefs.DeleteAll();
-            this.device = new Device(this.lines.Add) { RealTime = false };
-            this.device.Configure(this.server.Url);
-        }
-
-        public void Dispose()
-        {
-            DMHttpApi.Logout();
-            Sqlite.CloseAll();
-            this.server.Stop();
         }
 
         [Fact]
@@ -55,15 +36,13 @@ namespace Penguin.Tests
             RunUntil(() => dialog.transform.localScale == Vector3.one);
             this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
 
-            var select = RunUntilFound<Penguin.View.LiveEvent.LiveEventMusicSelect>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var select = RunUntilSettled<Penguin.View.LiveEvent.LiveEventMusicSelect>();
             Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L)["status"]);
             Assert.Equal("Crimson Beat", select.transform.Find("LiveInfo/LiveNameFrame/LiveName").GetComponent<Penguin.Extends.LocalizedText>().text);
             this.device.Tap(PathOf(select.transform.Find("StartButton")));
             var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
             this.device.Tap(PathOf(supporter.transform.Find("Button")));
-            var deck = RunUntilFound<Penguin.View.LiveEvent.LiveEventDeckSelect>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var deck = RunUntilSettled<Penguin.View.LiveEvent.LiveEventDeckSelect>();
             this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
 
             RunUntilFound<Penguin.View.LivePerformance.Player>();
@@ -80,8 +59,7 @@ namespace Penguin.Tests
         {
             var select = ToTheMusicSelect();
             this.device.Tap(PathOf(select.transform.Find("RankingButton")));
-            var ranking = RunUntilFound<Penguin.View.LiveEvent.LiveEventRanking>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var ranking = RunUntilSettled<Penguin.View.LiveEvent.LiveEventRanking>();
             var rows = ranking.transform.Find("RankingReward/Container");
             Assert.Equal("Ranks 1 to 10 Rank 10: 100 pt", rows.GetChild(0).GetComponent<Penguin.Extends.LocalizedText>().text);
 
@@ -100,8 +78,7 @@ namespace Penguin.Tests
         {
             var select = ToTheMusicSelect();
             this.device.Tap(PathOf(select.transform.Find("RewardButton")));
-            var reward = RunUntilFound<Penguin.View.LiveEvent.LiveEventReward>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var reward = RunUntilSettled<Penguin.View.LiveEvent.LiveEventReward>();
             var cells = reward.GetComponentsInChildren<Penguin.View.LiveEvent.RewardCell>();
             Assert.Equal(new[] { "Story 1", "Prism" }, cells.Select(c => c.transform.Find("NameTextFrame/NameText").GetComponent<Penguin.Extends.LocalizedText>().text).ToArray());
             Assert.Equal(new[] { true, false }, cells.Select(c => c.transform.Find("Completed").gameObject.activeSelf).ToArray());
@@ -132,18 +109,14 @@ namespace Penguin.Tests
         {
             EnterTheEventFromHome(true);
             this.device.Execute("back");
-            RunUntilFound<Penguin.View.Home.BannerItem>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            RunUntilSettled<Penguin.View.Home.BannerItem>();
             this.device.Tap("/EntryPoint/Home/GlobalMenu/StoryButton");
-            RunUntilFound<Penguin.View.StorySelect.StorySelectTop>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            RunUntilSettled<Penguin.View.StorySelect.StorySelectTop>();
             this.device.Tap("/EntryPoint/StorySelectTop/EventStoryButton");
-            var chapter = RunUntilFound<Penguin.View.StorySelect.EventStoryChapterCell>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var chapter = RunUntilSettled<Penguin.View.StorySelect.EventStoryChapterCell>();
             Assert.Equal("Star Marathon", chapter.transform.Find("TitleFrame/Title").GetComponent<Penguin.Extends.LocalizedText>().text);
             this.device.Tap(PathOf(chapter.transform.Find("CellButton")));
-            var episode = RunUntilFound<Penguin.View.StorySelect.EventStoryEpisodeCell>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var episode = RunUntilSettled<Penguin.View.StorySelect.EventStoryEpisodeCell>();
             this.device.Tap(PathOf(episode.transform.Find("CellButton")));
 
             // the episode plays on the story engine to its end by taps and its read reaches the server
@@ -158,8 +131,7 @@ namespace Penguin.Tests
                 }
                 return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect";
             });
-            RunUntilFound<Penguin.View.StorySelect.EventStoryEpisode>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            RunUntilSettled<Penguin.View.StorySelect.EventStoryEpisode>();
             Assert.True(UserDM.UserStoryEventMarathonById[1].ReadAt.HasValue);
             Assert.NotNull(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.StoryEventMarathons, 1L)["read_at"]);
         }
@@ -191,8 +163,7 @@ namespace Penguin.Tests
         {
             var top = EnterTheEventFromHome(true);
             this.device.Tap(PathOf(top.transform.Find("ScoreBoard/StartButton")));
-            var select = RunUntilFound<Penguin.View.LiveEvent.LiveEventMusicSelect>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var select = RunUntilSettled<Penguin.View.LiveEvent.LiveEventMusicSelect>();
             return select;
         }
 
@@ -219,29 +190,18 @@ namespace Penguin.Tests
                 }
             });
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Home);
-            var banner = RunUntilFound<Penguin.View.Home.BannerItem>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var banner = RunUntilSettled<Penguin.View.Home.BannerItem>();
             this.device.Tap(PathOf(banner.transform.Find("Button")));
-            var top = RunUntilFound<Penguin.View.LiveEvent.LiveEventTop>();
-            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
+            var top = RunUntilSettled<Penguin.View.LiveEvent.LiveEventTop>();
             return top;
         }
 
-        private T RunUntilFound<T>() where T : UnityEngine.Object
+        // What a test waits for, shown once the scene's transition and the loading guard have ended.
+        private T RunUntilSettled<T>() where T : UnityEngine.Object
         {
-            T found = null;
-            RunUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null);
+            var found = RunUntilFound<T>();
+            RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
             return found;
-        }
-
-        private void RunUntil(Func<bool> done)
-        {
-            for (var i = 0; i < 3000 && !done(); i++)
-            {
-                this.device.Execute("frames 1");
-                System.Threading.Thread.Sleep(2);
-            }
-            Assert.True(done(), "not within 3000 frames: " + string.Join(" | ", this.lines.Distinct().Take(20)));
         }
     }
 }
