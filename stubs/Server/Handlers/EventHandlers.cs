@@ -7,8 +7,8 @@
 // clear bonus of the user's difficulty, goes on to the next live (after the last, the first again) and hands over
 // the point rewards reached: an item into the present box, a story episode into user_story_event_marathon_by_id.
 // /story/hasReadStoryEventMarathon reads an episode the user has; /story/unlockStoryEventMarathon opens one for its
-// story_event_point (user_status.story_event_point). The ranking holds the user alone (the stand-in keeps no other
-// players): first once they have points. A call on another event, or an entry once the event is closed, is answered
+// story_event_point (user_status.story_event_point). The ranking holds the users with the event's points (and the
+// caller), by points. A call on another event, or an entry once the event is closed, is answered
 // with error_key.
 using System;
 using System.Collections.Generic;
@@ -192,38 +192,33 @@ namespace Server
             return new Dictionary<string, object> { { "item_type", row["item_type"] }, { "item_id", row["item_id"] }, { "amount", row["amount"] } };
         }
 
-        /// <summary>The user's event points (0 before the entry).</summary>
-        private static long Point(ApiHandlers api, long id)
+        /// <summary>A user's event points (0 before the entry).</summary>
+        private static long Point(UserState user, long id)
         {
-            var entry = new UserModelDiff(api.User).Get(UserModelDiff.EventMarathons, id);
+            var entry = new UserModelDiff(user).Get(UserModelDiff.EventMarathons, id);
             return entry == null ? 0L : (long)entry["point"];
         }
 
-        /// <summary>The ranking rewards by range; a range's border point is that of the user at its border (the user alone: theirs, at least 1).</summary>
+        /// <summary>The ranking rewards by range; a range's border point is the least of the points ranked within it (at least 1).</summary>
         private static List<object> RankingRewards(ApiHandlers api, long id)
         {
-            var border = Math.Max(1L, Point(api, id));
+            var points = RankingUsers(api, id).Cast<Dictionary<string, object>>().Where(u => (long)u["ranking"] > 0L).ToList();
             return MasterTables.Select("SELECT * FROM m_event_marathon_ranking_reward WHERE event_marathon_id = ? ORDER BY reward_range", id).Select(r => (object)new Dictionary<string, object> {
-                { "reward_range", r["reward_range"] }, { "border_ranking", r["border_ranking"] }, { "border_point", border },
+                { "reward_range", r["reward_range"] }, { "border_ranking", r["border_ranking"] },
+                { "border_point", Math.Max(1L, points.Where(u => (long)r["border_ranking"] == 0L || (long)u["ranking"] <= (long)r["border_ranking"]).Select(u => (long)u["point"]).DefaultIfEmpty(0L).Min()) },
                 { "item_list", new List<object> { Item(r) } } }).ToList();
         }
 
-        /// <summary>The ranking: the user alone, with the main deck's leader; first once they have points.</summary>
+        /// <summary>The ranking: the caller and every user with the event's points, by points (those with none are not ranked).</summary>
         private static List<object> RankingUsers(ApiHandlers api, long id)
         {
-            var diff = new UserModelDiff(api.User);
-            var deck = diff.Get(UserModelDiff.Decks, (long)api.User.Status["main_deck_id"]);
-            var card = diff.Get(UserModelDiff.Cards, Convert.ToInt64(deck["user_card_id_4"]));
-            var idolId = (long)MasterTables.Select("SELECT idol_id FROM m_card WHERE id = ?", (long)card["card_master_id"])[0]["idol_id"];
-            var point = Point(api, id);
-            object name;
-            api.User.Status.TryGetValue("name", out name);
-            return new List<object> { new Dictionary<string, object> {
-                { "user_id", (long)api.User.UserId }, { "name", name }, { "level", api.User.Status["level"] },
-                { "main_deck_leader_card_idol_love_level", diff.Get(UserModelDiff.Idols, idolId)["love_level"] },
-                { "main_deck_leader_card_id", card["card_master_id"] }, { "main_deck_leader_card_level", card["level"] },
-                { "main_deck_leader_card_image_step", card["current_card_image_step"] }, { "main_deck_leader_card_grade", card["grade"] },
-                { "is_friend", false }, { "ranking", point > 0L ? 1L : 0L }, { "point", point } } };
+            return api.Users.Values.Where(u => u == api.User || Point(u, id) > 0L).OrderByDescending(u => Point(u, id)).Select((u, i) =>
+            {
+                var row = FriendHandlers.OtherUser(api.User, u);
+                row["point"] = Point(u, id);
+                row["ranking"] = (long)row["point"] > 0L ? i + 1L : 0L;
+                return (object)row;
+            }).ToList();
         }
     }
 }

@@ -127,7 +127,7 @@ namespace Server
         }
 
         /// <summary>A user as another sees them (OtherUser): level, name, the main deck's leader card and its idol's love level.</summary>
-        private static Dictionary<string, object> OtherUser(UserState me, UserState user)
+        internal static Dictionary<string, object> OtherUser(UserState me, UserState user)
         {
             var leader = Leader(user);
             var idolId = (long)MasterTables.Select("SELECT idol_id FROM m_card WHERE id = ?", (long)leader["card_master_id"])[0]["idol_id"];
