@@ -23,3 +23,11 @@ INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_EventGatekeeper_1', 'The eve
 INSERT INTO m_dictionary VALUES ('ui_View_LiveEvent_EventGatekeeper_2', 'Event ended');
 INSERT INTO m_dictionary VALUES ('live_achievemet_message', '{0}{1} x{2}{3}\n');
 INSERT INTO m_dictionary VALUES ('live_achievement_present_box', 'The rewards are in the present box.');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_1', 'Paused');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_2', 'Go on with the live?');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_3', 'Resume');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_4', 'Give up');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_9', 'Give up');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_10', 'Give up the live? The live points are not returned.');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_11', 'Cancel');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_12', 'Give up');

@@ -55,6 +55,36 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void AnEventLiveGivenUpFromItsPauseIsCountedAndReturnsToTheEventsSong()
+        {
+            var select = ToTheMusicSelect();
+            this.device.Tap(PathOf(select.transform.Find("StartButton")));
+            var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
+            this.device.Tap(PathOf(supporter.transform.Find("Button")));
+            var deck = RunUntilSettled<Penguin.View.LiveEvent.LiveEventDeckSelect>();
+            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+            var ui = RunUntilFound<Penguin.View.LivePerformance.UI>();
+            RunUntil(() => ui.PauseButton.IsEnabled);
+
+            // the pause dialog's give up opens the give-up dialog over it, whose give up ends the live
+            this.device.Tap(PathOf(ui.PauseButton.transform));
+            Penguin.View.Common.Dialog.CommonDialog pause = null;
+            foreach (var count in new[] { 1, 2 })
+            {
+                Penguin.View.LivePerformance.LiveCommonDialogItem[] items = null;
+                RunUntil(() => (items = UnityEngine.Object.FindObjectsOfType<Penguin.View.LivePerformance.LiveCommonDialogItem>()).Length == count);
+                var dialog = items.Select(i => i.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>()).First(d => d != pause);
+                RunUntil(() => dialog.transform.localScale == Vector3.one);
+                this.device.Tap(PathOf(dialog.transform.Find("NoButton")));
+                pause = dialog;
+            }
+            RunUntilSettled<Penguin.View.LiveEvent.LiveEventMusicSelect>();
+            var played = State.Inst.UserModel.UserLiveDifficultyEventMarathonById[21];
+            Assert.Equal(1, played.CancelCount);
+            Assert.Equal(100, UserDM.UserEventMarathonById[1].Point);
+        }
+
+        [Fact]
         public void TheRankingShowsTheRewardRangesAndIsFetchedAgainOnceTenMinutesHavePassed()
         {
             var select = ToTheMusicSelect();
