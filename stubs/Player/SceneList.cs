@@ -72,8 +72,9 @@ namespace Player
             { "Login/UserIdentityValidation", "UserValidationPanel" },
             // a history's lines are Penguin.View.UserItem cells
             { "HistoryDetailDialogItem(Clone)/ScrollList/ItemPrefab", "UserItem" },
-            // the Settings scene's lists: items (a script named like Penguin.View.UserItem), help, related sites
-            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "Penguin.View.Settings.UserItem" },
+            // the Settings scene's lists: items (BillingUserItem, the list's cell that tells paid coins from free and opens
+            // their history), help, related sites
+            { "UserItemListDialogItem(Clone)/ScrollList/ItemPrefab", "BillingUserItem" },
             { "HelpListDialogItem(Clone)/CellPrefab", "HelpItem" },
             { "RelatedSitesListDialogItem(Clone)/ListView/ItemPrefab", "RelatedSitesItem" },
             // the notice list's cells
@@ -103,19 +104,25 @@ namespace Player
             { "HeartLink/CellContainer", Enumerable.Range(1, 10).Select(i => "Cell" + i + ":Penguin.View.Idol.HeartLinkCell").ToArray() },
             // the friend dialog's tabs: the friends, the applications received and sent, the search
             { "FriendDialogItem(Clone)/TabGroup", new[] { "FriendListTab", "ReceivedTab", "SentTab", "SearchTab" }.Select(t => t + ":Jigbox.Components.BasicToggle").ToArray() },
+            // the song list's category tabs
+            { "LiveMusicSelect/CategoryToggle", new[] { "Permanent:Jigbox.Components.BasicToggle", "Campaign:Jigbox.Components.BasicToggle" } },
         };
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
         // note lanes (an arc of buttons below the notes' spawn point) seen through its orthographic background camera;
-        // a song's difficulties, toggles of their DifficultyToggle's group; the friend dialog's tabs; the sandboxes' values,
-        // and buttons wired to their methods.
+        // a song's difficulties, toggles of their DifficultyToggle's group; the song list's category tabs; the friend
+        // dialog's tabs; the profile's message field, the one its profile tab shows; the sandboxes' values, and buttons
+        // wired to their methods.
         public static readonly Dictionary<string, Action<object>> DesignerValues = new Dictionary<string, Action<object>>
         {
             { "Penguin.View.LivePerformance.NoteLocusComputer", o => Set(o, "buttonCenter", new Vector2(0f, 1.5f), "noteSpawnCenter", new Vector2(0f, 1.5f),
                 "noteTapRadius", 3.5f, "rightButtonDegree", -10f, "leftButtonDegree", -170f) },
             { "Penguin.View.LivePerformance.CameraManager", o => ((Camera)Field(o, "bgCamera").GetValue(o)).orthographic = true },
             { "Penguin.View.LivePrepare.LiveMusicDifficulty", o => InGroup(((Component)o).gameObject) },
+            // the song list's category tabs (LiveCategory's permanent and campaign lives), whose changes its script follows
+            { "Penguin.View.LivePrepare.LiveMusicSelect", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "categoryToggle").GetValue(o)) },
             { "Penguin.View.Friend.FriendDialogItem", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "tabGroup").GetValue(o), (MonoBehaviour)o, "OnActiveTabChanged") },
+            { "Penguin.View.Common.Dialog.UserDetailDialogItem", o => Set(o, "messageField", Field(Field(o, "profile").GetValue(o), "messageInputField").GetValue(Field(o, "profile").GetValue(o))) },
             // the sound workspace's scene plays a story BGM at its start; its beat editor scrolls its cells in its content and
             // has the buttons of its public methods
             { "Penguin.Sandbox.SoundWorkspace.SoundWorkspace", o => Set(o, "cueName", "bgm_0001", "play", true) },
@@ -170,8 +177,9 @@ namespace Player
             }
         }
 
-        // A tab group: its toggles, the first on, and the handler its designer named for a change of tab.
-        private static void Tabs(Jigbox.Components.ToggleGroup group, MonoBehaviour handler, string method)
+        // A tab group: its toggles, the first on, and the handler its designer named for a change of tab (none: its
+        // script adds its own).
+        private static void Tabs(Jigbox.Components.ToggleGroup group, MonoBehaviour handler = null, string method = null)
         {
             Jigbox.Components.BasicToggle[] toggles = group.GetComponentsInChildren<Jigbox.Components.BasicToggle>(true);
             toggles[0].IsOn = true;
@@ -179,7 +187,10 @@ namespace Player
             {
                 group.Add(toggle);
             }
-            group.OnActiveToggleChangedDelegates.Add(handler, method);
+            if (handler != null)
+            {
+                group.OnActiveToggleChangedDelegates.Add(handler, method);
+            }
         }
 
         private static void Set(object o, params object[] namesAndValues)

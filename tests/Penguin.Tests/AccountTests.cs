@@ -19,7 +19,8 @@ namespace Penguin.Tests
     /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
     /// old one refused and the new one logging in; where the server asks, an activation code and the identity check. A
     /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in;
-    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear.
+    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear;
+    /// on a device with asset bundles, the download choice fetches the asset packs from the addresses the server gives.
     /// </summary>
     [Collection("Engine")]
     public class AccountTests : EngineTest
@@ -83,6 +84,23 @@ namespace Penguin.Tests
             this.device.Type(PathOf(login.transform.Find("PasswordInputField")), "new-pass-2");
             this.device.Tap(PathOf(login.transform.Find("LoginBtn")));
             RunUntilFound<Penguin.View.Home.EntryPoint>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void TheTitlesRecoveryLogsInToTheUserOfAnotherDeviceThroughItsAccount()
+        {
+            // another device's user holds the KC account; this device has a user of its own
+            var other = this.server.Api.NewUser();
+            PastTheTutorialHolding(other, "penguin_fan", "secret-1");
+            var login = OpenTheLogin();
+            Assert.NotEqual(other.UserId, UserKey.GetID());
+
+            this.device.Type(PathOf(login.transform.Find("UserNameInputField")), "penguin_fan");
+            this.device.Type(PathOf(login.transform.Find("PasswordInputField")), "secret-1");
+            this.device.Tap(PathOf(login.transform.Find("LoginBtn")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            Assert.Equal(other.UserId, UserKey.GetID());
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
@@ -186,6 +204,38 @@ namespace Penguin.Tests
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
+        [Fact]
+        public void OnADeviceWithAssetBundlesTheDownloadChoiceGetsThePacksAddressesAndDownloadsThem()
+        {
+            // a device downloading asset packs, whose user stands at the tutorial's start (terms read, idol 1 the favourite)
+            PlayerPrefs.SetInt("ENABLE_ASSET_BUNDLE", 1);
+            SelmeVel.Config.Initialize();
+            LoginResponse made = null;
+            DMHttpApi.Login(res => made = res);
+            RunUntil(() => made != null);
+            DMHttpApi.Logout();
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            this.server.Api.User.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
+            var pack = Penguin.Loader.PathResolver.ResolveFullPath(Penguin.Loader.PackageManager.GetPackPath("main_1"));
+            if (File.Exists(pack))
+            {
+                File.Delete(pack);
+            }
+
+            // the notices' question, then the download choice (normal, confirmed): the main package's pack is fetched
+            // from the address /asset/getPackUrl gives, and the tutorial starts
+            Assert.True(this.device.Start("Intro"));
+            var notify = OpenItem<NotifyRecommendDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            this.device.Tap(PathOf(notify.transform.Find("YesButton")));
+            var choice = OpenMessage(Penguin.DM.SelmeVelDM.EmbeddedTextDM.GetEmbeddedText("Download_Select_Dialog"));
+            this.device.Tap(PathOf(choice.Find("NoButton")));
+            var confirm = OpenMessage(Penguin.DM.SelmeVelDM.EmbeddedTextDM.GetEmbeddedText("Download_Hint_Dialog_Normal"));
+            this.device.Tap(PathOf(confirm.Find("YesButton")));
+            RunUntilFound<Penguin.View.Story.EntryPoint>();
+            Assert.True(File.Exists(pack));
+            RunUntilIdle();
+        }
+
         /// <summary>Taps the panel's register button and registers the KC account penguin_fan (password secret-1) by name.</summary>
         private void RegisterByName(Transform registerButton)
         {
@@ -216,13 +266,7 @@ namespace Penguin.Tests
             DMHttpApi.Login(res => made = res);
             RunUntil(() => made != null);
             DMHttpApi.Logout();
-            var user = this.server.Api.User;
-            user.KcUserName = account;
-            user.KcPassword = password;
-            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
-            user.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
-            user.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
-            user.Status["tutorial_end_at"] = 1L;
+            PastTheTutorialHolding(this.server.Api.User, account, password);
             TitleDM.SaveTutorialFlag();
             PeLocalStorage.FirstHomeViewed = 1;
 
@@ -230,6 +274,18 @@ namespace Penguin.Tests
             var title = RunUntilFound<Title>();
             RunUntil(() => title.isActiveAndEnabled && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
             return title;
+        }
+
+        /// <summary>Puts the server's user past the tutorial (idol 1 the favourite), holding the KC account given.</summary>
+        private void PastTheTutorialHolding(UserState user, string account, string password)
+        {
+            user.KcUserName = account;
+            user.KcPassword = password;
+            this.server.Api.User = user;
+            this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 1L } });
+            user.Status["terms_of_use_version"] = ApiHandlers.TermsOfUseVersion;
+            user.Status["tutorial_step"] = (long)Penguin.DM.Dbapi.TutorialStep.Finished;
+            user.Status["tutorial_end_at"] = 1L;
         }
 
         // The dialog item, once its dialog is fully open.

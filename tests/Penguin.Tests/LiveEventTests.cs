@@ -38,7 +38,7 @@ namespace Penguin.Tests
 
             var select = RunUntilSettled<Penguin.View.LiveEvent.LiveEventMusicSelect>();
             Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L)["status"]);
-            Assert.Equal("Crimson Beat", select.transform.Find("LiveInfo/LiveNameFrame/LiveName").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal("Star Road", select.transform.Find("LiveInfo/LiveNameFrame/LiveName").GetComponent<Penguin.Extends.LocalizedText>().text);
             this.device.Tap(PathOf(select.transform.Find("StartButton")));
             var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
             this.device.Tap(PathOf(supporter.transform.Find("Button")));
@@ -48,8 +48,8 @@ namespace Penguin.Tests
             RunUntilFound<Penguin.View.LivePerformance.Player>();
             var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
-            Assert.Equal("Crimson Beat", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
-            Assert.Equal(1, State.Inst.UserModel.UserLiveDifficultyEventMarathonById[21].PlayCount);
+            Assert.Equal("Star Road", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal(1, State.Inst.UserModel.UserLiveDifficultyEventMarathonById[31].PlayCount);
             Assert.Equal(100, UserDM.UserEventMarathonById[1].Point);
             Assert.False(UserDM.UserStoryEventMarathonById[1].ReadAt.HasValue);
         }
@@ -79,7 +79,7 @@ namespace Penguin.Tests
                 pause = dialog;
             }
             RunUntilSettled<Penguin.View.LiveEvent.LiveEventMusicSelect>();
-            var played = State.Inst.UserModel.UserLiveDifficultyEventMarathonById[21];
+            var played = State.Inst.UserModel.UserLiveDifficultyEventMarathonById[31];
             Assert.Equal(1, played.CancelCount);
             Assert.Equal(100, UserDM.UserEventMarathonById[1].Point);
         }
@@ -210,6 +210,8 @@ namespace Penguin.Tests
                     deck["user_card_id_" + slot] = (long)slot;
                 }
                 diff.Set(UserModelDiff.Decks, 1L, deck);
+                // today's login bonus already taken: Home opens without its pop-up
+                this.server.Api.User.LoginBonusGivenOn = JobHandlers.Now() / 86400;
                 if (entered)
                 {
                     diff.Set(UserModelDiff.EventMarathons, 1L, new Dictionary<string, object> {
