@@ -82,6 +82,7 @@ INSERT INTO m_dictionary VALUES ('live_name_1', 'First Step');
 INSERT INTO m_dictionary VALUES ('live_name_1001', 'Prologue');
 INSERT INTO m_dictionary VALUES ('live_name_1002', 'First Live');
 INSERT INTO m_dictionary VALUES ('live_name_2', 'Crimson Beat');
+INSERT INTO m_dictionary VALUES ('live_name_3', 'Star Road');
 INSERT INTO m_dictionary VALUES ('live_singer_1', 'Aoi Hoshino');
 INSERT INTO m_dictionary VALUES ('live_singer_2', 'Rin Akane');
 INSERT INTO m_dictionary VALUES ('love_stage_hint_2', 'Level 3 opens a new voice');

@@ -865,3 +865,31 @@ INSERT INTO m_voice_motion_condition_idol VALUES (111, 11, 12, 'vm_11_wait', 1, 
 CREATE TABLE m_voice_motion_message (voice_motion_id TEXT NOT NULL, message TEXT NOT NULL);
 CREATE TABLE m_voice_motion_pattern (voice_motion_id TEXT NOT NULL, motion_pattern_id TEXT NOT NULL, time_ms INTEGER NOT NULL);
 INSERT INTO m_voice_motion_pattern VALUES ('vm_1_wait', 'mp_1_body', 0);
+-- The stand-in server's one live event (a marathon), read by the server alone (stubs/Server/Handlers/EventHandlers.cs):
+-- its times, its lives in order, the event points a clear gives on each difficulty, the point rewards (an item into
+-- the present box, or an episode of its story), the ranking rewards and the story's episodes.
+CREATE TABLE m_event_marathon (id INTEGER NOT NULL, title TEXT NOT NULL, background_asset_path TEXT NOT NULL, banner_asset_path TEXT NOT NULL, bgm_cue_name TEXT NOT NULL, open_at INTEGER NOT NULL, close_at INTEGER NOT NULL, end_at INTEGER NOT NULL);
+INSERT INTO m_event_marathon VALUES (1, 'Star Marathon', 'event/1/background', 'event/1/banner', 'bgm_0101', 1700000000, 4102444800, 4103049600);
+CREATE TABLE m_event_marathon_live (event_marathon_id INTEGER NOT NULL, live_no INTEGER NOT NULL, live_id INTEGER NOT NULL);
+INSERT INTO m_event_marathon_live VALUES (1, 1, 3);
+-- the event's live (3: the event's own, so that its plays stand apart from a permanent or campaign live's)
+INSERT INTO m_live VALUES (3, 'master.live_name_3', 2, NULL, 2, 'music_0002', 'music_0002_preview', 'live/2/jacket', 'master.live_singer_2', 'master.live_lyrics_2', 'master.live_music_2', 'master.live_arranged_2', 'live/2/timeline', 'live/2/before', NULL, NULL);
+INSERT INTO m_live_ambient_effect VALUES (3, 'live/2/ambient_weak', 'live/2/ambient_strong');
+INSERT INTO m_live_background VALUES (3, 'live/2/background');
+INSERT INTO m_live_idol_set VALUES (3, 3);
+INSERT INTO m_live_difficulty SELECT id + 10, 3, difficulty, difficulty_num, live_point, notes, initial_hp, rank_s_score, clear_reward_id, achievement_reward_id, reward_user_exp, reward_card_exp, long_note_hold_parameter_update_cycle, can_auto_play, can_boost FROM m_live_difficulty WHERE live_id = 2;
+INSERT INTO m_live_score_condition SELECT live_difficulty_id + 10, score_rank, condition FROM m_live_score_condition WHERE live_difficulty_id BETWEEN 21 AND 24;
+INSERT INTO m_live_achievement_condition SELECT live_difficulty_id + 10, type, stage, condition FROM m_live_achievement_condition WHERE live_difficulty_id BETWEEN 21 AND 24;
+CREATE TABLE m_event_marathon_clear_bonus (event_marathon_id INTEGER NOT NULL, difficulty INTEGER NOT NULL, point INTEGER NOT NULL);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 1, 100);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 2, 200);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 3, 300);
+INSERT INTO m_event_marathon_clear_bonus VALUES (1, 4, 400);
+CREATE TABLE m_event_marathon_point_reward (event_marathon_id INTEGER NOT NULL, point_count INTEGER NOT NULL, item_type INTEGER, item_id INTEGER, amount INTEGER, episode_no INTEGER);
+INSERT INTO m_event_marathon_point_reward VALUES (1, 100, NULL, NULL, NULL, 1);
+INSERT INTO m_event_marathon_point_reward VALUES (1, 300, 2, NULL, 30, NULL);
+CREATE TABLE m_event_marathon_ranking_reward (event_marathon_id INTEGER NOT NULL, reward_range INTEGER NOT NULL, border_ranking INTEGER NOT NULL, item_type INTEGER NOT NULL, item_id INTEGER, amount INTEGER NOT NULL);
+INSERT INTO m_event_marathon_ranking_reward VALUES (1, 1, 10, 2, NULL, 100);
+INSERT INTO m_event_marathon_ranking_reward VALUES (1, 2, 0, 2, NULL, 10);
+CREATE TABLE m_story_event (unique_id INTEGER NOT NULL, event_marathon_id INTEGER NOT NULL, episode_no INTEGER NOT NULL, title TEXT NOT NULL, file_name TEXT NOT NULL, story_event_point INTEGER NOT NULL);
+INSERT INTO m_story_event VALUES (1, 1, 1, 'Before the Start', 'story/event/1_1', 1);

@@ -11,6 +11,8 @@
 // ranking holds the user alone (the stand-in keeps no other players): first with the best score once the difficulty
 // is played, out of it (no rank) before. A start without the points or an unknown transaction is answered with
 // error_key.
+// The live event's lives go the same way (/live/startEventMarathon, /live/finishEventMarathon, /live/stopEventMarathon),
+// recorded in user_live_difficulty_event_marathon_by_id; a clear goes on in EventHandlers.Cleared.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,6 +59,9 @@ namespace Server
             api.Handlers["/live/stop"] = req => Stop(api, transactions, req);
             api.Handlers["/live/recover"] = req => Recover(api, transactions, req);
             api.Handlers["/live/fetchLiveRanking"] = req => Ranking(api, req);
+            api.Handlers["/live/startEventMarathon"] = req => Start(api, transactions, req, UserModelDiff.LiveDifficultyEventMarathons);
+            api.Handlers["/live/finishEventMarathon"] = req => Finish(api, transactions, req);
+            api.Handlers["/live/stopEventMarathon"] = req => Stop(api, transactions, req);
         }
 
         /// <summary>A live's start: the transaction keeps its difficulty and the user's map (kind) that its end records in.</summary>
@@ -165,6 +170,10 @@ namespace Server
             played["play_count"] = (long)played["play_count"] + 1L;
             played[cleared ? "clear_count" : "not_cleared_count"] = (long)played[cleared ? "clear_count" : "not_cleared_count"] + 1L;
             diff.Set((string)difficulty["kind"], id, played);
+            if (cleared && (string)difficulty["kind"] == UserModelDiff.LiveDifficultyEventMarathons)
+            {
+                EventHandlers.Cleared(diff, api.User);
+            }
             return Answer.Ok(new Dictionary<string, object> {
                 { "user_model", diff.UserModel() },
                 { "reward", new Dictionary<string, object> { { "user_gain_exp", exp }, { "clear_reward_list", new List<object>() } } },
