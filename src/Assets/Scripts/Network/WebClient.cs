@@ -97,12 +97,20 @@ namespace Jackpot.Network
 			{
 				result.Exception = e;
 				var webResponse = e.Response as HttpWebResponse;
-				if (webResponse != null)
+				error = e.Status == WebExceptionStatus.Success ? -1 : (int)e.Status;
+				try
 				{
-					Fill(result, webResponse);
+					if (webResponse != null)
+					{
+						Fill(result, webResponse);
+					}
+				}
+				catch (IOException)
+				{
+					// the error's body ended early (its server went away): the request fails as a broken one
+					error = -1;
 				}
 				response = result;
-				error = e.Status == WebExceptionStatus.Success ? -1 : (int)e.Status;
 			}
 			catch (Exception e)
 			{
