@@ -93,21 +93,36 @@ namespace Penguin.Tests
         public void MissesRunTheLifeOutAndTheUserGivesUp()
         {
             LogIn();
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
-            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
-            // the normal difficulty: ten notes, each miss taking a tenth of the life
-            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.LivePrepare.DifficultyToggle>().transform.Find("DifficultyElements1")));
-            StartTheLive(cell);
-
-            var gameOver = RunUntilFound<Penguin.View.LivePerformance.LiveCommonDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
-            Assert.Equal(0, LiveLogicDM.HP);
-            RunUntil(() => gameOver.transform.localScale == Vector3.one);
+            var gameOver = RunOutTheLife("DifficultyElements1");
             this.device.Tap(PathOf(gameOver.transform.Find("NoButton")));
             Dictionary<string, object> played = null;
             RunUntil(() => (played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10012L)) != null);
             RunUntilFound<Penguin.View.LivePrepare.EntryPoint>();
             Assert.Equal(1L, played["not_cleared_count"]);
             Assert.Equal(0L, played["clear_count"]);
+        }
+
+        [Fact]
+        public void AFailedLiveIsRecoveredForTheCoinsAndGoesOnToItsResult()
+        {
+            LogIn();
+            var coins = (long)this.server.Api.User.Status["free_sns_coin"];
+            // the hard difficulty: five notes left after the tenth miss
+            var gameOver = RunOutTheLife("DifficultyElements2");
+            this.device.Tap(PathOf(gameOver.transform.Find("YesButton")));
+            // the continue dialog, over the failed one, asks for the coins
+            Penguin.View.Common.Dialog.CommonDialog use = null;
+            RunUntil(() => (use = UnityEngine.Object.FindObjectsOfType<Penguin.View.Common.Dialog.CommonDialog>()
+                .FirstOrDefault(d => d != gameOver && d.GetComponentInChildren<Penguin.View.LivePerformance.LiveCommonDialogItem>() != null)) != null
+                && use.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(use.transform.Find("YesButton")));
+
+            RunUntil(() => LiveLogicDM.HP > 0);
+            Assert.Equal(coins - 10L, (long)this.server.Api.User.Status["free_sns_coin"]);
+            Assert.Equal(coins - 10L, UserDM.SnsCoin);
+            RunUntilFound<Penguin.View.LiveResult.LiveResult>();
+            RunUntilIdle();
+            Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10013L)["clear_count"]);
         }
 
         [Fact]
@@ -176,6 +191,21 @@ namespace Penguin.Tests
             Assert.Null(diff.Get(UserModelDiff.LiveDifficultyPermanents, 21L));
         }
 
+        // A difficulty's live (LiveMusicSelect's DifficultyToggle/DifficultyElementsN: the normal one's ten notes, the
+        // hard one's fifteen, each miss taking a tenth of the life) played with no note tapped, up to the "Live failed"
+        // dialog at no life.
+        private Penguin.View.Common.Dialog.CommonDialog RunOutTheLife(string difficulty)
+        {
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.LivePrepare.DifficultyToggle>().transform.Find(difficulty)));
+            StartTheLive(cell);
+            var gameOver = RunUntilFound<Penguin.View.LivePerformance.LiveCommonDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            Assert.Equal(0, LiveLogicDM.HP);
+            RunUntil(() => gameOver.transform.localScale == Vector3.one);
+            return gameOver;
+        }
+
         // From the song list's cell: no supporter, the main deck's start, on to the LivePerformance scene's player.
         private Penguin.View.LivePerformance.Player StartTheLive(Penguin.View.LivePrepare.LiveMusicSelectedCell cell)
         {
@@ -212,7 +242,8 @@ namespace Penguin.Tests
             DMHttpApi.Login(res => login = res);
             RunUntil(() => login != null);
             State.Set(new StateObject(login));
-            this.server.Api.User.Status["free_sns_coin"] = 500L;
+            // the ten draw's coins, and a live's recovery's
+            this.server.Api.User.Status["free_sns_coin"] = 510L;
             this.server.Api.User.Status["tutorial_end_at"] = 1L;
             var chosen = false;
             TitleDM.UpdateFavoriteIdol(new TitleDM.Idol(1), () => chosen = true);
