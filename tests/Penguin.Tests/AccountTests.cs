@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Penguin.DM;
 using Penguin.View.Title;
-using Player;
 using SelmeVel;
 using SelmeVel.Structure;
 using Server;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Penguin.DM;
 using Penguin.DM.SelmeVelDM;
 using Penguin.View.Card;
-using Player;
 using SelmeVel;
 using SelmeVel.Structure;
 using Server;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Penguin.DM;
-using Player;
 using SelmeVel;
 using Server;
 using UnityEngine;

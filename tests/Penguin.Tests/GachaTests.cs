@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Penguin.DM;
 using Penguin.DM.SelmeVelDM;
 using Penguin.View.Gacha;
-using Player;
 using SelmeVel;
 using SelmeVel.Structure;
 using Server;

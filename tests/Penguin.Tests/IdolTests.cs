@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Penguin.DM;
 using Penguin.DM.SelmeVelDM;
 using Penguin.View.Common.Card;
 using Penguin.View.Idol;
-using Player;
 using SelmeVel;
 using SelmeVel.Structure;
 using Server;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Penguin.DM.SelmeVelDM;
-using Player;
 using SelmeVel;
 using SelmeVel.Structure;
 using Server;

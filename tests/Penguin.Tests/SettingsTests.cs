@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Penguin.DM;
-using Player;
 using SelmeVel;
 using SelmeVel.Structure;
 using Server;

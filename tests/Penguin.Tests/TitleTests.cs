@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Penguin.DM;
 using Penguin.View.Title;
-using Player;
 using SelmeVel;
 using SelmeVel.Structure;
 using Server;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Penguin.DM;
-using Player;
 using SelmeVel;
 using Server;
 using UnityEngine;
