@@ -723,9 +723,9 @@ INSERT INTO m_medal_type_setting VALUES (3, 'master.medal_name_3', 3, 'item/meda
 CREATE TABLE m_mission (id INTEGER, mission INTEGER NOT NULL, stage INTEGER NOT NULL, mission_type INTEGER NOT NULL, display_priority INTEGER NOT NULL, condition INTEGER, title TEXT NOT NULL, detail TEXT NOT NULL, reward_item_type INTEGER NOT NULL, reward_item_id INTEGER, reward_item_grade INTEGER, reward_item_amount INTEGER NOT NULL);
 INSERT INTO m_mission VALUES (1, 4, 1, 1, 1, 2, 'master.mission_title_1', 'master.mission_detail_1', 2, NULL, NULL, 20);
 CREATE TABLE m_motion (id INTEGER NOT NULL, motion_pattern_id TEXT NOT NULL, order_no INTEGER NOT NULL, time_ms INTEGER NOT NULL, fade_time_ms INTEGER NOT NULL, path TEXT NOT NULL, is_loop INTEGER NOT NULL, is_fit_previous INTEGER NOT NULL, type INTEGER NOT NULL);
-INSERT INTO m_motion VALUES (1, 'mp_1_body', 1, 2000, 0, 'motion/1/body', 0, 0, 1);
+INSERT INTO m_motion VALUES (1, 'mp_body', 1, 0, 0, 'motion/body', 0, 0, 1);
 CREATE TABLE m_motion_pattern (id TEXT NOT NULL, description TEXT NOT NULL);
-INSERT INTO m_motion_pattern VALUES ('mp_1_body', 'body');
+INSERT INTO m_motion_pattern VALUES ('mp_body', 'body');
 CREATE TABLE m_motion_without_blink (motion_path TEXT NOT NULL);
 CREATE TABLE m_mouth_motion (motion_pattern_id TEXT NOT NULL, order_no INTEGER NOT NULL, ignore_lip_sync INTEGER NOT NULL);
 CREATE TABLE m_mouth_size_ratio (motion_path TEXT NOT NULL, ratio INTEGER NOT NULL);
@@ -864,7 +864,17 @@ INSERT INTO m_voice_motion_condition_idol VALUES (110, 10, 12, 'vm_10_wait', 1, 
 INSERT INTO m_voice_motion_condition_idol VALUES (111, 11, 12, 'vm_11_wait', 1, 1);
 CREATE TABLE m_voice_motion_message (voice_motion_id TEXT NOT NULL, message TEXT NOT NULL);
 CREATE TABLE m_voice_motion_pattern (voice_motion_id TEXT NOT NULL, motion_pattern_id TEXT NOT NULL, time_ms INTEGER NOT NULL);
-INSERT INTO m_voice_motion_pattern VALUES ('vm_1_wait', 'mp_1_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_1_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_2_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_3_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_4_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_5_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_6_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_7_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_8_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_9_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_10_wait', 'mp_body', 0);
+INSERT INTO m_voice_motion_pattern VALUES ('vm_11_wait', 'mp_body', 0);
 -- The stand-in server's one live event (a marathon), read by the server alone (stubs/Server/Handlers/EventHandlers.cs):
 -- its times, its lives in order, the event points a clear gives on each difficulty, the point rewards (an item into
 -- the present box, or an episode of its story), the ranking rewards and the story's episodes.

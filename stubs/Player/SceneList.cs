@@ -129,6 +129,8 @@ namespace Player
             { "Penguin.Sandbox.SoundWorkspace.BeatSyncEditor", o => Buttons(ScrollContent(o), "Compress", "CheckOffAll") },
             // the trimming sandbox's scene: the gacha result's trims (masterdata/real/)
             { "Penguin.Sandbox.TrimChan.TrimChan", o => Set(o, "masterDataFilename", "m_card_image_gacha_result.tsv") },
+            // a Live2D motion clip: its length, two seconds
+            { "Penguin.View.Live2D.MotionClip", o => ((Penguin.View.Live2D.MotionClip)o).SetStopTime(2f) },
             // an idol's Live2D model (the Cubism core stand-in's moc): its hit parts (Suit.ColliderPartNames), a rectangle each
             // on a figure two units tall standing on its origin
             { "Live2D.Cubism.Core.CubismMoc", o => ((Live2D.Cubism.Core.CubismMoc)o).Bytes = System.Text.Encoding.ASCII.GetBytes("MOC3"

@@ -45,14 +45,19 @@ namespace Penguin.Tests
         [Fact]
         public void TouchingTheIdolSendsLoveAndPlaysTheTouchEffect()
         {
-            var home = BootToHome();
+            // a user who picked the idol 3 in the tutorial: she greets the user as the login bonus closes, and a touch
+            // while she does (half a second on) and another while she answers it each send love
+            BootToHome(diff => this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 3L } }));
+            this.device.Execute("frames 30");
             // the idol's face, on the screen's middle line (the Player's model: a figure two units tall on the origin)
             this.device.Execute("touch 640 479");
-            RunUntil(() => UserDM.UserIdolByIdolId[1].Love > 0);
-            Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[1].Love);
+            RunUntil(() => UserDM.UserIdolByIdolId[3].Love > 0);
+            Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[3].Love);
             this.device.Execute("frames 60");
             Assert.Equal("+" + HomeHandlers.LovePerTap, UnityEngine.Object.FindObjectOfType<Penguin.View.Common.LoveGauge>().transform.Find("ValueFrame/Value").GetComponent<UnityEngine.UI.Text>().text);
             Assert.True(GameObject.Find("/EntryPoint/Live2DView/Live2DTouchEffect/04210100(Clone)").activeSelf);
+            this.device.Execute("touch 640 479");
+            RunUntil(() => UserDM.UserIdolByIdolId[3].Love == 2 * HomeHandlers.LovePerTap);
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 

@@ -15,8 +15,8 @@ namespace Server
 {
     public static class HomeHandlers
     {
-        /// <summary>The love one tap gives.</summary>
-        public const long LovePerTap = 10;
+        /// <summary>The love one tap gives (two taps reach love level 2 within the client's three sendings an hour).</summary>
+        public const long LovePerTap = 50;
 
         /// <summary>Constant.HomeTapLimitTime: the seconds over which sendings are counted.</summary>
         private const long TapLimitTime = 3600;
