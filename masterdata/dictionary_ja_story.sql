@@ -15,3 +15,4 @@ INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpiso
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisodeCell_1', 'Episode {0}');
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_6', 'Not enough event keys.');
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_13', 'Cannot open');
+INSERT INTO m_dictionary VALUES ('story_main_point_name', 'Story key');

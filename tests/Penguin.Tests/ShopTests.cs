@@ -51,20 +51,23 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void TheHistoriesShowTheShopsPurchaseAndTheCardConsumed()
+        public void TheHistoriesShowTheShopsPurchaseTheCoinsSpentAndTheCardConsumed()
         {
             var settings = ToSettings(new[] { 1001L }, diff =>
             {
                 var user = this.server.Api.User;
-                ShopHandlers.AddHistory(user, ShopHandlers.HistoryShop, "detail", "Story key");
+                user.Status["free_sns_coin"] = 30L;
+                this.server.Api.Handle("/shop/purchaseBySnsCoin", new Dictionary<string, object> { { "id", 401L } });
                 ShopHandlers.AddHistory(user, ShopHandlers.HistoryCardConsumed, "card_master_id", 1001L, "reason", 1L);
             });
 
-            // the general history of the shop (/history/fetch) and the cards consumed (/history/fetchCardConsumed)
+            // the general history of the shop's purchases and of the coins spent (/history/fetch), the cards consumed
+            // (/history/fetchCardConsumed)
             this.device.Tap(PathOf(settings.transform.Find("HistoryButton")));
             var list = OpenDialog<Penguin.View.Shop.HistoryListDialogItem>();
             var item = list.GetComponentInChildren<Penguin.View.Shop.HistoryListDialogItem>().transform;
-            Assert.Equal(new[] { "Story key" }, ShownHistory(item.Find("ShopButton")));
+            Assert.Equal(new[] { "shop.story_key" }, ShownHistory(item.Find("ShopButton")));
+            Assert.Equal(new[] { "shop.story_key" }, ShownHistory(item.Find("VirtualMoneyConsumedButton")));
             var card = Penguin.DM.Dbapi.CardMaster.Get(1001);
             Assert.Contains(card.Name, ShownHistory(item.Find("CardConsumedButton")).Single());
         }

@@ -99,7 +99,7 @@ namespace Server
                 }
             }
             AddHistory(api.User, HistoryShop, "detail", product["name"]);
-            AddHistory(api.User, HistoryVirtualMoneyConsumed, "name", product["name"], "amount", product["price"]);
+            AddHistory(api.User, HistoryVirtualMoneyConsumed, "detail", product["name"], "name", product["name"], "amount", product["price"]);
             return JobHandlers.Unchanged(api);
         }
 
