@@ -36,6 +36,12 @@ namespace Jigbox.Components
                 return;
             }
             this.toggles.Add(toggle);
+            // a toggle's copy made apart (FilterSorterGroup's single-choice toggles) stands in the group
+            Transform root = toggle.transform.root;
+            if (root != this.transform.root)
+            {
+                root.SetParent(this.transform, false);
+            }
             this.Watch(toggle);
             if (onValueChanged != null)
             {
