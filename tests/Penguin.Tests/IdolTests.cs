@@ -71,28 +71,40 @@ namespace Penguin.Tests
         [Fact]
         public void TheUserDressesTheIdolInTheSuitOfAnotherCard()
         {
-            // the user has opened the suit of another card of the idol 1 on its content board
-            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001, 101007 }, diff => Open(diff, 101007, "has_suit", true));
+            // the user has opened the suits of two cards of the idol 1 on their content boards; the other one, her third
+            // card by rarity, stands past the cells that the list shows until the filter keeps the acquired suits alone
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001, 1002 }, diff =>
+            {
+                Open(diff, 1001, "has_suit", true);
+                Open(diff, 1002, "has_suit", true);
+            });
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
             var top = OpenIdolTop("Group1/Idol1");
             this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("SuitButton")));
-            RunUntilShown<IdolSuit>();
+            var suit = RunUntilShown<IdolSuit>();
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            this.device.Tap(PathOf(suit.transform.Find("FilterButton")));
+            Penguin.View.Common.Dialog.CommonDialog filter = null;
+            RunUntil(() => (filter = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && filter.transform.localScale == Vector3.one);
+            // the card group's second choice, the acquired ones
+            var choices = filter.GetComponentsInChildren<Penguin.View.Common.Dialog.FilterSorterToggle>();
+            this.device.Tap(PathOf(choices[1].transform.parent) + "/togglePrefab(Clone)[2]/Toggle");
+            this.device.Tap(PathOf(filter.transform.Find("YesButton")));
+            RunUntil(() => filter == null && !Penguin.Loader.AssetLoader.IsLoading);
 
-            // her cards, by rarity (the first two shown): the user puts on the other card's suit in place of the worn one
+            // her cards whose suits the user has, by rarity: the user puts on the other card's suit in place of the worn one
             var suits = IdolSuitDM.GetCardSuitList(1, FilterSorterDM.GetFilterSorterQuery(Penguin.DM.Dbapi.FilterSorterScene.SuitList)).ToList();
-            var worn = suits.FindIndex(c => c.Card.CardId == 1001);
-            var other = suits.FindIndex(c => c.Card.CardId == 101007);
+            Assert.Equal(new[] { 1001, 1002 }, suits.Select(c => c.Card.CardId));
             var cells = UnityEngine.Object.FindObjectsOfType<IdolSuitCell>().OrderBy(c => c.transform.GetSiblingIndex()).ToList();
-            Assert.True(cells[worn].transform.Find("SelectedMark").gameObject.activeSelf);
-            this.device.Tap(PathOf(cells[other].transform.parent) + "/IdolSuitCell(Clone)[" + (other + 1) + "]/CardButton");
-            RunUntil(() => this.server.Api.User.Maps["user_idol_by_idol_id"].OfType<Dictionary<string, object>>().Any(i => 101007L.Equals(i["selected_card_id"]))
-                && UserDM.UserIdolByIdolId[1].SelectedCardId == 101007);
+            Assert.True(cells[0].transform.Find("SelectedMark").gameObject.activeSelf);
+            this.device.Tap(PathOf(cells[1].transform.parent) + "/IdolSuitCell(Clone)[2]/CardButton");
+            RunUntil(() => this.server.Api.User.Maps["user_idol_by_idol_id"].OfType<Dictionary<string, object>>().Any(i => 1002L.Equals(i["selected_card_id"]))
+                && UserDM.UserIdolByIdolId[1].SelectedCardId == 1002);
             // she is shown in it: the model of the card loaded, the guard lifted
-            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.Idol.EntryPoint>().CurrentIdol.SelectedCardId == 101007 && !Penguin.View.Common.Loading.IsGuarded
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<Penguin.View.Idol.EntryPoint>().CurrentIdol.SelectedCardId == 1002 && !Penguin.View.Common.Loading.IsGuarded
                 && !Penguin.Loader.AssetLoader.IsLoading);
-            Assert.True(cells[other].transform.Find("SelectedMark").gameObject.activeSelf);
-            Assert.False(cells[worn].transform.Find("SelectedMark").gameObject.activeSelf);
+            Assert.True(cells[1].transform.Find("SelectedMark").gameObject.activeSelf);
+            Assert.False(cells[0].transform.Find("SelectedMark").gameObject.activeSelf);
         }
 
         [Fact]
