@@ -4,3 +4,4 @@ INSERT INTO m_dictionary VALUES ('item_name_sns_coin', 'Prism');
 INSERT INTO m_dictionary VALUES ('item_detail_sns_coin', 'Spend it on the gacha and in the shop.');
 INSERT INTO m_dictionary VALUES ('inline_prism', '<prism>');
 INSERT INTO m_dictionary VALUES ('sns_coin_unit', '');
+INSERT INTO m_dictionary VALUES ('story_event_point_unit', '');

@@ -113,6 +113,8 @@ INSERT INTO m_dictionary VALUES ('present_route_3_base', 'ログインボーナ�
 INSERT INTO m_dictionary VALUES ('present_route_3_default', 'ログインボーナス');
 INSERT INTO m_dictionary VALUES ('present_route_10_base', 'ミッション「{0}」の報酬');
 INSERT INTO m_dictionary VALUES ('present_route_10_default', 'ミッションの報酬');
+INSERT INTO m_dictionary VALUES ('present_route_17_base', 'イベントのポイント報酬');
+INSERT INTO m_dictionary VALUES ('present_route_17_default', 'イベントのポイント報酬');
 INSERT INTO m_dictionary VALUES ('mission_title_1', '親愛度をLv{0}にしよう');
 INSERT INTO m_dictionary VALUES ('mission_detail_1', 'アイドルの親愛度をLv{0}にする');
 INSERT INTO m_dictionary VALUES ('settings_history_title_1', 'Gacha history');

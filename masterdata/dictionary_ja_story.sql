@@ -15,3 +15,7 @@ INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpiso
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisodeCell_1', 'Episode {0}');
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_6', 'Not enough event keys.');
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_13', 'Cannot open');
+INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_11', 'Open it for {0} event keys');
+INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_12', 'The event has closed: open it with event keys.');
+INSERT INTO m_dictionary VALUES ('story_event_point_name', 'Event key');
+INSERT INTO m_dictionary VALUES ('item_inline_image_story_event_point', '<key>');

@@ -750,6 +750,7 @@ CREATE TABLE m_present_route_type_setting (route_type INTEGER NOT NULL, descript
 INSERT INTO m_present_route_type_setting VALUES (1, 'master.present_route_1_base', 'master.present_route_1_default');
 INSERT INTO m_present_route_type_setting VALUES (3, 'master.present_route_3_base', 'master.present_route_3_default');
 INSERT INTO m_present_route_type_setting VALUES (10, 'master.present_route_10_base', 'master.present_route_10_default');
+INSERT INTO m_present_route_type_setting VALUES (17, 'master.present_route_17_base', 'master.present_route_17_default');
 CREATE TABLE m_push_notification_setting (id INTEGER NOT NULL, type INTEGER NOT NULL, message_id INTEGER NOT NULL, datetime_condition INTEGER, play_days_condition INTEGER, comeback_days_condition INTEGER);
 CREATE TABLE m_related_site (id INTEGER NOT NULL, type TEXT NOT NULL, channel_id TEXT NOT NULL, name TEXT NOT NULL, url TEXT NOT NULL, display_priority INTEGER NOT NULL);
 INSERT INTO m_related_site VALUES (1, 'site', 'official', 'master.related_site_name_1', 'master.related_site_url_1', 1);
@@ -865,11 +866,13 @@ INSERT INTO m_voice_motion_condition_idol VALUES (111, 11, 12, 'vm_11_wait', 1, 
 CREATE TABLE m_voice_motion_message (voice_motion_id TEXT NOT NULL, message TEXT NOT NULL);
 CREATE TABLE m_voice_motion_pattern (voice_motion_id TEXT NOT NULL, motion_pattern_id TEXT NOT NULL, time_ms INTEGER NOT NULL);
 INSERT INTO m_voice_motion_pattern VALUES ('vm_1_wait', 'mp_1_body', 0);
--- The stand-in server's one live event (a marathon), read by the server alone (stubs/Server/Handlers/EventHandlers.cs):
--- its times, its lives in order, the event points a clear gives on each difficulty, the point rewards (an item into
+-- The stand-in server's live events (marathons), read by the server alone (stubs/Server/Handlers/EventHandlers.cs):
+-- one open, one closed (only its story stays, its episodes opened with event keys); their times, their lives in
+-- order, the event points a clear gives on each difficulty, the point rewards (an item into
 -- the present box, or an episode of its story), the ranking rewards and the story's episodes.
 CREATE TABLE m_event_marathon (id INTEGER NOT NULL, title TEXT NOT NULL, background_asset_path TEXT NOT NULL, banner_asset_path TEXT NOT NULL, bgm_cue_name TEXT NOT NULL, open_at INTEGER NOT NULL, close_at INTEGER NOT NULL, end_at INTEGER NOT NULL);
 INSERT INTO m_event_marathon VALUES (1, 'Star Marathon', 'event/1/background', 'event/1/banner', 'bgm_0101', 1700000000, 4102444800, 4103049600);
+INSERT INTO m_event_marathon VALUES (2, 'Moon Marathon', 'event/2/background', 'event/2/banner', 'bgm_0101', 1600000000, 1600604800, 1601209600);
 CREATE TABLE m_event_marathon_live (event_marathon_id INTEGER NOT NULL, live_no INTEGER NOT NULL, live_id INTEGER NOT NULL);
 INSERT INTO m_event_marathon_live VALUES (1, 1, 3);
 -- the event's live (3: the event's own, so that its plays stand apart from a permanent or campaign live's)
@@ -887,9 +890,11 @@ INSERT INTO m_event_marathon_clear_bonus VALUES (1, 3, 300);
 INSERT INTO m_event_marathon_clear_bonus VALUES (1, 4, 400);
 CREATE TABLE m_event_marathon_point_reward (event_marathon_id INTEGER NOT NULL, point_count INTEGER NOT NULL, item_type INTEGER, item_id INTEGER, amount INTEGER, episode_no INTEGER);
 INSERT INTO m_event_marathon_point_reward VALUES (1, 100, NULL, NULL, NULL, 1);
+INSERT INTO m_event_marathon_point_reward VALUES (1, 200, 10, NULL, 1, NULL);
 INSERT INTO m_event_marathon_point_reward VALUES (1, 300, 2, NULL, 30, NULL);
 CREATE TABLE m_event_marathon_ranking_reward (event_marathon_id INTEGER NOT NULL, reward_range INTEGER NOT NULL, border_ranking INTEGER NOT NULL, item_type INTEGER NOT NULL, item_id INTEGER, amount INTEGER NOT NULL);
 INSERT INTO m_event_marathon_ranking_reward VALUES (1, 1, 10, 2, NULL, 100);
 INSERT INTO m_event_marathon_ranking_reward VALUES (1, 2, 0, 2, NULL, 10);
 CREATE TABLE m_story_event (unique_id INTEGER NOT NULL, event_marathon_id INTEGER NOT NULL, episode_no INTEGER NOT NULL, title TEXT NOT NULL, file_name TEXT NOT NULL, story_event_point INTEGER NOT NULL);
 INSERT INTO m_story_event VALUES (1, 1, 1, 'Before the Start', 'story/event/1_1', 1);
+INSERT INTO m_story_event VALUES (2, 2, 1, 'Under the Moon', 'story/event/2_1', 1);

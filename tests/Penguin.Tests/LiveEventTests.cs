@@ -109,7 +109,7 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(select.transform.Find("RewardButton")));
             var reward = RunUntilSettled<Penguin.View.LiveEvent.LiveEventReward>();
             var cells = reward.GetComponentsInChildren<Penguin.View.LiveEvent.RewardCell>();
-            Assert.Equal(new[] { "Story 1", "Prism" }, cells.Select(c => c.transform.Find("NameTextFrame/NameText").GetComponent<Penguin.Extends.LocalizedText>().text).ToArray());
+            Assert.Equal(new[] { "Story 1", "Event key" }, cells.Select(c => c.transform.Find("NameTextFrame/NameText").GetComponent<Penguin.Extends.LocalizedText>().text).ToArray());
             Assert.Equal(new[] { true, false }, cells.Select(c => c.transform.Find("Completed").gameObject.activeSelf).ToArray());
             Assert.Equal("100", reward.transform.Find("OwnedPointTextFrame/OwnedPointText").GetComponent<Penguin.Extends.LocalizedText>().text);
         }
@@ -136,16 +136,7 @@ namespace Penguin.Tests
         [Fact]
         public void TheEpisodeTheEventsPointsOpenedIsReadFromTheEventStories()
         {
-            EnterTheEventFromHome(true);
-            this.device.Execute("back");
-            RunUntilSettled<Penguin.View.Home.BannerItem>();
-            this.device.Tap("/EntryPoint/Home/GlobalMenu/StoryButton");
-            RunUntilSettled<Penguin.View.StorySelect.StorySelectTop>();
-            this.device.Tap("/EntryPoint/StorySelectTop/EventStoryButton");
-            var chapter = RunUntilSettled<Penguin.View.StorySelect.EventStoryChapterCell>();
-            Assert.Equal("Star Marathon", chapter.transform.Find("TitleFrame/Title").GetComponent<Penguin.Extends.LocalizedText>().text);
-            this.device.Tap(PathOf(chapter.transform.Find("CellButton")));
-            var episode = RunUntilSettled<Penguin.View.StorySelect.EventStoryEpisodeCell>();
+            var episode = ToTheEventStory("Star Marathon", 0);
             this.device.Tap(PathOf(episode.transform.Find("CellButton")));
 
             // the episode plays on the story engine to its end by taps and its read reaches the server
@@ -166,24 +157,17 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void AnEpisodeIsOpenedForItsEventKeys()
+        public void AClosedEventsEpisodeIsOpenedForEventKeys()
         {
-            // the episodes of an open event come with its points; once it has closed they are opened with event keys
-            // (StorySelectEventDM, as EventStoryEpisode asks it): the stand-in's one event stays open, so the DM is asked
-            EnterTheEventFromHome();
-            var episode = Penguin.DM.StorySelectEventDM.GetEventStoryEpisodeList(1).Single();
-            string error = null;
-            var opened = false;
-            Penguin.DM.StorySelectEventDM.UnlockStoryEpisode(episode, () => opened = true, e => error = e);
-            Assert.Equal("Not enough event keys.", error);
-            this.server.Api.User.Status["story_event_point"] = 1L;
-            var fetched = false;
-            Penguin.DM.HomeDM.FetchHomeInfo(() => fetched = true);
-            RunUntil(() => fetched);
-            Penguin.DM.StorySelectEventDM.UnlockStoryEpisode(episode, () => opened = true, e => error = e);
-            RunUntil(() => opened);
-            Assert.Equal(0, UserDM.StoryEventPoint);
-            Assert.False(UserDM.UserStoryEventMarathonById[1].ReadAt.HasValue);
+            // the closed event's chapter lists its episode, which the user's event key opens
+            var episode = ToTheEventStory("Moon Marathon", 1);
+            this.device.Tap(PathOf(episode.transform.Find("CellButton")));
+            var dialog = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
+            RunUntilFound<Penguin.View.Story.StorySubScene>();
+            Assert.Equal(0L, this.server.Api.User.Status["story_event_point"]);
+            Assert.Null(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.StoryEventMarathons, 2L)["read_at"]);
         }
 
         // An entered user (a clear of the easy difficulty: 100 points and the first story episode) from Home's banner
@@ -194,6 +178,24 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(top.transform.Find("ScoreBoard/StartButton")));
             var select = RunUntilSettled<Penguin.View.LiveEvent.LiveEventMusicSelect>();
             return select;
+        }
+
+        // An entered user holding the event keys goes back Home, to StorySelect's event stories, and opens the titled
+        // event's chapter: its episode's cell.
+        private Penguin.View.StorySelect.EventStoryEpisodeCell ToTheEventStory(string title, long eventKeys)
+        {
+            EnterTheEventFromHome(true);
+            this.server.Api.User.Status["story_event_point"] = eventKeys;
+            this.device.Execute("back");
+            RunUntilSettled<Penguin.View.Home.BannerItem>();
+            this.device.Tap("/EntryPoint/Home/GlobalMenu/StoryButton");
+            RunUntilSettled<Penguin.View.StorySelect.StorySelectTop>();
+            this.device.Tap("/EntryPoint/StorySelectTop/EventStoryButton");
+            RunUntilSettled<Penguin.View.StorySelect.EventStoryChapterCell>();
+            var cells = UnityEngine.Object.FindObjectsOfType<Penguin.View.StorySelect.EventStoryChapterCell>().OrderBy(c => c.transform.GetSiblingIndex()).ToList();
+            var chapter = cells.FindIndex(c => c.transform.Find("TitleFrame/Title").GetComponent<Penguin.Extends.LocalizedText>().text == title);
+            this.device.Tap(PathOf(cells[chapter].transform.parent) + "/EventStoryChapterCell(Clone)[" + (chapter + 1) + "]/CellButton");
+            return RunUntilSettled<Penguin.View.StorySelect.EventStoryEpisodeCell>();
         }
 
         // A user past the tutorial holding seven cards, all in the main deck (the leader idol 1's), goes Home and taps

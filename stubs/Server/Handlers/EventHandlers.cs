@@ -1,15 +1,15 @@
-// Stand-in server: the live event (a marathon) of its master rows (m_event_marathon and the tables beside it):
-// fetchHomeInfo's live_event_list and its top banner (to the event's top), /eventMarathon/fetchLiveEventMarathon and
-// /eventMarathon/fetchLiveEventMarathonRanking, /eventMarathon/entryLiveEventMarathon (the user enters at a
-// difficulty: user_event_marathon_by_id, status Entrance) and /eventMarathon/retireLiveEventMarathon (status Retired,
-// back to the first live; the points stay). The event's lives are played through LiveHandlers (/live/startEventMarathon,
-// finishEventMarathon, stopEventMarathon, recorded in user_live_difficulty_event_marathon_by_id); a clear gives the
-// clear bonus of the user's difficulty, goes on to the next live (after the last, the first again) and hands over
-// the point rewards reached: an item into the present box, a story episode into user_story_event_marathon_by_id.
+// Stand-in server: the live events (marathons) of its master rows (m_event_marathon and the tables beside it):
+// fetchHomeInfo's live_event_list (a closed one too, for its story) and the top banner of one not ended (to the
+// event's top), /eventMarathon/fetchLiveEventMarathon and /eventMarathon/fetchLiveEventMarathonRanking,
+// /eventMarathon/entryLiveEventMarathon (the user enters at a difficulty: user_event_marathon_by_id, status
+// Entrance) and /eventMarathon/retireLiveEventMarathon (status Retired, back to the first live; the points stay).
+// The event's lives are played through LiveHandlers (/live/startEventMarathon, finishEventMarathon,
+// stopEventMarathon, recorded in user_live_difficulty_event_marathon_by_id); a clear gives the clear bonus of the
+// user's difficulty, goes on to the next live (after the last, the first again) and hands over the point rewards
+// reached: an item into the present box, a story episode into user_story_event_marathon_by_id.
 // /story/hasReadStoryEventMarathon reads an episode the user has; /story/unlockStoryEventMarathon opens one for its
 // story_event_point (user_status.story_event_point). The ranking holds the users with the event's points (and the
-// caller), by points. A call on another event, or an entry once the event is closed, is answered
-// with error_key.
+// caller), by points. A call on another event, or an entry once the event is closed, is answered with error_key.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +37,7 @@ namespace Server
             api.Handlers["/story/unlockStoryEventMarathon"] = req => UnlockStory(api, req);
         }
 
-        /// <summary>fetchHomeInfo's live_event_list: the event of the master rows, with its story's episodes.</summary>
+        /// <summary>fetchHomeInfo's live_event_list: the events of the master rows, with their stories' episodes.</summary>
         public static List<object> LiveEvents()
         {
             return MasterTables.Select("SELECT * FROM m_event_marathon").Select(e => (object)new Dictionary<string, object> {
@@ -49,10 +49,10 @@ namespace Server
                     .Cast<object>().ToList() } }).ToList();
         }
 
-        /// <summary>fetchHomeInfo's top_banner_list: the event's banner, leading to its top.</summary>
+        /// <summary>fetchHomeInfo's top_banner_list: the banner of an event not ended, leading to its top.</summary>
         public static List<object> Banners()
         {
-            return MasterTables.Select("SELECT banner_asset_path FROM m_event_marathon").Select(e => (object)new Dictionary<string, object> {
+            return MasterTables.Select("SELECT banner_asset_path FROM m_event_marathon WHERE end_at > ?", JobHandlers.Now()).Select(e => (object)new Dictionary<string, object> {
                 { "image_path", e["banner_asset_path"] }, { "transition_type", BannerToEventTop }, { "transition_parameter", null } }).ToList();
         }
 

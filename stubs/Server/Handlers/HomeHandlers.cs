@@ -1,12 +1,13 @@
-// Stand-in server: the paths of Home (HomeDM). /home/sendLove takes the taps on the home idol (the favourite
-// idol): each tap gives the idol LovePerTap love, its love_level follows m_idol_love_level, and
+// Stand-in server: the paths of Home (HomeDM). /home/sendLove takes the taps on the home idol (the favourite idol):
+// each tap gives the idol LovePerTap love, its love_level follows m_idol_love_level, and
 // user_status.last_love_sent_at / sent_love_count record the sending (the count starts again once
 // Constant.HomeTapLimitTime has passed since the last sending). /present/fetchPresent lists UserState.Presents;
-// /present/receivePresent hands the asked presents over (sns coins to user_status.free_sns_coin, a card as the
-// gacha gives one) and drops them from the box; an id not in the box is skipped. The first /home/fetchHomeInfo of a
-// day gives the daily login bonus (LoginBonusCoins sns coins, into the present box by the login bonus route).
-// Missions (m_mission): a sending that brings the favourite idol's love_level to a LoveLevel mission's condition
-// clears its stage (user_mission_by_mission) and puts its reward into the present box by the mission route.
+// /present/receivePresent hands the asked presents over (sns coins to user_status.free_sns_coin, event keys to
+// user_status.story_event_point, a card as the gacha gives one) and drops them from the box; an id not in the box is
+// skipped. The first /home/fetchHomeInfo of a day gives the daily login bonus (LoginBonusCoins sns coins, into the
+// present box by the login bonus route). Missions (m_mission): a sending that brings the favourite idol's love_level
+// to a LoveLevel mission's condition clears its stage (user_mission_by_mission) and puts its reward into the present
+// box by the mission route.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,8 +31,8 @@ namespace Server
         /// <summary>Dbapi.Mission.LoveLevel.</summary>
         private const long MissionLoveLevel = 4;
 
-        /// <summary>ItemType.Card and ItemType.SnsCoin.</summary>
-        private const long ItemTypeCard = 1, ItemTypeSnsCoin = 2;
+        /// <summary>ItemType.Card, ItemType.SnsCoin and ItemType.StoryEventPoint.</summary>
+        private const long ItemTypeCard = 1, ItemTypeSnsCoin = 2, ItemTypeStoryEventPoint = 10;
 
         public static void Register(ApiHandlers api)
         {
@@ -97,6 +98,9 @@ namespace Server
                 {
                     case ItemTypeSnsCoin:
                         api.User.Status["free_sns_coin"] = JobHandlers.Long(api.User.Status, "free_sns_coin") + amount;
+                        break;
+                    case ItemTypeStoryEventPoint:
+                        api.User.Status["story_event_point"] = JobHandlers.Long(api.User.Status, "story_event_point") + amount;
                         break;
                     case ItemTypeCard:
                         for (var i = 0; i < amount; i++)
