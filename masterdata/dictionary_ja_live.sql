@@ -31,3 +31,4 @@ INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManag
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_10', 'Give up the live? The live points are not returned.');
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_11', 'Cancel');
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_12', 'Give up');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePrepare_LiveSelect_1', 'This live can no longer be played: its period has ended.');

@@ -1,12 +1,12 @@
 // Stand-in for the game's server (not the real one): a plain HTTP listener on 127.0.0.1 that speaks the client's
 // protocol. Usage: dotnet run --project stubs/Server -- --port N [--startup-key KEY] [--tutorial-complete]
-// [--require-activation] [--identity-check] [--appeal-notice TEXT]
+// [--require-activation] [--identity-check] [--appeal-notice TEXT] [--campaign-ends-in SECONDS]
 // With --tutorial-complete a user made by Startup is at the tutorial's last step (Complete: the terms read, idol 1
 // the favourite with her first card, the episode, the live and Home's guided play done), so that the device goes
 // on past the tutorial by hand. --require-activation: a new user must enter the activation code it gives out;
 // --identity-check: the identity check is open; --appeal-notice: an appeal notice with the text, which Home shows on
-// entering from the title. It prints the PlayerPrefs settings that point the client at it (SERVER, STARTUP,
-// RSA_PUBLIC_KEY) and the activation code.
+// entering from the title; --campaign-ends-in: the campaign ends so many seconds after the server's start. It prints
+// the PlayerPrefs settings that point the client at it (SERVER, STARTUP, RSA_PUBLIC_KEY) and the activation code.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -54,6 +54,11 @@ namespace Server
             if (appeal >= 0)
             {
                 server.Api.AppealNotices.Add(new Dictionary<string, object> { { "appeal_notice_id", 1L }, { "title", args[appeal + 1] }, { "content", args[appeal + 1] } });
+            }
+            var campaignEnd = Array.IndexOf(args, "--campaign-ends-in");
+            if (campaignEnd >= 0)
+            {
+                ((Dictionary<string, object>)LiveHandlers.Campaigns[0])["end_at"] = JobHandlers.Now() + long.Parse(args[campaignEnd + 1]);
             }
             server.Start();
             Console.WriteLine("listening on " + server.Url + "/");

@@ -171,15 +171,7 @@ namespace Penguin.Tests
         [Fact]
         public void TheCampaignTabListsTheServersCampaignLiveWhichIsPlayedAndFinishedAsACampaign()
         {
-            LogIn();
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
-            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
-            var select = cell.GetComponentInParent<Penguin.View.LivePrepare.LiveMusicSelect>();
-            this.device.Tap(PathOf(select.transform.Find("CategoryToggle/Campaign")));
-            RunUntil(() => (cell = select.GetComponentsInChildren<Penguin.View.LivePrepare.LiveMusicSelectedCell>()
-                .FirstOrDefault(c => c.transform.Find("Text").GetComponent<Penguin.Extends.LocalizedText>().text == "Crimson Beat")) != null);
-
-            StartTheLive(cell);
+            StartTheLive(TheCampaignLive());
             var result = RunUntilFound<Penguin.View.LiveResult.LiveResult>();
             RunUntilIdle();
             Assert.Equal("Crimson Beat", result.transform.Find("MusicInfo/Name").GetComponent<Penguin.Extends.LocalizedText>().text);
@@ -187,6 +179,44 @@ namespace Penguin.Tests
             var diff = new UserModelDiff(this.server.Api.User);
             Assert.Equal(1L, diff.Get(UserModelDiff.LiveDifficultyCampaigns, 21L)["play_count"]);
             Assert.Null(diff.Get(UserModelDiff.LiveDifficultyPermanents, 21L));
+        }
+
+        [Fact]
+        public void ACampaignStartAfterTheCampaignsEndIsRefusedAndTheSongsAreListedAgain()
+        {
+            var deck = ToTheDeckSelect(TheCampaignLive());
+            var campaign = (Dictionary<string, object>)LiveHandlers.Campaigns[0];
+            var end = campaign["end_at"];
+            try
+            {
+                // the campaign ends while the user is on the deck select
+                campaign["end_at"] = JobHandlers.Now();
+                this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
+                var refused = RunUntilFound<Penguin.View.Common.MessageDialogItem>();
+                Assert.Equal("This live can no longer be played: its period has ended.", refused.transform.Find("PlaneNode/Message").GetComponent<Jigbox.Components.TextView>().Text);
+                var dialog = refused.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+                RunUntil(() => dialog.transform.localScale == Vector3.one);
+                this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
+                RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+                Assert.Null(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyCampaigns, 21L));
+            }
+            finally
+            {
+                campaign["end_at"] = end;
+            }
+        }
+
+        // A logged-in user's song list on its campaign tab: the cell of the campaign's live.
+        private Penguin.View.LivePrepare.LiveMusicSelectedCell TheCampaignLive()
+        {
+            LogIn();
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
+            var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
+            var select = cell.GetComponentInParent<Penguin.View.LivePrepare.LiveMusicSelect>();
+            this.device.Tap(PathOf(select.transform.Find("CategoryToggle/Campaign")));
+            RunUntil(() => (cell = select.GetComponentsInChildren<Penguin.View.LivePrepare.LiveMusicSelectedCell>()
+                .FirstOrDefault(c => c.transform.Find("Text").GetComponent<Penguin.Extends.LocalizedText>().text == "Crimson Beat")) != null);
+            return cell;
         }
 
         // A difficulty's live (LiveMusicSelect's DifficultyToggle/DifficultyElementsN: the normal one's ten notes, the
@@ -207,13 +237,19 @@ namespace Penguin.Tests
         // From the song list's cell: no supporter, the main deck's start, on to the LivePerformance scene's player.
         private Penguin.View.LivePerformance.Player StartTheLive(Penguin.View.LivePrepare.LiveMusicSelectedCell cell)
         {
+            this.device.Tap(PathOf(ToTheDeckSelect(cell).transform.Find("StartButton/Button")));
+            return RunUntilFound<Penguin.View.LivePerformance.Player>();
+        }
+
+        // From the song list's cell with no supporter to the deck select, shown.
+        private Penguin.View.LivePrepare.LiveDeckSelect ToTheDeckSelect(Penguin.View.LivePrepare.LiveMusicSelectedCell cell)
+        {
             this.device.Tap(PathOf(cell.transform.Find("Button")));
             var supporter = RunUntilFound<Penguin.View.LivePrepare.LiveSupporterSelectCell>();
             this.device.Tap(PathOf(supporter.transform.Find("Button")));
             var deck = RunUntilFound<Penguin.View.LivePrepare.LiveDeckSelect>();
             RunUntil(() => !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.View.Common.Loading.IsGuarded);
-            this.device.Tap(PathOf(deck.transform.Find("StartButton/Button")));
-            return RunUntilFound<Penguin.View.LivePerformance.Player>();
+            return deck;
         }
 
         // Boots Intro -> Title through the device; at the title's first question the user is logged in as the

@@ -9,8 +9,8 @@
 // user_live_difficulty_campaign_by_id (a clear when hp is left) and gives the difficulty's reward_user_exp; a stop
 // ends it as a play not cleared (or cancelled); a recovery takes the coins of a live's restored life. A difficulty's
 // ranking holds the user alone (the stand-in keeps no other players): first with the best score once the difficulty
-// is played, out of it (no rank) before. A start without the points or an unknown transaction is answered with
-// error_key.
+// is played, out of it (no rank) before. A start without the points, a campaign start after the campaign's end or
+// an unknown transaction is answered with error_key.
 // The live event's lives go the same way (/live/startEventMarathon, /live/finishEventMarathon, /live/stopEventMarathon),
 // recorded in user_live_difficulty_event_marathon_by_id; a clear goes on in EventHandlers.Cleared.
 using System;
@@ -72,6 +72,12 @@ namespace Server
                 "JOIN m_live_difficulty_setting s ON s.difficulty = d.difficulty WHERE d.live_id = ? AND d.difficulty = ?",
                 JobHandlers.Long(req, "live_id"), JobHandlers.Long(req, "live_difficulty"));
             var consume = JobHandlers.Long(req, "consume_live_point");
+            if (kind == UserModelDiff.LiveDifficultyCampaigns && !Campaigns.Cast<Dictionary<string, object>>()
+                .Any(c => (long)c["live_id"] == JobHandlers.Long(req, "live_id") && (long)c["end_at"] > JobHandlers.Now()))
+            {
+                // the campaign has ended since the live list (StartLiveRecoverableExceptionResponse: "tag.id")
+                return JobHandlers.Error("live.ui_View_LivePrepare_LiveSelect_1");
+            }
             if (difficulties.Count == 0 || consume < (long)difficulties[0]["live_point"] || !Spend(api.User.Status, consume))
             {
                 return JobHandlers.Error("live_point_shortage");
