@@ -22,6 +22,13 @@ namespace Player
             this.output = output;
             EngineHost.LogSink = output;
             EngineHost.SceneResolver = SceneList.Resolve;
+            // a live's music lasts past its score's last note by a second to judge it and the outro that the live
+            // counts silent (Engine.SilentTime, 4 s)
+            CriAtomExAcb.CueLength = cue =>
+            {
+                SelmeVel.LivePerformanceState live = SelmeVel.State.Inst.LivePerformanceState;
+                return live != null && live.CueName == cue ? live.NoteInfoList.Max(n => n.TapTime) + 5000L : (long?)null;
+            };
         }
 
         public bool Quit { get; private set; }

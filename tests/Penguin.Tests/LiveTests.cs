@@ -91,7 +91,7 @@ namespace Penguin.Tests
         public void MissesRunTheLifeOutAndTheUserGivesUp()
         {
             LogIn();
-            var gameOver = RunOutTheLife("DifficultyElements1");
+            var gameOver = RunOutTheLife();
             this.device.Tap(PathOf(gameOver.transform.Find("NoButton")));
             Dictionary<string, object> played = null;
             RunUntil(() => (played = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10012L)) != null);
@@ -105,8 +105,8 @@ namespace Penguin.Tests
         {
             LogIn();
             var coins = (long)this.server.Api.User.Status["free_sns_coin"];
-            // the hard difficulty: five notes left after the tenth miss
-            var gameOver = RunOutTheLife("DifficultyElements2");
+            // the life runs out at the last note, and the live ends with its music
+            var gameOver = RunOutTheLife();
             this.device.Tap(PathOf(gameOver.transform.Find("YesButton")));
             // the continue dialog, over the failed one, asks for the coins
             Penguin.View.Common.Dialog.CommonDialog use = null;
@@ -120,7 +120,7 @@ namespace Penguin.Tests
             Assert.Equal(coins - 10L, UserDM.SnsCoin);
             RunUntilFound<Penguin.View.LiveResult.LiveResult>();
             RunUntilIdle();
-            Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10013L)["clear_count"]);
+            Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10012L)["clear_count"]);
         }
 
         [Fact]
@@ -219,14 +219,13 @@ namespace Penguin.Tests
             return cell;
         }
 
-        // A difficulty's live (LiveMusicSelect's DifficultyToggle/DifficultyElementsN: the normal one's ten notes, the
-        // hard one's fifteen, each miss taking a tenth of the life) played with no note tapped, up to the "Live failed"
-        // dialog at no life.
-        private Penguin.View.Common.Dialog.CommonDialog RunOutTheLife(string difficulty)
+        // The normal difficulty's live (LiveMusicSelect's DifficultyToggle/DifficultyElements1: ten notes, each miss
+        // taking a tenth of the life) played with no note tapped, up to the "Live failed" dialog at no life.
+        private Penguin.View.Common.Dialog.CommonDialog RunOutTheLife()
         {
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.LivePrepare);
             var cell = RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelectedCell>();
-            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.LivePrepare.DifficultyToggle>().transform.Find(difficulty)));
+            this.device.Tap(PathOf(UnityEngine.Object.FindObjectOfType<Penguin.View.LivePrepare.DifficultyToggle>().transform.Find("DifficultyElements1")));
             StartTheLive(cell);
             var gameOver = RunUntilFound<Penguin.View.LivePerformance.LiveCommonDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             Assert.Equal(0, LiveLogicDM.HP);

@@ -56,7 +56,7 @@ namespace Penguin.Tests
             RunUntil(() => TextAt("/uiPrefab(Clone)/CurrentTimeText") == "4s");
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "TimeLagText" && t.text.StartsWith("-"));
 
-            // the seek bar's release seeks (the blank cue has no length: its bar stands at the start)
+            // the seek bar's release seeks
             this.device.Tap("/uiPrefab(Clone)/SeekSlider(Clone)");
             Assert.True(SoundManDM.DidUseSeek);
 

@@ -1,6 +1,10 @@
-// Stands in for CRI ADX2's CriAtomExAcb: a loaded cue sheet. Its data is blank, so no cue has info or AISAC controls.
+// Stands in for CRI ADX2's CriAtomExAcb: a loaded cue sheet. Its data is blank, so no cue has AISAC controls, and a
+// cue has info (its length) only where the host's CueLength gives one.
 public class CriAtomExAcb
 {
+    // The host's side: a cue's length in milliseconds by its name, as the sheet's data would give it; null: none.
+    public static System.Func<string, long?> CueLength;
+
     internal CriAtomExAcb(string acbPath, string awbPath)
     {
     }
@@ -12,7 +16,8 @@ public class CriAtomExAcb
 
     public bool GetCueInfo(string cueName, out CriAtomEx.CueInfo info)
     {
-        info = new CriAtomEx.CueInfo();
-        return false;
+        long? length = CueLength == null ? null : CueLength(cueName);
+        info = new CriAtomEx.CueInfo { length = length ?? 0L };
+        return length.HasValue;
     }
 }
