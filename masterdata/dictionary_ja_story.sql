@@ -19,3 +19,4 @@ INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpiso
 INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpisode_12', 'The event has closed: open it with event keys.');
 INSERT INTO m_dictionary VALUES ('story_event_point_name', 'Event key');
 INSERT INTO m_dictionary VALUES ('item_inline_image_story_event_point', '<key>');
+INSERT INTO m_dictionary VALUES ('story_main_point_name', 'Story key');
