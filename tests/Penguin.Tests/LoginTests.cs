@@ -75,9 +75,9 @@ namespace Penguin.Tests
             SelmeVel.Config.Initialize();
             LoginResponse response = null;
             DMHttpApi.Login(res => response = res);
-            Assert.True(DMHttpApi.IsGuarded);
 
-            // the refusal ends the guarded call through DMHttpApi's reboot path
+            // the refusal ends the guarded call through DMHttpApi's reboot path (at once when the server answers
+            // before the worker's first step)
             RunUntil(() => !DMHttpApi.IsGuarded);
             Assert.Null(response);
             Assert.False(UserKey.HasCreatedUser);
