@@ -799,6 +799,7 @@ CREATE TABLE m_story_main_part (id INTEGER NOT NULL, chapter_no INTEGER NOT NULL
 INSERT INTO m_story_main_part VALUES (1, 1, 1, 1, 1, 1, 'master.story_main_part_1', 'master.story_main_part_summary_1', 'master.story_main_part_actor_1', 'story/bg/1');
 CREATE TABLE m_story_side (id INTEGER NOT NULL, card_id INTEGER NOT NULL, episode_no INTEGER NOT NULL, file_name TEXT NOT NULL, display_priority INTEGER NOT NULL, idol_love INTEGER NOT NULL, is_debug_tool_active INTEGER NOT NULL);
 INSERT INTO m_story_side VALUES (1, 1001, 1, 'story/side/1001_1', 1, 0, 0);
+INSERT INTO m_story_side VALUES (2, 101007, 1, 'story/side/101007_1', 1, 0, 1);
 CREATE TABLE m_suit (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, model_name TEXT NOT NULL, moc_asset_path TEXT NOT NULL, physics_json_asset_path TEXT NOT NULL);
 INSERT INTO m_suit VALUES (1, 1, 'idol1_suit1', 'live2d/1/moc', 'live2d/1/physics');
 INSERT INTO m_suit VALUES (2, 2, 'idol2_suit1', 'live2d/2/moc', 'live2d/2/physics');

@@ -69,20 +69,14 @@ namespace Penguin.Tests
         [Fact]
         public void TheStoryViewerListsTheMainEpisodesAndPlaysOneToItsEnd()
         {
-            const string List = "/EntryPoint/StoryViewerSubScene/ScriptFileButtonParent";
-            Assert.True(this.device.Start("StoryViewer"));
-            RunUntil(() => Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
-                && UnityEngine.Object.FindObjectOfType<Penguin.StoryTool.View.StoryViewer.StoryViewerSubScene>() != null
-                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            StartTheStoryViewer();
             this.device.Tap(List + "/main");
             this.device.Tap(List + "/1章");
-            Assert.Equal("1章: Part.1: 1話 story/main/1_1_1", GameObject.Find(List).GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Assert.Equal("1章: Part.1: 1話 story/main/1_1_1", FirstListed());
             this.device.Tap(List + "/[1]");
 
             // the scenario plays on the story engine, taps go on to its end, and the story comes back to the viewer
-            Jigbox.NovelKit.AdvWindowTextController window = null;
-            RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
-                && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == "Hello.");
+            RunUntil(() => StoryText() == "Hello.");
             var frame = 0;
             RunUntil(() =>
             {
@@ -94,6 +88,18 @@ namespace Penguin.Tests
                 return Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
                     && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition;
             });
+        }
+
+        [Fact]
+        public void TheStoryViewerListsTheServersEventsAndPlaysAnEpisode()
+        {
+            StartTheStoryViewer();
+            this.device.Tap(List + "/event");
+            RunUntil(() => FirstListed() == "Star Marathon");
+            this.device.Tap(List + "/Star Marathon");
+            Assert.Equal("Star Marathon No:1 File:story/event/1_1", FirstListed());
+            this.device.Tap(List + "/[1]");
+            RunUntil(() => StoryText() == "The marathon starts today.");
         }
 
         // the developers' sandboxes, scenes without Intro
@@ -220,6 +226,28 @@ namespace Penguin.Tests
             var idol = GameObject.Find("/TrimChan/IdolTransform").transform;
             Assert.Equal(new Vector3(1.2f, 1.2f, 1f), idol.localScale);
             RunUntil(() => GameObject.Find("/TrimChan/IdolImage").GetComponent<UnityEngine.UI.RawImage>().texture != null);
+        }
+
+        private const string List = "/EntryPoint/StoryViewerSubScene/ScriptFileButtonParent";
+
+        private void StartTheStoryViewer()
+        {
+            Assert.True(this.device.Start("StoryViewer"));
+            RunUntil(() => Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StoryViewer"
+                && UnityEngine.Object.FindObjectOfType<Penguin.StoryTool.View.StoryViewer.StoryViewerSubScene>() != null
+                && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+        }
+
+        private static string FirstListed()
+        {
+            return GameObject.Find(List).GetComponentInChildren<UnityEngine.UI.Text>().text;
+        }
+
+        // the story window's shown line
+        private static string StoryText()
+        {
+            var window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>();
+            return window == null ? null : window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text;
         }
 
         private const string Dialogs = "/Penguin.View.Common.Canvas.ForefrontCanvas/ForefrontCanvas";

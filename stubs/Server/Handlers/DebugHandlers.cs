@@ -1,6 +1,6 @@
 // Stand-in server: the debug paths of the developer tools. /debug/startSoundMan answers the chart of the asked live
 // difficulty (as /live/startPermanent makes it, with no live points spent and no transaction: SoundMan sends no
-// finish); /debug/fetchLiveEventListStoryViewer answers the live events, of which the stand-in keeps none.
+// finish); /debug/fetchLiveEventListStoryViewer answers the live events of the master rows, as fetchHomeInfo does.
 using System.Collections.Generic;
 
 namespace Server
@@ -10,7 +10,7 @@ namespace Server
         public static void Register(ApiHandlers api)
         {
             api.Handlers["/debug/startSoundMan"] = StartSoundMan;
-            api.Handlers["/debug/fetchLiveEventListStoryViewer"] = req => Answer.Ok(new Dictionary<string, object> { { "live_event_list", new List<object>() } });
+            api.Handlers["/debug/fetchLiveEventListStoryViewer"] = req => Answer.Ok(new Dictionary<string, object> { { "live_event_list", EventHandlers.LiveEvents() } });
         }
 
         private static Answer StartSoundMan(Dictionary<string, object> req)
