@@ -10,7 +10,7 @@ namespace Penguin.View.Tutorial
 	/// </summary>
 	public class TutorialMainPlayGuide
 	{
-		private const string GlobalMenuPath = "ForefrontCanvas/GlobalMenu/";
+		private const string GlobalMenuPath = "Home/GlobalMenu/";
 
 		private readonly Dictionary<TutorialMainPlay, Dictionary<string, IList<Guide>>> guides = new Dictionary<TutorialMainPlay, Dictionary<string, IList<Guide>>>()
 		{
