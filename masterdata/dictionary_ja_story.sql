@@ -20,3 +20,9 @@ INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_EventStory_EventStoryEpiso
 INSERT INTO m_dictionary VALUES ('story_event_point_name', 'Event key');
 INSERT INTO m_dictionary VALUES ('item_inline_image_story_event_point', '<key>');
 INSERT INTO m_dictionary VALUES ('story_main_point_name', 'Story key');
+INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_MainStory_MainStoryChapter_4', 'Use {0} story keys to open it? (held: {1})');
+INSERT INTO m_dictionary VALUES ('ui_View_StorySelect_MainStory_MainStoryChapter_6', 'Open the episode');
+INSERT INTO m_dictionary VALUES ('story_error_not_enough_story_main_point_title', 'Not enough story keys');
+INSERT INTO m_dictionary VALUES ('story_error_not_enough_story_main_point', 'Clear lives to get story keys.');
+INSERT INTO m_dictionary VALUES ('ui_View_Story_NotEnoughStoryMainPoint_YesButtonText', 'To the lives');
+INSERT INTO m_dictionary VALUES ('ui_View_Story_NotEnoughStoryMainPoint_NoButtonText', 'Close');

@@ -97,7 +97,8 @@ namespace Server
             return maps;
         }
 
-        /// <summary>A new user stands at the start of the tutorial, with no name and no favourite idol.</summary>
+        /// <summary>A new user stands at the start of the tutorial, with no name and no favourite idol, holding the story
+        /// keys of the main-play guide's two episodes (m_story_main: 1 and 2).</summary>
         private static Dictionary<string, object> NewUserStatus()
         {
             var status = new Dictionary<string, object>();
@@ -120,6 +121,7 @@ namespace Server
             status["main_deck_id"] = 1L;
             status["login_days"] = 1L;
             status["tutorial_step"] = 1L;
+            status["story_main_point"] = 3L;
             return status;
         }
     }

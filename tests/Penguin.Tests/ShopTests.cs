@@ -43,9 +43,9 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
             var result = OpenDialog<Penguin.View.Common.ShopPurchaseResultDialogItem>();
             Assert.Equal(70L, this.server.Api.User.Status["free_sns_coin"]);
-            Assert.Equal(1L, this.server.Api.User.Status["story_main_point"]);
+            Assert.Equal(4L, this.server.Api.User.Status["story_main_point"]);
             Assert.Equal(70, UserDM.FreeSnsCoin);
-            Assert.Equal(1, UserDM.StoryMainPoint);
+            Assert.Equal(4, UserDM.StoryMainPoint);
             this.device.Tap(PathOf(result.transform.Find("YesButton")));
             RunUntil(() => result == null);
         }
