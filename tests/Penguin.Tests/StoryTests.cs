@@ -60,7 +60,7 @@ namespace Penguin.Tests
         [Fact]
         public void WithoutAKeyTheUnlockIsRefusedAndNothingReachesTheServer()
         {
-            LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, null);
+            LogIn(this.device, this.server, RunUntil, new long[] { 1001 }, diff => this.server.Api.User.Status["story_main_point"] = 0L);
             OpenEpisodes();
             this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_1/CellButton");
             Penguin.View.Common.Dialog.CommonDialog confirm = null;

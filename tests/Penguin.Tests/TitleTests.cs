@@ -15,7 +15,8 @@ namespace Penguin.Tests
     /// Start and log in: the device starts at Intro against the stand-in server started in this process. A new
     /// user starts new, logs in, agrees to the terms, picks a favourite idol (not the first) and chooses the
     /// download, which starts the tutorial's prologue, read by taps on to the tutorial's live, played to its end, and
-    /// the title sends them Home; a returning user taps the title, logs in and the TutorialChecker sends them Home.
+    /// the title sends them Home, where the main-play guide leads them through the main story's episodes 1 and 2 on to
+    /// its live; a returning user taps the title, logs in and the TutorialChecker sends them Home.
     /// </summary>
     [Collection("Engine")]
     public class TitleTests : EngineTest
@@ -26,7 +27,7 @@ namespace Penguin.Tests
         }
 
         [Fact]
-        public void ANewUserPicksAnIdolReadsThePrologueAndPlaysTheTutorialLiveThroughToHome()
+        public void ANewUserPicksAnIdolPlaysTheTutorialAndFollowsTheMainPlayGuide()
         {
             Assert.True(this.device.Start("Intro"));
             var select = RunUntilFound<UserDataRecoverySelectDialog>();
@@ -75,6 +76,41 @@ namespace Penguin.Tests
             RunUntilFound<Penguin.View.Home.EntryPoint>();
             RunUntil(() => Penguin.View.Tutorial.MainTutorialManager.Instance.IsPlaying && UnityEngine.Object.FindObjectOfType<Penguin.View.Tutorial.TutorialBarrier>() != null);
             Assert.Equal("Home", Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName);
+
+            // the main-play guide: after the login bonus, Home's page, then the barrier's focus (its cursor) on the
+            // global menu's story button, which the barrier lets through to StorySelect
+            var barrier = UnityEngine.Object.FindObjectOfType<Penguin.View.Tutorial.TutorialBarrier>();
+            var bonus = RunUntilFound<Penguin.View.InfoTrigger.DailyLoginBonusRewardDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.InfoTriggerDialog>();
+            this.device.Execute("frames 120");
+            this.device.Tap(PathOf(bonus.transform.Find("TapScreenButton")));
+            RunUntil(() => bonus == null);
+            Assert.Equal("Your guide starts here: read the main story first. Tap Story.", CloseGuidePage());
+            RunUntil(() => barrier.transform.Find("Canvas/cursorPrefab(Clone)") != null && barrier.transform.Find("Canvas/cursorPrefab(Clone)").gameObject.activeInHierarchy
+                && !barrier.transform.Find("FocusBarrier").GetComponent<UnityEngine.UI.Image>().raycastTarget);
+            this.device.Tap("/EntryPoint/Home/GlobalMenu/StoryButton");
+            RunUntilFound<Penguin.View.StorySelect.StorySelectTop>();
+            RunUntilIdle();
+            this.device.Tap("/EntryPoint/StorySelectTop/MainStoryButton");
+            var part = RunUntilFound<Penguin.View.StorySelect.MainStoryPartCell>();
+            RunUntilIdle();
+            this.device.Tap(PathOf(part.transform.Find("CellButton")));
+            RunUntilFound<Penguin.View.StorySelect.MainStoryEpisode>();
+            Assert.Equal("An episode opens for story keys. Open the first episode and read it.", CloseGuidePage());
+
+            // the guide's story stages: the new user's keys open episode 1 and then 2, each read to its end
+            ReadEpisode(1, "Use 1 story keys to open it? (held: 3)", "Hello.");
+            Assert.Equal(Penguin.DM.Dbapi.TutorialMainPlay.MainStory2, TutorialMainPlayDM.GetCurrentGuideProgress());
+            ReadEpisode(2, "Use 2 story keys to open it? (held: 2)", "See you.");
+            Assert.Equal(Penguin.DM.Dbapi.TutorialMainPlay.Live, TutorialMainPlayDM.GetCurrentGuideProgress());
+
+            // back out of StorySelect, the guide goes on to its live: the song select, with its page
+            this.device.Tap("/EntryPoint/BackButton/BackButton");
+            RunUntilShown<Penguin.View.StorySelect.MainStoryChapter>();
+            this.device.Tap("/EntryPoint/BackButton/BackButton");
+            RunUntilShown<Penguin.View.StorySelect.StorySelectTop>();
+            this.device.Tap("/EntryPoint/BackButton/BackButton");
+            RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelect>();
+            Assert.Equal("Pick the song to play.", CloseGuidePage());
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
@@ -112,6 +148,35 @@ namespace Penguin.Tests
             RunUntil(() => dialog.transform.localScale == Vector3.one);
             this.device.Tap(PathOf(button));
             RunUntil(() => dialog == null);
+        }
+
+        // The guide's page (an image dialog of m_guide_scene) opens; its OK closes it. Returns its caption.
+        private string CloseGuidePage()
+        {
+            var page = RunUntilFound<Penguin.View.ImageDialogItem>();
+            var dialog = page.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            var caption = page.transform.Find("Caption").GetComponent<Jigbox.Components.TextView>().Text;
+            TapWhenOpen(dialog, dialog.transform.Find("YesButton"));
+            return caption;
+        }
+
+        // From the episode list, opens the main story's episode (chapter 1, part 1) for its keys and reads its one
+        // line by taps to its end, back on the episode list.
+        private void ReadEpisode(int episode, string confirmText, string line)
+        {
+            this.device.Tap("/EntryPoint/MainStoryEpisode/ListView/Content/1_1_" + episode + "/CellButton");
+            var confirm = RunUntilFound<Penguin.View.Common.MessageDialogItem>();
+            var dialog = confirm.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            Assert.Equal(confirmText, confirm.transform.Find("PlaneNode/Message").GetComponent<Jigbox.Components.TextView>().Text);
+            TapWhenOpen(dialog, dialog.transform.Find("YesButton"));
+            Jigbox.NovelKit.AdvWindowTextController window = null;
+            RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<Jigbox.NovelKit.AdvWindowTextController>()) != null
+                && window.transform.Find("MainText").GetComponent<Jigbox.Components.TextView>().Text == line);
+            TapUntil("/EntryPoint/StorySubScene/AdvMainEngine/AdvUIManager", () => Jigbox.SceneTransition.StackableSceneManager.Instance.CurrentSceneName == "StorySelect");
+            RunUntilShown<Penguin.View.StorySelect.MainStoryEpisode>();
+            RunUntilIdle();
         }
 
         // Taps the object at the path (while it is there) once a second until done.
