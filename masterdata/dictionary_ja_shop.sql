@@ -10,3 +10,6 @@ INSERT INTO m_dictionary VALUES ('m_shop_product_multi_preview_billing_sns_coin_
 INSERT INTO m_dictionary VALUES ('m_shop_product_multi_preview_item_list', '{0}{1} x{2}{3}');
 INSERT INTO m_dictionary VALUES ('ui_View_Shop_BuyMessage_1', 'Purchase complete');
 INSERT INTO m_dictionary VALUES ('m_shop_buy', 'You bought {0}.');
+INSERT INTO m_dictionary VALUES ('ui_View_Shop_FailureMessage_1', 'Cannot buy');
+INSERT INTO m_dictionary VALUES ('m_shop_dont_have_enough_sns_coin', 'Not enough {0}.');
+INSERT INTO m_dictionary VALUES ('m_shop_dont_have_enough_medal', 'Not enough {0}.');

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Penguin.DM;
 using Penguin.Extends;
 using Penguin.View.Common;
 using UnityEngine;
@@ -31,7 +33,9 @@ namespace Penguin.View.LiveEvent
 			{
 				var row = Instantiate(this.rowOriginal);
 				row.transform.SetParent(this.container, false);
-				row.text = info.RankText + " " + info.BorderText;
+				// the range, its border (none for the last range) and its rewards
+				var rewards = info.RewardList.Where(r => r.Item != null).Select(r => LocaleDM.GetText("event_marathon", "ui_event_marathon_live_event_user_info_2", r.Item.Name, r.Item.Amount, (r.Item as RewardItem)?.Unit));
+				row.text = string.Join(" ", new[] { info.RankText, info.BorderText }.Concat(rewards).Where(t => !string.IsNullOrEmpty(t)));
 				row.gameObject.SetActive(true);
 				this.rows.Add(row.gameObject);
 			}

@@ -106,6 +106,8 @@ namespace Player
             { "FriendDialogItem(Clone)/TabGroup", new[] { "FriendListTab", "ReceivedTab", "SentTab", "SearchTab" }.Select(t => t + ":Jigbox.Components.BasicToggle").ToArray() },
             // the song list's category tabs
             { "LiveMusicSelect/CategoryToggle", new[] { "Permanent:Jigbox.Components.BasicToggle", "Campaign:Jigbox.Components.BasicToggle" } },
+            // the live event's difficulty choice: a toggle a difficulty (LiveDifficulty's order)
+            { "LiveEventDifficultySelectDialogItem(Clone)/Toggle", new[] { "Easy", "Normal", "Hard", "Pro" }.Select(t => t + "Toggle:Jigbox.Components.BasicToggle").ToArray() },
         };
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
@@ -139,6 +141,12 @@ namespace Player
                 + "D_REF_PT_HAND_L 0.25 0.75 0.45 0.9\nD_REF_PT_HIP -0.25 0.8 0.25 1\nD_REF_PT_LEG_R -0.2 0 0 0.8\nD_REF_PT_LEG_L 0 0 0.2 0.8\n") },
             // the dialog sandbox's buttons, each wired to its Click method
             { "Penguin.Sandbox.DialogTest.EntryPoint", o => Buttons(o, "ClickNormalButton", "ClickMultipleNormalButton", "ClickSystemButton", "ClickCloseAllButton") },
+            // the live event's difficulty toggles, in their group
+            { "Penguin.View.LiveEvent.LiveEventDifficultySelectDialogItem", o => Tabs((Jigbox.Components.ToggleGroup)Field(o, "toggle").GetValue(o)) },
+            // the favourite idol select's yes button stands in its confirm (shown once an idol is picked)
+            { "Penguin.View.Title.FavoriteIdolSelect", o => Under(o, "yesButton", ((GameObject)Field(o, "confirm").GetValue(o)).transform) },
+            // the card detail's other-shot switch stands in a frame of its own, which the detail hides for a card without one
+            { "Penguin.View.Card.CardDetailDialogItem", o => Under(o, "cardSwitch", null) },
         };
 
         // How many elements the scenes' designers put in a script's array of components: the shop sandbox's purchase
@@ -199,6 +207,22 @@ namespace Player
             {
                 group.OnActiveToggleChangedDelegates.Add(handler, method);
             }
+        }
+
+        // The script's part laid under another object (none: a frame of its own, named after it), where it stands on the script.
+        private static void Under(object o, string field, Transform parent)
+        {
+            Transform part = ((Component)Field(o, field).GetValue(o)).transform;
+            if (part.parent != ((Component)o).transform)
+            {
+                return;
+            }
+            if (parent == null)
+            {
+                parent = new GameObject(part.name + "Frame").transform;
+                parent.SetParent(part.parent, false);
+            }
+            part.SetParent(parent, false);
         }
 
         private static void Set(object o, params object[] namesAndValues)

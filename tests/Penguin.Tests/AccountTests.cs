@@ -56,6 +56,22 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void ANameOfTheWrongFormatIsRefusedWithTheFormatsText()
+        {
+            // a name that begins with a digit: the panel refuses it itself and says the name's format
+            var login = OpenTheLogin();
+            this.device.Tap(PathOf(login.transform.Find("RegisterBtn")));
+            var register = OpenItem<Penguin.View.Title.Login.RegisterPanel>().transform;
+            this.device.Tap(PathOf(register.Find("SelNormal")));
+            var normal = register.Find("AccountReg");
+            this.device.Type(PathOf(normal.Find("UserNameInputField")), "7miku");
+            this.device.Type(PathOf(normal.Find("PasswordInputField")), "secret-1");
+            this.device.Tap(PathOf(normal.Find("RegisterBtn")));
+            Assert.Equal("※账号格式为6~16位字母、数字，不可纯数字", normal.Find("ErrorTipsFrame/ErrorTips").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Null(this.server.Api.User.KcUserName);
+        }
+
+        [Fact]
         public void APasswordResetBySmsRefusesTheOldPasswordAndLogsInWithTheNew()
         {
             var login = OpenTheLogin(Mobile, "old-pass-1");

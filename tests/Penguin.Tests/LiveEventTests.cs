@@ -54,6 +54,21 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheDifficultyTappedInTheChoiceIsTheOneEntered()
+        {
+            var top = EnterTheEventFromHome();
+            this.device.Tap(PathOf(top.transform.Find("ScoreBoard/StartButton")));
+            var difficulty = RunUntilFound<Penguin.View.LiveEvent.LiveEventDifficultySelectDialogItem>();
+            var dialog = difficulty.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            this.device.Tap(PathOf(difficulty.transform.Find("Toggle/HardToggle")));
+            this.device.Tap(PathOf(dialog.transform.Find("YesButton")));
+
+            RunUntilSettled<Penguin.View.LiveEvent.LiveEventMusicSelect>();
+            Assert.Equal((long)Penguin.DM.Dbapi.LiveDifficulty.Hard, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L)["difficulty"]);
+        }
+
+        [Fact]
         public void AnEventLiveGivenUpFromItsPauseIsCountedAndReturnsToTheEventsSong()
         {
             var select = ToTheMusicSelect();
@@ -90,7 +105,8 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(select.transform.Find("RankingButton")));
             var ranking = RunUntilSettled<Penguin.View.LiveEvent.LiveEventRanking>();
             var rows = ranking.transform.Find("RankingReward/Container");
-            Assert.Equal("Ranks 1 to 10 Rank 10: 100 pt", rows.GetChild(0).GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal("Ranks 1 to 10 Rank 10: 100 pt Prism x100", rows.GetChild(0).GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal("Everyone else with points Prism x10", rows.GetChild(1).GetComponent<Penguin.Extends.LocalizedText>().text);
 
             // another play's points reach the server; ten minutes on, the refresh button fetches the ranking again
             var entry = new Dictionary<string, object>(new UserModelDiff(this.server.Api.User).Get(UserModelDiff.EventMarathons, 1L));
@@ -98,7 +114,7 @@ namespace Penguin.Tests
             new UserModelDiff(this.server.Api.User).Set(UserModelDiff.EventMarathons, 1L, entry);
             State.Inst.LiveEventMarathonRankingUpdatedAt -= Penguin.DM.Dbapi.Constant.LiveEventMarathonRankingUpdateInterval;
             this.device.Tap(PathOf(ranking.transform.Find("RefreshButton")));
-            RunUntil(() => rows.GetChild(0).GetComponent<Penguin.Extends.LocalizedText>().text == "Ranks 1 to 10 Rank 10: 300 pt");
+            RunUntil(() => rows.GetChild(0).GetComponent<Penguin.Extends.LocalizedText>().text == "Ranks 1 to 10 Rank 10: 300 pt Prism x100");
             Assert.Equal(300, State.Inst.LiveEventMarathon.RankingUserList.Single().Point);
         }
 

@@ -66,8 +66,8 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(settings.transform.Find("HistoryButton")));
             var list = OpenDialog<Penguin.View.Shop.HistoryListDialogItem>();
             var item = list.GetComponentInChildren<Penguin.View.Shop.HistoryListDialogItem>().transform;
-            Assert.Equal(new[] { "shop.story_key" }, ShownHistory(item.Find("ShopButton")));
-            Assert.Equal(new[] { "shop.story_key" }, ShownHistory(item.Find("VirtualMoneyConsumedButton")));
+            Assert.Equal(new[] { "Story key" }, ShownHistory(item.Find("ShopButton")));
+            Assert.Equal(new[] { "Story key" }, ShownHistory(item.Find("VirtualMoneyConsumedButton")));
             var card = Penguin.DM.Dbapi.CardMaster.Get(1001);
             Assert.Contains(card.Name, ShownHistory(item.Find("CardConsumedButton")).Single());
         }

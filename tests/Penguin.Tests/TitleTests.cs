@@ -42,7 +42,7 @@ namespace Penguin.Tests
             Assert.True(TitleDM.IsReadLatestTermsOfUse());
 
             this.device.Tap(PathOf(idols.transform.Find("Cells2")));
-            this.device.Tap(PathOf(idols.transform.Find("YesButton")));
+            this.device.Tap(PathOf(idols.transform.Find("Confirm/YesButton")));
             RunUntil(() => TitleDM.IsSetFavoriteIdol());
             var notify = RunUntilFound<NotifyRecommendDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             Assert.Equal(3001, State.Inst.FavoriteIdolCardId);

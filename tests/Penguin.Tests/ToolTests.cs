@@ -131,8 +131,8 @@ namespace Penguin.Tests
             this.device.Tap("/EntryPoint/ProductListButton");
             RunUntil(() => this.lines.Exists(l => l.Contains("\"product_list\"")));
             this.device.Execute("frames 2");
-            Assert.Equal("shop.sns_coin_60", TextAt("/EntryPoint/PurchaseButton0"));
-            Assert.Equal("shop.sns_coin_300", TextAt("/EntryPoint/PurchaseButton1"));
+            Assert.Equal("60 Prism", TextAt("/EntryPoint/PurchaseButton0"));
+            Assert.Equal("300 Prism", TextAt("/EntryPoint/PurchaseButton1"));
         }
 
         [Fact]

@@ -129,23 +129,23 @@ namespace Server
             var products = new List<object>();
             if (category == VirtualMoney)
             {
-                products.Add(Product(101, "shop.sns_coin_60", BuyMoney, null, 120, Content("shop.sns_coin", ItemSnsCoin, null, 60, true)));
-                products.Add(Product(102, "shop.sns_coin_300", BuyMoney, null, 600, Content("shop.sns_coin", ItemSnsCoin, null, 300, true)));
+                products.Add(Product(101, "60 Prism", BuyMoney, null, 120, Content("Prism", ItemSnsCoin, null, 60, true)));
+                products.Add(Product(102, "300 Prism", BuyMoney, null, 600, Content("Prism", ItemSnsCoin, null, 300, true)));
             }
             else if (category == LivePoint)
             {
-                products.Add(Product(301, "shop.live_point_recovery", BuySnsCoin, null, 10, Content("shop.live_point", ItemLivePoint, null, 10, false)));
+                products.Add(Product(301, "LP recovery", BuySnsCoin, null, 10, Content("LP", ItemLivePoint, null, 10, false)));
             }
             else if (category == GachaPoint)
             {
                 foreach (var point in MasterTables.Select("SELECT id FROM m_gacha_point ORDER BY id"))
                 {
-                    products.Add(Product(200 + (long)point["id"], "shop.gacha_point", BuySnsCoin, null, 50, Content("shop.gacha_point", ItemGachaPoint, (long)point["id"], 1, false)));
+                    products.Add(Product(200 + (long)point["id"], "Gacha point", BuySnsCoin, null, 50, Content("Gacha point", ItemGachaPoint, (long)point["id"], 1, false)));
                 }
             }
             else if (category == Item)
             {
-                products.Add(Product(401, "shop.story_key", BuySnsCoin, null, 30, Content("shop.story_key", ItemStoryMainPoint, null, 1, false)));
+                products.Add(Product(401, "Story key", BuySnsCoin, null, 30, Content("Story key", ItemStoryMainPoint, null, 1, false)));
             }
             return products;
         }

@@ -16,9 +16,9 @@ namespace Penguin.View.Title.Utils
         /// <summary>ログイン画面の文言のタグ</summary>
         public const string LT_TAG = "lt";
 
-        public const string ERROR_USERNAME = "ERROR_USERNAME";
-        public const string ERROR_PASSWORD = "ERROR_PASSWORD";
-        public const string ERROR_MOBILE = "ERROR_MOBILE";
+        public const string ERROR_USERNAME = "ERROR_CLIENT_USERNAME";
+        public const string ERROR_PASSWORD = "ERROR_CLIENT_PASSWORD";
+        public const string ERROR_MOBILE = "error_mobile_format";
         public const string ERROR_VERIFY_CODE = "ERROR_VERIFY_CODE";
         public const string MOBILE_CODE_SEND_WORD = "MOBILE_CODE_SEND_WORD";
         public const string PASSWORD_NOT_EQULE = "PASSWORD_NOT_EQULE";
