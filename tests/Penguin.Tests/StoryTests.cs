@@ -111,6 +111,8 @@ namespace Penguin.Tests
             Assert.Single(this.server.Api.User.Maps[UserModelDiff.StorySides].OfType<Dictionary<string, object>>());
             // the episode brought the rooftop background
             Assert.True(UserDM.UserBackgroundImageById.ContainsKey(2));
+            // its lines parsed (the BGM a sound command, not a text) and the taps from its start taken without fault
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception") || l.StartsWith("Error: AdvCommand"));
         }
 
         // Taps the story once a second until it ends and goes back to StorySelect.

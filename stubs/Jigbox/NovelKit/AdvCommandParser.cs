@@ -1,6 +1,6 @@
 // Stands in for Jigbox.NovelKit.AdvCommandParser: parses scenario lines into commands. The built-in words are
-// scene labels ("*name"), comments ("//"), if/else/endif, wait, delay/enddelay and jump; any other line is
-// text; CustomParser then makes the project's commands out of them.
+// scene labels ("*name"), comments ("//"), if/else/endif, wait, delay/enddelay, jump and sound (a command, not
+// text); any other line is text; CustomParser then makes the project's commands out of them.
 using System;
 using System.Collections.Generic;
 
@@ -85,6 +85,8 @@ namespace Jigbox.NovelKit
                     return AdvCommandBase.CommandType.EndDelay;
                 case "jump":
                     return AdvCommandBase.CommandType.Jump;
+                case "sound":
+                    return AdvCommandBase.CommandType.Command;
                 default:
                     return AdvCommandBase.CommandType.Text;
             }

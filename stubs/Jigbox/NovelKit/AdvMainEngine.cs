@@ -1,5 +1,6 @@
 // Stands in for Jigbox.NovelKit.AdvMainEngine: the story engine. On Awake it builds its parts (the project's
-// subclasses where it has them); LoadScenario reads a scenario text through the loader and parses it (header
+// subclasses where it has them) and inits its UI and camera managers, once, as their Init is written (the UI
+// manager reads the engine from then on: a tap before the scenario starts finds it not playing); LoadScenario reads a scenario text through the loader and parses it (header
 // lines "key=count" first, then one command a line); StartScenario runs it: each frame, while no wait state
 // holds, the player executes commands; taps on the UI manager go on past click waits; at the end the end
 // handler is called.
@@ -72,8 +73,6 @@ namespace Jigbox.NovelKit
         public void StartScenario(Dictionary<string, List<AdvCommandBase>> scenario)
         {
             this.Player.Start(scenario);
-            this.UIManager.Init(this);
-            this.CameraManager.Init(this);
             this.IsPlaying = true;
         }
 
@@ -109,6 +108,8 @@ namespace Jigbox.NovelKit
             AdvWindowManager windows = AdvComponents.Make<AdvWindowManager>(this.UIManager.transform, "AdvWindowManager");
             AdvBacklogManager backlog = AdvComponents.Make<AdvBacklogManager>(this.UIManager.transform, "AdvBacklogManager");
             this.UIManager.Attach(windows, backlog);
+            this.UIManager.Init(this);
+            this.CameraManager.Init(this);
         }
 
         private void Update()
