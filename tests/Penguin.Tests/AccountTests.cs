@@ -204,6 +204,27 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void ACacheClearedDeviceWithAssetBundlesChoosesItsDownloadAgainAndTakesTheAssetDatabase()
+        {
+            var title = ToTitle();
+            PlayerPrefs.SetInt("ENABLE_ASSET_BUNDLE", 1);
+            SelmeVel.Config.Initialize();
+            this.device.Tap(PathOf(title.transform.Find("CacheClearButton")));
+            this.device.Tap(PathOf(OpenMessage(TitleDM.GetCacheClearMessage()).Find("YesButton")));
+            this.device.Tap(PathOf(OpenMessage(TitleDM.GetCacheClearedMessage()).Find("YesButton")));
+
+            // started again, the device logs in and the title's download asks the download choice again: the download
+            // takes the asset database, which Home asks for
+            var choice = OpenMessage(Penguin.DM.SelmeVelDM.EmbeddedTextDM.GetEmbeddedText("Download_Select_Dialog"));
+            this.device.Tap(PathOf(choice.Find("NoButton")));
+            var confirm = OpenMessage(Penguin.DM.SelmeVelDM.EmbeddedTextDM.GetEmbeddedText("Download_Hint_Dialog_Normal"));
+            this.device.Tap(PathOf(confirm.Find("YesButton")));
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            Assert.True(MasterData.IsLatestAssetDb);
+            RunUntilIdle();
+        }
+
+        [Fact]
         public void OnADeviceWithAssetBundlesTheDownloadChoiceGetsThePacksAddressesAndDownloadsThem()
         {
             // a device downloading asset packs, whose user stands at the tutorial's start (terms read, idol 1 the favourite)

@@ -97,6 +97,13 @@ namespace Penguin.View.Title
                 CheckLightOrHeavyDownload.Instance.CheckTutorial(complete);
             });
 
+            // タイトルのダウンロード(キャッシュクリア後はダウンロード方法の選択から)
+            yield return new Completer(complete =>
+            {
+                CheckLightOrHeavyDownload.Instance.entryPoint = this.entryPoint;
+                CheckLightOrHeavyDownload.Instance.CheckTitleDownload(complete);
+            });
+
             TitleDM.SaveTutorialFlag();
             var homeParam = new Jackpot.Memory();
             homeParam.Set(Penguin.View.Home.EntryPoint.IsEnterFromTitleKey, true);
