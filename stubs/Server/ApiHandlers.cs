@@ -94,6 +94,9 @@ namespace Server
         /// <summary>The user of the call being answered (the caller u=, else the one Startup or a third-party login last made).</summary>
         public UserState User { get; set; }
 
+        /// <summary>The user the call being answered names by u=; null for a call naming none (the title's, before a login).</summary>
+        public UserState Caller { get; private set; }
+
         /// <summary>Every user the server made, by id.</summary>
         public Dictionary<int, UserState> Users { get; private set; } = new Dictionary<int, UserState>();
 
@@ -102,11 +105,12 @@ namespace Server
         public byte[] KeyFor(string path, string userId)
         {
             int id;
-            UserState caller;
+            UserState caller = null;
             if (int.TryParse(userId, out id) && this.Users.TryGetValue(id, out caller))
             {
                 this.User = caller;
             }
+            this.Caller = caller;
             if (StartupKeyPaths.Contains(path))
             {
                 return this.keys.StartupKey;
@@ -184,7 +188,8 @@ namespace Server
             });
         }
 
-        /// <summary>Registers a KC account on the current user (one is made when there is none).</summary>
+        /// <summary>Registers a KC account on the calling user (u=); a call naming none (the title's, before a login)
+        /// registers a new user's, whom the account's third-platform login then finds.</summary>
         private Answer RegisterKcAccount(Dictionary<string, object> req)
         {
             var name = (string)req["user_name"];
@@ -200,13 +205,10 @@ namespace Server
                     return check;
                 }
             }
-            if (this.User == null)
-            {
-                this.User = this.NewUser();
-            }
-            this.User.KcUserName = name;
-            this.User.KcPassword = (string)req["password"];
-            return Answer.Ok(new Dictionary<string, object> { { "user_token", UserToken(this.User) } });
+            var user = this.Caller ?? this.NewUser();
+            user.KcUserName = name;
+            user.KcPassword = (string)req["password"];
+            return Answer.Ok(new Dictionary<string, object> { { "user_token", UserToken(user) } });
         }
 
         private Answer LoginKcAccount(Dictionary<string, object> req)

@@ -15,10 +15,12 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// The title's account panels: a returning device opens the title's data recovery (LoginPanel), registers a KC
-    /// account by mobile with the SMS code the server sends and is logged in with it; a password is reset by SMS, the
+    /// account by mobile with the SMS code the server sends and is logged in with it, as the account's new user (not the
+    /// user of another device that called last); a password is reset by SMS, the
     /// old one refused and the new one logging in; where the server asks, an activation code and the identity check. A
     /// new user's data recovery through Twitter, Rennoto ID or the game service ends in the service's refused sign-in;
-    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear;
+    /// an account bound from the Settings gets no channel token and the bind fails. The title's contact and cache clear (a
+    /// device with asset bundles chooses its download again);
     /// on a device with asset bundles, the download choice fetches the asset packs from the addresses the server gives.
     /// </summary>
     [Collection("Engine")]
@@ -47,12 +49,29 @@ namespace Penguin.Tests
             this.device.Type(PathOf(set.Find("PasswordText")), "secret-1");
             this.device.Tap(PathOf(set.Find("RegisterBtn")));
 
-            // registered, the panel logs in with the account (a third-platform login) and the title goes on Home
-            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            // registered, the panel logs in with the account (a third-platform login): its new user starts at the terms
+            OpenItem<TermsOfUseDialogItem>();
             Assert.Equal(Mobile, this.server.Api.User.KcUserName);
             Assert.Equal("secret-1", this.server.Api.User.KcPassword);
             Assert.Equal(Penguin.DM.Dbapi.ThirdPlatformType.Ralnenex, (Penguin.DM.Dbapi.ThirdPlatformType)UserKey.GetUserPlatForm());
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
+        public void AnAccountRegisteredFromTheTitleRightAfterAnotherDevicesCallIsANewUsersNotTheCallers()
+        {
+            var login = OpenTheLogin();
+            var own = UserKey.GetID();
+            var other = this.server.Api.NewUser();
+            this.server.Api.User = other;
+            RegisterByName(login.transform.Find("RegisterBtn"));
+
+            // the title's registration names no user: the account's third-platform login makes its user
+            OpenItem<TermsOfUseDialogItem>();
+            Assert.NotEqual(other.UserId, UserKey.GetID());
+            Assert.NotEqual(own, UserKey.GetID());
+            Assert.Null(other.KcUserName);
+            Assert.Equal("penguin_fan", this.server.Api.Users[UserKey.GetID().Value].KcUserName);
         }
 
         [Fact]
@@ -108,7 +127,7 @@ namespace Penguin.Tests
         {
             // the server asks new users for an activation code and KC account users for their identity
             var login = OpenTheLogin();
-            this.server.Api.User.IsActive = false;
+            this.server.Api.ActivationRequired = true;
             this.server.Api.IdentityCheckOpen = true;
             RegisterByName(login.transform.Find("RegisterBtn"));
 
@@ -127,7 +146,7 @@ namespace Penguin.Tests
             this.device.Type(PathOf(identity.Find("UserNameInputField")), "张三");
             this.device.Type(PathOf(identity.Find("IdCardInputField")), "11010519491231002X");
             this.device.Tap(PathOf(identity.Find("SureBtn")));
-            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            OpenItem<TermsOfUseDialogItem>();
             Assert.True(this.server.Api.User.IdentityChecked);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }

@@ -90,7 +90,6 @@ namespace Penguin.Tests
             string token = null;
             KcAccount.Register("penguin_fan", "secret-1", KcAccountType.Normal, res => token = res.UserToken, message => { });
             RunUntil(() => token != null);
-            var accountUser = this.server.Api.User.UserId;
 
             string failure = null;
             KcAccount.Login("penguin_fan", "wrong-pass", res => { }, message => failure = message ?? string.Empty);
@@ -103,7 +102,7 @@ namespace Penguin.Tests
                 DMHttpApi.ThirdLogin(ThirdPlatformType.Ralnenex, StartupRequestBuilder.GetDeviceUDID(), () => DMHttpApi.Login(r => response = r));
             }, message => { });
             RunUntil(() => response != null);
-            Assert.Equal(accountUser, UserKey.GetID());
+            Assert.Equal("penguin_fan", this.server.Api.Users[UserKey.GetID().Value].KcUserName);
         }
 
         private static LoginResponse LogIn()
