@@ -796,7 +796,7 @@ CREATE TABLE m_story_main (chapter_no INTEGER NOT NULL, part_no INTEGER NOT NULL
 INSERT INTO m_story_main VALUES (1, 1, 1, 'master.story_main_1_1_1', 'story/main/1_1_1', 1, 1);
 INSERT INTO m_story_main VALUES (1, 1, 2, 'master.story_main_1_1_2', 'story/main/1_1_2', 2, 0);
 CREATE TABLE m_story_main_part (id INTEGER NOT NULL, chapter_no INTEGER NOT NULL, part_no INTEGER NOT NULL, live_id INTEGER NOT NULL, clear_difficulty INTEGER NOT NULL, live_display_priority INTEGER NOT NULL, story_name TEXT NOT NULL, summary TEXT NOT NULL, actor TEXT NOT NULL, background_asset_path TEXT NOT NULL);
-INSERT INTO m_story_main_part VALUES (1, 1, 1, 1, 1, 1, 'master.story_main_part_1', 'master.story_main_part_summary_1', 'master.story_main_part_actor_1', 'story/bg/1');
+INSERT INTO m_story_main_part VALUES (1, 1, 1, 1002, 1, 1, 'master.story_main_part_1', 'master.story_main_part_summary_1', 'master.story_main_part_actor_1', 'story/bg/1');
 CREATE TABLE m_story_side (id INTEGER NOT NULL, card_id INTEGER NOT NULL, episode_no INTEGER NOT NULL, file_name TEXT NOT NULL, display_priority INTEGER NOT NULL, idol_love INTEGER NOT NULL, is_debug_tool_active INTEGER NOT NULL);
 INSERT INTO m_story_side VALUES (1, 1001, 1, 'story/side/1001_1', 1, 0, 0);
 CREATE TABLE m_suit (id INTEGER NOT NULL, idol_id INTEGER NOT NULL, model_name TEXT NOT NULL, moc_asset_path TEXT NOT NULL, physics_json_asset_path TEXT NOT NULL);
@@ -932,3 +932,15 @@ INSERT INTO m_event_marathon_ranking_reward VALUES (1, 2, 0, 2, NULL, 10);
 CREATE TABLE m_story_event (unique_id INTEGER NOT NULL, event_marathon_id INTEGER NOT NULL, episode_no INTEGER NOT NULL, title TEXT NOT NULL, file_name TEXT NOT NULL, story_event_point INTEGER NOT NULL);
 INSERT INTO m_story_event VALUES (1, 1, 1, 'Before the Start', 'story/event/1_1', 1);
 INSERT INTO m_story_event VALUES (2, 2, 1, 'Under the Moon', 'story/event/2_1', 1);
+-- The main-play guide's live (Constant.TutorialMainPlayLiveId 1002), the live that the main story's first part opens
+-- (m_story_main_part), played as the tutorial's live 1001 is; and, for the supporter that the guide's live shows
+-- (LiveSupporterSelectDM.LiveSupporter: the favourite idol's ultra rare card), an ultra rare card of every idol past
+-- the first (x004, unreleased: in no gacha, album or list).
+INSERT INTO m_live_difficulty SELECT id + 10, 1002, difficulty, difficulty_num, live_point, notes, initial_hp, rank_s_score, clear_reward_id, achievement_reward_id, reward_user_exp, reward_card_exp, long_note_hold_parameter_update_cycle, can_auto_play, can_boost FROM m_live_difficulty WHERE live_id = 1001;
+INSERT INTO m_live_score_condition SELECT live_difficulty_id + 10, score_rank, condition FROM m_live_score_condition WHERE live_difficulty_id BETWEEN 10011 AND 10014;
+INSERT INTO m_live_achievement_condition SELECT live_difficulty_id + 10, type, stage, condition FROM m_live_achievement_condition WHERE live_difficulty_id BETWEEN 10011 AND 10014;
+INSERT INTO m_live_ambient_effect SELECT 1002, effect_weak_path, effect_strong_path FROM m_live_ambient_effect WHERE live_id = 1001;
+INSERT INTO m_live_background SELECT 1002, background_asset_path FROM m_live_background WHERE live_id = 1001;
+INSERT INTO m_live_idol_set SELECT 1002, idol_id FROM m_live_idol_set WHERE live_id = 1001;
+INSERT INTO m_card SELECT id + 3, idol_id, suit_id, leader_skill_id, follower_skill_id, 4, live_attribute, name, NULL, can_expend, content_flow_id, add_ability_id, NULL, 4102444800 FROM m_card WHERE id % 1000 = 1 AND id BETWEEN 2001 AND 11001;
+INSERT INTO m_card_image SELECT card_id + 3, step, thumbnail_small_asset_path, thumbnail_small_background_asset_path, card_asset_path, card_small_asset_path, idol_asset_path FROM m_card_image WHERE card_id % 1000 = 1 AND card_id BETWEEN 2001 AND 11001;

@@ -1,6 +1,7 @@
 // Stand-in for the game server's API (not the real server): one handler a path, answering from the calling user's
 // state in memory (each device's user; every user the server made is kept, for the friends to find). Here: what the
 // boot needs (startup and login key exchange, CollectUserSetup, the kcaccount paths, fetchHomeInfo, keepalive, noop).
+// The first fetchHomeInfo after the main-play guide's draw and lesson ends the guide (user_status.tutorial_end_at).
 // Later parts add the paths of their jobs to Handlers.
 using System;
 using System.Collections.Generic;
@@ -319,6 +320,12 @@ namespace Server
         private Answer FetchHomeInfo(Dictionary<string, object> req)
         {
             var loginBonus = HomeHandlers.GiveLoginBonus(this.User);
+            // back Home after the main-play guide's last stages (the draw, the lesson), the guide is over
+            if ((long)this.User.Status["tutorial_end_at"] == 0L && (bool)this.User.Status["tutorial_main_play_gacha"]
+                && (bool)this.User.Status["tutorial_main_play_card_level_up"])
+            {
+                this.User.Status["tutorial_end_at"] = JobHandlers.Now();
+            }
             return Answer.Ok(new Dictionary<string, object> {
                 { "login_bonus", loginBonus },
                 { "user_model", new UserModelDiff(this.User).UserModel() },

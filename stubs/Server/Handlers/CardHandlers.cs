@@ -3,7 +3,8 @@
 // to the base card the exp of each consumed card (m_card_rarity_setting.use_card_exp of its rarity) and of
 // each consumed exp item (m_card_exp_item.card_exp x amount), takes the level of m_card_level that the exp
 // reaches (capped by m_card_rarity_grade_setting.max_level of the card's grade), removes the consumed cards
-// and items (a consumed card goes into the user's card consumed history), and answers the user_model diff. /deck/saveDeckCard puts the user card (or none) in the deck's slot
+// and items (a consumed card goes into the user's card consumed history), marks the main-play guide's lesson done
+// (user_status.tutorial_main_play_card_level_up), and answers the user_model diff. /deck/saveDeckCard puts the user card (or none) in the deck's slot
 // (user_card_id_<card_index_id>); with swap_card_index_id the card that stood there moves to that slot.
 // /deck/saveDeckName names the deck, /deck/saveMainDeck makes it the user's main deck (user_status.main_deck_id), and
 // /deck/saveRecommendDeckCard fills the deck with the given cards in the slots of Constant.RecommendDeckOrder.
@@ -302,6 +303,8 @@ namespace Server
                 unique["max_level_count"] = (long)unique["max_level_count"] + 1;
                 diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
             }
+            // the main-play guide's lesson is done (CardLevelupDM reads the flag that the level-up turns true)
+            api.User.Status["tutorial_main_play_card_level_up"] = true;
             return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
     }

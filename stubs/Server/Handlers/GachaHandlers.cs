@@ -1,7 +1,7 @@
 // Stand-in server: /gacha/fetchGachaList and /gacha/gachaDraw. One gacha group paid with sns coin (single and
 // ten draws) over every card of the master data, each card equally likely (the rates are display strings); a draw takes
-// the cost (free coin first), gives the cards and their uniques, puts them in the user's gacha history and answers
-// the drawn cards.
+// the cost (free coin first), gives the cards and their uniques, puts them in the user's gacha history, marks the
+// main-play guide's draw done (user_status.tutorial_main_play_gacha) and answers the drawn cards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,6 +57,7 @@ namespace Server
                 CardHandlers.GiveCard(diff, (long)card["id"]);
                 ShopHandlers.AddHistory(api.User, ShopHandlers.HistoryGacha, "gacha_name", GroupName, "card_master_id", card["id"]);
             }
+            api.User.Status["tutorial_main_play_gacha"] = true;
             return Answer.Ok(new Dictionary<string, object> {
                 { "card_list", drawn },
                 { "active_gacha", gacha },

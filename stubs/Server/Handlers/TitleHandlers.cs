@@ -2,7 +2,9 @@
 // records the version read in user_status.terms_of_use_version; /tutorial/setInitialFavoriteIdol sets
 // user_status.favorite_idol_id, gives the idol's first card of m_card and opens its user_idol_by_idol_id entry
 // (that card, the idol's default background), the card leading the user's main deck; /tutorial/nextStep moves
-// user_status.tutorial_step one step on (BeforeEpisode 1 .. Finished 4); /tutorial/startLive answers the notes of
+// user_status.tutorial_step one step on (BeforeEpisode 1 .. Finished 4): past the tutorial's live the user holds
+// its cards (Constant.TutorialCardIdList, a deck for the main-play guide's live) and the free sns coins of the guide's
+// ten draw; /tutorial/startLive answers the notes of
 // the tutorial's live (one a beat after a permanent live's lead-in, on the tracks of its difficulty, as
 // m_live_difficulty and m_live_difficulty_setting give them). A call that cannot be done (unknown idol) changes nothing.
 using System;
@@ -19,6 +21,12 @@ namespace Server
         private const long TutorialLiveId = 1001;
 
         private const long TutorialLiveDifficulty = 1;
+
+        /// <summary>TutorialStep.Complete: the step past the tutorial's live.</summary>
+        private const long TutorialStepComplete = 3;
+
+        /// <summary>Constant.TutorialCardIdList: the cards of the tutorial's live.</summary>
+        private static readonly long[] TutorialCardIds = { 101007, 102007, 103007, 104007, 105007, 106007, 107007 };
 
         /// <summary>Constant.MaxDeckCardNum and DeckLeaderCardIndexId: the slots of a deck and the leader's.</summary>
         private const int DeckCardNum = 7;
@@ -83,7 +91,17 @@ namespace Server
         {
             var step = (long)api.User.Status["tutorial_step"];
             api.User.Status["tutorial_step"] = Math.Min(step + 1, TutorialStepFinished);
-            return JobHandlers.Unchanged(api);
+            if (step + 1 != TutorialStepComplete)
+            {
+                return JobHandlers.Unchanged(api);
+            }
+            var diff = new UserModelDiff(api.User);
+            foreach (var cardId in TutorialCardIds)
+            {
+                CardHandlers.GiveCard(diff, cardId);
+            }
+            api.User.Status["free_sns_coin"] = (long)api.User.Status["free_sns_coin"] + GachaHandlers.SingleCost * 10L;
+            return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
         private static Answer StartLive()
