@@ -1,7 +1,8 @@
 // Stand-in for the game server's API (not the real server): one handler a path, answering from the calling user's
 // state in memory (each device's user; every user the server made is kept, for the friends to find). Here: what the
 // boot needs (startup and login key exchange, CollectUserSetup, the kcaccount paths, fetchHomeInfo, keepalive, noop).
-// The first fetchHomeInfo after the main-play guide's draw and lesson ends the guide (user_status.tutorial_end_at).
+// Home fetched after the main-play guide's draw and lesson shows the guide's summary (GuideSceneDM: MainPlaySummary,
+// while tutorial_end_at is 0); the next fetchHomeInfo ends the guide (user_status.tutorial_end_at).
 // Later parts add the paths of their jobs to Handlers.
 using System;
 using System.Collections.Generic;
@@ -320,11 +321,15 @@ namespace Server
         private Answer FetchHomeInfo(Dictionary<string, object> req)
         {
             var loginBonus = HomeHandlers.GiveLoginBonus(this.User);
-            // back Home after the main-play guide's last stages (the draw, the lesson), the guide is over
+            // Home after the main-play guide's last stages (the draw, the lesson) shows its summary; the next ends it
             if ((long)this.User.Status["tutorial_end_at"] == 0L && (bool)this.User.Status["tutorial_main_play_gacha"]
                 && (bool)this.User.Status["tutorial_main_play_card_level_up"])
             {
-                this.User.Status["tutorial_end_at"] = JobHandlers.Now();
+                if (this.User.GuideSummaryShown)
+                {
+                    this.User.Status["tutorial_end_at"] = JobHandlers.Now();
+                }
+                this.User.GuideSummaryShown = true;
             }
             return Answer.Ok(new Dictionary<string, object> {
                 { "login_bonus", loginBonus },

@@ -59,6 +59,9 @@ namespace Server
         /// other general kinds), card_master_id and reason (CardConsumed), or name and amount (VirtualMoneyConsumed).</summary>
         public List<Dictionary<string, object>> Histories { get; private set; } = new List<Dictionary<string, object>>();
 
+        /// <summary>Whether Home was fetched once the main-play guide's stages were done (its summary shown).</summary>
+        public bool GuideSummaryShown { get; set; }
+
         /// <summary>When the user last logged in (unix seconds).</summary>
         public long LastPlayedAt { get; set; }
 
