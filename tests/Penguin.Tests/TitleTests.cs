@@ -111,6 +111,75 @@ namespace Penguin.Tests
             this.device.Tap("/EntryPoint/BackButton/BackButton");
             RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelect>();
             Assert.Equal("Pick the song to play.", CloseGuidePage());
+
+            // the guide's live (1002, the first part's): its stand-in supporter and the recommended deck (the tutorial
+            // live's cards) play it to a clear; the result, rewards and card experience lead on to the gacha
+            Assert.Equal(Penguin.DM.Dbapi.Constant.TutorialMainPlayLiveId, LiveSelectDM.LoadLiveIdentifer().Live.LiveId);
+            this.device.Tap("/EntryPoint/LiveMusicSelect/ListView/Content/selectedCellPrefab(Clone)/Button");
+            Assert.Equal("Pick a supporter to join your live.", CloseGuidePage());
+            this.device.Tap("/EntryPoint/LiveSupporterSelect/ListView/Content/LiveSupporterSelectCell(Clone)/Button");
+            Assert.Equal("Your deck plays the live with you. Start the live.", CloseGuidePage());
+            this.device.Tap("/EntryPoint/LiveDeckSelect/StartButton/Button");
+            RunUntilShown<Penguin.View.LiveResult.LiveResult>();
+            Assert.Equal(1L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.LiveDifficultyPermanents, 10021)["clear_count"]);
+            TapUntil("/EntryPoint/LiveResult/NextButton/Button", () => UnityEngine.Object.FindObjectOfType<Penguin.View.ImageDialogItem>() != null);
+            Assert.Equal("A cleared live brings you rewards.", CloseGuidePage());
+            TapUntil("/EntryPoint/UserReward/NextButton/Button", () => UnityEngine.Object.FindObjectOfType<Penguin.View.LiveResult.CardExperience>() != null);
+            RunUntilIdle();
+            this.device.Execute("frames 300");
+            this.device.Tap("/EntryPoint/CardExperience/NextButton/Button");
+            Assert.Equal("The cards of your deck gained experience.", CloseGuidePage());
+            this.device.Execute("frames 300");
+            this.device.Tap("/EntryPoint/CardExperience/NextButton/Button");
+            Assert.Equal("Your idol's love level rose.", CloseGuidePage());
+            var achievements = RunUntilFound<Penguin.View.LivePrepare.LiveAchievementDialogItem>();
+            TapUntil(PathOf(achievements.transform.Find("TapScreenButton")), () => UnityEngine.Object.FindObjectOfType<Penguin.View.Common.MessageDialogItem>() != null);
+            var rewards = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            TapWhenOpen(rewards, rewards.transform.Find("YesButton"));
+            TapUntil(PathOf(achievements.transform.Find("TapScreenButton")), () => UnityEngine.Object.FindObjectOfType<Penguin.View.Gacha.GachaTop>() != null);
+
+            // the guide's draw: the ten draw for the new user's coins, its confirm's text, the animation skipped
+            Assert.Equal("Draw new cards in the gacha.", CloseGuidePage());
+            this.device.Tap("/EntryPoint/GachaTop/DrawButtons1/Button");
+            var draw = RunUntilFound<Penguin.View.Gacha.GachaDrawConfirmDialogItem>();
+            Assert.Equal("Draw 10 for <prism>Prism 500?", draw.transform.Find("Description").GetComponent<Jigbox.Components.TextView>().Text);
+            TapWhenOpen(draw.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>(), draw.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>().transform.Find("YesButton"));
+            var touch = RunUntilFound<Penguin.View.Gacha.GachaAnimationTouch>();
+            TapUntil(PathOf(touch.transform) + "/TouchButton", () => touch.transform.Find("SkipButton").gameObject.activeInHierarchy);
+            this.device.Tap(PathOf(touch.transform.Find("SkipButton")));
+            Assert.Equal("Your new cards are in your card list. Next, level a card up.", CloseGuidePage());
+            Assert.True(Penguin.DM.SelmeVelDM.UserDM.TutorialMainPlayGacha);
+
+            // Home's barrier points at the card button; the guide's lesson levels a card up with another
+            this.device.Tap("/EntryPoint/GachaResult/BackButton");
+            RunUntil(() => barrier.transform.Find("Canvas/cursorPrefab(Clone)") != null && barrier.transform.Find("Canvas/cursorPrefab(Clone)").gameObject.activeInHierarchy
+                && !barrier.transform.Find("FocusBarrier").GetComponent<UnityEngine.UI.Image>().raycastTarget);
+            this.device.Tap("/EntryPoint/Home/GlobalMenu/CardButton");
+            Assert.Equal("Level a card up with lessons.", CloseGuidePage());
+            this.device.Tap("/EntryPoint/Top/PowerupButton");
+            RunUntilShown<Penguin.View.Card.PowerupBaseCardSelect>();
+            TapUntil("/EntryPoint/PowerupBaseCardSelect/TileList/Content/CardThumbnail(Clone)/Button", () => UnityEngine.Object.FindObjectOfType<Penguin.View.Card.PowerupCardSelect>() != null);
+            var powerup = RunUntilShown<Penguin.View.Card.PowerupCardSelect>();
+            RunUntil(() => powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>().Length > 1);
+            var material = System.Linq.Enumerable.First(powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>(), c => !c.transform.Find("ThumbnailContainer/CardThumbnail(Clone)").GetComponent<Penguin.View.Common.Card.CardThumbnail>().transform.Find("InDeckIcon").gameObject.activeInHierarchy);
+            this.device.Tap(PathOf(material.transform.Find("Button")));
+            this.device.Tap(PathOf(powerup.transform.Find("CardListExecuteButton/ExecuteButton")));
+            var lesson = RunUntilFound<Penguin.View.Card.PowerupConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            TapWhenOpen(lesson, lesson.transform.Find("YesButton"));
+            Assert.Equal("The card's level rose.", CloseGuidePage());
+            Assert.True(Penguin.DM.SelmeVelDM.UserDM.TutorialMainPlayCardLevelUp);
+
+            // back Home: no barrier, the guide's summary; a trip to another scene and back, and the guide is over
+            TapUntil("/EntryPoint/BackButton/BackButton", () => UnityEngine.Object.FindObjectOfType<Penguin.View.Home.EntryPoint>() != null);
+            Assert.Equal("You have learnt the basics. Enjoy the game!", CloseGuidePage());
+            Assert.False(Penguin.View.Tutorial.MainTutorialManager.Instance.IsPlaying);
+            this.device.Tap("/EntryPoint/Home/GlobalMenu/LiveButton");
+            RunUntilShown<Penguin.View.LivePrepare.LiveMusicSelect>();
+            RunUntilIdle();
+            this.device.Execute("back");
+            RunUntilFound<Penguin.View.Home.EntryPoint>();
+            RunUntil(() => Penguin.DM.SelmeVelDM.UserDM.IsTutorialMainPlayClear);
+            Assert.NotEqual(0L, this.server.Api.User.Status["tutorial_end_at"]);
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
