@@ -958,7 +958,7 @@ INSERT INTO m_story_event VALUES (2, 2, 1, 'Under the Moon', 'story/event/2_1', 
 -- The main-play guide's live (Constant.TutorialMainPlayLiveId 1002), the live that the main story's first part opens
 -- (m_story_main_part), played as the tutorial's live 1001 is; and, for the supporter that the guide's live shows
 -- (LiveSupporterSelectDM.LiveSupporter: the favourite idol's ultra rare card), an ultra rare card of every idol past
--- the first (x004, unreleased: in no gacha, album or list). The guide's lesson levels any card held up to its grade's
+-- the first (x004: in the album, in no gacha). The guide's lesson levels any card held up to its grade's
 -- max level (CardLevelupDM.GetMaxExp reads that level's row): every card's levels 4-10, as 1001's.
 INSERT INTO m_live_difficulty SELECT id + 10, 1002, difficulty, difficulty_num, live_point, notes, initial_hp, rank_s_score, clear_reward_id, achievement_reward_id, reward_user_exp, reward_card_exp, long_note_hold_parameter_update_cycle, can_auto_play, can_boost FROM m_live_difficulty WHERE live_id = 1001;
 INSERT INTO m_live_score_condition SELECT live_difficulty_id + 10, score_rank, condition FROM m_live_score_condition WHERE live_difficulty_id BETWEEN 10011 AND 10014;
@@ -966,6 +966,6 @@ INSERT INTO m_live_achievement_condition SELECT live_difficulty_id + 10, type, s
 INSERT INTO m_live_ambient_effect SELECT 1002, effect_weak_path, effect_strong_path FROM m_live_ambient_effect WHERE live_id = 1001;
 INSERT INTO m_live_background SELECT 1002, background_asset_path FROM m_live_background WHERE live_id = 1001;
 INSERT INTO m_live_idol_set SELECT 1002, idol_id FROM m_live_idol_set WHERE live_id = 1001;
-INSERT INTO m_card SELECT id + 3, idol_id, suit_id, leader_skill_id, follower_skill_id, 4, live_attribute, name, NULL, can_expend, content_flow_id, add_ability_id, NULL, 4102444800 FROM m_card WHERE id % 1000 = 1 AND id BETWEEN 2001 AND 11001;
+INSERT INTO m_card SELECT id + 3, idol_id, suit_id, leader_skill_id, follower_skill_id, 4, live_attribute, name, album_no + 3, can_expend, content_flow_id, add_ability_id, NULL, released_at FROM m_card WHERE id % 1000 = 1 AND id BETWEEN 2001 AND 11001;
 INSERT INTO m_card_image SELECT card_id + 3, step, thumbnail_small_asset_path, thumbnail_small_background_asset_path, card_asset_path, card_small_asset_path, idol_asset_path FROM m_card_image WHERE card_id % 1000 = 1 AND card_id BETWEEN 2001 AND 11001;
 INSERT INTO m_card_level SELECT c.card_id, l.level, l.exp, l.ability_1, l.ability_2, l.ability_3 FROM m_card_level c JOIN m_card_level l ON l.card_id = 1001 AND l.level > 3 WHERE c.level = 1 AND c.card_id NOT IN (1001, 1002);

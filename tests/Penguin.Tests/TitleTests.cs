@@ -161,8 +161,16 @@ namespace Penguin.Tests
             TapUntil("/EntryPoint/PowerupBaseCardSelect/TileList/Content/CardThumbnail(Clone)/Button", () => UnityEngine.Object.FindObjectOfType<Penguin.View.Card.PowerupCardSelect>() != null);
             var powerup = RunUntilShown<Penguin.View.Card.PowerupCardSelect>();
             RunUntil(() => powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>().Length > 1);
-            var material = System.Linq.Enumerable.First(powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>(), c => !c.transform.Find("ThumbnailContainer/CardThumbnail(Clone)").GetComponent<Penguin.View.Common.Card.CardThumbnail>().transform.Find("InDeckIcon").gameObject.activeInHierarchy);
-            this.device.Tap(PathOf(material.transform.Find("Button")));
+            var selected = powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>();
+            foreach (var material in powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>())
+            {
+                if (selected.text == " 0/10" && !material.transform.Find("ThumbnailContainer/CardThumbnail(Clone)/InDeckIcon").gameObject.activeInHierarchy)
+                {
+                    this.device.Tap(PathOf(material.transform.Find("Button")));
+                    this.device.Execute("frames 60");
+                }
+            }
+            Assert.Equal(" 1/10", selected.text);
             this.device.Tap(PathOf(powerup.transform.Find("CardListExecuteButton/ExecuteButton")));
             var lesson = RunUntilFound<Penguin.View.Card.PowerupConfirmDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
             TapWhenOpen(lesson, lesson.transform.Find("YesButton"));
