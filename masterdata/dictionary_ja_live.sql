@@ -32,5 +32,6 @@ INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManag
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_11', 'Cancel');
 INSERT INTO m_dictionary VALUES ('ui_View_LivePerformance_Player_LiveDialogManager_12', 'Give up');
 INSERT INTO m_dictionary VALUES ('ui_View_LivePrepare_LiveSelect_1', 'This live can no longer be played: its period has ended.');
+INSERT INTO m_dictionary VALUES ('ui_View_LivePrepare_LiveSupporterSelect_5', 'None');
 INSERT INTO m_dictionary VALUES ('ui_live_unlock_condition_title', 'Locked');
 INSERT INTO m_dictionary VALUES ('ui_live_unlock_condition_message', '{0} opens when you read the main story''s chapter {1}, "{2}" ({3}).');

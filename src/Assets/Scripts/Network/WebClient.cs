@@ -97,7 +97,7 @@ namespace Jackpot.Network
 			{
 				result.Exception = e;
 				var webResponse = e.Response as HttpWebResponse;
-				error = e.Status == WebExceptionStatus.Success ? -1 : (int)e.Status;
+				var status = e.Status == WebExceptionStatus.Success ? -1 : (int)e.Status;
 				try
 				{
 					if (webResponse != null)
@@ -108,9 +108,11 @@ namespace Jackpot.Network
 				catch (IOException)
 				{
 					// the error's body ended early (its server went away): the request fails as a broken one
-					error = -1;
+					status = -1;
 				}
+				// the response first: the worker takes it as soon as it sees the error
 				response = result;
+				error = status;
 			}
 			catch (Exception e)
 			{
