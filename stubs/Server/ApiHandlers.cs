@@ -124,10 +124,20 @@ namespace Server
             return path == "/login/login" ? this.User.CommonKey : this.User.SessionKey;
         }
 
-        /// <summary>Makes a new user (at the start of the tutorial) and keeps it.</summary>
+        /// <summary>Makes a new user (at the start of the tutorial) and keeps it. The user has every idol (IdolSelect lists
+        /// them all and reads each one's entry), in her first card of m_card on her default background until a card of
+        /// hers comes (CardHandlers.GiveCard).</summary>
         public UserState NewUser()
         {
             var user = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
+            var diff = new UserModelDiff(user);
+            foreach (var idol in MasterTables.Select("SELECT i.id, i.default_background_id, MIN(c.id) AS card_id FROM m_idol i JOIN m_card c ON c.idol_id = i.id GROUP BY i.id"))
+            {
+                diff.Set(UserModelDiff.Idols, (long)idol["id"], new Dictionary<string, object> {
+                    { "idol_id", idol["id"] }, { "selected_card_id", idol["card_id"] }, { "selected_background_image_id", idol["default_background_id"] },
+                    { "love_level", 1L }, { "love", 0L },
+                });
+            }
             this.Users[user.UserId] = user;
             return user;
         }

@@ -16,7 +16,7 @@ namespace Penguin.Tests
 {
     /// <summary>
     /// Idol: the device boots Intro -> Title against the stand-in server started in this process, a user past the
-    /// tutorial who has two idols logs in (as IdolTests does) and goes to the Idol scene to change the favourite idol.
+    /// tutorial logs in (as PastTheTutorial does) and goes to the Idol scene, e.g. to change the favourite idol.
     /// </summary>
     [Collection("Engine")]
     public class IdolTests : EngineTest
@@ -29,7 +29,8 @@ namespace Penguin.Tests
         [Fact]
         public void TheUserPicksAnotherIdolAndMakesHerTheFavourite()
         {
-            LogInToTheIdolScene(1001, 2001);
+            // the user holds the idol 1's card alone
+            LogInToTheIdolScene(1001);
             var select = RunUntilShown<IdolSelect>();
             var name = Penguin.DM.IdolTopDM.GetIdol(2).Name;
             // the second group's row starts with the idol 2
@@ -37,10 +38,12 @@ namespace Penguin.Tests
             Assert.Equal(name, picked.Find("IdolTopNameFrame/IdolTopName").GetComponent<Penguin.Extends.LocalizedText>().text);
             Assert.Equal(1, UserDM.FavoriteIdol.IdolId);
 
-            // the user picks the other idol: her top opens, and its favourite button sets her as the favourite
+            // the user picks the other idol: her top opens (her name, in her first card), and its favourite button sets her as the favourite
             this.device.Tap(PathOf(picked.transform.Find("Button")));
             var top = RunUntilShown<IdolTop>();
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.Equal(name, top.transform.Find("SelectBoard/IdolNameFrame/IdolName").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(2001, UnityEngine.Object.FindObjectOfType<Penguin.View.Idol.EntryPoint>().CurrentIdol.SelectedCardId);
             var favorite = top.GetComponentInChildren<SelectBoard>().transform.Find("FavoriteButton").GetComponent<Penguin.Extends.SimpleButton>();
             Assert.True(favorite.Clickable);
             this.device.Tap(PathOf(favorite.transform));
@@ -166,7 +169,7 @@ namespace Penguin.Tests
             RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && confirm.transform.localScale == Vector3.one);
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
             RunUntil(() => UserDM.UserIdolByIdolId[1].SelectedBackgroundImageId == 2 && name.text == "Rooftop");
-            Assert.Equal(2L, this.server.Api.User.Maps["user_idol_by_idol_id"].OfType<Dictionary<string, object>>().Single()["selected_background_image_id"]);
+            Assert.Equal(2L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Idols, 1)["selected_background_image_id"]);
             // the new background fades in
             RunUntil(() => !change.transform.Find("FadeImage").gameObject.activeSelf && confirm == null && !Penguin.Loader.AssetLoader.IsLoading);
         }

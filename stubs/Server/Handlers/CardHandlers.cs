@@ -101,7 +101,7 @@ namespace Server
             return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
-        /// <summary>A new user card of the master card, its unique entry (made, or counted once more) and its idol's entry.</summary>
+        /// <summary>A new user card of the master card, its unique entry (made, or counted once more) and, the idol's first card the user gets, what she wears.</summary>
         public static long GiveCard(UserModelDiff diff, long cardMasterId)
         {
             var id = diff.Entries(UserModelDiff.Cards).Select(e => e.Key).DefaultIfEmpty(0L).Max() + 1;
@@ -127,14 +127,14 @@ namespace Server
             unique["acquired_count"] = (long)unique["acquired_count"] + 1;
             diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
 
-            // the first card of an idol brings the idol to the user (wearing that card, on her default background)
-            var idol = MasterTables.Select("SELECT i.id, i.default_background_id FROM m_card c JOIN m_idol i ON i.id = c.idol_id WHERE c.id = ?", cardMasterId)[0];
-            if (diff.Get(UserModelDiff.Idols, (long)idol["id"]) == null)
+            // the first card of an idol is what she wears (until then she wears a card the user never had: ApiHandlers.NewUser)
+            var idolId = (long)MasterTables.Select("SELECT idol_id FROM m_card WHERE id = ?", cardMasterId)[0]["idol_id"];
+            var idol = diff.Get(UserModelDiff.Idols, idolId);
+            if (diff.Get(UserModelDiff.CardUniques, (long)idol["selected_card_id"]) == null)
             {
-                diff.Set(UserModelDiff.Idols, (long)idol["id"], new Dictionary<string, object> {
-                    { "idol_id", idol["id"] }, { "selected_card_id", cardMasterId }, { "selected_background_image_id", idol["default_background_id"] },
-                    { "love_level", 1L }, { "love", 0L },
-                });
+                idol = new Dictionary<string, object>(idol);
+                idol["selected_card_id"] = cardMasterId;
+                diff.Set(UserModelDiff.Idols, idolId, idol);
             }
             return id;
         }

@@ -1,6 +1,6 @@
 // Stand-in server: the paths of the title and the tutorial (TitleDM, TutorialManagerDM). /user/readTermsOfUse
 // records the version read in user_status.terms_of_use_version; /tutorial/setInitialFavoriteIdol sets
-// user_status.favorite_idol_id, gives the idol's first card of m_card and opens its user_idol_by_idol_id entry
+// user_status.favorite_idol_id, gives the idol's first card of m_card and sets its user_idol_by_idol_id entry
 // (that card, the idol's default background), the card leading the user's main deck; /tutorial/nextStep moves
 // user_status.tutorial_step one step on (BeforeEpisode 1 .. Finished 4): past the tutorial's live the user holds
 // its cards (Constant.TutorialCardIdList, a deck for the main-play guide's live) and the free sns coins of the guide's
