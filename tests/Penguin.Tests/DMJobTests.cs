@@ -135,10 +135,12 @@ namespace Penguin.Tests
         {
             var group = FetchGachaGroup();
             var failed = false;
+            string failedTitle = null;
             var drawn = false;
-            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 1), null, (g, gacha, result) => drawn = true, (title, message) => failed = true);
+            GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 1), null, (g, gacha, result) => drawn = true, (title, message) => { failedTitle = title; failed = true; });
             RunUntil(() => failed);
 
+            Assert.Equal("Cannot draw", failedTitle);
             Assert.False(drawn);
             Assert.Empty(UserDM.UserCardById);
         }

@@ -68,6 +68,28 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void ATenDrawWithTooFewCoinsIsRefusedWithTheShortage()
+        {
+            BootAndLogIn(100L);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Gacha);
+            var gacha = RunUntilFound<Penguin.View.Gacha.EntryPoint>();
+            RunUntil(() => gacha.CurrentSubScene != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            var top = gacha.GetComponentInChildren<GachaTop>();
+            RunUntil(() => top.transform.Find("FreeCoinLabel").GetComponent<Penguin.Extends.LocalizedText>().text == "100");
+
+            // the ten draw costs 500: the client refuses it, names the shortage and offers the shop
+            this.device.Tap(PathOf(top.transform.Find("DrawButtons1/Button")));
+            var dialog = RunUntilFound<Penguin.View.Common.MessageDialogItem>().GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
+            RunUntil(() => dialog.transform.localScale == Vector3.one);
+            Assert.Equal("Not enough Prism", dialog.transform.Find("TitleTextList0").GetComponent<Jigbox.Components.TextView>().Text);
+            Assert.Equal("<prism>400 short. Buy some in the shop?", dialog.GetComponentInChildren<Penguin.View.Common.MessageDialogItem>().GetComponentInChildren<Jigbox.Components.TextView>().Text);
+            Assert.Equal("Shop", dialog.transform.Find("YesButtonText").GetComponent<Jigbox.Components.TextView>().Text);
+            this.device.Tap(PathOf(dialog.transform.Find("NoButton")));
+            RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
+            Assert.Equal(100L, this.server.Api.User.Status["free_sns_coin"]);
+        }
+
+        [Fact]
         public void TheDropRateButtonShowsTheGachasCardsAndRates()
         {
             BootAndLogIn(100L);
