@@ -242,10 +242,11 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(result.transform.Find("YesButton")));
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog());
 
-            // the medal shop lists the products; one bought for two gold medals brings its item
+            // the medal shop lists the products, named as their items; one bought for two gold medals brings its item
             this.device.Tap(PathOf(exchange.transform.Find("MedalShopButton")));
             Penguin.View.Shop.ShopItem item = null;
             RunUntil(() => (item = UnityEngine.Object.FindObjectsOfType<Penguin.View.Shop.ShopItem>().FirstOrDefault()) != null);
+            Assert.Equal("Vocal score", item.transform.Find("ItemName").GetComponent<Jigbox.Components.TextView>().Text);
             this.device.Tap(PathOf(item.transform.Find("SelectButton")));
             var purchase = OpenDialogOf<Penguin.View.Shop.ShopPurchaseMultiDialogItem>();
             this.device.Tap(PathOf(purchase.transform.Find("YesButton")));

@@ -1,5 +1,5 @@
-// Stand-in server: reading its own master data (the master.db it built from masterdata/) to answer the
-// job paths, through the SQLite library of the NuGet package SQLitePCLRaw.lib.e_sqlite3.
+// Stand-in server: reading its own master data (the master.db it built from masterdata/, its texts the attached
+// dictionary_ja_master.db) to answer the job paths, through the SQLite library of the NuGet package SQLitePCLRaw.lib.e_sqlite3.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,14 +108,22 @@ namespace Server
         {
             if (db == IntPtr.Zero)
             {
-                var path = Path.Combine(Path.GetTempPath(), "penguin-server-master-" + GameServer.MasterData.Version + ".db");
-                File.WriteAllBytes(path, GameServer.MasterData.Get(GameServer.MasterData.Version, "master.db"));
+                var path = Written("master.db");
                 if (sqlite3_open_v2(Utf8(path), out db, SQLITE_OPEN_READONLY, IntPtr.Zero) != SQLITE_OK)
                 {
                     throw new InvalidOperationException("cannot open " + path);
                 }
+                // the texts of the master tables' "master.{id}" keys, in the server's language (ja), as "dictionary"
+                Select("ATTACH DATABASE '" + Written("dictionary_ja_master.db") + "' AS dictionary");
             }
             return db;
+        }
+
+        private static string Written(string name)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "penguin-server-" + Path.GetFileNameWithoutExtension(name) + "-" + GameServer.MasterData.Version + ".db");
+            File.WriteAllBytes(path, GameServer.MasterData.Get(GameServer.MasterData.Version, name));
+            return path;
         }
 
         private static byte[] Utf8(string text)

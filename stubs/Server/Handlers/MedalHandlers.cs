@@ -22,14 +22,15 @@ namespace Server
             api.Handlers["/medalShop/purchaseByMedal"] = req => Purchase(api, req);
         }
 
-        /// <summary>The catalogue: a content unlock item of each attribute for gold medals.</summary>
+        /// <summary>The catalogue: a content unlock item of each attribute for gold medals, named as its master row.</summary>
         private static IEnumerable<Dictionary<string, object>> Products()
         {
-            foreach (var item in MasterTables.Select("SELECT id FROM m_content_unlock_item ORDER BY display_priority"))
+            foreach (var item in MasterTables.Select("SELECT i.id, d.message AS name FROM m_content_unlock_item i"
+                + " LEFT JOIN dictionary.m_dictionary d ON 'master.' || d.id = i.name ORDER BY i.display_priority"))
             {
                 var id = (long)item["id"];
                 yield return new Dictionary<string, object> {
-                    { "id", id }, { "name", null }, { "shop_display_name", null }, { "item_type", ItemContentUnlock }, { "item_id", id },
+                    { "id", id }, { "name", item["name"] }, { "shop_display_name", item["name"] }, { "item_type", ItemContentUnlock }, { "item_id", id },
                     { "item_grade", null }, { "amount", 1L }, { "thumbnail_asset_path", null }, { "medal_type", GoldMedal }, { "price", 2L },
                     { "is_day_limited_sale", false }, { "is_week_limited_sale", false }, { "is_month_limited_sale", false },
                     { "is_total_limited_sale", false }, { "is_exist_timelimit", false }, { "sale_end_time", null }, { "limit_amount", null },
