@@ -50,6 +50,24 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheUserMakesAnIdolPastTheFirstTwoTheFavourite()
+        {
+            // the user holds a card of the idol 5 (the first group's fourth): her top greets with her voice and shows her name
+            LogInToTheIdolScene(1001, 5001);
+            var top = OpenIdolTop("Group1/Idol4");
+            var board = top.GetComponentInChildren<SelectBoard>();
+            RunUntil(() => board.transform.Find("IdolNameFrame/IdolName").GetComponent<UnityEngine.UI.Text>().text == IdolTopDM.GetIdol(5).Name);
+
+            // once her greeting has ended, her favourite button sets her as the favourite, and her voice for it plays
+            var live2D = UnityEngine.Object.FindObjectOfType<Penguin.View.Idol.EntryPoint>().Live2D;
+            var favorite = board.transform.Find("FavoriteButton").GetComponent<Penguin.Extends.SimpleButton>();
+            RunUntil(() => !live2D.IsPlayingAnyMotion);
+            this.device.Tap(PathOf(favorite.transform));
+            RunUntil(() => UserDM.FavoriteIdol.IdolId == 5 && !favorite.Clickable && live2D.IsPlayingAnyMotion);
+            Assert.Equal(5L, this.server.Api.User.Status["favorite_idol_id"]);
+        }
+
+        [Fact]
         public void TheIdolsTopShowsHerLoveAndWhatTheNextRankNeeds()
         {
             // the idol 1 has 160 love, at rank 2 (100 love), the rank 3 at 300
