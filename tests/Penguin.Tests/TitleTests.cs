@@ -162,11 +162,14 @@ namespace Penguin.Tests
             var powerup = RunUntilShown<Penguin.View.Card.PowerupCardSelect>();
             RunUntil(() => powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>().Length > 1);
             var selected = powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>();
-            foreach (var material in powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>())
+            var materials = powerup.GetComponentsInChildren<Penguin.View.Card.PowerupItemCell>();
+            for (var i = 0; i < materials.Length; i++)
             {
+                // the cells share one name: the N-th of them is tapped by its index
+                var material = materials[i];
                 if (selected.text == " 0/10" && !material.transform.Find("ThumbnailContainer/CardThumbnail(Clone)/InDeckIcon").gameObject.activeInHierarchy)
                 {
-                    this.device.Tap(PathOf(material.transform.Find("Button")));
+                    this.device.Tap(PathOf(material.transform) + "[" + (i + 1) + "]/Button");
                     this.device.Execute("frames 60");
                 }
             }
