@@ -29,11 +29,8 @@ namespace Penguin.Tests
         [Fact]
         public void ASingleDrawSpendsTheCoinPlaysTheAnimationAndShowsTheDrawnCard()
         {
-            BootAndLogIn(100L);
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Gacha);
-            var gacha = RunUntilFound<Penguin.View.Gacha.EntryPoint>();
-            RunUntil(() => gacha.CurrentSubScene != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            var top = gacha.GetComponentInChildren<GachaTop>();
+            var top = OpenGachaTop(100L);
+            var gacha = top.GetComponentInParent<Penguin.View.Gacha.EntryPoint>();
             var coin = top.transform.Find("FreeCoinLabel").GetComponent<Penguin.Extends.LocalizedText>();
             RunUntil(() => coin.text == "100");
             Assert.Equal("Draw 1", top.transform.Find("DrawButtons0/Label").GetComponent<Penguin.Extends.LocalizedText>().text);
@@ -70,11 +67,7 @@ namespace Penguin.Tests
         [Fact]
         public void ATenDrawWithTooFewCoinsIsRefusedWithTheShortage()
         {
-            BootAndLogIn(100L);
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Gacha);
-            var gacha = RunUntilFound<Penguin.View.Gacha.EntryPoint>();
-            RunUntil(() => gacha.CurrentSubScene != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            var top = gacha.GetComponentInChildren<GachaTop>();
+            var top = OpenGachaTop(100L);
             RunUntil(() => top.transform.Find("FreeCoinLabel").GetComponent<Penguin.Extends.LocalizedText>().text == "100");
 
             // the ten draw costs 500: the client refuses it, names the shortage and offers the shop
@@ -92,11 +85,7 @@ namespace Penguin.Tests
         [Fact]
         public void TheDropRateButtonShowsTheGachasCardsAndRates()
         {
-            BootAndLogIn(100L);
-            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Gacha);
-            var gacha = RunUntilFound<Penguin.View.Gacha.EntryPoint>();
-            RunUntil(() => gacha.CurrentSubScene != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
-            var top = gacha.GetComponentInChildren<GachaTop>();
+            var top = OpenGachaTop(100L);
             this.device.Tap(PathOf(top.transform.Find("DropRateButton")));
             var rates = RunUntilFound<GachaDropRateDialogItem>();
             var dialog = rates.GetComponentInParent<Penguin.View.Common.Dialog.CommonDialog>();
@@ -155,6 +144,15 @@ namespace Penguin.Tests
             RunUntil(() => login != null);
             State.Set(new StateObject(login));
             State.Inst.UserModel.UserStatus.TutorialEndAt = 1L;
+        }
+
+        private GachaTop OpenGachaTop(long freeSnsCoin)
+        {
+            BootAndLogIn(freeSnsCoin);
+            Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Gacha);
+            var gacha = RunUntilFound<Penguin.View.Gacha.EntryPoint>();
+            RunUntil(() => gacha.CurrentSubScene != null && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition);
+            return gacha.GetComponentInChildren<GachaTop>();
         }
 
         private void BootAndLogIn(long freeSnsCoin)
