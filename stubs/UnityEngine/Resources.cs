@@ -1,12 +1,16 @@
-// Stands in for Unity's UnityEngine.Resources: no asset files here, so every load answers a blank asset of the
+// Stands in for Unity's UnityEngine.Resources: no asset files here, so a load answers a blank asset of the
 // asked type, named after the path (a placeholder prefab GameObject, a blank texture, sprite, text, material,
-// scriptable object ...). Instances of a placeholder prefab give a blank component when asked for one they lack.
+// scriptable object ...), the same one each time the path is loaded again, as Unity's loaded asset is.
+// Instances of a placeholder prefab give a blank component when asked for one they lack.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Resources
     {
+        private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));
@@ -14,7 +18,13 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            return AssetFactory.Blank(systemTypeInstance, path);
+            string key = systemTypeInstance + ":" + path;
+            Object asset;
+            if (!loaded.TryGetValue(key, out asset) || asset == null)
+            {
+                asset = loaded[key] = AssetFactory.Blank(systemTypeInstance, path);
+            }
+            return asset;
         }
 
         public static T Load<T>(string path) where T : Object

@@ -129,6 +129,25 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheSuitListShowsItsCellsEachTimeTheUserComesBackToIt()
+        {
+            // the user goes to the idol 1's suits and back three times: each time the list shows her worn card's cell
+            LogInToTheIdolScene(1001);
+            var top = OpenIdolTop("Group1/Idol1");
+            for (var visit = 1; visit <= 3; visit++)
+            {
+                this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("SuitButton")));
+                var suit = RunUntilShown<IdolSuit>();
+                RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+                Assert.True(suit.GetComponentsInChildren<IdolSuitCell>().Any(c => c.transform.Find("SelectedMark").gameObject.activeSelf), "visit " + visit);
+                this.device.Execute("back");
+                top = RunUntilShown<IdolTop>();
+                RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            }
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
         public void TheUserOpensAStillOfASideStoryReadInTheViewer()
         {
             // the user has read the first side story of the idol 1's card, which brings its still
