@@ -125,8 +125,8 @@ namespace Server
         }
 
         /// <summary>Makes a new user (at the start of the tutorial) and keeps it. The user has every idol (IdolSelect lists
-        /// them all and reads each one's entry), in her first card of m_card on her default background until a card of
-        /// hers comes (CardHandlers.GiveCard).</summary>
+        /// them all and reads each one's entry) and holds her first card of m_card, which she wears (the client reads the
+        /// user's card unique of the card an idol wears), on her default background.</summary>
         public UserState NewUser()
         {
             var user = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
@@ -137,6 +137,7 @@ namespace Server
                     { "idol_id", idol["id"] }, { "selected_card_id", idol["card_id"] }, { "selected_background_image_id", idol["default_background_id"] },
                     { "love_level", 1L }, { "love", 0L },
                 });
+                CardHandlers.GiveCard(diff, (long)idol["card_id"]);
             }
             this.Users[user.UserId] = user;
             return user;

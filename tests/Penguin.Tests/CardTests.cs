@@ -28,35 +28,36 @@ namespace Penguin.Tests
         [Fact]
         public void ACardLevelsUpWithAMaterialCardFromTheCardTop()
         {
-            LogInToTheCardScene(1, 1001, 1002);
+            // the new user's eleven cards
+            LogInToTheCardScene(1);
             var powerup = OpenTheLessonOfTheFirstCard();
             var level = powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>();
-            var material = powerup.GetComponentsInChildren<PowerupItemCell>().Single();
+            var material = powerup.GetComponentsInChildren<PowerupItemCell>().First();
 
-            // the user picks the other card as material and taps level up; the confirm dialog's Yes sends it
+            // the user picks another card as material and taps level up; the confirm dialog's Yes sends it
             this.device.Tap(PathOf(material.transform.Find("Button")));
             Assert.NotEqual("1", level.text);
             this.device.Tap(PathOf(powerup.transform.Find("CardListExecuteButton/ExecuteButton")));
             var confirm = OpenDialogOf<PowerupConfirmDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
-            RunUntil(() => UserDM.UserCardById.Count == 1);
+            RunUntil(() => UserDM.UserCardById.Count == 10);
             var serverCards = new UserModelDiff(this.server.Api.User).Entries(UserModelDiff.Cards).ToList();
-            Assert.Single(serverCards);
-            var levelled = (long)serverCards[0].Value["level"];
-            Assert.True(levelled > 1);
-            Assert.Equal(levelled, UserDM.UserCardById[(int)serverCards[0].Key].Level);
-            // the level-up effect plays and closes; the sub-scene shows the card at its new level, no material left
+            Assert.Equal(10, serverCards.Count);
+            var levelledCard = serverCards.Single(c => (long)c.Value["level"] > 1);
+            var levelled = (long)levelledCard.Value["level"];
+            Assert.Equal(levelled, UserDM.UserCardById[(int)levelledCard.Key].Level);
+            // the level-up effect plays and closes; the sub-scene shows the card at its new level, no material picked
             var selected = powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>();
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && selected.text == " 0/10");
             Assert.Equal(levelled.ToString(), level.text);
-            Assert.Empty(powerup.GetComponentsInChildren<PowerupItemCell>());
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         [Fact]
         public void ACardGradesUpWithACopyOfItself()
         {
-            LogInToTheCardScene(1, 1001, 1001);
+            // the new user's card 1001 and a copy of it
+            LogInToTheCardScene(1, 1001);
             var top = UnityEngine.Object.FindObjectOfType<CardTop>();
             this.device.Tap(PathOf(top.transform.Find("LuckupButton")));
             var baseSelect = RunUntilShown<GradeupBaseCardSelect>();
@@ -74,9 +75,9 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(gradeup.transform.Find("CardListExecuteButton/ExecuteButton")));
             var confirm = OpenDialogOf<GradeupConfirmDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
-            RunUntil(() => UserDM.UserCardById.Count == 1);
+            RunUntil(() => UserDM.UserCardById.Count == 11);
             var diff = new UserModelDiff(this.server.Api.User);
-            var graded = diff.Entries(UserModelDiff.Cards).Single();
+            var graded = diff.Entries(UserModelDiff.Cards).Single(c => 1001L.Equals(c.Value["card_master_id"]));
             Assert.Equal(2L, graded.Value["grade"]);
             Assert.Equal(2, UserDM.UserCardById[(int)graded.Key].Grade);
             // the grade-up of an UR Vocal card brings three Vocal scores (m_card_gradeup_reward)
@@ -101,35 +102,37 @@ namespace Penguin.Tests
         [Fact]
         public void ALockedCardCannotBeChosenAsMaterial()
         {
-            // the base card (level 2) lists first; the other card is locked
-            LogInToTheCardScene(1, new long[] { 1001, 1002 }, diff =>
+            // the base card (level 2) lists first; the new user's other cards are locked
+            LogInToTheCardScene(1, new long[0], diff =>
             {
                 var levelled = new Dictionary<string, object>(diff.Get(UserModelDiff.Cards, 1)) { ["level"] = 2L, ["exp"] = 100L };
                 diff.Set(UserModelDiff.Cards, 1, levelled);
-                var locked = new Dictionary<string, object>(diff.Get(UserModelDiff.Cards, 2)) { ["is_lock"] = true };
-                diff.Set(UserModelDiff.Cards, 2, locked);
+                foreach (var card in diff.Entries(UserModelDiff.Cards).Where(c => c.Key != 1).ToList())
+                {
+                    diff.Set(UserModelDiff.Cards, card.Key, new Dictionary<string, object>(card.Value) { ["is_lock"] = true });
+                }
             });
             var powerup = OpenTheLessonOfTheFirstCard("2");
-            var material = powerup.GetComponentsInChildren<PowerupItemCell>().Single();
+            var material = powerup.GetComponentsInChildren<PowerupItemCell>().First();
 
             this.device.Tap(PathOf(material.transform.Find("Button")));
             this.device.Execute("frames 10");
             Assert.Equal(" 0/10", powerup.transform.Find("SelectedPowerupObjectText").GetComponent<Penguin.Extends.LocalizedText>().text);
             Assert.Equal("2", powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>().text);
-            Assert.Equal(2, UserDM.UserCardById.Count);
+            Assert.Equal(11, UserDM.UserCardById.Count);
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         [Fact]
         public void TheCardListOpensACardsDetailWhoseToggleLocksTheCard()
         {
-            // a card whose other shot is unlocked: its detail shows the shot switch beside the lock toggle
-            LogInToTheCardScene(2, 1001);
+            // cards whose other shot is unlocked: the first card's detail shows the shot switch beside the lock toggle
+            LogInToTheCardScene(2);
             var top = UnityEngine.Object.FindObjectOfType<CardTop>();
             this.device.Tap(PathOf(top.transform.Find("CardListButton")));
             var list = RunUntilShown<CardList>();
             Penguin.View.Common.Card.CardThumbnail[] cells = null;
-            RunUntil(() => (cells = list.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 1);
+            RunUntil(() => (cells = list.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length > 0);
             this.device.Tap(PathOf(cells[0].transform.Find("Button")));
             CardDetailDialogItem detail = null;
             // the detail shows the card's total ability at its level (110 + 100 + 90)
@@ -147,7 +150,7 @@ namespace Penguin.Tests
         public void ADeckSlotTakesTheCardPickedInDeckCardSelect()
         {
             // the main deck holds the first card in its first slot
-            LogInToTheCardScene(1, new long[] { 1001, 1002 }, diff =>
+            LogInToTheCardScene(1, new long[0], diff =>
             {
                 var mainDeckId = (long)this.server.Api.User.Status["main_deck_id"];
                 var mainDeck = new Dictionary<string, object> { { "deck_id", mainDeckId }, { "name", null } };
@@ -167,7 +170,7 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(slots[0].transform.Find("Button")));
             var select = RunUntilShown<DeckCardSelect>();
             Penguin.View.Common.Card.CardThumbnail[] cells = null;
-            RunUntil(() => (cells = select.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 1);
+            RunUntil(() => (cells = select.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length > 0);
             this.device.Tap(PathOf(cells[0].transform.Find("Button")));
             var confirm = OpenDialogOf<SwapDeckCardDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
@@ -185,7 +188,7 @@ namespace Penguin.Tests
         [Fact]
         public void TheSecondDeckIsRenamedFilledByTheRecommendationAndMadeTheMainDeck()
         {
-            LogInToTheCardScene(1, 1001, 1002, 2001);
+            LogInToTheCardScene(1);
             var top = UnityEngine.Object.FindObjectOfType<CardTop>();
             this.device.Tap(PathOf(top.transform.Find("DeckEditButton")));
             var edit = RunUntilShown<DeckEdit>();
@@ -200,14 +203,14 @@ namespace Penguin.Tests
             RunUntil(() => name.text == "Live team");
             Assert.Equal("Live team", new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, 2)["name"]);
 
-            // the recommendation puts the three cards in the center slot and its neighbours
+            // the recommendation fills the seven slots, the strongest cards (the UR 1001, the SR 2001) in the center slot and the next
             this.device.Tap(PathOf(edit.transform.Find("RecommendButton")));
             var recommend = OpenDialogOf<Penguin.View.Common.Dialog.RecommandDialogItem>();
             this.device.Tap(PathOf(recommend.transform.Find("YesButton")));
             RunUntil(() => UserDM.UserDeckById.ContainsKey(2) && UserDM.UserDeckById[2].UserCardId4 != null);
             var deck = new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Decks, 2);
-            Assert.Equal(new object[] { 1L, 2L, 3L }, new[] { deck["user_card_id_3"], deck["user_card_id_4"], deck["user_card_id_5"] }.OrderBy(id => id));
-            Assert.Null(deck["user_card_id_1"]);
+            Assert.Equal(new object[] { 1L, 2L }, new[] { deck["user_card_id_4"], deck["user_card_id_3"] });
+            Assert.All(Enumerable.Range(1, 7), slot => Assert.NotNull(deck["user_card_id_" + slot]));
 
             // the deck, its center filled, becomes the main deck
             this.device.Tap(PathOf(edit.transform.Find("MainDeckButton")));
@@ -222,12 +225,19 @@ namespace Penguin.Tests
         [Fact]
         public void ACardIsExchangedForMedalsThatBuyInTheMedalShop()
         {
-            LogInToTheCardScene(1, 1002, 2001);
+            // the new user's cards past a lesson (level 2): the R card given (level 1) lists first, by level
+            LogInToTheCardScene(1, new long[] { 1002 }, diff =>
+            {
+                foreach (var card in diff.Entries(UserModelDiff.Cards).Where(c => !1002L.Equals(c.Value["card_master_id"])).ToList())
+                {
+                    diff.Set(UserModelDiff.Cards, card.Key, new Dictionary<string, object>(card.Value) { ["level"] = 2L, ["exp"] = 100L });
+                }
+            });
             var top = UnityEngine.Object.FindObjectOfType<CardTop>();
             this.device.Tap(PathOf(top.transform.Find("MedalExchangeButton")));
             var exchange = RunUntilShown<MedalExchange>();
             Penguin.View.Common.Card.CardThumbnail[] cells = null;
-            RunUntil(() => (cells = exchange.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
+            RunUntil(() => (cells = exchange.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length > 1);
 
             // the R card picked, the preview shows the gold medals it brings; the exchange's confirm sends it
             this.device.Tap(PathOf(cells[0].transform.Find("Button")));
@@ -236,7 +246,7 @@ namespace Penguin.Tests
             var confirm = OpenDialogOf<CardConsumeConfirmDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
             var result = OpenDialogOf<MedalExchangeResultDialogItem>();
-            Assert.Equal(2001, UserDM.UserCardById.Values.Single().CardMasterId);
+            Assert.DoesNotContain(UserDM.UserCardById.Values, c => c.CardMasterId == 1002);
             Assert.Equal(2L, new UserModelDiff(this.server.Api.User).Get(UserModelDiff.Medals, 2)["amount"]);
             Assert.Equal(2, UserDM.UserMedalByType[Penguin.DM.Dbapi.MedalType.Gold].Amount);
             this.device.Tap(PathOf(result.transform.Find("YesButton")));
@@ -333,26 +343,26 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(top.transform.Find("PowerupButton")));
             var baseSelect = RunUntilShown<PowerupBaseCardSelect>();
             Penguin.View.Common.Card.CardThumbnail[] cells = null;
-            RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length == 2);
+            RunUntil(() => (cells = baseSelect.GetComponentsInChildren<Penguin.View.Common.Card.CardThumbnail>()).Length > 1);
             this.device.Tap(PathOf(cells[0].transform.Find("Button")));
             var powerup = RunUntilShown<PowerupCardSelect>();
             var level = powerup.transform.Find("PreviewLevelText").GetComponent<Penguin.Extends.LocalizedText>();
-            RunUntil(() => powerup.GetComponentsInChildren<PowerupItemCell>().Length == 1 && level.text == baseLevel);
+            RunUntil(() => powerup.GetComponentsInChildren<PowerupItemCell>().Length > 0 && level.text == baseLevel);
             return powerup;
         }
 
         [Fact]
         public void TheAlbumShowsTheCollectionAndAHeldCardsDetailZoomedIn()
         {
-            LogInToTheCardScene(1, 1001);
+            LogInToTheCardScene(1);
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Album);
             Penguin.View.Album.AlbumTop top = null;
             RunUntil(() => (top = UnityEngine.Object.FindObjectOfType<Penguin.View.Album.AlbumTop>()) != null && top.gameObject.activeInHierarchy
                 && !Jigbox.SceneTransition.SceneTransitionManager.Instance.IsTransition && !Penguin.Loader.AssetLoader.IsLoading);
 
-            // the collection: one card held of the master data's cards; the held one opens its detail
+            // the collection: the new user's eleven cards held (one of each idol) of the master data's cards; the first opens its detail
             var total = Penguin.DM.Dbapi.CardMaster.Select(string.Empty).Count();
-            Assert.Equal("1/" + total, top.transform.Find("OwnedFrame/Owned").GetComponent<Penguin.Extends.LocalizedText>().text);
+            Assert.Equal("11/" + total, top.transform.Find("OwnedFrame/Owned").GetComponent<Penguin.Extends.LocalizedText>().text);
             this.device.Tap(PathOf(top.transform.Find("TileView/Content")) + "/AlbumThumbnail(Clone)[1]/Button");
             Penguin.View.Album.AlbumDetailDialogItem detail = null;
             RunUntil(() => (detail = UnityEngine.Object.FindObjectOfType<Penguin.View.Album.AlbumDetailDialogItem>()) != null && !Penguin.Loader.AssetLoader.IsLoading);
@@ -371,7 +381,7 @@ namespace Penguin.Tests
             RunUntil(() => !zoom.Find("Fade").gameObject.activeSelf && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
-        /// <summary>Boots to the title, logs a user holding the given cards (their shots unlocked to the step) in, and loads the Card scene.</summary>
+        /// <summary>Boots to the title, logs a user holding the given cards beside the new user's (every shot unlocked to the step) in, and loads the Card scene.</summary>
         private void LogInToTheCardScene(long unlockedImageStep, params long[] cardMasterIds)
         {
             LogInToTheCardScene(unlockedImageStep, cardMasterIds, null);
@@ -381,11 +391,11 @@ namespace Penguin.Tests
         {
             PastTheTutorial.LogIn(this.device, this.server, RunUntil, cardMasterIds, diff =>
             {
-                foreach (var id in cardMasterIds)
+                foreach (var held in diff.Entries(UserModelDiff.CardUniques).ToList())
                 {
-                    var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, id));
+                    var unique = new Dictionary<string, object>(held.Value);
                     unique["unlocked_card_image_step"] = unlockedImageStep;
-                    diff.Set(UserModelDiff.CardUniques, id, unique);
+                    diff.Set(UserModelDiff.CardUniques, held.Key, unique);
                 }
                 if (change != null)
                 {

@@ -100,7 +100,8 @@ namespace Penguin.Tests
 
             UserModelDiffDM.UpdateUserModel(diff);
 
-            Assert.Equal(new[] { 1, 3 }, UserDM.UserCardById.Keys.OrderBy(k => k).ToArray());
+            // the new user's cards 4-11 stay as they were
+            Assert.Equal(new[] { 1, 3, 4, 5, 6, 7, 8, 9, 10, 11 }, UserDM.UserCardById.Keys.OrderBy(k => k).ToArray());
             Assert.Equal(3, UserDM.UserCardById[1].Level);
             Assert.Equal(100, UserDM.FreeSnsCoin);
             Assert.Equal(new[] { ObserveType.SnsCoin }, this.notified.ToArray());
@@ -126,7 +127,7 @@ namespace Penguin.Tests
             RunUntil(() => cards != null);
 
             Assert.Equal(10, cards.Count);
-            Assert.Equal(10, UserDM.UserCardById.Count);
+            Assert.Equal(21, UserDM.UserCardById.Count);
             Assert.Equal(100, UserDM.FreeSnsCoin);
         }
 
@@ -142,25 +143,19 @@ namespace Penguin.Tests
 
             Assert.Equal("Cannot draw", failedTitle);
             Assert.False(drawn);
-            Assert.Empty(UserDM.UserCardById);
+            Assert.Equal(11, UserDM.UserCardById.Count);
         }
 
         [Fact]
         public void ALevelUpConsumesTheCardsAndRaisesTheBaseCard()
         {
-            this.server.Api.User.Status["free_sns_coin"] = 100L;
-            var group = FetchGachaGroup();
-            var drawn = 0;
-            for (var i = 0; i < 2; i++)
-            {
-                GachaTopDM.Draw(group, group.GachaList.Single(g => g.DrawCount == 1), null, (g, gacha, result) => drawn++, (title, message) => { });
-                RunUntil(() => drawn == i + 1);
-            }
+            // the new user's cards 1 and 2
             var done = false;
             CardLevelupDM.LevelUp(1, new List<int> { 2 }, new List<ICardExpItem>(), (se, isLevelUp, isSkillLevelUp, reward) => done = true);
             RunUntil(() => done);
 
-            Assert.Equal(new[] { 1 }, UserDM.UserCardById.Keys.ToArray());
+            Assert.False(UserDM.UserCardById.ContainsKey(2));
+            Assert.Equal(10, UserDM.UserCardById.Count);
             Assert.True(UserDM.UserCardById[1].Level > 1);
         }
 

@@ -42,7 +42,8 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
             RunUntil(() => gacha.CurrentSubScene.Info == Penguin.SubSceneInfo.GachaAnimation);
             Assert.Equal(50L, this.server.Api.User.Status["free_sns_coin"]);
-            Assert.Single(UserDM.UserCardById);
+            // the card drawn, beside the new user's eleven
+            Assert.Equal(12, UserDM.UserCardById.Count);
 
             // the animation waits for a touch to start and another on the card; the user taps it through
             var touch = RunUntilFound<GachaAnimationTouch>();
@@ -58,7 +59,7 @@ namespace Penguin.Tests
             RunUntilIdle();
 
             // the drawn card is shown with its rarity and its idol's name
-            var drawn = Penguin.DM.Dbapi.CardMaster.Get(UserDM.UserCardById.Values.Single().CardMasterId);
+            var drawn = Penguin.DM.Dbapi.CardMaster.Get(UserDM.UserCardById[12].CardMasterId);
             Assert.True(card.transform.Find("RarityIconList" + ((int)drawn.Rarity - 1)).gameObject.activeSelf);
             Assert.True(card.transform.Find("NameImageList" + (drawn.IdolId - 1)).gameObject.activeSelf);
             Assert.Equal(50, UserDM.FreeSnsCoin);

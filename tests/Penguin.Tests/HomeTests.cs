@@ -48,16 +48,24 @@ namespace Penguin.Tests
             // a user who picked the idol 3 in the tutorial: she greets the user as the login bonus closes, and a touch
             // while she does (half a second on) and another while she answers it each send love
             BootToHome(diff => this.server.Api.Handle("/tutorial/setInitialFavoriteIdol", new Dictionary<string, object> { { "idol_id", 3L } }));
-            this.device.Execute("frames 30");
-            // the idol's face, on the screen's middle line (the Player's model: a figure two units tall on the origin)
-            this.device.Execute("touch 640 479");
-            RunUntil(() => UserDM.UserIdolByIdolId[3].Love > 0);
+            TouchTheIdol(3);
             Assert.Equal(HomeHandlers.LovePerTap, UserDM.UserIdolByIdolId[3].Love);
             this.device.Execute("frames 60");
             Assert.Equal("+" + HomeHandlers.LovePerTap, UnityEngine.Object.FindObjectOfType<Penguin.View.Common.LoveGauge>().transform.Find("ValueFrame/Value").GetComponent<UnityEngine.UI.Text>().text);
             Assert.True(GameObject.Find("/EntryPoint/Live2DView/Live2DTouchEffect/04210100(Clone)").activeSelf);
             this.device.Execute("touch 640 479");
             RunUntil(() => UserDM.UserIdolByIdolId[3].Love == 2 * HomeHandlers.LovePerTap);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void TouchingAFavouriteIdolOfNoCardGivenSendsLoveAndPlaysHerVoice()
+        {
+            // the idol 10 made the favourite, of whose cards no draw or tutorial gave the user one: she wears the first,
+            // which a new user holds, and a touch plays its voices
+            BootToHome(diff => this.server.Api.Handle("/idol/changeFavoriteIdol", new Dictionary<string, object> { { "idol_id", 10L } }));
+            TouchTheIdol(10);
+            this.device.Execute("frames 60");
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
@@ -214,6 +222,15 @@ namespace Penguin.Tests
             Assert.Equal(new[] { "Home", "LivePrepare" }, Jigbox.SceneTransition.StackableSceneManager.Instance.GetStackList().ConvertAll(x => x.SceneName));
             Assert.Equal(Penguin.DM.Dbapi.Constant.TutorialMainPlayLiveId, LiveSelectDM.LoadLiveIdentifer().Live.LiveId);
             Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        // Half a second into her greeting, touches the favourite idol's face, on the screen's middle line (the Player's
+        // model: a figure two units tall on the origin), and waits for the love it sends.
+        private void TouchTheIdol(int idolId)
+        {
+            this.device.Execute("frames 30");
+            this.device.Execute("touch 640 479");
+            RunUntil(() => UserDM.UserIdolByIdolId[idolId].Love > 0);
         }
 
         // Closes the message dialog that is open.

@@ -29,8 +29,8 @@ namespace Penguin.Tests
         [Fact]
         public void TheUserPicksAnotherIdolAndMakesHerTheFavourite()
         {
-            // the user holds the idol 1's card alone
-            LogInToTheIdolScene(1001);
+            // the user holds the new user's cards, each idol's first
+            LogInToTheIdolScene();
             var select = RunUntilShown<IdolSelect>();
             var name = Penguin.DM.IdolTopDM.GetIdol(2).Name;
             // the second group's row starts with the idol 2

@@ -112,8 +112,8 @@ namespace Penguin.Tests
             RunUntilFound<Penguin.View.LivePrepare.LiveMusicSelect>();
             Assert.Equal("Pick the song to play.", CloseGuidePage());
 
-            // the guide's live (1002, the first part's): its stand-in supporter and the recommended deck (the tutorial
-            // live's cards) play it to a clear; the result, rewards and card experience lead on to the gacha
+            // the guide's live (1002, the first part's): its stand-in supporter and the recommended deck (the strongest of
+            // the user's cards, each idol's first and the tutorial live's) play it to a clear; the result, rewards and card experience lead on to the gacha
             Assert.Equal(Penguin.DM.Dbapi.Constant.TutorialMainPlayLiveId, LiveSelectDM.LoadLiveIdentifer().Live.LiveId);
             this.device.Tap("/EntryPoint/LiveMusicSelect/ListView/Content/selectedCellPrefab(Clone)/Button");
             Assert.Equal("Pick a supporter to join your live.", CloseGuidePage());

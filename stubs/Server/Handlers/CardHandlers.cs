@@ -101,7 +101,7 @@ namespace Server
             return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
 
-        /// <summary>A new user card of the master card, its unique entry (made, or counted once more) and, the idol's first card the user gets, what she wears.</summary>
+        /// <summary>A new user card of the master card and its unique entry (made, or counted once more).</summary>
         public static long GiveCard(UserModelDiff diff, long cardMasterId)
         {
             var id = diff.Entries(UserModelDiff.Cards).Select(e => e.Key).DefaultIfEmpty(0L).Max() + 1;
@@ -126,16 +126,6 @@ namespace Server
             }
             unique["acquired_count"] = (long)unique["acquired_count"] + 1;
             diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
-
-            // the first card of an idol is what she wears (until then she wears a card the user never had: ApiHandlers.NewUser)
-            var idolId = (long)MasterTables.Select("SELECT idol_id FROM m_card WHERE id = ?", cardMasterId)[0]["idol_id"];
-            var idol = diff.Get(UserModelDiff.Idols, idolId);
-            if (diff.Get(UserModelDiff.CardUniques, (long)idol["selected_card_id"]) == null)
-            {
-                idol = new Dictionary<string, object>(idol);
-                idol["selected_card_id"] = cardMasterId;
-                diff.Set(UserModelDiff.Idols, idolId, idol);
-            }
             return id;
         }
 

@@ -1,7 +1,7 @@
 // Stand-in server: the paths of the title and the tutorial (TitleDM, TutorialManagerDM). /user/readTermsOfUse
 // records the version read in user_status.terms_of_use_version; /tutorial/setInitialFavoriteIdol sets
-// user_status.favorite_idol_id, gives the idol's first card of m_card and sets its user_idol_by_idol_id entry
-// (that card, the idol's default background), the card leading the user's main deck; /tutorial/nextStep moves
+// user_status.favorite_idol_id, the user's card of the idol's first card of m_card (held from the start, what she
+// wears: ApiHandlers.NewUser) leading the user's main deck; /tutorial/nextStep moves
 // user_status.tutorial_step one step on (BeforeEpisode 1 .. Finished 4): past the tutorial's live the user holds
 // its cards (Constant.TutorialCardIdList, a deck for the main-play guide's live) and the free sns coins of the guide's
 // ten draw; /tutorial/startLive answers the notes of
@@ -9,6 +9,7 @@
 // m_live_difficulty and m_live_difficulty_setting give them). A call that cannot be done (unknown idol) changes nothing.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Server
 {
@@ -53,36 +54,25 @@ namespace Server
         private static Answer SetInitialFavoriteIdol(ApiHandlers api, Dictionary<string, object> req)
         {
             var idolId = JobHandlers.Long(req, "idol_id");
-            var idols = MasterTables.Select("SELECT default_background_id FROM m_idol WHERE id = ?", idolId);
             var cards = MasterTables.Select("SELECT id FROM m_card WHERE idol_id = ? ORDER BY id LIMIT 1", idolId);
-            if (idols.Count == 0 || cards.Count == 0)
+            if (cards.Count == 0)
             {
                 return JobHandlers.Unchanged(api);
             }
             var cardId = (long)cards[0]["id"];
             var diff = new UserModelDiff(api.User);
-            if (diff.Get(UserModelDiff.CardUniques, cardId) == null)
+            // the user's main deck (user_status.main_deck_id) starts with the user's card of it as its leader (Constant.DeckLeaderCardIndexId)
+            var deckId = (long)api.User.Status["main_deck_id"];
+            var userCard = diff.Entries(UserModelDiff.Cards).FirstOrDefault(c => cardId.Equals(c.Value["card_master_id"]));
+            if (diff.Get(UserModelDiff.Decks, deckId) == null && userCard.Value != null)
             {
-                var userCardId = CardHandlers.GiveCard(diff, cardId);
-                // the user's main deck (user_status.main_deck_id) starts with this card as its leader (Constant.DeckLeaderCardIndexId)
-                var deckId = (long)api.User.Status["main_deck_id"];
-                if (diff.Get(UserModelDiff.Decks, deckId) == null)
+                var deck = new Dictionary<string, object> { { "deck_id", deckId }, { "name", null } };
+                for (var slot = 1; slot <= DeckCardNum; slot++)
                 {
-                    var deck = new Dictionary<string, object> { { "deck_id", deckId }, { "name", null } };
-                    for (var slot = 1; slot <= DeckCardNum; slot++)
-                    {
-                        deck["user_card_id_" + slot] = slot == DeckLeaderSlot ? (object)userCardId : null;
-                    }
-                    diff.Set(UserModelDiff.Decks, deckId, deck);
+                    deck["user_card_id_" + slot] = slot == DeckLeaderSlot ? (object)userCard.Key : null;
                 }
+                diff.Set(UserModelDiff.Decks, deckId, deck);
             }
-            diff.Set(UserModelDiff.Idols, idolId, new Dictionary<string, object> {
-                { "idol_id", idolId },
-                { "selected_card_id", cardId },
-                { "selected_background_image_id", idols[0]["default_background_id"] },
-                { "love_level", 1L },
-                { "love", 0L },
-            });
             api.User.Status["favorite_idol_id"] = idolId;
             return Answer.Ok(new Dictionary<string, object> { { "user_model", diff.UserModel() } });
         }
