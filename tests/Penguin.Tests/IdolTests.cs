@@ -132,7 +132,7 @@ namespace Penguin.Tests
         public void TheSuitListShowsItsCellsEachTimeTheUserComesBackToIt()
         {
             // the user goes to the idol 1's suits and back three times: each time the list shows her worn card's cell
-            LogInToTheIdolScene(1001);
+            LogInToTheIdolScene();
             var top = OpenIdolTop("Group1/Idol1");
             for (var visit = 1; visit <= 3; visit++)
             {
