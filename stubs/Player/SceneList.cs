@@ -108,6 +108,9 @@ namespace Player
             { "LiveMusicSelect/CategoryToggle", new[] { "Permanent:Jigbox.Components.BasicToggle", "Campaign:Jigbox.Components.BasicToggle" } },
             // the live event's difficulty choice: a toggle a difficulty (LiveDifficulty's order)
             { "LiveEventDifficultySelectDialogItem(Clone)/Toggle", new[] { "Easy", "Normal", "Hard", "Pro" }.Select(t => t + "Toggle:Jigbox.Components.BasicToggle").ToArray() },
+            // the filter dialog's groups (its prefabs, by field name): the group's title above its choices
+            { "listGroupPrefab", new[] { "Title:Jigbox.Components.TextView" } },
+            { "gridGroupPrefab", new[] { "Title:Jigbox.Components.TextView" } },
         };
 
         // What the scenes' designers set on a script's serialized values, by the script's type name: the live's
@@ -251,8 +254,9 @@ namespace Player
         {
             foreach (KeyValuePair<string, string[]> entry in DesignerChildren)
             {
-                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent, a root by its type
-                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key))
+                // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent, a root by its type;
+                // a field's prefab by its name
+                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key) || path == entry.Key)
                 {
                     return entry.Value;
                 }

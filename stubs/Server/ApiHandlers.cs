@@ -126,7 +126,7 @@ namespace Server
 
         /// <summary>Makes a new user (at the start of the tutorial) and keeps it. The user has every idol (IdolSelect lists
         /// them all and reads each one's entry) and holds her first card of m_card, which she wears (the client reads the
-        /// user's card unique of the card an idol wears), on her default background.</summary>
+        /// user's card unique of the card an idol wears), its suit hers, on her default background.</summary>
         public UserState NewUser()
         {
             var user = new UserState(this.nextUserId++) { IsActive = !this.ActivationRequired };
@@ -138,6 +138,9 @@ namespace Server
                     { "love_level", 1L }, { "love", 0L },
                 });
                 CardHandlers.GiveCard(diff, (long)idol["card_id"]);
+                var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, (long)idol["card_id"]));
+                unique["has_suit"] = true;
+                diff.Set(UserModelDiff.CardUniques, (long)idol["card_id"], unique);
             }
             this.Users[user.UserId] = user;
             return user;

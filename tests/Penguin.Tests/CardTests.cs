@@ -268,7 +268,7 @@ namespace Penguin.Tests
         [Fact]
         public void AContentBoardCellIsUnlockedWithTheItemsItNeeds()
         {
-            // the user holds the one Vocal score that the first cell of the card's board (its costume) needs
+            // the user holds the one Vocal score that the only cell of the card's board (its costume) needs
             var board = OpenTheBoardOfTheCard(1);
             var name = board.transform.Find("ContentName").GetComponent<Jigbox.Components.TextView>();
 
@@ -276,11 +276,11 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(board.transform.Find("ConsumeItemButton")));
             var confirm = OpenDialogOf<Penguin.View.Common.MessageDialogItem>();
             this.device.Tap(PathOf(confirm.transform.Find("YesButton")));
-            RunUntil(() => UserDM.UserCardUniqueByCardId[1001].HasSuit);
+            RunUntil(() => UserDM.UserCardUniqueByCardId[1002].HasSuit);
             var diff = new UserModelDiff(this.server.Api.User);
-            Assert.Equal(1L, diff.Get(UserModelDiff.CardUniques, 1001)["content_flow_stage"]);
+            Assert.Equal(1L, diff.Get(UserModelDiff.CardUniques, 1002)["content_flow_stage"]);
             Assert.Null(diff.Get(UserModelDiff.ContentUnlockItems, 1));
-            // the costume's unlock shows; closed, the board goes on to its next cell, the side story
+            // the costume's unlock shows; closed, the board shows its cell unlocked
             Penguin.View.InfoTrigger.SuitUnlockDialogItem unlocked = null;
             RunUntil(() => (unlocked = UnityEngine.Object.FindObjectOfType<Penguin.View.InfoTrigger.SuitUnlockDialogItem>()) != null);
             Assert.Equal("A new costume is unlocked!", unlocked.GetComponentInChildren<Jigbox.Components.TextView>().Text);
@@ -290,7 +290,9 @@ namespace Penguin.Tests
             RunUntil(() => dialog.transform.Find("TapScreenAnimatorRoot").childCount > 0 && dialog.transform.Find("ButtonPattern2").gameObject.activeSelf);
             this.device.Execute("frames 90");
             this.device.Tap(PathOf(dialog.transform.Find("CloseButton")));
-            RunUntil(() => name.Text.EndsWith(": Side story") && !Penguin.View.Common.Loading.IsGuarded);
+            RunUntil(() => board.transform.Find("UnlockedText").gameObject.activeSelf && !board.transform.Find("ConsumeItemButton").gameObject.activeSelf
+                && !Penguin.View.Common.Loading.IsGuarded);
+            Assert.EndsWith(": Costume", name.Text);
             this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
         }
@@ -307,20 +309,20 @@ namespace Penguin.Tests
             // its only button closes it; no unlock was sent
             RunUntil(() => message == null);
             Assert.DoesNotContain(this.lines, line => line.Contains("\"uses_items\""));
-            Assert.Equal(0, UserDM.UserCardUniqueByCardId[1001].ContentFlowStage);
+            Assert.Equal(0, UserDM.UserCardUniqueByCardId[1002].ContentFlowStage);
             this.device.Tap(PathOf(board.GetComponentInParent<Penguin.View.Common.Dialog.FullScreenDialog>().transform.Find("BackButton")));
             RunUntil(() => !Penguin.View.Common.Dialog.Base.ExistAnyDialog() && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
-        /// <summary>Logs a user holding the card 1001 and Vocal scores in and opens the card's board from the Card top.</summary>
+        /// <summary>Logs a user holding the card 1002 (its suit not hers) and Vocal scores in and opens the card's board from the Card top.</summary>
         private ContentBoardDialogItem OpenTheBoardOfTheCard(long scores)
         {
-            LogInToTheCardScene(1, new long[] { 1001 }, user => CardHandlers.GiveContentUnlockItem(user, 1, scores));
+            LogInToTheCardScene(1, new long[] { 1002 }, user => CardHandlers.GiveContentUnlockItem(user, 1, scores));
             var top = UnityEngine.Object.FindObjectOfType<CardTop>();
             this.device.Tap(PathOf(top.transform.Find("ContentBoardButton")));
             var select = RunUntilShown<ContentBoardSelect>();
             RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
-            this.device.Tap(PathOf(select.transform.Find("LayoutGroup/1001/Button")));
+            this.device.Tap(PathOf(select.transform.Find("LayoutGroup/1002/Button")));
             ContentBoardDialogItem board = null;
             RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<ContentBoardDialogItem>()) != null && !Penguin.Loader.AssetLoader.IsLoading
                 && board.transform.Find("ContentName").GetComponent<Jigbox.Components.TextView>().Text.EndsWith(": Costume"));

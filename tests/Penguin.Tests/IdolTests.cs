@@ -92,26 +92,12 @@ namespace Penguin.Tests
         [Fact]
         public void TheUserDressesTheIdolInTheSuitOfAnotherCard()
         {
-            // the user has opened the suits of two cards of the idol 1 on their content boards; the other one, her third
-            // card by rarity, stands past the cells that the list shows until the filter keeps the acquired suits alone
-            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001, 1002 }, diff =>
-            {
-                Open(diff, 1001, "has_suit", true);
-                Open(diff, 1002, "has_suit", true);
-            });
+            // the user has opened the suit of another card of the idol 1 on its content board (the suit of the card she
+            // wears is hers); that card, her third by rarity, stands past the cells that the list shows until the filter
+            // keeps the acquired suits alone
+            PastTheTutorial.LogIn(this.device, this.server, RunUntil, new long[] { 1001, 1002 }, diff => Open(diff, 1002, "has_suit", true));
             Penguin.View.Transition.LoadScene(Penguin.SceneInfo.Idol);
-            var top = OpenIdolTop("Group1/Idol1");
-            this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("SuitButton")));
-            var suit = RunUntilShown<IdolSuit>();
-            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
-            this.device.Tap(PathOf(suit.transform.Find("FilterButton")));
-            Penguin.View.Common.Dialog.CommonDialog filter = null;
-            RunUntil(() => (filter = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && filter.transform.localScale == Vector3.one);
-            // the card group's second choice, the acquired ones
-            var choices = filter.GetComponentsInChildren<Penguin.View.Common.Dialog.FilterSorterToggle>();
-            this.device.Tap(PathOf(choices[1].transform.parent) + "/togglePrefab(Clone)[2]/Toggle");
-            this.device.Tap(PathOf(filter.transform.Find("YesButton")));
-            RunUntil(() => filter == null && !Penguin.Loader.AssetLoader.IsLoading);
+            ShowTheAcquiredSuitsOf(OpenIdolTop("Group1/Idol1"));
 
             // her cards whose suits the user has, by rarity: the user puts on the other card's suit in place of the worn one
             var suits = IdolSuitDM.GetCardSuitList(1, FilterSorterDM.GetFilterSorterQuery(Penguin.DM.Dbapi.FilterSorterScene.SuitList)).ToList();
@@ -126,6 +112,24 @@ namespace Penguin.Tests
                 && !Penguin.Loader.AssetLoader.IsLoading);
             Assert.True(cells[1].transform.Find("SelectedMark").gameObject.activeSelf);
             Assert.False(cells[0].transform.Find("SelectedMark").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheAcquiredSuitsFilterKeepsTheSuitTheIdolWearsSelected()
+        {
+            // the new user's idol 1 wears her first card, whose suit is hers: the filter's acquired suits list it, selected,
+            // and the next visit, which keeps the filter, again
+            LogInToTheIdolScene();
+            var top = OpenIdolTop("Group1/Idol1");
+            ShowTheAcquiredSuitsOf(top);
+            Assert.True(UnityEngine.Object.FindObjectsOfType<IdolSuitCell>().Single().transform.Find("SelectedMark").gameObject.activeSelf);
+            this.device.Execute("back");
+            top = RunUntilShown<IdolTop>();
+            this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("SuitButton")));
+            RunUntilShown<IdolSuit>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            Assert.True(UnityEngine.Object.FindObjectsOfType<IdolSuitCell>().Single().transform.Find("SelectedMark").gameObject.activeSelf);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
         }
 
         [Fact]
@@ -217,6 +221,22 @@ namespace Penguin.Tests
             var unique = new Dictionary<string, object>(diff.Get(UserModelDiff.CardUniques, cardMasterId));
             unique[field] = value;
             diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
+        }
+
+        /// <summary>From the idol's top: her suit list, filtered by the card group's second choice, the acquired suits ("Owned").</summary>
+        private void ShowTheAcquiredSuitsOf(IdolTop top)
+        {
+            this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("SuitButton")));
+            var suit = RunUntilShown<IdolSuit>();
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+            this.device.Tap(PathOf(suit.transform.Find("FilterButton")));
+            Penguin.View.Common.Dialog.CommonDialog filter = null;
+            RunUntil(() => (filter = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && filter.transform.localScale == Vector3.one);
+            var choices = filter.GetComponentsInChildren<Penguin.View.Common.Dialog.FilterSorterToggle>();
+            Assert.Equal("Owned", choices[1].transform.Find("OnTextFrame/OnText").GetComponent<Penguin.Extends.LocalizedText>().text);
+            this.device.Tap(PathOf(choices[1].transform.parent) + "/togglePrefab(Clone)[2]/Toggle");
+            this.device.Tap(PathOf(filter.transform.Find("YesButton")));
+            RunUntil(() => filter == null && !Penguin.Loader.AssetLoader.IsLoading);
         }
 
         /// <summary>Taps the idol at the path of IdolSelect's rows and waits for her IdolTop, loaded.</summary>
