@@ -256,7 +256,7 @@ namespace Player
             {
                 // a placeholder not named after its script ("/" + its path) only by a key naming it with its parent, a root by its type;
                 // a field's prefab by its name
-                if (path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key) || path == entry.Key)
+                if ((path.EndsWith("/" + entry.Key, StringComparison.Ordinal) && (path[0] != '/' || entry.Key.Contains("/") || path == "/" + entry.Key)) || path == entry.Key)
                 {
                     return entry.Value;
                 }

@@ -223,7 +223,7 @@ namespace Penguin.Tests
             diff.Set(UserModelDiff.CardUniques, cardMasterId, unique);
         }
 
-        /// <summary>From the idol's top: her suit list, filtered by the card group's second choice, the acquired suits ("Owned").</summary>
+        /// <summary>From the idol's top: her suit list, filtered by the card group's ("Cards") second choice, the acquired suits ("Owned").</summary>
         private void ShowTheAcquiredSuitsOf(IdolTop top)
         {
             this.device.Tap(PathOf(top.GetComponentInChildren<SelectBoard>().transform.Find("SuitButton")));
@@ -232,6 +232,7 @@ namespace Penguin.Tests
             this.device.Tap(PathOf(suit.transform.Find("FilterButton")));
             Penguin.View.Common.Dialog.CommonDialog filter = null;
             RunUntil(() => (filter = UnityEngine.Object.FindObjectOfType<Penguin.View.Common.Dialog.CommonDialog>()) != null && filter.transform.localScale == Vector3.one);
+            Assert.Equal("Cards", filter.GetComponentInChildren<Penguin.View.Common.Dialog.FilterSorterGroup>().transform.Find("Title").GetComponent<Jigbox.Components.TextView>().Text);
             var choices = filter.GetComponentsInChildren<Penguin.View.Common.Dialog.FilterSorterToggle>();
             Assert.Equal("Owned", choices[1].transform.Find("OnTextFrame/OnText").GetComponent<Penguin.Extends.LocalizedText>().text);
             this.device.Tap(PathOf(choices[1].transform.parent) + "/togglePrefab(Clone)[2]/Toggle");
