@@ -21,6 +21,8 @@ namespace Penguin.View.LivePrepare
 				return;
 			}
 
+			gameObject.SetActive(true);
+
 			switch (ability.Value)
 			{
 				case CardAbilityType.Ability1:
