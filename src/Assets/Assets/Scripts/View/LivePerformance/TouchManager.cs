@@ -264,6 +264,11 @@ namespace Penguin.View.LivePerformance
         private FingerState GetFingetState(int id, float x, float y, TouchPhase phase)
         {
             FingerState fingerState = fingerStateBank[fingerStateBankCursor];
+            while (System.Array.IndexOf(fingerList, fingerState) >= 0)
+            {
+                fingerStateBankCursor = (fingerStateBankCursor + 1) % FingerStateBankSize;
+                fingerState = fingerStateBank[fingerStateBankCursor];
+            }
             fingerStateBankCursor = (fingerStateBankCursor + 1) % FingerStateBankSize;
 
             Vector2 position = fingerState.Position;
