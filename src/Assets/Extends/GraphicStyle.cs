@@ -57,6 +57,11 @@ namespace Penguin.Extends
 
         private void UpdateColor()
         {
+            if (this.graphic == null)
+            {
+                this.graphic = GetComponent<Graphic>();
+            }
+
             this.graphic.color = this.colorType.GetColor();
         }
     }
