@@ -31,6 +31,7 @@ namespace Penguin.View.Story
                 if ( idolModel == null )
                 {
                     PeLogger.Error( string.Format( "ロードが完了していないのにレイヤーを参照しようとしています。\n キャラクターID:{0}", Id ) );
+                    return gameObject.layer;
                 }
                 return idolModel.gameObject.layer;
             }
@@ -39,6 +40,7 @@ namespace Penguin.View.Story
                 if ( idolModel == null )
                 {
                     PeLogger.Error( string.Format( "ロードが完了していないのにレイヤーを変更しようとしています。loadwaitコマンドより前に記述してください。\n キャラクターID:{0}", Id ) );
+                    return;
                 }
                 gameObject.layer = value;
                 idolModel.gameObject.layer = value;
