@@ -259,7 +259,7 @@ namespace Penguin.View {
 
       Jigbox.SceneTransition.StackableSceneManager sceneManager = Jigbox.SceneTransition.StackableSceneManager.Instance;
       var stackList = sceneManager.GetStackList();
-      var stackListIndex = stackList.FindIndex(x => x.SceneName == scene.Name);
+      var stackListIndex = stackList.FindLastIndex(x => x.SceneName == scene.Name);
       if (stackListIndex < 0) {
         LoadScene(scene, subSceneStack, sceneParam);
       } else {
