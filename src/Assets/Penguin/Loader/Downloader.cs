@@ -415,6 +415,7 @@ namespace Penguin.Loader
 						}
 					}
 					//最後にファイルが出来上がること＆既に存在している場合に正しく上書きさせること
+					FileDelete(destFilePath);
 					File.Move(tmpFilePath, destFilePath);
 
 					this.finishedSize += (int)this.expectedFileSize;
