@@ -479,8 +479,8 @@ namespace Penguin.View.Card
 					FullScreenDialog.Open(AssetPath.ContentBoardDialogItemPath, parameter2);
 					break;
 				case CardDetailDialogItem.DialogEventType.CardInfoUpdate:
-					var filterSorterQuery = FilterSorterDM.GetFilterSorterQuery(FilterSorterScene.CardList);
-					var cardList = CardListDM.GetCardListCards(filterSorterQuery);
+					var filterSorterQuery = FilterSorterDM.GetFilterSorterQuery(FilterSorterScene.CardPowerUp);
+					var cardList = CardLevelupDM.GetLevelupConsumedCards(this.baseUserCardId, filterSorterQuery);
 					CardThumbnail updatedCard = cardList.FirstOrDefault(x => x.UserCardId == card.UserCardId);
 					selectableAdaptor.UpdateValueObject(new PowerupObject(CardThumbnailObject.Generate(updatedCard, CardThumbnailPattern.Default)));
 
