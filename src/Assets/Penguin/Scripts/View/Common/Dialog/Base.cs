@@ -51,6 +51,7 @@ namespace Penguin.View.Common.Dialog
 
         private AnimationState state;
         private DownloadPackageOperation downloadAsyncOperation = null;
+        private bool isDownloadOverlayShown = false;
 
         public RequestDialogData Request { get; private set; }
 
@@ -537,6 +538,7 @@ namespace Penguin.View.Common.Dialog
             if (this.downloadAsyncOperation != null)
             {
                 var download = Download.Show(Download.Type.Tips);
+                this.isDownloadOverlayShown = true;
                 barrier.SetActive(false);
                 blur.SetActive(false);
 
@@ -546,6 +548,7 @@ namespace Penguin.View.Common.Dialog
                 blur.SetActive(true);
 
                 Download.Hide();
+                this.isDownloadOverlayShown = false;
             }
 
             yield return StartCoroutine(WaitLoadingAsyncOperation(callback));
@@ -640,6 +643,20 @@ namespace Penguin.View.Common.Dialog
 
         private void OnCloseAnimationEnd()
         {
+            if (this.isDownloadOverlayShown)
+            {
+                this.isDownloadOverlayShown = false;
+                if (barrier != null)
+                {
+                    barrier.SetActive(true);
+                }
+                if (blur != null)
+                {
+                    blur.SetActive(true);
+                }
+                Download.Hide();
+            }
+
             UnityEngine.Object.Destroy(this.gameObject);
             OnClose();
 
