@@ -235,7 +235,7 @@ namespace Penguin.View.LivePerformance
             this.currentColor = this.lightColor = separateParam.Color;
             this.currentColor.a = 0f;
             this.fadeTime = param.FadeInTimeInMsec();
-            this.currentAngle = zeroAngle + angleOffset - angleRange;
+            this.currentAngle = zeroAngle + angleOffset - halfRange;
 
             passedTimeCount = 0;
 
@@ -324,9 +324,15 @@ namespace Penguin.View.LivePerformance
         private void UpdateCurrentAngle()
         {
             currentAngle += this.speed * Time.deltaTime * pauseTimeScale;
-            if (zeroAngle + angleOffset + angleRange < currentAngle)
+            if (zeroAngle + angleOffset + halfRange < currentAngle)
             {
-                currentAngle = zeroAngle + angleOffset - angleRange;
+                currentAngle = zeroAngle + angleOffset + halfRange;
+                this.speed = -Mathf.Abs(this.speed);
+            }
+            else if (currentAngle < zeroAngle + angleOffset - halfRange)
+            {
+                currentAngle = zeroAngle + angleOffset - halfRange;
+                this.speed = Mathf.Abs(this.speed);
             }
         }
 
