@@ -58,6 +58,9 @@ namespace Forfeit
         public static extern int sqlite3_column_int(IntPtr stmt, int iCol);
 
         [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+        public static extern long sqlite3_column_int64(IntPtr stmt, int iCol);
+
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr sqlite3_column_text(IntPtr stmt, int iCol);
 
         [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]

@@ -29,7 +29,7 @@ public static class PushNotificationSettingMaster {
 		if (_c3 != Sqlite3.SQLITE_NULL) {
 			if (_c3 != Sqlite3.SQLITE_INTEGER)
 				throw new Exception("sqlite3_column_type error: " + _c3);
-			_v3 = Sqlite3.sqlite3_column_int(pStmt, 3);
+			_v3 = Sqlite3.sqlite3_column_int64(pStmt, 3);
 		}
 		var _c4 = Sqlite3.sqlite3_column_type(pStmt, 4);
 		int? _v4 = null;
