@@ -99,8 +99,12 @@ namespace Penguin.DM
                         chooser.Add(voiceMotion.VoiceMotionId, voiceMotion.Priority, false);
                     }
 
-                    PeLocalStorage.LastDateIdolBirthdayVoiceMotion = stringToday;
-                    return chooser.Choose();
+                    var birthdayMotion = chooser.Choose();
+                    if (birthdayMotion != null)
+                    {
+                        PeLocalStorage.LastDateIdolBirthdayVoiceMotion = stringToday;
+                        return birthdayMotion;
+                    }
                 }
             }
             else if (PeLocalStorage.LastDateIdolBirthdayVoiceMotion != null)
