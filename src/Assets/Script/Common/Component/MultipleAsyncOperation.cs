@@ -215,7 +215,10 @@ public static class MultipleAsyncOperation<T>
                 var rs = this.results;
                 this.onFinishCallback = null;
                 this.results = null;
-                finishEvent(rs);
+                if (finishEvent != null)
+                {
+                    finishEvent(rs);
+                }
 
                 this.IsDone = true;
 
