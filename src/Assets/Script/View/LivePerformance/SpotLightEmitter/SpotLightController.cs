@@ -153,7 +153,7 @@ namespace Penguin.View.LivePerformance {
 			isFadingOut = true;
 			this.fadeOutTime = fadeOutTime;
 			fadeOutTimeCount = 0;
-			if (fadeOutTime == 0) {
+			if (fadeOutTime == 0 && currentAnimation != null) {
 				currentAnimation.Stop();
 				StopGlow();
 				currentAnimation = null;
@@ -392,6 +392,8 @@ namespace Penguin.View.LivePerformance {
 				if (param.PerfectMirror) {
 					index = Mathf.Min(flashes.Length - i - 1, i);
 				}
+				//演出のOn,Offだけを見る
+				play[i] = param.SeparateParameters[index].On;
 				//現在の走査状態が交換先と同じならグロー演出を打たない。
 				if (currentAnimation != null) {
 					play[i] = play[i] && !currentAnimation.IsPlaying(i);
