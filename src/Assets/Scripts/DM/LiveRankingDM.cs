@@ -24,7 +24,7 @@ namespace Penguin.DM
                 var card = SelmeVelDM.UserDM.UserCardById[cid];
                 var idol = SelmeVelDM.UserDM.UserIdolByIdolId[CardMaster.Get(card.CardMasterId).IdolId];
                 var myRanking = new UserRanking(SelmeVelDM.UserDM.UserId, new Ranking(res.MyRanking.Ranking), SelmeVelDM.UserDM.Name, SelmeVelDM.UserDM.Level, res.MyRanking.Score, new CardThumbnailLite(card.CardMasterId, card.Level, card.CurrentCardImageStep, card.Grade), idol.LoveLevel);
-                var rankings = res.RankingUsers.Select((u) => (u.UserId != SelmeVelDM.UserDM.UserId) ? new UserRanking(u.UserId, new Ranking(u.Ranking), u.Name, u.Level, u.Score, new CardThumbnailLite(u.MainDeckLeaderCardId, u.MainDeckLeaderCardIdolLoveLevel, u.MainDeckLeaderCardImageStep, u.MainDeckLeaderCardGrade), u.MainDeckLeaderCardIdolLoveLevel) : myRanking).ToList();
+                var rankings = res.RankingUsers.Select((u) => (u.UserId != SelmeVelDM.UserDM.UserId) ? new UserRanking(u.UserId, new Ranking(u.Ranking), u.Name, u.Level, u.Score, new CardThumbnailLite(u.MainDeckLeaderCardId, u.MainDeckLeaderCardLevel, u.MainDeckLeaderCardImageStep, u.MainDeckLeaderCardGrade), u.MainDeckLeaderCardIdolLoveLevel) : myRanking).ToList();
 
                 if (!rankings.Any((row) => row.UserId == SelmeVelDM.UserDM.UserId))
                 {
