@@ -238,6 +238,11 @@ namespace Penguin.Extends {
 
         static Color ToColor (OutlineColorType type)
         {
+            foreach (string name in Enum.GetNames(typeof(OutlineColorType))) {
+                if (name.Length == 9 && (OutlineColorType)Enum.Parse(typeof(OutlineColorType), name) == type) {
+                    return ToColor (name);
+                }
+            }
             return ToColor (type.ToString());
         }
 
