@@ -1600,7 +1600,10 @@ namespace Penguin.DM
                         State.Inst.HomeState.VoiceConditionIdolBirthday[ idolId ]
                         .Where( row => row.ToIdolId == idolId && row.LoveLevelStage.Value <= idolLoveLevelStage )
                         .ToList();
-                    this.BirthdayIdolVoiceMotion = VoiceMotion.SelmeVelCreate( voiceConditionList[ new System.Random().Next( voiceConditionList.Count ) ].VoiceMotionId );
+                    if ( voiceConditionList.Count > 0 )
+                        this.BirthdayIdolVoiceMotion = VoiceMotion.SelmeVelCreate( voiceConditionList[ new System.Random().Next( voiceConditionList.Count ) ].VoiceMotionId );
+                    else
+                        this.BirthdayIdolVoiceMotion = this.WaitMotion;
                 }
 
                 this.Message                = LocaleDM.GetText( "info_trigger", "ui_View_InfoTrigger_IdolBirthday", rewardItem.InlineImageTag, rewardItem.Name, rewardItem.Amount, rewardItem.Unit );
