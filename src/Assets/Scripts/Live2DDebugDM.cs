@@ -36,7 +36,7 @@ namespace Penguin.DM
 
         public static IEnumerable<VoiceMotion> GetFavoriteIdolAllVoiceMotions()
         {
-            return VoiceMotionMaster.Select("WHERE idol_id = ?", new object[] { })
+            return VoiceMotionMaster.Select("WHERE idol_id = ?", new object[] { GetFavoriteIdol().IdolId })
                 .Select(m => VoiceMotion.CreateMock(m.Id));
         }
 
