@@ -176,7 +176,18 @@ namespace Penguin.View.LivePerformance
 			this.fadeOutTimeCount = 0;
 			if (fadeOutTime == 0)
 			{
+				if (currentAnimation != null)
+				{
+					currentAnimation.Stop();
+				}
 				currentAnimation = null;
+				foreach (SpriteRenderer[] laserSprites in emitterIndexToLaserSprites.Values)
+				{
+					for (int laserIndex = 0; laserIndex < laserSprites.Length; ++laserIndex)
+					{
+						laserSprites[laserIndex].enabled = false;
+					}
+				}
 			}
 			StopGlow();
 		}
@@ -472,6 +483,7 @@ namespace Penguin.View.LivePerformance
 
 		private void PlayRoundTripRaiseFlash(LaserLightRoundTripParameter param)
 		{
+			perfectMirror = param.PerfectMirror;
 			bool[] activeTable = new bool[flashes.Length];
 			for (int i = 0; i < flashes.Length; ++i)
 			{
