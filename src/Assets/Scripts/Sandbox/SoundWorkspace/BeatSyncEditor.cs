@@ -151,6 +151,8 @@ namespace Penguin.Sandbox.SoundWorkspace
 			// 最後にセルを追加して、fromの位置に合わせる
 			newCompressInstance.transform.SetParent(beatScroll.content, false);
 			newCompressInstance.transform.SetSiblingIndex(newBeatOrder);
+
+			beatDataCount -= to - from;
 		}
 
 		public void CheckOffAll()
