@@ -29,7 +29,7 @@ namespace Penguin.View.Common.Scroll
 					GameObjectPool.Instance.RemovePool(pool);
 				}
 
-				pool = GameObjectPool.Instance.CreatePool(value, pool.EntryCount);
+				pool = GameObjectPool.Instance.CreatePool(value, pool.EntryCount, t => t.SetActive(false), t => t.SetActive(true), t => t.SetActive(false));
 			}
 		}
 
