@@ -147,7 +147,7 @@ namespace Penguin.View.LivePerformance
 
 		public void SeekEventHandler(object s, SingleEventArgs<int> evt)
 		{
-			foreach (var band in activeBandsPerCommand.Values)
+			foreach (var band in new HashSet<LongNoteBand>(activeBandsPerCommand.Values))
 			{
 				band.Deactivate();
 				bandPool.Unspawn(band.gameObject);
