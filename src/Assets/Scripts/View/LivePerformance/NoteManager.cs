@@ -64,6 +64,11 @@ namespace Penguin.View.LivePerformance
                 notePools[n.PrefabIndex].Unspawn(n.gameObject);
 
             InitNotes();
+            processedNoteCount = 0;
+            foreach (var c in commands) {
+                if (c.TapTime - LiveLogicDM.LiveSpeed < t)
+                    ++processedNoteCount;
+            }
             UpdateAllNoteFinished();
 
             foreach (var pair in commandWorkers) {
