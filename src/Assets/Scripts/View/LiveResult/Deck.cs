@@ -40,7 +40,7 @@ namespace Penguin.View.LiveResult
                     this.deckCards[i].ShowExpResult(() =>
                     {
                         ++animationEndCount;
-                        if (animationEndCount == this.deckCards.Length - 1)
+                        if (animationEndCount == this.deckCards.Length)
                         {
                             complete();
                         }
@@ -83,7 +83,7 @@ namespace Penguin.View.LiveResult
                     card.ShowLoveResult(() =>
                     {
                         ++animationEndCount;
-                        if (animationEndCount == this.deckCards.Length - 1)
+                        if (animationEndCount == this.deckCards.Length)
                         {
                             complete();
                         }
