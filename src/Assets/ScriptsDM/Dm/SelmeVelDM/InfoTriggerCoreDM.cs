@@ -739,9 +739,10 @@ namespace Penguin.DM.SelmeVelDM
                     continue;
                 }
 
+                UserStoryMainPart beforeUserStoryMainPart = null;
                 int beforeReadStoryCount =
-                    (beforeUserModel.UserStoryMainPartById[pair.Key].ReadEpisodeNo != null) ?
-                        beforeUserModel.UserStoryMainPartById[pair.Key].ReadEpisodeNo.Value : 0;
+                    (beforeUserModel.UserStoryMainPartById.TryGetValue(pair.Key, out beforeUserStoryMainPart) && beforeUserStoryMainPart.ReadEpisodeNo != null) ?
+                        beforeUserStoryMainPart.ReadEpisodeNo.Value : 0;
 
                 if (currentUserStoryMainPart.ReadEpisodeNo.Value > beforeReadStoryCount)
                 {
