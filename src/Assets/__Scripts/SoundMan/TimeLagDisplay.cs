@@ -43,17 +43,14 @@ namespace Penguin.LiveTool.SoundMan
 			}
 			else if (e.Kind == Jackpot.ListChangedEventKind.Remove)
 			{
-				foreach (int current in e.Indexes)
+				foreach (int current in e.Indexes.OrderByDescending((int i) => i))
 				{
-					NoteCapturer noteCapturer = this.player.NoteCapturers[current];
-					if (!(noteCapturer == null))
+					Text lagText = this.lagTexts[current];
+					if (!(lagText == null))
 					{
-						Transform transform = noteCapturer.transform.Find("TimeLagText");
-						if (!(transform == null))
-						{
-							UnityEngine.Object.Destroy(transform.gameObject);
-						}
+						UnityEngine.Object.Destroy(lagText.gameObject);
 					}
+					this.lagTexts.RemoveAt(current);
 				}
 			}
 		}
