@@ -40,6 +40,7 @@ namespace Penguin.View.LivePerformance {
 		/// <inheritdoc />
 		public override bool SetUp (GameObject gameObject)
 		{
+			this.gameObject = gameObject;
 			this.animator = gameObject.GetComponent<Animator>();
             if (this.animator == null)
             {
