@@ -25,7 +25,12 @@ namespace Penguin.DM {
             if (defaultColor) {
                 this.SetSystemBackground(0);
             } else {
-                new BackgroundTheme();
+                var theme = new BackgroundTheme();
+                this.StripeMainColor = theme.StripeMainColor;
+                this.StripeSubColor = theme.StripeSubColor;
+                this.BlockMainColor = theme.BlockMainColor;
+                this.BlockSubColor = theme.BlockSubColor;
+                this.ImageBackgroundPath = theme.ImageBackgroundPath;
             }
         }
 
