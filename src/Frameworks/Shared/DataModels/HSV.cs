@@ -57,7 +57,7 @@ namespace Penguin
 
         public static bool CompareHueOfHSVColor(this Color a, Color b)
         {
-            return Mathf.Abs(Mathf.DeltaAngle(a.r, b.r)) < 0.01f;
+            return Mathf.Abs(Mathf.DeltaAngle(a.r * 360f, b.r * 360f)) / 360f < 0.01f;
         }
 
         public static bool CompareHueOfRGBColor(Color a, Color b)
