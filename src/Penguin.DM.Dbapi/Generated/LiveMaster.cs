@@ -175,7 +175,7 @@ namespace Penguin.DM.Dbapi
 				long? _v15 = null;
 				if (_c15 == SelmeVel.Sqlite.SQLITE_INTEGER)
 				{
-					_v15 = Sqlite3.sqlite3_column_int(_pStmt, 15);
+					_v15 = Sqlite3.sqlite3_column_int64(_pStmt, 15);
 				}
 				else if (_c15 != SelmeVel.Sqlite.SQLITE_NULL)
 				{
@@ -324,7 +324,7 @@ namespace Penguin.DM.Dbapi
 					long? _v15 = null;
 					if (_c15 == SelmeVel.Sqlite.SQLITE_INTEGER)
 					{
-						_v15 = Sqlite3.sqlite3_column_int(_pStmt, 15);
+						_v15 = Sqlite3.sqlite3_column_int64(_pStmt, 15);
 					}
 					else if (_c15 != SelmeVel.Sqlite.SQLITE_NULL)
 					{
