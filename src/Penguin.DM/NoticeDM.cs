@@ -311,7 +311,8 @@ namespace Penguin.DM {
                 long masterId;
                 if (!long.TryParse(m.Groups[2].Value, out masterId)) {
                     PeLogger.Error("Invalid value used in Notice tag");
-                    contents.Add(null);
+                    index++;
+                    return riplaceChar.ToString();
                 }
 
                 switch (m.Groups[1].Value) {
