@@ -167,7 +167,7 @@ namespace Penguin.View.Gacha
         {
             for (int i = 0; i < movieCount; i++)
             {
-                if (moviePlayers[i].player.status != CriMana.Player.Status.Ready)
+                while (moviePlayers[i].player.status != CriMana.Player.Status.Ready)
                 {
                     yield return null;
                 }
@@ -184,7 +184,7 @@ namespace Penguin.View.Gacha
         {
             for (int i = 0; i < movieCount; i++)
             {
-                if (moviePlayers[i].player.status != CriMana.Player.Status.Stop)
+                while (moviePlayers[i].player.status != CriMana.Player.Status.Stop)
                 {
                     yield return null;
                 }
