@@ -197,8 +197,7 @@ namespace Penguin.View.Card
                     break;
 
                 case CardDetailDialogItem.DialogEventType.CardInfoUpdate:
-                    FilterSorterQuery filterSorterQuery = FilterSorterDM.GetFilterSorterQuery(FilterSorterScene.CardList);
-                    IList<CardThumbnail> listCards = CardListDM.GetCardListCards(filterSorterQuery);
+                    IList<CardThumbnail> listCards = CardGradeupDM.GetGradeupConsumedCards(this.baseUserCardId);
                     CardThumbnail card2 = listCards.FirstOrDefault((CardThumbnail x) => x.UserCardId == card.UserCardId);
                     selectableAdaptor.UpdateValueObject(CardThumbnailObject.Generate(card2, CardThumbnailPattern.Default));
                     if (selectableAdaptor.SelectedMark && card2.IsLocked)
