@@ -151,7 +151,7 @@ namespace Penguin.Extends
                     }
                 }
             }
-            return default(VisibleChildCell);
+            return new VisibleChildCell(this.VirtualCellCount, 0);
         }
 
         private float VisibleChildCellSpace(int index)
