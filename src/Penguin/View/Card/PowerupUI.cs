@@ -182,7 +182,7 @@ namespace Penguin.View.Card
                 return;
             }
 
-            if (effectAnimators.Count(animator => animator.isActiveAndEnabled && animator.GetTime() < animator.GetCurrentAnimatorClipInfo(0)[0].clip.length) == 0)
+            if (autoClose == null && effectAnimators.Count(animator => animator.isActiveAndEnabled && animator.GetTime() < animator.GetCurrentAnimatorClipInfo(0)[0].clip.length) == 0)
             {
                 autoClose = StartCoroutine(AutoClose());
             }
