@@ -34,7 +34,7 @@ namespace Penguin.View.Idol
         {
             get
             {
-                return this.stillViewerOutObject.activeSelf;
+                return !this.stillViewerOutObject.activeSelf;
             }
             set
             {
@@ -50,7 +50,7 @@ namespace Penguin.View.Idol
         {
             get
             {
-                return this.gameObject.activeSelf;
+                return !this.gameObject.activeSelf;
             }
             set
             {
