@@ -40,7 +40,7 @@ namespace Penguin.View.Common
 			var endIndex = 0;
 			while (endIndex != -1)
 			{
-				endIndex = text.IndexOf('\n', endIndex + 1);
+				endIndex = endIndex + 1 > text.Length ? -1 : text.IndexOf('\n', endIndex + 1);
 				if (endIndex == -1)
 				{
 					textList.Add(text.Substring(beginIndex));
