@@ -154,7 +154,7 @@ namespace Penguin.DM
 			var n = random.Next(weightDictionary.Values.Sum());
 			foreach (var d in weightDictionary) {
 				n -= d.Value;
-				if (n <= 0) {
+				if (n < 0) {
 					chooseVoices.Add(d.Key);
 					return d.Key;
 				}
