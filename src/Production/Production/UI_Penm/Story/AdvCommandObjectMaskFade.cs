@@ -23,6 +23,11 @@ namespace Penguin.View.Story
 
 		public AdvCommandObjectMaskFade(AdvCommandBase command, AdvObjectBase.ObjectType objectType, bool isSub = false) : base (command, objectType, isSub)
 		{
+			if (this.Type == CommandType.ErrorCommand)
+			{
+				return;
+			}
+
 			if(!bool.TryParse(IsInParam, out isIn))
 			{
 				this.Type = CommandType.ErrorCommand;
