@@ -122,6 +122,11 @@ namespace Penguin.View.Story
 
 			float outValue;
 
+			if (!IsValidParameterCount())
+			{
+				return;
+			}
+
 			switch (SoundCommand)
 			{
 				case CommandPlay:
@@ -129,6 +134,7 @@ namespace Penguin.View.Story
 					{
 						this.Type = CommandType.ErrorCommand;
 						this.ErrorMessage = "AdvCommandSound:sound play のコマンドの引数の個数が無効です \n sound [id] play [cue name]";
+						break;
 					}
 
 					playbackIds[SoundCommandId] = 0;
@@ -168,6 +174,7 @@ namespace Penguin.View.Story
 					{
 						this.Type = CommandType.ErrorCommand;
 						this.ErrorMessage = "AdvCommandSound:sound volume のコマンドの引数の個数が無効です \n sound [id] volume [volume] [/fade time]";
+						break;
 					}
 
 					if(!float.TryParse(SoundCommandOption1, out outValue))
@@ -199,6 +206,7 @@ namespace Penguin.View.Story
 					{
 						this.Type = CommandType.ErrorCommand;
 						this.ErrorMessage = "AdvCommandSound:sound aisac のコマンドの引数の個数が無効です \n sound [id] aisac [control id] [value] [/fade time]";
+						break;
 					}
 
 					if(Param.Length > 4)
@@ -245,7 +253,7 @@ namespace Penguin.View.Story
 		{
 			get
 			{
-				return 2;
+				return 3;
 			}
 		}
 
