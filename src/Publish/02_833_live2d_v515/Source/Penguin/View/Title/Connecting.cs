@@ -115,7 +115,7 @@ namespace Penguin.View.Title
 				{
 					var effect = UnityEngine.Object.Instantiate(effectPrefab);
 					effect.transform.SetParent(connectingTmp.transform, false);
-					connecting.effectImages = effect.GetComponentsInChildren<Image>(true);
+					connectingTmp.effectImages = effect.GetComponentsInChildren<Image>(true);
 				}
 			});
 		}
