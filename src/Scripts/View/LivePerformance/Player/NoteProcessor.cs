@@ -363,7 +363,7 @@ namespace Penguin.View.LivePerformance
 					var cmd = kv.Key;
 					var userActionTime = kv.Value;
 					
-					var timeLag = player.SoundManager.CalcTimeLag(cmd.TapTime);
+					var timeLag = player.SoundManager.CalcTimeLag(cmd.TapTime) * -1;
 
 					LiveTapAccuracy accuracy = LiveTapAccuracy.Maxperfect;
 					var modified = false;
