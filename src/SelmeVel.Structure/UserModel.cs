@@ -26,6 +26,11 @@ namespace SelmeVel.Structure
             UserStorySideById = origin.UserStorySideById.ToDictionary(e => e.Key, e => (UserStorySide)e.Value.Clone());
             UserStoryEventMarathonById = origin.UserStoryEventMarathonById.ToDictionary(e => e.Key, e => (UserStoryEventMarathon)e.Value.Clone());
             UserEventMarathonById = origin.UserEventMarathonById.ToDictionary(e => e.Key, e => (UserEventMarathon)e.Value.Clone());
+            UserContentUnlockItemById = origin.UserContentUnlockItemById.ToDictionary(e => e.Key, e => (UserContentUnlockItem)e.Value.Clone());
+            UserCardExpItemById = origin.UserCardExpItemById.ToDictionary(e => e.Key, e => (UserCardExpItem)e.Value.Clone());
+            UserDeckById = origin.UserDeckById.ToDictionary(e => e.Key, e => (UserDeck)e.Value.Clone());
+            UserGachaPointById = origin.UserGachaPointById.ToDictionary(e => e.Key, e => (UserGachaPoint)e.Value.Clone());
+            UserMedalByType = origin.UserMedalByType.ToDictionary(e => e.Key, e => (UserMedal)e.Value.Clone());
         }
 
         public UserStatus UserStatus { get; set; }
