@@ -251,6 +251,7 @@ namespace Penguin.View.Tutorial
 						}
 						return findObject; // 良さそうなのが見つかったので返す
 					}
+					return null;
 				}
 				else
 				{
