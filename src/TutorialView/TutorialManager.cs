@@ -68,7 +68,7 @@ namespace Penguin.View.Tutorial
 					});
 					break;
 				default:
-					finishedCallback.Invoke();
+					ActionExtends.NullSafeInvoke(finishedCallback);
 					break;
 			}
 		}
