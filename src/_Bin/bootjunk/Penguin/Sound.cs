@@ -1429,6 +1429,10 @@ namespace Penguin
             SetVolume(SoundCategory.Music, SoundDM.GetVolume(SoundCategory.Music));
             SetVolume(SoundCategory.Se, SoundDM.GetVolume(SoundCategory.Se));
             SetVolume(SoundCategory.Vox, SoundDM.GetVolume(SoundCategory.Vox));
+            SetVolume(SoundCategory.LiveMusic, SoundDM.GetVolume(SoundCategory.LiveMusic));
+            SetVolume(SoundCategory.LiveSe, SoundDM.GetVolume(SoundCategory.LiveSe));
+            SetVolume(SoundCategory.LiveTapSe, SoundDM.GetVolume(SoundCategory.LiveTapSe));
+            SetVolume(SoundCategory.LiveVox, SoundDM.GetVolume(SoundCategory.LiveVox));
         }
 
         /// <summary>
