@@ -188,9 +188,9 @@ namespace Penguin.DM
 			int maxExp = CardLevelupDM.GetMaxExp(baseUserCardId);
 			int acquiredSkillExp = CardLevelupDM.GetAcquiredSkillExp(userCardIds, cardExpItems, campaigns);
 			int maxSkillExp = CardLevelupDM.GetMaxSkillExp(baseUserCardId);
-			if (acquiredExp > maxExp || acquiredSkillExp > maxSkillExp)
+			if (baseUserCard.Exp + acquiredExp > maxExp || baseUserCard.SkillExp + acquiredSkillExp > maxSkillExp)
 			{
-				warnings.Add(LocaleDM.GetText("card", "card_levelup_warning_max_level", Constant.WarningStringColor, Convert.ToString(acquiredExp - maxExp)));
+				warnings.Add(LocaleDM.GetText("card", "card_levelup_warning_max_level", Constant.WarningStringColor, Convert.ToString(baseUserCard.Exp + acquiredExp - maxExp)));
 			}
 			return warnings;
 		}
