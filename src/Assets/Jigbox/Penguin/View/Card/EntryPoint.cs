@@ -307,7 +307,7 @@ namespace Penguin.View.Card
 				case CardDetailDialogItem.DialogEventType.CardInfoUpdate:
 					var query = FilterSorterDM.GetFilterSorterQuery(FilterSorterScene.CardList);
 					var cards = CardListDM.GetCardListCards(query);
-					var item = cards.FirstOrDefault(x => x.UserCardId == card.UserCardId);
+					var item = cards.FirstOrDefault(x => x.UserCardId == card.UserCardId) ?? new DM.CardThumbnail(card.UserCardId);
 					cellAdaptor.UpdateValueObject(CardThumbnailObject.Generate(item, CardThumbnailPattern.Default));
 					break;
 			}
