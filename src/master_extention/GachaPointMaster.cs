@@ -60,7 +60,7 @@ namespace Penguin.DM.Dbapi {
 					if (_c6 != Sqlite3.SQLITE_INTEGER) {
 						throw new Exception(string.Format("sqlite3_column_type error: {0}", _c6));
 					}
-					_v6 = Sqlite3.sqlite3_column_int(_pStmt, 6);
+					_v6 = Sqlite3.sqlite3_column_int64(_pStmt, 6);
 				}
 				int _c7 = Sqlite3.sqlite3_column_type(_pStmt, 7);
 				if (_c7 != Sqlite3.SQLITE_INTEGER) {
@@ -132,7 +132,7 @@ namespace Penguin.DM.Dbapi {
 						if (_c6 != Sqlite3.SQLITE_INTEGER) {
 							throw new Exception(string.Format("sqlite3_column_type error: {0}", _c6));
 						}
-						_v6 = Sqlite3.sqlite3_column_int(_pStmt, 6);
+						_v6 = Sqlite3.sqlite3_column_int64(_pStmt, 6);
 					}
 					int _c7 = Sqlite3.sqlite3_column_type(_pStmt, 7);
 					if (_c7 != Sqlite3.SQLITE_INTEGER) {
