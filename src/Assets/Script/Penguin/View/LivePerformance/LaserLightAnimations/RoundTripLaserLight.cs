@@ -69,6 +69,7 @@ namespace Penguin.View.LivePerformance
 			if (IsPlaying() == false) return;
 			if (delay > 0)
 			{
+				UpdateCurrentColor();
 				delay -= (int)(Time.deltaTime * 1000 * pauseTimeScale);
 				return;
 			}
