@@ -157,6 +157,9 @@ namespace Penguin.View.LivePerformance {
 				currentAnimation.Stop();
 				StopGlow();
 				currentAnimation = null;
+				for (var i = 0; i < beams.Length; i++) {
+					beams[i].transform.GetComponentInChildren<SpriteRenderer>().enabled = false;
+				}
 			}
 		}
 
