@@ -38,3 +38,4 @@ INSERT INTO m_dictionary VALUES ('ui_View_Card_ContentBoardSelect_2', 'The devic
 INSERT INTO m_dictionary VALUES ('ui_View_Card_ContentBoardUnlockResult_ThumbnailResultDialogItem_1', 'A home voice was unlocked.');
 INSERT INTO m_dictionary VALUES ('ui_View_Card_ContentBoardUnlockResult_ThumbnailResultDialogItem_2', 'Side story {1} of {0} was unlocked.');
 INSERT INTO m_dictionary VALUES ('ui_View_Card_ContentBoardUnlockResult_ThumbnailResultDialogItem_3', 'A costume was unlocked.');
+INSERT INTO m_dictionary VALUES ('card_levelup_warning_max_level', '{1} exp past the max level is lost.');

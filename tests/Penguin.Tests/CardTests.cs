@@ -124,6 +124,26 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheLessonWarnsOfTheExpThatGoesPastTheMaxLevel()
+        {
+            // the base card stands at level 9, 50 exp short of its max level (10 at 900)
+            LogInToTheCardScene(1, new long[0], diff =>
+            {
+                diff.Set(UserModelDiff.Cards, 1, new Dictionary<string, object>(diff.Get(UserModelDiff.Cards, 1)) { ["level"] = 9L, ["exp"] = 850L });
+            });
+            var powerup = OpenTheLessonOfTheFirstCard("9");
+            var material = powerup.GetComponentsInChildren<PowerupItemCell>().First();
+
+            // one material card brings more exp than the card lacks: the confirm dialog warns of the surplus
+            this.device.Tap(PathOf(material.transform.Find("Button")));
+            this.device.Tap(PathOf(powerup.transform.Find("CardListExecuteButton/ExecuteButton")));
+            var confirm = OpenDialogOf<PowerupConfirmDialogItem>();
+            var warnings = confirm.GetComponentInChildren<PowerupConfirmDialogItem>().GetComponentsInChildren<Jigbox.Components.TextView>().Select(t => t.Text).ToList();
+            Assert.Contains(warnings, w => w != null && w.Contains("50 exp past the max level is lost"));
+            RunUntil(() => !Penguin.Loader.AssetLoader.IsLoading);
+        }
+
+        [Fact]
         public void TheCardListOpensACardsDetailWhoseToggleLocksTheCard()
         {
             // cards whose other shot is unlocked: the first card's detail shows the shot switch beside the lock toggle
