@@ -95,6 +95,19 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void AHelpDetailWithoutTextOpensEmpty()
+        {
+            var settings = LogInToSettings();
+            // the server holds no text for the category
+            this.server.Api.Handlers["/help/getDetail"] = req => Answer.Ok(new System.Collections.Generic.Dictionary<string, object> { { "detail", "" } });
+
+            var help = TapAndWaitFor<Penguin.View.Settings.HelpListDialogItem>(settings.transform.Find("HelpButton"));
+            var detail = TapAndWaitFor<Penguin.View.Settings.HelpDetailDialogItem>(help.transform.Find("ListView/Content").GetChild(0).Find("Button"));
+            Assert.Equal(string.Empty, detail.transform.Find("LongTextScrollViewParent/longTextScrollViewPrefab(Clone)/TextParent").GetChild(0).GetComponent<Jigbox.Components.TextView>().Text);
+            Assert.DoesNotContain(this.lines, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
         public void ItemsHelpFaqContactAndRelatedSitesOpenFromTheSettings()
         {
             var settings = LogInToSettings(diff => this.server.Api.User.Status["free_sns_coin"] = 250L);
