@@ -85,7 +85,7 @@ namespace Penguin.DM.Dbapi
                 }
                 int _c9 = Sqlite3.sqlite3_column_type(_pStmt, 9);
                 if (_c9 != Sqlite3.SQLITE_INTEGER) { throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c9)); }
-                long _v9 = (long)Sqlite3.sqlite3_column_int64(_pStmt, 9);
+                long _v9 = Sqlite3.sqlite3_column_int64(_pStmt, 9);
                 _step = Sqlite3.sqlite3_step(_pStmt);
                 if (_step != Sqlite3.SQLITE_DONE) { throw new System.Exception(string.Format("multiple rows are selected")); }
                 return new Row(_v0, _v1, _v2, _v3, _v4, _v5, _v6, _v7, _v8, _v9);
@@ -147,7 +147,7 @@ namespace Penguin.DM.Dbapi
                     }
                     int _c9 = Sqlite3.sqlite3_column_type(_pStmt, 9);
                     if (_c9 != Sqlite3.SQLITE_INTEGER) { throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c9)); }
-                    long _v9 = (long)Sqlite3.sqlite3_column_int64(_pStmt, 9);
+                    long _v9 = Sqlite3.sqlite3_column_int64(_pStmt, 9);
                     yield return new Row(_v0, _v1, _v2, _v3, _v4, _v5, _v6, _v7, _v8, _v9);
                 }
             }

@@ -105,7 +105,7 @@ namespace Penguin.DM.Dbapi
                 }
                 int _c13 = Sqlite3.sqlite3_column_type(_pStmt, 13);
                 if (_c13 != Sqlite3.SQLITE_INTEGER) { throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c13)); }
-                long _v13 = (long)Sqlite3.sqlite3_column_int64(_pStmt, 13);
+                long _v13 = Sqlite3.sqlite3_column_int64(_pStmt, 13);
                 _step = Sqlite3.sqlite3_step(_pStmt);
                 if (_step != Sqlite3.SQLITE_DONE) { throw new System.Exception(string.Format("multiple rows are selected")); }
                 return new Row(_v0, _v1, _v2, _v3, _v4, _v5, _v6, _v7, _v8, _v9, _v10, _v11, _v12, _v13);
@@ -179,7 +179,7 @@ namespace Penguin.DM.Dbapi
                     }
                     int _c13 = Sqlite3.sqlite3_column_type(_pStmt, 13);
                     if (_c13 != Sqlite3.SQLITE_INTEGER) { throw new System.Exception(string.Format("sqlite3_column_type error: {0}", _c13)); }
-                    long _v13 = (long)Sqlite3.sqlite3_column_int64(_pStmt, 13);
+                    long _v13 = Sqlite3.sqlite3_column_int64(_pStmt, 13);
                     yield return new Row(_v0, _v1, _v2, _v3, _v4, _v5, _v6, _v7, _v8, _v9, _v10, _v11, _v12, _v13);
                 }
             }

@@ -19,11 +19,11 @@ public static class SalePopupMessageMaster {
 		var _c1 = Sqlite3.sqlite3_column_type(pStmt, 1);
 		if (_c1 != Sqlite3.SQLITE_INTEGER)
 			throw new Exception("sqlite3_column_type error: " + _c1);
-		var _v1 = (long)Sqlite3.sqlite3_column_int64(pStmt, 1);
+		var _v1 = Sqlite3.sqlite3_column_int64(pStmt, 1);
 		var _c2 = Sqlite3.sqlite3_column_type(pStmt, 2);
 		if (_c2 != Sqlite3.SQLITE_INTEGER)
 			throw new Exception("sqlite3_column_type error: " + _c2);
-		var _v2 = (long)Sqlite3.sqlite3_column_int64(pStmt, 2);
+		var _v2 = Sqlite3.sqlite3_column_int64(pStmt, 2);
 		var _c3 = Sqlite3.sqlite3_column_type(pStmt, 3);
 		if (_c3 != Sqlite3.SQLITE_INTEGER)
 			throw new Exception("sqlite3_column_type error: " + _c3);

@@ -104,11 +104,11 @@ namespace Penguin.View.Card
 			{
 				num = campaigns.Count - 1;
 			}
-			BadgeObject balloon = baloons[index % 2];
+			BadgeObject balloon = baloons[index % baloons.Length];
 			balloon.SetText(campaigns[index].Name);
 			balloon.SetAlpha(0f);
 			balloon.Scale = 1f;
-			BadgeObject balloon2 = baloons[(index + 1) % 2];
+			BadgeObject balloon2 = baloons[(index + 1) % baloons.Length];
 			balloon2.SetText(campaigns[num].Name);
 			balloon2.SetAlpha(1f);
 			balloon2.Scale = 1f;
