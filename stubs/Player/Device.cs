@@ -55,7 +55,7 @@ namespace Player
         }
 
         // The PlayerPrefs keys that point the client at the stand-in server (read by
-        // src/Assets/cef/Common/DM/AOS/DebugServerConfig.cs through LocalStorage).
+        // src/Assets/SelmeVel/DebugServerConfig.cs through LocalStorage).
         public void Configure(string serverUrl)
         {
             // --- server settings: filled by the stand-in server's part ---
