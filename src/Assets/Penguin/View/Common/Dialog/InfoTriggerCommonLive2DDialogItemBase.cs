@@ -151,7 +151,10 @@ public abstract class InfoTriggerCommonLive2DDialogItemBase : InfoTriggerDialogI
             });
             skipScheduler = Scheduler.DelaySeconds(TargetEventGroupDelay + InfoTriggerCommonLive2DDialogItemBase.SkipTime, () =>
             {
-                if (skipButton != null) skipButton.gameObject.SetActive(true);
+                if (skipButton != null)
+                {
+                    skipButton.gameObject.SetActive(true);
+                }
             });
             seScheduler = Scheduler.DelaySeconds(BackgroundEffectSEDelay, ()=>{
                 Sound.Instance.Play(SoundDM.GetCueInfo(SoundEvent.CommonContentIdolBackgroundEffect));
@@ -232,7 +235,10 @@ public abstract class InfoTriggerCommonLive2DDialogItemBase : InfoTriggerDialogI
 
     protected virtual void OnMotionEnd()
     {
-        if (skipButton != null) skipButton.gameObject.SetActive(false);
+        if (skipButton != null)
+        {
+            skipButton.gameObject.SetActive(false);
+        }
         idolModel.OnMotionEnd -= OnMotionEnd;
         ShowMessageAnimation();
     }
