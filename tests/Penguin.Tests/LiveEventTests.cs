@@ -131,6 +131,16 @@ namespace Penguin.Tests
         }
 
         [Fact]
+        public void TheSongsClearRewardsListItsLivePointsAsANormalItem()
+        {
+            var select = ToTheMusicSelect();
+            this.device.Tap(PathOf(select.transform.Find("MusicInfo/RewardButton")));
+            var dialog = RunUntilSettled<Penguin.View.LivePrepare.LiveRewardDialogItem>();
+            var cell = Assert.Single(dialog.GetComponentsInChildren<Penguin.View.LivePrepare.LiveRewardThumbnail>());
+            Assert.Equal(string.Empty, cell.transform.Find("DropRateFrame/DropRate").GetComponent<Penguin.Extends.LocalizedText>().text);
+        }
+
+        [Fact]
         public void RetiringLeavesTheEventForItsTopAndTheNextStartAsksTheDifficultyAgain()
         {
             var select = ToTheMusicSelect();

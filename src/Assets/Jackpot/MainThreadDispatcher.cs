@@ -74,11 +74,16 @@ namespace Jackpot
         }
 
         /// <summary>
-        ///     溜まった処理を実行します。
+        ///     溜まった処理を実行します。実行中に積まれた処理は次のフレームに回します。
         /// </summary>
         internal static void Update()
         {
-            while (true)
+            int pending;
+            lock (sync)
+            {
+                pending = actions.Count;
+            }
+            while (pending-- > 0)
             {
                 Action action;
                 lock (sync)

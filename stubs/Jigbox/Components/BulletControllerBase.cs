@@ -1,4 +1,5 @@
-// Stands in for Jigbox.Components.BulletControllerBase: a row of page-indicator bullets, one selected.
+// Stands in for Jigbox.Components.BulletControllerBase: a row of page-indicator bullets, one selected; a destroyed
+// bullet leaves the row.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +19,7 @@ namespace Jigbox.Components
                 return;
             }
             component.Initialize();
+            this.bullets.RemoveAll(b => b == null);
             this.bullets.Add(component);
             if (this.bullets.Count == 1)
             {
@@ -27,6 +29,7 @@ namespace Jigbox.Components
 
         public void ChangeBulletAt(int index)
         {
+            this.bullets.RemoveAll(b => b == null);
             for (int i = 0; i < this.bullets.Count; i++)
             {
                 if (i == index)

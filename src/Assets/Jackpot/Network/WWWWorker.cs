@@ -43,13 +43,13 @@ namespace Jackpot.Network
 			var request = Request;
 			www = creator.Create(request);
 			var current = www;
-			while (!current.isDone)
+			while (Request == request && !current.isDone)
 			{
-				if (Request != request)
-				{
-					yield break;
-				}
 				yield return null;
+			}
+			if (Request != request)
+			{
+				yield break;
 			}
 
 			var response = new HTTPResponse(current.responseHeaders ?? new Dictionary<string, string>(), current.error);

@@ -47,8 +47,11 @@ namespace Penguin.DM
         public static IList<HomeBackground> GetHomeBackgroundList(int idolId, FilterSorterQuery query)
         {
             var ownedBackgroundImages = UserDM.UserBackgroundImageById;
+            var hasCardAcquired = query.Filters.Any(q => q.Key == FilterCondType.Card &&
+                ((CardFilterCondition)q.Value.First()).Condition == CardFilterCond.Acquired);
+            var sorter = (SorterInfoCondition)query.Sorter;
 
-            return BackgroundImageMaster.Select(
+            var backgrounds = BackgroundImageMaster.Select(
                     $"WHERE released_at <= {Timestamp.Value} ORDER BY display_priority ASC")
                 .Select(m =>
                 {
@@ -70,7 +73,15 @@ namespace Penguin.DM
                             systemBackgroundMaster.ThumbnailAssetPath,
                             owned, acquiredAt, null);
                     }
-                }).Where(s => s != null).ToList();
+                }).Where(s => s != null && (!hasCardAcquired || s.Owned));
+
+            if (sorter != null)
+            {
+                System.Func<HomeBackground, long> key = b => sorter.Condition == SortCond.Acquired ? b.AcquiredAt : b.Id;
+                backgrounds = query.Order == SortOrder.Desc ? backgrounds.OrderByDescending(key) : backgrounds.OrderBy(key);
+            }
+
+            return backgrounds.ToList();
         }
 
         public class HomeBackground

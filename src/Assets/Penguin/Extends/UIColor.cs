@@ -162,7 +162,7 @@ namespace Penguin.Extends
                 case UIColor.ColorType.Vocal:
                     return ToColor("4BEBD3FF");
                 case UIColor.ColorType.Act:
-                    return ToColor("GGB22BFF");
+                    return ToColor("FFB22BFF");
 
                 //☆キャラクターカラー
                 case UIColor.ColorType.OtoyaBase:  //168. 詩———織部オトヤ

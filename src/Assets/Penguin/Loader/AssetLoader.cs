@@ -147,6 +147,7 @@ namespace Penguin.Loader {
    string exceptionMessage = info ?? System.Environment.StackTrace; // 呼び出し元の情報
    var data = new LoadAsyncAction<T>[] { new LoadAsyncAction<T>(path, info) };
    return MultipleAsyncOperation<T>.Run(data, (result) => {
+    loadingCounter--;
     if (result == null || result.Length != 1) {
      throw new Exception("invalid result : " + path + "\n" + exceptionMessage);
     }
@@ -161,7 +162,6 @@ namespace Penguin.Loader {
      AssetCache.GetPool<T>().SetCache(path, tag, asset2);
     }
 
-    loadingCounter--;
     callback(asset2);
    });
   }
@@ -207,6 +207,7 @@ namespace Penguin.Loader {
    string exceptionMessage = info ?? System.Environment.StackTrace; // 呼び出し元の情報
    var data = pathList.Select(path => new LoadAsyncAction<T>(path, info)).ToArray();
    return MultipleAsyncOperation<T>.Run(data, (result) => {
+    loadingCounter--;
     if (result == null || result.Length != pathList.Count) {
      throw new Exception("invalid result : {" + string.Join(",", pathArray) + "}\n" + exceptionMessage);
     }
@@ -236,7 +237,6 @@ namespace Penguin.Loader {
      }
     }
 
-    loadingCounter--;
     callback(resultAll);
    });
   }

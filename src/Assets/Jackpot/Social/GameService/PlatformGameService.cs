@@ -21,6 +21,7 @@ namespace Jackpot.Social.GameService {
 			if (authenticate) {
 				this.service.Authenticate();
 			}
+			this.ExecuteWaitingReports();
 		}
 
 		public void Authenticate(SuccessAuthenticationDelegate successAuthentication, FailureAuthenticationDelegate failureAuthentication) {
@@ -51,7 +52,23 @@ namespace Jackpot.Social.GameService {
 		/// 実績を報告します。報告中なら前の報告が終わってから送ります。
 		/// </summary>
 		public void ReportAchievement(ReportAchievementContext context) {
-			this.waitingReports.Enqueue(context);
+			this.waitingReports.Enqueue(context
+				.OnSuccessReport(() => {
+					if (context.SuccessReport != null) {
+						context.SuccessReport();
+					}
+					this.ExecuteWaitingReports();
+				})
+				.OnFailureReport(error => {
+					if (context.FailureReport != null) {
+						context.FailureReport(error);
+					}
+					this.ExecuteWaitingReports();
+				}));
+			this.ExecuteWaitingReports();
+		}
+
+		private void ExecuteWaitingReports() {
 			while (this.service != null && this.waitingReports.Count > 0 && this.service.CanExecute(this.waitingReports.Peek())) {
 				this.service.Execute(this.waitingReports.Dequeue());
 			}

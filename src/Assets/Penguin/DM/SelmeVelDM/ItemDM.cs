@@ -114,8 +114,6 @@ namespace Penguin.DM.SelmeVelDM
             switch (itemType)
             {
                 case ItemType.Card:
-                case ItemType.SnsCoin:
-                case ItemType.LivePoint:
                     {
                         CardMaster.Row cardRow = CardMaster.Get(itemId.Value);
                         return CardRaritySettingMaster.Get(cardRow.Rarity).ItemRarity;
@@ -140,6 +138,8 @@ namespace Penguin.DM.SelmeVelDM
                         MedalTypeSettingMaster.Row itemRow = MedalTypeSettingMaster.Get((MedalType)itemId.Value);
                         return itemRow.ItemRarity;
                     }
+                case ItemType.SnsCoin:
+                case ItemType.LivePoint:
                 case ItemType.EventMarathonPoint:
                     {
                         return ItemRarity.Normal;

@@ -44,6 +44,13 @@ namespace Penguin.View.Home
 
 			this.bannerList = bannerList;
 
+			//前のバナーとしるしは消してから作り直す
+			carousel.RemoveAllCell();
+			for (var i = bulletcontrollerBase.transform.childCount - 1; i >= 0; i--)
+			{
+				DestroyImmediate(bulletcontrollerBase.transform.GetChild(i).gameObject);
+			}
+
 			var dmBanners = this.bannerList.ToArray();
 
 			bool isAvailableBanner = dmBanners != null && dmBanners.Length > 0;
